@@ -1,0 +1,10 @@
+/// <summary>
+/// Thrown and caught as an IOException.
+/// </summary>
+class FileNotFoundException : IOException
+{
+
+    public FileNotFoundException()
+    {
+    }
+}

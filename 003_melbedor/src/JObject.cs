@@ -1,0 +1,9 @@
+/// <summary>
+/// Common base type, so that Vector and arraycopy can hold any library object.
+/// </summary>
+unsafe class JObject
+{
+    public JObject()
+    {
+    }
+}
