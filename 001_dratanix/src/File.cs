@@ -2,7 +2,6 @@ using System;
 using nsj;
 using solvevan;
 
-using Microsoft.VisualC;
 
 namespace dratanix
 {

@@ -3,7 +3,6 @@ using nsj;
 
 using solvevan;
 
-using Microsoft.VisualC;
 
 namespace dratanix
 {

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using nsj;
 using solvevan;
 
-using Microsoft.VisualC;
 
 namespace dratanix
 {
@@ -269,7 +268,7 @@ namespace dratanix
 				// The handle is taken over and then f is disposed, which deletes that same handle.
 				m_hf = f.m_hf;
 			}
-			catch (Exception tmp)
+			catch (System.Exception tmp)
 			{
 				if (f != null)
 				{

@@ -1,4 +1,3 @@
-using Microsoft.VisualC;
 using System;
 using System.Runtime.CompilerServices;
 

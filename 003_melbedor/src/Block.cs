@@ -1,5 +1,4 @@
 using System;
-using TUBase;
 
 /// <summary>
 /// Per-block stores in flat arrays, with block n at n*stride: m_sb has 2 cursors (house, office),

@@ -1,5 +1,4 @@
 using System;
-using TUBase;
 
 /// <summary>
 /// Buildings live in the static obj array, and the parallel arrays m_id, m_owner, m_uiDL and m_bDL

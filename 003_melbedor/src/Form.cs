@@ -1,6 +1,4 @@
 using System;
-using TUJava;
-using TUDoJa;
 
 /// <summary>
 /// Static table of platforms kept in parallel arrays indexed by platform number; a slot is free

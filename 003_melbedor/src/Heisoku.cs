@@ -1,3 +1,4 @@
+using melbedor;
 /// <summary>
 /// Signal blocks; m_ti holds the train in each block, -1 for none and -2 for a freed slot. m_ri
 /// keeps two boundary rails per block and is rebuilt lazily whenever m_bCreateRI is 0.

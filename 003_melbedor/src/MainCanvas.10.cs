@@ -1,5 +1,6 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 using System;
-using java.lang;
 
 partial class MainCanvas : CanvasEx
 {

@@ -1,8 +1,4 @@
-using TUJLib;
-using TUBase;
-using TUDoJaLib;
-using TUJava;
-using TUBtn;
+using jp.ne.paypal.obdenix.mbp.S3;
 
 internal partial class MainCanvas : CanvasEx
 {

@@ -1,6 +1,6 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 using System;
-using TUJ;
-using TUJU;
 
 internal partial class MainCanvas : CanvasEx
 {
@@ -503,7 +503,7 @@ internal partial class MainCanvas : CanvasEx
         // is 3, n is (7 - 3) * 16 = 64 cells.
         n = (7 - m_sba[17]) * 16;
 
-        if (Math.Abs(wk - am) + Math.Abs(jx - ac) > n)
+        if (System.Math.Abs(wk - am) + System.Math.Abs(jx - ac) > n)
         {
             return null;
         }
@@ -626,7 +626,7 @@ internal partial class MainCanvas : CanvasEx
             lenXM = createRoute_len(a, py, px, 0, -1);
             lenXP = createRoute_len(a, py, px, 0, 1);
 
-            max = Math.Max(Math.Max(Math.Max(lenYM, lenYP), lenXM), lenXP);
+            max = System.Math.Max(Math.Max(System.Math.Max(lenYM, lenYP), lenXM), lenXP);
             if (max == lenYM)
             {
                 py -= lenYM;
@@ -852,10 +852,10 @@ internal partial class MainCanvas : CanvasEx
         for (i = 0; i < 3; i++)
         {
             Map.setSLv(py, px, (short)(1500 - i * 200));
-            top = Math.Min(top, py - 1);
-            left = Math.Min(left, px - 1);
-            bottom = Math.Max(bottom, py + 1);
-            right = Math.Max(right, px + 1);
+            top = System.Math.Min(top, py - 1);
+            left = System.Math.Min(left, px - 1);
+            bottom = System.Math.Max(bottom, py + 1);
+            right = System.Math.Max(right, px + 1);
             do
             {
                 py = my - 64 + RND_get(128);
@@ -878,7 +878,7 @@ internal partial class MainCanvas : CanvasEx
                 for (cx = left; cx <= right; cx++)
                 {
                     high = Map.getNeighborHigh(cy, cx);
-                    slope = Math.Min(high / 4, ms);
+                    slope = System.Math.Min(high / 4, ms);
                     if (Map.getZ(cy, cx) + slope < high)
                     {
                         changed = 1;
@@ -892,10 +892,10 @@ internal partial class MainCanvas : CanvasEx
                         }
                         Map.setSLv(cy, cx, (short)lv);
                         setMapTyp(cy, cx, 6, 1);
-                        top = Math.Max(Math.Min(top, cy - 1), 0);
-                        left = Math.Max(Math.Min(left, cx - 1), 0);
-                        bottom = Math.Min(Math.Max(bottom, cy + 1), Map.m_my);
-                        right = Math.Min(Math.Max(right, cx + 1), Map.m_mx);
+                        top = System.Math.Max(Math.Min(top, cy - 1), 0);
+                        left = System.Math.Max(Math.Min(left, cx - 1), 0);
+                        bottom = System.Math.Min(Math.Max(bottom, cy + 1), Map.m_my);
+                        right = System.Math.Min(Math.Max(right, cx + 1), Map.m_mx);
                     }
                 }
             }

@@ -1,3 +1,4 @@
+using melbedor;
 using System;
 using System.Collections.Generic;
 
@@ -871,7 +872,7 @@ internal partial class MainCanvas : CanvasEx
 		{
 			// About 1 call in 32, the station cell value moves toward sqrt(m_PLM/16): +3 below it,
 			// -1 at or above it.
-			if(getMapVal_myx(y0, x0)<Math.Sqrt(Station.m_PLM[st]>>4))
+			if(getMapVal_myx(y0, x0)<System.Math.Sqrt(Station.m_PLM[st]>>4))
 			{
 				addMapVal_myx(y0, x0, 3);
 			}
@@ -904,7 +905,7 @@ internal partial class MainCanvas : CanvasEx
 				}
 				// Height falls with distance and with fewer road neighbours, and the eviction cost
 				// is subtracted. Buildings only rise above an existing one, except on type 6.
-				h=(int)(Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2);
+				h=(int)(System.Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2);
 				if(!(h<1 || (h<y2 && getMapTyp(y1, x1)!=6)))
 				{
 					if(h>=12)
@@ -979,7 +980,7 @@ internal partial class MainCanvas : CanvasEx
 		{
 			tmp_01 = 2386092;
 		}
-		h=(int)(Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2+ii);
+		h=(int)(System.Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2+ii);
 		if(h<1 || (h<y2 && getMapTyp(y1, x1)!=6))
 		{
 			return;
@@ -1169,7 +1170,7 @@ internal partial class MainCanvas : CanvasEx
 		int dx;
 		dy=Station.m_y[a]-Station.m_y[b];
 		dx=Station.m_x[a]-Station.m_x[b];
-		result=(float)Math.Sqrt(dy*dy+dx*dx);
+		result=(float)System.Math.Sqrt(dy*dy+dx*dx);
 		return result;
 	}
 

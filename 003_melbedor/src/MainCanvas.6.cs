@@ -1,3 +1,5 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 using System;
 
 internal partial class MainCanvas : CanvasEx
@@ -53,7 +55,7 @@ internal partial class MainCanvas : CanvasEx
                 int distX = m_sdwa[14] - m_iFX;
                 // The slope is spread in proportion: the height gap to the target is scaled by
                 // this step's length over the whole distance to the target.
-                stepZ = (int)((double)(m_sdwa[12] - m_iFZ) * Math.Sqrt((double)(stepY * m_swa[6] * stepY * m_swa[6] + stepX * m_swa[6] * stepX * m_swa[6])) / Math.Sqrt(distY * distY + distX * distX));
+                stepZ = (int)((double)(m_sdwa[12] - m_iFZ) * System.Math.Sqrt((double)(stepY * m_swa[6] * stepY * m_swa[6] + stepX * m_swa[6] * stepX * m_swa[6])) / System.Math.Sqrt(distY * distY + distX * distX));
             }
             // z is kept in units multiplied by zScale so that fractional climbs add up across
             // steps. It is divided back down before every lookup.
@@ -105,7 +107,7 @@ internal partial class MainCanvas : CanvasEx
                 sumY += stepY;
                 sumX += stepX;
                 // The segment is capped at 14000 units along either axis.
-                if (Math.Abs(sumY * m_swa[7]) >= 14000 || Math.Abs(sumX * m_swa[7]) >= 14000)
+                if (System.Math.Abs(sumY * m_swa[7]) >= 14000 || System.Math.Abs(sumX * m_swa[7]) >= 14000)
                 {
                     break;
                 }
@@ -247,7 +249,7 @@ internal partial class MainCanvas : CanvasEx
                 {
                     if (prm == 32767)
                     {
-                        if ((double)Math.Abs(nz - Map.getZ_RYX(ry + stepRY, rx + stepRX)) > 1.0)
+                        if ((double)System.Math.Abs(nz - Map.getZ_RYX(ry + stepRY, rx + stepRX)) > 1.0)
                         {
                             break;
                         }
@@ -340,7 +342,7 @@ internal partial class MainCanvas : CanvasEx
 
     public int getRailCost(int z, int y, int x, int typ)
     {
-        return getRailCost((int)Math.Sqrt(z * z + y * y + x * x), typ);
+        return getRailCost((int)System.Math.Sqrt(z * z + y * y + x * x), typ);
     }
 
     public void addRail(int typ, int spd, int fz, int fy, int fx, int tz, int ty, int tx)
@@ -467,7 +469,7 @@ internal partial class MainCanvas : CanvasEx
         int directionA = getDirection(pa);
         int direction = getDirection(pb);
         // Directions wrap around four values, so a difference of 3 counts as 1.
-        int diff = Math.Abs(directionA - direction);
+        int diff = System.Math.Abs(directionA - direction);
         int result;
         if (diff < 2)
         {
@@ -800,7 +802,7 @@ internal partial class MainCanvas : CanvasEx
 
     public int getVectorDiff(int v, int w)
     {
-        int diff = Math.Abs(v - w);
+        int diff = System.Math.Abs(v - w);
         // Directions wrap around eight values, so a difference of 5 counts as 3.
         if (diff > 4)
         {

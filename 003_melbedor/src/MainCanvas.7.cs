@@ -1,7 +1,5 @@
-using Microsoft.VisualC;
-using TUBase;
-using TUDoJa;
-using TUJava;
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 
 internal partial class MainCanvas : CanvasEx
 {

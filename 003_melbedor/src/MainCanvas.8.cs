@@ -1,4 +1,5 @@
-using Microsoft.VisualC;
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 
 partial class MainCanvas:CanvasEx{
 //-------

@@ -1,3 +1,5 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 using System;
 using System.IO;
 
@@ -458,14 +460,14 @@ partial class MainCanvas : CanvasEx
 		if(el != 0)
 		{
 			s_tug.setColor(0xaa4422);
-			s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(6, m_iBlockSize *2/3), 28)) );
+			s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(6, m_iBlockSize *2/3), 28)) );
 		}
 
 		s_tug.setColor( c );
-		s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(4, m_iBlockSize *3/5), 24)) );
+		s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(4, m_iBlockSize *3/5), 24)) );
 
 		s_tug.setColor( 0x000000);
-		s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(3, m_iBlockSize *3/10), 12)) );
+		s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(3, m_iBlockSize *3/10), 12)) );
 	}
   }
 
@@ -523,7 +525,7 @@ partial class MainCanvas : CanvasEx
 		s_tug.setColor( Train.m_Clr[i] );
 		s_tug.drawLineD(
 			getSXfromRX( Rail.m_iFX[rn] ), getPYfromRY( Rail.m_iFY[rn] ),
-			getSXfromRX( Rail.m_iTX[rn] ), getPYfromRY( Rail.m_iTY[rn]), Math.Max(2, m_iBlockSize *3/10) );
+			getSXfromRX( Rail.m_iTX[rn] ), getPYfromRY( Rail.m_iTY[rn]), System.Math.Max(2, m_iBlockSize *3/10) );
 	}
   }
 
@@ -584,7 +586,7 @@ partial class MainCanvas : CanvasEx
 		if(el>0)
 		{
 			s_tug.setColor(0xaa4422);
-			s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(5, m_iBlockSize *2/3), 24)) );
+			s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(5, m_iBlockSize *2/3), 24)) );
 		}
 
 		//レール
@@ -593,7 +595,7 @@ partial class MainCanvas : CanvasEx
   		{clr=getRailColor_spd(rt);}
 
 		s_tug.setColor(clr);
-		s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(3, m_iBlockSize *3/6), 20)) );
+		s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(3, m_iBlockSize *3/6), 20)) );
 
 		//列車色
 		clr=0;
@@ -607,7 +609,7 @@ partial class MainCanvas : CanvasEx
 		}
 
 		s_tug.setColor( clr );
-		s_tug.drawLineD( fsx, fsy, stp, t, (Math.Min( Math.Max(2, m_iBlockSize *3/12), 10)) );
+		s_tug.drawLineD( fsx, fsy, stp, t, (System.Math.Min( System.Math.Max(2, m_iBlockSize *3/12), 10)) );
 
 		//グリッド表示
 		putRailGrid2D(fy, fx, ty, tx);
@@ -700,7 +702,7 @@ partial class MainCanvas : CanvasEx
 		s_tug.setColor(0x00ff00);
 		break;
 	}
-	s_tug.m_g.fillRect(x-m_iBlockSize/10, y-m_iBlockSize/10, Math.Max(1, m_iBlockSize/6), Math.Max(1, m_iBlockSize/6));
+	s_tug.m_g.fillRect(x-m_iBlockSize/10, y-m_iBlockSize/10, System.Math.Max(1, m_iBlockSize/6), System.Math.Max(1, m_iBlockSize/6));
  }
 
 	public void createTrainList()
@@ -905,7 +907,7 @@ partial class MainCanvas : CanvasEx
 			dos.writeByte( 0 );
 			dos.close();
 		}
-		catch( Exception ){ return(0); }
+		catch( System.Exception ){ return(0); }
 
 		return(1);
 	}
@@ -998,7 +1000,7 @@ partial class MainCanvas : CanvasEx
 
 			s = new J_String(msg,0,num);
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 
 		return(num);
 	}
@@ -1025,7 +1027,7 @@ partial class MainCanvas : CanvasEx
 
 			s = new J_String(msg,0,num);
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 
 		return(num);
 	}
@@ -1039,7 +1041,7 @@ partial class MainCanvas : CanvasEx
 			for( i=0; i<v.Length; ++i)
 				v[i] = fdi.readLong();
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ DataInputStream dis,  /*!<in*/ long[] v)
@@ -1051,7 +1053,7 @@ partial class MainCanvas : CanvasEx
 			for( i=0; i<v.Length; ++i)
 				v[i] = dis.readLong();
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ dratanix.FileDataInput fdi,  /*!<in*/ int[] v)
@@ -1063,7 +1065,7 @@ partial class MainCanvas : CanvasEx
 			for( i=0; i<v.Length; ++i)
 				v[i] = fdi.readInt();
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ DataInputStream dis,  /*!<in*/ int[] v)
@@ -1075,7 +1077,7 @@ partial class MainCanvas : CanvasEx
 			for( i=0; i<v.Length; ++i)
 				v[i] = dis.readInt();
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ dratanix.FileDataInput fdi,  /*!<in*/ short[] v)
@@ -1087,7 +1089,7 @@ partial class MainCanvas : CanvasEx
 			for( i=0; i<v.Length; ++i)
 				v[i] = fdi.readShort();
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ DataInputStream dis,  /*!<in*/ short[] v)
@@ -1096,7 +1098,7 @@ partial class MainCanvas : CanvasEx
 		{
 			dis.read(v);
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ dratanix.FileDataInput fdi,  /*!<in*/ sbyte[] v)
@@ -1105,7 +1107,7 @@ partial class MainCanvas : CanvasEx
 		{
 			fdi.readFully(v);
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public void readDIS( /*!<in*/ DataInputStream dis,  /*!<in*/ sbyte[] v)
@@ -1114,7 +1116,7 @@ partial class MainCanvas : CanvasEx
 		{
 			dis.read(v);
 		}
-		catch( Exception ){}
+		catch( System.Exception ){}
 	}
 
 	public long[] readDISAry( /*!<in*/ dratanix.FileDataInput fdi, /*!<in*/ long[] v )

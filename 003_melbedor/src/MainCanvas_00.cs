@@ -1,3 +1,4 @@
+using melbedor;
 using System;
 
 internal partial class MainCanvas : CanvasEx {
@@ -286,7 +287,7 @@ public void	setNormal(byte nor) {
 public unsafe void	toQV2() {
 	// Waits for the current paint to finish before the view state changes.
 	while (m_bPaint != 0) {
-		try { Module1.Sleep(1); } catch (Exception) { }
+		try { Module1.Sleep(1); } catch (System.Exception) { }
 	}
 
 	setNormal(0);
@@ -303,7 +304,7 @@ public unsafe void	toQV2() {
 
 public unsafe void	toQV3() {
 	while (m_bPaint != 0) {
-		try { Module1.Sleep(1); } catch (Exception) { }
+		try { Module1.Sleep(1); } catch (System.Exception) { }
 	}
 	m_sba[5] = 3;
 
@@ -316,7 +317,7 @@ public unsafe void	toQV3() {
 
 public unsafe void	to3D() {
 	while (m_bPaint != 0) {
-		try { Module1.Sleep(1); } catch (Exception) { }
+		try { Module1.Sleep(1); } catch (System.Exception) { }
 	}
 
 	m_sba[5] = 4;

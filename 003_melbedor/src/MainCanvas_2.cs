@@ -122,11 +122,11 @@ internal partial class MainCanvas : CanvasEx
 			}else{													//center hansyu relax force
 				// With no key held, the handle returns toward 0 by at most ms and never
 				// overshoots. For example, handle 5 and ms 16 gives s = 5, so it ends at 0.
-				int	s = ( ms < Math.Abs( m_iDriveHandle ) ? ms : Math.Abs( m_iDriveHandle ) );
+				int	s = ( ms < System.Math.Abs( m_iDriveHandle ) ? ms : System.Math.Abs( m_iDriveHandle ) );
 				m_iDriveHandle -= s * getSign( m_iDriveHandle );
 			}
 			// Full lock, ±800, brakes on its own.
-			if( Math.Abs( m_iDriveHandle ) == 800 ){
+			if( System.Math.Abs( m_iDriveHandle ) == 800 ){
 				m_iDriveBreak = 1;
 			}
 			if( ( m_sbaKey[ 18 ] & 3 ) != 0 ){
@@ -669,7 +669,7 @@ internal partial class MainCanvas : CanvasEx
 		// about 24, so each pass raises ground that far to one side.
 		direction_y = vx;
 		direction_x = -vy;
-		int	xy_max = Math.Abs( vy ) > Math.Abs( vx ) ? Math.Abs( vy ) : Math.Abs( vx );
+		int	xy_max = System.Math.Abs( vy ) > System.Math.Abs( vx ) ? System.Math.Abs( vy ) : System.Math.Abs( vx );
 		int	sq = xy_max;
 		direction_x /= ( sq / 24 );
 		direction_y /= ( sq / 24 );

@@ -1,4 +1,3 @@
-using TUBase;
 
 /// <summary>
 /// Registry of owned buildings: each slot holds a Building index, and a negative entry marks the

@@ -1,7 +1,3 @@
-using TUBase;
-using TUJava;
-using Microsoft.VisualC;
-using JP.co.GalvoDex.DoJa.UI;
 /// <summary>
 /// Road crossings bucketed by block so lookups scan one small array.
 /// </summary>

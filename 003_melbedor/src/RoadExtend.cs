@@ -1,4 +1,3 @@
-using TUBase;
 
 /// <summary>
 /// Parallel arrays indexed together. A negative m_sb marks a slot free; resize fills new m_sb slots

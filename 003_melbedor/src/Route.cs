@@ -1,4 +1,3 @@
-using TUBase;
 
 /// <summary>
 /// Each route takes 5 shorts: from y, from x, to y, to x, and a status; status 32767 marks the slot

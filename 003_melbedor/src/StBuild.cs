@@ -1,6 +1,4 @@
 using System;
-using TUJava;
-using TUDoJa;
 
 /// <summary>
 /// Station buildings, each one map cell in size, stored by slot; a null slot is free and slots are

@@ -1,7 +1,3 @@
-using TUBase;
-using TUJava;
-using Microsoft.VisualC;
-using JP.co.GalvoDex.DoJa.UI;
 /// <summary>
 /// Static helpers shared by the whole game; every mesh routine divides by m_iMS, so init must run
 /// before any of them.

@@ -1,8 +1,3 @@
-using JpegEncoder;
-using TUJBase.Decode.JpegDecoder;
-using TUBase;
-using TUJava;
-using TUDoJa;
 using System.Runtime.InteropServices;
 using System;
 
@@ -3154,7 +3149,7 @@ internal partial class TUJLib {
 			fin.close();
 		} catch (IOException e) {
 			throw (e);
-		} catch (Exception) {
+		} catch (System.Exception) {
 			return null;
 		}
 		

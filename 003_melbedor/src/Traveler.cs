@@ -1,3 +1,5 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 // begin file
 
 class Traveler : JObject {

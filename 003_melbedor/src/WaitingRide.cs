@@ -1,7 +1,3 @@
-using TUBase;
-using TUJava;
-using Microsoft.VisualC;
-using JP.co.GalvoDex.DoJa.UI;
 /// <summary>
 /// Travelers waiting to board; freed slots hold -1 and are reused before growing.
 /// </summary>

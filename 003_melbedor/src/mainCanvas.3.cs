@@ -1,22 +1,4 @@
-internal class MainCanvas : CanvasEx {
-	public int m_iWndRailTyp;
-	public int m_iMsgWait;
-	public byte m_bRepaint;
-	public int m_bRailTyp;
-	public int m_iVA;
-	public long m_lMCZ;
-	public int m_iMouseLY;
-	public int m_iMouseLX;
-	public int m_iMouseLRCY;
-	public int m_iMouseLRCX;
-	public int m_iMouseWheel;
-	public byte m_bMouseMove;
-	public int m_bCursorMap;
-	public int m_iBlockSize;
-	public sbyte[] m_sba;
-	public short[] m_swa;
-	public int[] m_sdwa;
-	public long[] m_la;
+internal partial class MainCanvas : CanvasEx {
 
 	public int checkCursorKeyM(int ms) {
 		int moveRight; int moveLeft; int moveDown; int moveUp; int unit; int deltaX;

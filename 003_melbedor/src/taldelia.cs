@@ -424,7 +424,7 @@ class Vector3D
 	public void normalize()
 	{
 		double abs = (double)this.m_x * this.m_x + (double)this.m_y * this.m_y + (double)this.m_z * this.m_z;
-		abs = Math.Sqrt((double)(abs));
+		abs = System.Math.Sqrt((double)(abs));
 		this.m_x = (float)((float)(this.m_x / abs));
 		this.m_y = (float)((float)(this.m_y / abs));
 		this.m_z = (float)((float)(this.m_z / abs));
@@ -692,9 +692,9 @@ class Object3D:JObject
 			width != bmp.getWidth() ||
 			tex.Length < bufLen)
 		{
-			tmp = new sbyte[Math.Max(bufLen, checked(height * width * bytePerPixel))];
+			tmp = new sbyte[System.Math.Max(bufLen, checked(height * width * bytePerPixel))];
 			int srcLen = checked(bmp.getWidth() * bmp.getHeight() * bytePerPixel);
-			JSystem.arraycopy(tex, 0, tmp, 0, Math.Min(Math.Min(srcLen, tex.Length), tmp.Length));
+			JSystem.arraycopy(tex, 0, tmp, 0, System.Math.Min(Math.Min(srcLen, tex.Length), tmp.Length));
 			buffer = ByteBuffer.wrap(tmp);
 		}
 		else
@@ -1062,7 +1062,7 @@ class Primitive: DrawableObject3D
 		y = (int)ary[index + 1];
 		z = (int)ary[index + 2];
 		len = (float)((x * x) + (y * y) + (z * z));
-		len = (float)Math.Sqrt((double)(float)(4096.0 * 4096.0 / len));
+		len = (float)System.Math.Sqrt((double)(float)(4096.0 * 4096.0 / len));
 		ary[index] = (int)(x * len);
 		ary[index + 1] = (int)(y * len);
 		ary[index + 2] = (int)(z * len);

@@ -1,7 +1,3 @@
-using java;
-using tudoja;
-using javax;
-using bytecode;
 
 namespace melbedor
 {

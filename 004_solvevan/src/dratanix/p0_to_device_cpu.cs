@@ -6,11 +6,7 @@ namespace dratanix {
 
     using global::nsj;
 
-    using global::RalteNex.j;
-    using global::RalteNex.j.io;
-    using global::RalteNex.j.net;
 
-    using global::RalteNex.jx.microedition.io;
 
     /// <summary>
     /// A native memory block whose active segment is set by offset and length.

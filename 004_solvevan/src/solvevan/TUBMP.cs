@@ -3,11 +3,10 @@ namespace solvevan {
     using global::System.Diagnostics;
     using global::System.Runtime.InteropServices;
 
-    using global::RalteNex.j;
 
     using global::nsj;
 
-    public class TUBMP : global::nsj.Object {
+    internal class TUBMP : global::nsj.Object {
         public ByteBuffer m_bb;
         public ByteBuffer m_bb32;
 

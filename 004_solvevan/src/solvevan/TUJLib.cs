@@ -5,7 +5,7 @@ using NSJ_UTIL;
 
 namespace solvevan
 {
-    public partial class TUJLib {
+    internal partial class TUJLib {
 
         /// <summary>
         /// シナリオなどを検索し、ファイル名が一致してるデータを返す

@@ -5,7 +5,6 @@ namespace solvevan {
     using global::System.Runtime.InteropServices;
 
     using global::nsj;
-    using global::RalteNex.j;
     using global::RalteNex.j.awt;
 
     public partial class TUOGL : global::nsj.Object {

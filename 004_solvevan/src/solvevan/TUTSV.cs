@@ -5,7 +5,6 @@ namespace solvevan {
     using global::System.Runtime.InteropServices;
 
     using global::nsj;
-    using global::RalteNex.j;
 
 
     /// <summary>

@@ -1,9 +1,5 @@
+using melbedor;
 using System;
-using jp.ne.paypal.obdenix.mbp.H;
-using jp.ne.paypal.obdenix.mbp.Y;
-using jp.ne.paypal.obdenix.mbp.WG;
-using jp.ne.paypal.obdenix.mbp.SJ;
-using jp.ne.paypal.obdenix.mbp.H7;
 namespace jp.ne.paypal.obdenix.mbp.S3
 {
 	internal partial class Train : JObject
