@@ -841,7 +841,7 @@ partial class MainCanvas : CanvasEx
 		TUTexture[] wb = null;
 
 		j = m_iaTrainClr.Length;
-		m_iaTrainClr = (int[])TUJLib.afj(m_iaTrainClr, c | (typ << 24));
+		m_iaTrainClr = (int[])TUJLib.arrayadd(m_iaTrainClr, c | (typ << 24));
 		wb = new TUTexture[j + 1];
 		for (i = 0; i < j; i++) {
 			wb[i] = m_texTrain[i];

@@ -390,7 +390,7 @@ internal partial class MainCanvas : CanvasEx
                 Destination.removeTransfer(tIn);
                 return -1;
             }
-            routes = TUJLib.afj(routes, rVia);
+            routes = TUJLib.arrayadd(routes, rVia);
         }
 
         tVia = Transfer.add(5, cy1, cx1, cy2, cx2, routes);
@@ -626,7 +626,7 @@ internal partial class MainCanvas : CanvasEx
             lenXM = createRoute_len(a, py, px, 0, -1);
             lenXP = createRoute_len(a, py, px, 0, 1);
 
-            max = System.Math.Max(Math.Max(System.Math.Max(lenYM, lenYP), lenXM), lenXP);
+            max = System.Math.Max(System.Math.Max(System.Math.Max(lenYM, lenYP), lenXM), lenXP);
             if (max == lenYM)
             {
                 py -= lenYM;
@@ -670,12 +670,12 @@ internal partial class MainCanvas : CanvasEx
                 Transfer.removeRoute(k);
                 return null;
             }
-            k = TUJLib.afj(k, be);
+            k = TUJLib.arrayadd(k, be);
             l = l - 2;
         }
 
         // A -1 marks the end of the route list given to Transfer.add.
-        k = TUJLib.afj(k, -1);
+        k = TUJLib.arrayadd(k, -1);
         bc = Transfer.add(typ, fy, fx, ty, tx, k);
         if (bc < 0)
         {
@@ -892,10 +892,10 @@ internal partial class MainCanvas : CanvasEx
                         }
                         Map.setSLv(cy, cx, (short)lv);
                         setMapTyp(cy, cx, 6, 1);
-                        top = System.Math.Max(Math.Min(top, cy - 1), 0);
-                        left = System.Math.Max(Math.Min(left, cx - 1), 0);
-                        bottom = System.Math.Min(Math.Max(bottom, cy + 1), Map.m_my);
-                        right = System.Math.Min(Math.Max(right, cx + 1), Map.m_mx);
+                        top = System.Math.Max(System.Math.Min(top, cy - 1), 0);
+                        left = System.Math.Max(System.Math.Min(left, cx - 1), 0);
+                        bottom = System.Math.Min(System.Math.Max(bottom, cy + 1), Map.m_my);
+                        right = System.Math.Min(System.Math.Max(right, cx + 1), Map.m_mx);
                     }
                 }
             }

@@ -905,7 +905,7 @@ internal partial class MainCanvas : CanvasEx
 				}
 				// Height falls with distance and with fewer road neighbours, and the eviction cost
 				// is subtracted. Buildings only rise above an existing one, except on type 6.
-				h=(int)(System.Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2);
+				h=(int)(System.Math.Sqrt(System.Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2);
 				if(!(h<1 || (h<y2 && getMapTyp(y1, x1)!=6)))
 				{
 					if(h>=12)
@@ -980,7 +980,7 @@ internal partial class MainCanvas : CanvasEx
 		{
 			tmp_01 = 2386092;
 		}
-		h=(int)(System.Math.Sqrt(Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2+ii);
+		h=(int)(System.Math.Sqrt(System.Math.Sqrt(RND_get(tmp_01*500)+tmp_01*400))/((abs(oy)+abs(ox))*plus/(7-m_sba[17])+5)-y2+ii);
 		if(h<1 || (h<y2 && getMapTyp(y1, x1)!=6))
 		{
 			return;

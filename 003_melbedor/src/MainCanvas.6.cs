@@ -456,8 +456,8 @@ internal partial class MainCanvas : CanvasEx
             int mapTyp = getMapTyp(useMeshRail[i], useMeshRail[i + 1]);
             if (Map.isTrain(mapTyp) == 0 && mapTyp != 1 && mapTyp != 10)
             {
-                result = TUJLib.afj(result, useMeshRail[i]);
-                result = TUJLib.afj(result, useMeshRail[i + 1]);
+                result = TUJLib.arrayadd(result, useMeshRail[i]);
+                result = TUJLib.arrayadd(result, useMeshRail[i + 1]);
             }
         }
 

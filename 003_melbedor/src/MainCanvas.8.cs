@@ -848,8 +848,8 @@ partial class MainCanvas:CanvasEx{
       s_tug.fillPolygon(polygon);
       Train.setAS4(i,j,polygon);
       // The polygon is closed by repeating its first point before the black outline is drawn.
-      polygon=TUJLib.afj(polygon,polygon[0]);
-      polygon=TUJLib.afj(polygon,polygon[1]);
+      polygon=TUJLib.arrayadd(polygon,polygon[0]);
+      polygon=TUJLib.arrayadd(polygon,polygon[1]);
       s_tug.setColor(0x000000);
       s_tug.drawPolyline(polygon);
     }

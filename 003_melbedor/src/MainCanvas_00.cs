@@ -456,7 +456,7 @@ public int[] getAllRail_FR() {
 
 			for (j = 0; j < f.Length; j++) {
 				if (t == f[j]) {
-					r = TUJLib.afj(r, t);
+					r = TUJLib.arrayadd(r, t);
 				}
 			}
 		}
@@ -484,7 +484,7 @@ public int[] getRailListM(int y, int x, byte be) {
 	f = new int[0];
 
 	for (i = 0; i < c; i++) {
-		f = TUJLib.afj(f, r[i]);
+		f = TUJLib.arrayadd(f, r[i]);
 		f = TUJLib.arrayadd(f, Rail.getCrossM(r[i], y, x));
 	}
 
@@ -560,13 +560,13 @@ public int[] getRailListR_main(int[] ra) {
 	r = new int[0];
 
 	for (i = 0; i < ra.Length; i++) {
-		r = TUJLib.afj(r, ra[i]);
+		r = TUJLib.arrayadd(r, ra[i]);
 		// Five ints per rail: the index, then the from y, x and the to y, x. A null input returns
 		// null.
-		r = TUJLib.afj(r, Rail.m_iFY[ra[i]]);
-		r = TUJLib.afj(r, Rail.m_iFX[ra[i]]);
-		r = TUJLib.afj(r, Rail.m_iTY[ra[i]]);
-		r = TUJLib.afj(r, Rail.m_iTX[ra[i]]);
+		r = TUJLib.arrayadd(r, Rail.m_iFY[ra[i]]);
+		r = TUJLib.arrayadd(r, Rail.m_iFX[ra[i]]);
+		r = TUJLib.arrayadd(r, Rail.m_iTY[ra[i]]);
+		r = TUJLib.arrayadd(r, Rail.m_iTX[ra[i]]);
 	}
 
 	return r;
@@ -1071,7 +1071,7 @@ public unsafe int[] CSVtoArray(sbyte* s) {
 	a = new int[0];
 
 	while (*s != 0) {
-		a = TUJLib.afj(a, Module1.atoi(s));
+		a = TUJLib.arrayadd(a, Module1.atoi(s));
 
 		sbyte* p = Module1.strchr(s, ',');
 

@@ -1,0 +1,1269 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
+
+/// <summary>
+/// The game's main loop: boot, the title menu, the start of a new game or scenario, the running
+/// game (keys, command windows, the simulation tick) and its drawing; the overloads the other
+/// parts call with a J_String; the status windows; the save files beside the program.
+/// </summary>
+internal partial class MainCanvas : CanvasEx {
+
+#region --Overloads--
+/// <summary>
+/// Writes the fund window: the funds, the assets, and the profit, income and cost of the period
+/// m_sba[15] picks (0 day, 1 month, else year), each below the label putBalanceName gives it.
+/// </summary>
+public void setFund() {
+	int p = (m_sba[15] == 0 ? 0 : (m_sba[15] == 1 ? 1 : 2));
+	J_String s = null;
+
+	LongToFundJString(ref s, m_la[1], 19);
+	TUWnd.setString(m_iWndFund, 1, s);
+	LongToFundJString(ref s, getAssets(), 19);
+	TUWnd.setString(m_iWndFund, 3, s);
+	// m_sdwa[0..2] are the income and m_sdwa[6..8] the cost of day, month and year; 3..5 and 9..11
+	// hold those of the period before (putDT rolls them over).
+	LongToFundJString(ref s, (long)m_sdwa[p + 3] - m_sdwa[p + 9], 19);
+	TUWnd.setString(m_iWndFund, 5, s);
+	LongToFundJString(ref s, (long)m_sdwa[p] - m_sdwa[p + 6], 19);
+	TUWnd.setString(m_iWndFund, 7, s);
+	LongToFundJString(ref s, m_sdwa[p], 19);
+	TUWnd.setString(m_iWndFund, 9, s);
+	LongToFundJString(ref s, m_sdwa[p + 6], 19);
+	TUWnd.setString(m_iWndFund, 11, s);
+}
+
+public void IntToJString(ref J_String a, int n, int p, sbyte c) {
+	char[] w = new char[p + 12];
+
+	a = new J_String();
+	a.op_AdditionAssignment(new string(w, 0, IntToJString(w, 0, n, p, (char)c)));
+}
+
+public void LongToFundJString(ref J_String a, long n, int p) {
+	// The char[] form writes from 0 and leaves the rest of the zeroed buffer untouched.
+	char[] w = LongToFundJString(new char[p + 28], n, p);
+
+	a = new J_String();
+	a.op_AdditionAssignment(new string(w).TrimEnd('\0'));
+}
+
+/// <summary>
+/// Upper-case hex digits of n, padded on the left with c to p characters.
+/// </summary>
+public void IntToHex(ref J_String a, int n, int p, sbyte c) {
+	string s = "";
+
+	for (int b = getKetaHex(n) - 1; b >= 0; b--) {
+		s = s + "0123456789ABCDEF"[(n >> (b * 4)) & 15];
+	}
+	while (s.Length < p) {
+		s = (char)c + s;
+	}
+	a = new J_String();
+	a.op_AdditionAssignment(s);
+}
+
+public void createTimeString(ref J_String a, int h, int m) {
+	J_String s = null;
+
+	IntToJString(ref a, h, 2, (sbyte)'0');
+	a.op_AdditionAssignment(":");
+	IntToJString(ref s, m, 2, (sbyte)'0');
+	a.op_AdditionAssignment(s);
+}
+
+/// <summary>
+/// The open-file dialog: the chosen path goes to fn (max bytes), filter is the list of
+/// "description\0pattern\0" pairs and idx the pair shown first. 0 when cancelled.
+/// </summary>
+public static unsafe int openFile(sbyte* fn, sbyte* filter, uint max, uint flags, int idx) {
+	tagOFNA ofn = new tagOFNA();
+
+	ofn.lStructSize = (uint)sizeof(tagOFNA);
+	ofn.hwndOwner = Activity.s_hWnd;
+	ofn.lpstrFilter = filter;
+	ofn.nFilterIndex = (uint)idx;
+	ofn.lpstrFile = fn;
+	ofn.nMaxFile = max;
+	ofn.Flags = flags;
+
+	return Module1.GetOpenFileNameA(&ofn);
+}
+#endregion
+
+#region --Boot--
+/// <summary>
+/// Makes a window of rows x cols text cells with one item per string, white on bc.
+/// </summary>
+public int createWnd(int y, int x, int rows, int cols, int bc, string[] sa) {
+	int w = TUWnd2.add(y, x, 8192 | rows, 8192 | cols, bc);
+
+	for (int i = 0; i < sa.Length; i++) {
+		TUWnd.setString(w, i, sa[i]);
+	}
+
+	return w;
+}
+
+/// <summary>
+/// Sets up what the constructor leaves: returns 0 until the window has a size (the fonts need
+/// one), then the fonts, the ground tables for the 49 x 49 chunks of 8 x 8 cells, the frame rate,
+/// the default settings, the train type list and every window, and returns 1.
+/// </summary>
+public byte boot() {
+	int i;
+	string[] sa;
+
+	if (initFont() == 0) { return 0; }
+
+	m_praGroundP = new Primitive[2401];
+	m_praGroundN = new Primitive[2401];
+	for (i = 0; i < 2401; i++) {
+		m_praGroundP[i] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 64);
+		m_praGroundN[i] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE | Primitive.NORMAL_PER_VERTEX, 64);
+	}
+	m_iaGroundID = new int[2401];
+	m_iaDraw = new int[2401];
+	m_baGroundP_DL = new byte[2401];
+	m_uiaGroundP_DL = new uint[2401];
+	m_uiDrawDL = new uint[2401];
+	for (i = 0; i < 2401; i++) {
+		m_iaGroundID[i] = -1;
+		m_iaDraw[i] = -1;
+	}
+	m_swa3DView = new short[0];
+
+	m_sba[22] = 30;		// frames per second
+	m_sba[17] = 3;		// time scale
+	m_sba[19] = 1;		// function bar on
+	m_sba[4] = 1;		// fund window one row up
+	m_sba[10] = 1;
+	m_sba[11] = 1;
+	m_sba[25] = 12;
+	Sub.s_sbDiaLines = m_sba[25];
+	m_iRailSpd = 12;
+	m_iFY = -1;
+	m_iTrainIdx = -1;
+	m_bCursorM = 1;
+	m_bCursorMap = 1;
+	setMeshSize(100);
+	setMapSize(256, 256);
+
+	sa = new string[TrainSpec.size()];
+	for (i = 0; i < sa.Length; i++) {
+		sa[i] = TrainSpec.getName(i);
+	}
+	m_app.m_lvBuyTrain = new ListViewEx(getDJFont());
+	m_app.m_lvBuyTrain.setAdapter(sa);
+
+	// Title
+	m_iWndTitleMenu = createWnd(32, 32, 7, 10, 0x000066, new string[] { "はじめから", "つづきから", "ダイヤ単位", "メッシュ", "マップ", "時間", "その他" });
+	m_iWndTitleHajime = createWnd(48, 64, 4, 12, 0x000066, new string[] { "通常", "シナリオ１", "平地", "シナリオ２" });
+	m_iWndTitleChoDiaUnit = createWnd(48, 64, 5, 6, 0x000066, new string[] { "10分", "15分", "20分", "30分", "60分" });
+	m_iWndTitleChoMeshSize = createWnd(48, 64, 3, 6, 0x000066, new string[] { "50", "100", "200" });
+	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "128×128", "256×256", "384×384", "512×512" });
+	m_iWndTitleChoTimeScale = createWnd(48, 64, 6, 6, 0x000066, new string[] { "1", "2", "3", "4", "5", "6" });
+	m_iWndTitleSonotaA = createWnd(48, 64, 2, 12, 0x000066, new string[] { "文字の大きさ", "ファンクション" });
+	m_iWndTitleSonotaB = createWnd(64, 96, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
+
+	// Status
+	m_iWndDate = createWnd(0, 0, 1, 6, 0x000000, new string[0]);
+	m_iWndTime = createWnd(0, 0, 1, 6, 0x000000, new string[0]);
+	m_iWndFund = createWnd(0, 0, 12, 10, 0x000033, new string[] { "資金", "", "資産" });
+	m_iWndCost = createWnd(0, 0, 1, 10, 0x330000, new string[0]);
+	m_iWndMsg = createWnd(0, 0, 1, 24, 0x000000, new string[0]);
+	m_iWndCoordinateM = createWnd(0, 0, 1, 8, 0x000000, new string[0]);
+	m_iWndCoordinateR = createWnd(0, 0, 1, 10, 0x000000, new string[0]);
+	m_iWndRailTyp = createWnd(0, 0, 3, 8, 0x000066, new string[] { "←遅く", "→速く", "" });
+	m_iWndYesNo = createWnd(0, 0, 2, 5, 0x000066, new string[] { "はい", "いいえ" });
+	m_iWndAccount = createWnd(0, 0, 8, 16, 0x003300, new string[0]);
+	m_iWndAssets = createWnd(0, 0, 6, 16, 0x003300, new string[0]);
+	m_iWndDiaM = createWnd(0, 0, 1, 1, -1, new string[0]);
+	m_iWndDiaTime = createWnd(0, 0, 3, 6, 0x000000, new string[0]);
+	m_iWndTrainPrm = createWnd(0, 0, 6, 16, 0x000066, new string[0]);
+	m_iWndTrainStateC = createWnd(0, 0, 1, 16, -1, new string[0]);
+	m_iWndTravelerPrm = createWnd(0, 0, 7, 16, 0x000066, new string[0]);
+	m_iWndStationName = createWnd(0, 0, 1, 16, 0x000066, new string[0]);
+	m_iWndStationNameS = createWnd(0, 0, 1, 16, 0x000066, new string[0]);
+	m_iWndStationState = createWnd(0, 0, 4, 16, 0x000066, new string[0]);
+	m_iWndStationWait = m_iWndStationState;
+	m_iWndStation_p = m_iWndStationState;
+	m_iWndStationCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "名前", "撤去" });
+	m_iWndFormState = createWnd(0, 0, 3, 16, 0x000066, new string[0]);
+	m_iWndForm_p = m_iWndFormState;
+	m_iWndFormCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "停車設定", "撤去" });
+	m_iWndFormDia = createWnd(0, 0, 4, 8, 0x000066, new string[] { "通過", "短時間停車", "停車", "長時間停車" });
+	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
+	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
+	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
+
+	// In-game commands (ESC or select on the map)
+	m_iWndCmd = createWnd(32, 16, 8, 8, 0x000066, new string[] { "線路", "列車", "駅", "信号", "土地", "道路", "機能", "情報" });
+	m_iWndCRail = createWnd(48, 48, 7, 8, 0x000066, new string[] { "敷設", "高架", "盛土", "トンネル", "速度", "撤去", "分岐" });
+	m_iWndCTrain = createWnd(48, 48, 2, 8, 0x000066, new string[] { "購入", "一覧" });
+	m_iWndCStation = createWnd(48, 48, 3, 8, 0x000066, new string[] { "ホーム", "車庫", "駅舎" });
+	m_iWndCSignal = createWnd(48, 48, 2, 8, 0x000066, new string[] { "設置", "撤去" });
+	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
+	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
+	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
+	m_iWndCFunc = createWnd(48, 48, 8, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "タイトル" });
+	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
+	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
+	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
+	m_iWndCInfo = createWnd(48, 48, 2, 8, 0x000066, new string[] { "資産", "決算" });
+
+	m_bRepaint = 1;
+	return 1;
+}
+#endregion
+
+#region --Main--
+/// <summary>
+/// The game's state machine, once per tick after wm_timer has counted the time: t is the elapsed
+/// milliseconds (-1 when a function button stands in for a key, which is then already set), i the
+/// elapsed sixtieths of a second. States: 2 title, 3 title menu, 15 new game, 16 scenario lead-up,
+/// 17 start, 18 in game. Returns the wait to the next frame in thirds of a millisecond.
+/// </summary>
+public int wm_timer_main(int t, int i) {
+	int c;
+
+	if (t >= 0) {
+		scanKey(t);
+	}
+
+	if (m_iState == 2) {
+		startCmdWnd(m_iWndTitleMenu);
+		m_iState = 3;
+	} else if (m_iState == 3) {
+		checkTitleKey();
+	} else if (m_iState == 15) {
+		// A loaded game keeps its map; a new one is made here.
+		if (m_bLoad == 0) {
+			startGame_main1();
+		}
+		startGame_main2();
+	} else if (m_iState == 16) {
+		createScenario();
+	} else if (m_iState == 17) {
+		startGame_main3();
+		renewWndFundY();
+		setFund();
+		m_bRepaint = 1;
+	} else if (m_iState == 18) {
+		if (m_b2IME == 3) {
+			setIMEText();
+		}
+		checkListView();
+		if (m_vWnd.size() > 0) {
+			checkCmdKey(t);
+		} else if (m_bYesNo != 0) {
+			if ((c = checkYesNoKey(0, 0)) != 0) {
+				execYesNo(c);
+			}
+		} else {
+			checkMapKey(t < 0 ? 0 : t);
+		}
+		// A negative speed is the pause, which keeps the speed to go on with.
+		if (m_sba[3] > 0 && i > 0) {
+			m_bNextFrame = 1;
+			callNextFrame(i);
+			m_bNextFrame = 0;
+		}
+	}
+
+	// The press of the left button counts up its milliseconds while held (read as a hold above
+	// 200), and a release or a right click is used up by this tick.
+	if (TUBase.m_iMouseL > 0 && t > 0) {
+		TUBase.m_iMouseL += t;
+	}
+	if (TUBase.m_iMouseL < 0) {
+		TUBase.m_iMouseL = 0;
+	}
+	if (TUBase.m_iMouseR == 1) {
+		TUBase.m_iMouseR = 2;
+	}
+	if (TUBase.m_iMouseR < 0) {
+		TUBase.m_iMouseR = 0;
+	}
+	m_bMouseMove = 0;
+
+	if (m_bRepaint != 0) {
+		prePaint();
+	}
+
+	m_bWM_TIMER = 0;
+
+	return getNextWait();
+}
+
+/// <summary>
+/// The title menu: start (normal, scenario 1 and 2, flat), continue from the save, dia unit, mesh
+/// size, map size, time scale and others (font, function bar).
+/// </summary>
+public void checkTitleKey() {
+	int w = m_vWnd.last();
+	int c = checkWndKey(w);
+	int p = c - 1;
+
+	if (c < 0) {
+		if (w != m_iWndTitleMenu) { endCmdWnd(); }
+		return;
+	}
+	if (c == 0) { return; }
+
+	if (w == m_iWndTitleMenu) {
+		if (p == 0) { startCmdWnd(m_iWndTitleHajime); }
+		if (p == 1 && loadGame() != 0) {
+			endAllCmdWnd();
+			m_bLoad = 1;
+			m_iState = 15;
+		}
+		if (p == 2) { startCmdWnd(m_iWndTitleChoDiaUnit); }
+		if (p == 3) { startCmdWnd(m_iWndTitleChoMeshSize); }
+		if (p == 4) { startCmdWnd(m_iWndTitleChoMapSize); }
+		if (p == 5) { startCmdWnd(m_iWndTitleChoTimeScale); }
+		if (p == 6) { startCmdWnd(m_iWndTitleSonotaA); }
+	} else if (w == m_iWndTitleHajime) {
+		if (p == 1 || p == 3) {
+			// Scenarios play on their own fixed map.
+			startScenario(p == 1 ? 1 : 2);
+			endAllCmdWnd();
+		} else {
+			// Position 2, the flat map, is read again by createMapMain and startGame_main1.
+			m_sba[6] = 0;
+			m_bLoad = 0;
+			endCmdWnd();
+			endAllCmdWnd();
+			TUWnd2.m_ia2Pos[m_iWndTitleHajime] = p;
+			m_iState = 15;
+		}
+	} else if (w == m_iWndTitleChoDiaUnit) {
+		setDiaUnit(new int[] { 10, 15, 20, 30, 60 }[p]);
+		endCmdWnd();
+	} else if (w == m_iWndTitleChoMeshSize) {
+		setMeshSize(50 << p);
+		setMapSize(m_swa[0], m_swa[1]);
+		endCmdWnd();
+	} else if (w == m_iWndTitleChoMapSize) {
+		setMapSize(128 * (p + 1), 128 * (p + 1));
+		endCmdWnd();
+	} else if (w == m_iWndTitleChoTimeScale) {
+		m_sba[17] = (sbyte)(p + 1);
+		setMapSize(m_swa[0], m_swa[1]);
+		endCmdWnd();
+	} else if (w == m_iWndTitleSonotaA) {
+		if (p == 0) { startCmdWnd(m_iWndTitleSonotaB); }
+		if (p == 1) { changePutFunc(); endCmdWnd(); }
+	} else if (w == m_iWndTitleSonotaB) {
+		m_sba[16] = (sbyte)p;
+		endCmdWnd();
+		endCmdWnd();
+	}
+}
+
+public void endAllCmdWnd() {
+	while (m_vWnd.size() > 0) {
+		endCmdWnd();
+	}
+}
+
+/// <summary>
+/// Cursor, scrolling, zoom, view and speed keys on the map. Select opens the command menu, or
+/// confirms the tool in use; cancel drops the tool, or opens the menu when there is none.
+/// </summary>
+public void checkMapKey(int ms) {
+	int c;
+
+	checkFunctionKey(ms);
+	c = (m_bCursorM != 0 ? checkCursorKeyM(ms) : checkCursorKeyR(ms));
+	if (m_iCmdNow != 0) {
+		if (c > 0) {
+			execTool();
+		} else if (c < 0) {
+			endTool();
+		} else if (m_bCCost != 0) {
+			renewToolCost();
+		}
+		return;
+	}
+	if (c != 0) {
+		m_bMouseClick = 1;
+		startCmdWnd(m_iWndCmd);
+	}
+}
+#endregion
+
+#region --Tick--
+/// <summary>
+/// Runs the game for cnt ticks (sixtieths of a second): the trains move from event to event,
+/// travellers walk, each game minute one block sends out travellers and the flows decay, each
+/// game hour the town grows and an unused destination may go, and the date and books follow.
+/// quiet is set for the scenario's lead-up, which draws nothing.
+/// </summary>
+public void nextFrame(int cnt, int quiet) {
+	int n;
+	long m;
+	byte ev;
+
+	while (cnt > 0) {
+		m = m_la[0] / 3600;
+		n = advanceTrain_nextCount(cnt);
+		ev = execTrainEvent();
+		// A train that cannot go on lets the clock run to the end of the frame.
+		if (n == 0 && ev == 0) {
+			n = cnt;
+			m_la[0] += n;
+		}
+		cnt -= n;
+		Traveler.advance(n);
+		for (m++; m <= m_la[0] / 3600; m++) {
+			nextMinute(m);
+		}
+	}
+	Traveler.renewTrainPassenger();
+	if (quiet == 0) {
+		if (putDT() != 0) {
+			putAccountWnd();
+		}
+		setFund();
+		m_bRepaint = 1;
+	} else {
+		putDT();
+	}
+}
+
+public void nextMinute(long m) {
+	int b = RND_get(Sub.m_iBY * Sub.m_iBX);
+	int p;
+
+	renewPassenger((int)(m % 16));
+	if ((p = Block.resHOutRest(b)) > 0) {
+		departH(b, p);
+	}
+	if ((p = Block.resOOutRest(b)) > 0) {
+		departO(b, p);
+	}
+	if (m % 60 == 0) {
+		develop();
+		renewDestination(0);
+		Traveler.renewStationWaitingRide();
+	}
+}
+
+/// <summary>
+/// Handles every train that has reached its target: at a form's brake point it starts braking,
+/// on stopping at the form the passengers get off and on and it waits, at the end of its rail it
+/// goes on to the next rail (or turns back at a dead end). Returns 1 when any was handled.
+/// </summary>
+public byte execTrainEvent() {
+	byte r = 0;
+	int a, fi, rb;
+
+	for (a = 0; a < Train.size(); a++) {
+		if (Train.isArrange(a) == 0 || Train.m_SP[a] < 0) { continue; }
+		fi = Train.m_NF[a];
+		if (Train.m_ac[a] == 5 && Train.m_SP[a] == 0) {
+			r = 1;
+			if (fi >= 0) {
+				arriveTrain(a, fi);
+			} else {
+				Train.m_ac[a] = 0;
+				Train.searchForm(a);
+			}
+			continue;
+		}
+		if (Train.m_NP[a] > 0) { continue; }
+		r = 1;
+		if (Train.m_ac[a] == 4 && fi >= 0) {
+			Train.searchForm_setNP(a, fi);
+			Train.m_ac[a] = 5;
+		} else if (Train.getRP(a, 0) <= 0) {
+			rb = Bunki.getRailConnect(Train.getRI(a, 0));
+			if (rb < 0) {
+				Train.reverse(a, 1);
+			} else {
+				moveRail(a, rb);
+			}
+		} else if (fi >= 0 && (Form.getDD(fi, Sub.getDiaIndex()) & 0x1f) != 0) {
+			arriveTrain(a, fi);
+		} else {
+			// A form passed without stopping, or no form ahead: on to the next form or the rail's end.
+			Train.m_NF[a] = -1;
+			Train.searchForm(a);
+			if (Train.m_NF[a] < 0) {
+				Train.m_NP[a] = Train.getRP(a, 0);
+			}
+		}
+	}
+
+	return r;
+}
+
+/// <summary>
+/// Train a stops at form fi: the timetable records the arrival, riders get off and pay 100 each
+/// (the train's, the year's and the fund's income), the waiting board, and it stands 10 seconds
+/// for each step of the form's dia value before it heads for the next form.
+/// </summary>
+public void arriveTrain(int a, int fi) {
+	int[] off;
+	int v = Form.getDD(fi, Sub.getDiaIndex()) & 0x1f;
+	long l;
+
+	Train.arrive(a, getDiaRecordTime(), fi);
+	if (Train.isTestRun(a) == 0) {
+		off = Traveler.trainGetOff(a);
+		l = (long)off[0] * 100;
+		Train.m_IncomeD[a] += l;
+		Train.m_IncomeM[a] += l;
+		Train.m_IncomeY[a] += l;
+		m_la[11] += l;
+		addFund(l);
+	}
+	takeTrain(a);
+	Train.m_ac[a] = 0;
+	Train.m_SP[a] = -(v > 0 ? v : 1) * 600;
+	Train.searchForm(a);
+}
+
+public int createTraveler(int di, int p) {
+	// The start block pays out and the end block takes in, houses and offices each in their own
+	// count; no more than either has room for set out.
+	int fb = Destination.getSY(di) / Map.m_bms * Sub.m_iBX + Destination.getSX(di) / Map.m_bms;
+	int tb = Destination.getEY(di) / Map.m_bms * Sub.m_iBX + Destination.getEX(di) / Map.m_bms;
+	byte h = Map.isHouse(Destination.getSY(di), Destination.getSX(di));
+	int n = p;
+
+	n = System.Math.Min(n, h != 0 ? Block.resHOutRest(fb) : Block.resOOutRest(fb));
+	n = System.Math.Min(n, h != 0 ? Block.resOInRest(tb) : Block.resHInRest(tb));
+	if (n <= 0 || Traveler.add(di, 0, n) < 0) {
+		return 0;
+	}
+	if (h != 0) {
+		Block.addHOut(fb, n);
+		Block.addOIn(tb, n);
+	} else {
+		Block.addOOut(fb, n);
+		Block.addHIn(tb, n);
+	}
+
+	return n;
+}
+
+/// <summary>
+/// F1: pause and go on. The pause is the negative speed, so the speed is kept.
+/// </summary>
+public void changeStop() {
+	m_sba[3] = (sbyte)-m_sba[3];
+	putSpeed();
+}
+
+public void upSpeed() {
+	if (m_sba[3] > 0 && m_sba[3] < getMaxSpeed()) {
+		m_sba[3]++;
+	}
+	putSpeed();
+}
+
+public void downSpeed() {
+	if (m_sba[3] > 1) {
+		m_sba[3]--;
+	}
+	putSpeed();
+}
+
+public void putSpeed() {
+	if (m_sba[3] < 0) {
+		putMsg(toJString("停止"), 2000);
+	} else {
+		putMsg(toJString("速度 " + m_sba[3] + " / " + getMaxSpeed()), 2000);
+	}
+}
+#endregion
+
+#region --Paint--
+/// <summary>
+/// Draws the state: the title with its menu, the progress while a map is made, or the game with
+/// its map, cursor, status windows, open command windows and the function bar.
+/// </summary>
+public void execPaint_main() {
+	Graphics g = s_tug.m_g;
+	int i;
+
+	if (m_iState < 15) {
+		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
+		s_tug.drawString("鉄道と街のシミュレーション", getFontSize(), getHeight() / 2, 0xffffff);
+	} else if (m_iState < 18) {
+		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
+		s_tug.drawString("マップ作成中 " + m_iIdx, getFontSize(), getHeight() / 2, 0xffffff);
+	} else {
+		putMap(g);
+		if (m_bCursorM != 0) {
+			putCursorM(g);
+		} else {
+			putCursorR(g);
+		}
+		if (m_bPutDateTime == 0) {
+			TUWnd2.put(m_iWndDate);
+			TUWnd2.put(m_iWndTime);
+		}
+		if ((m_sba[4] & 3) != 0) {
+			TUWnd2.put(m_iWndFund);
+		}
+		if (m_bCCost != 0) {
+			TUWnd2.put(m_iWndCost);
+		}
+		if (m_bRailTyp != 0) {
+			TUWnd2.put(m_iWndRailTyp);
+		}
+		if (m_iMsgWait > 0) {
+			TUWnd2.put(m_iWndMsg);
+		}
+		if (m_bAccount != 0) {
+			TUWnd2.put(m_iWndAccount);
+		}
+		if (m_bCStatus != 0) {
+			TUWnd2.put(m_iWndAssets);
+		}
+		if (m_bTrainCmd != 0) {
+			TUWnd2.put(m_iWndTrainPrm);
+		}
+		if (m_bTravelerCmd != 0) {
+			TUWnd2.put(m_iWndTravelerPrm);
+		}
+		if (m_bFormCmd != 0) {
+			putFormDia();
+		}
+		if (m_bBunkiCmd != 0) {
+			putPointDia();
+		}
+		if (m_bStation != 0) {
+			putStation();
+		}
+		if (m_bYesNo != 0) {
+			TUWnd2.put(m_iWndYesNo);
+		}
+		if (isPutFunc() != 0) {
+			TUBtnMgr.draw(s_tug, m_fontS, m_fontT);
+		}
+	}
+	for (i = 0; i < m_vWnd.size(); i++) {
+		TUWnd2.put(m_vWnd.element(i));
+	}
+}
+
+public void putMsg(string s) {
+	putMsg(toJString(s), 3000);
+}
+
+public J_String toJString(string s) {
+	J_String a = new J_String();
+
+	a.op_AdditionAssignment(s);
+	return a;
+}
+
+/// <summary>
+/// The rail cursor's position in rail units, right-aligned above the map's bottom like the cell
+/// cursor's.
+/// </summary>
+public void putCoordinateR() {
+	J_String s = new J_String();
+
+	s.op_AdditionAssignment("(" + m_sdwa[14] + "," + m_sdwa[13] + "," + m_sdwa[12] + ")");
+	TUWnd.setString(m_iWndCoordinateR, 0, s);
+	TUWnd.m_iaX[m_iWndCoordinateR] = getWidth() - getFontSize() * s.length() / 2;
+	TUWnd.m_iaY[m_iWndCoordinateR] = getCoordinateY();
+	TUWnd2.put(m_iWndCoordinateR);
+}
+
+/// <summary>
+/// The cost window: the cost of the tool at the cursor, or that it cannot be built there (-1).
+/// </summary>
+public void setWndCost(long l) {
+	J_String s = null;
+
+	if (l < 0) {
+		s = new J_String();
+		s.op_AdditionAssignment("建設できません");
+	} else {
+		LongToFundJString(ref s, l, 19);
+	}
+	TUWnd.setString(m_iWndCost, 0, s);
+}
+
+/// <summary>
+/// Train m_iTrainIdx: name, place, speed, passengers and the day's and year's income.
+/// </summary>
+public void putTrainPrm() {
+	int t = m_iTrainIdx;
+	J_String s = new J_String();
+
+	if (t < 0 || Train.isValid(t) == 0) { return; }
+	TUWnd.setString(m_iWndTrainPrm, 0, Train.getName(t, 32));
+	s.op_AdditionAssignment("(" + Train.getRX(t, 0) / m_swa[6] + "," + Train.getRY(t, 0) / m_swa[6] + ")");
+	TUWnd.setString(m_iWndTrainPrm, 1, s);
+	TUWnd.setString(m_iWndTrainPrm, 2, "最高 " + Train.getMaxSP_km(t) + "km/h");
+	TUWnd.setString(m_iWndTrainPrm, 3, "乗客 " + Train.getTakeP(t) + "人");
+	TUWnd.setString(m_iWndTrainPrm, 4, "本日 " + LongToFundString(Train.m_IncomeD[t], 12));
+	TUWnd.setString(m_iWndTrainPrm, 5, "今期 " + LongToFundString(Train.m_IncomeY[t], 12));
+}
+
+/// <summary>
+/// Station st into window w: its name, and in the state window the travellers of this and last
+/// month and those waiting.
+/// </summary>
+public void putStationState(int w, int st) {
+	if (st < 0 || Station.isValid(st) == 0) { return; }
+	TUWnd.setString(w, 0, Station.getName(st));
+	if (w != m_iWndStationName) { return; }
+	TUWnd.setString(m_iWndStationState, 0, "今月 " + Station.m_PTM[st] + "人");
+	TUWnd.setString(m_iWndStationState, 1, "先月 " + Station.m_PLM[st] + "人");
+	TUWnd.setString(m_iWndStationState, 2, "待ち " + Traveler.getStationWaitingList(st).Length + "組");
+}
+
+/// <summary>
+/// Form m_iIdx: its platform number, length and the dia value of the slot at the cursor.
+/// </summary>
+public void putFormState() {
+	int f = m_iIdx;
+
+	TUWnd.setString(m_iWndFormState, 0, (Form.m_no[f] + 1) + "番線");
+	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
+	TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) * 10 + "秒");
+}
+
+public void setWndFormDia() {
+	m_bFormDia = 0;
+	TUWnd2.m_ia2Pos[m_iWndFormDia] = Form.getDD(m_iIdx, m_iDiaPos) & 3;
+}
+
+public void setWndBunkiDia() {
+	m_bBunkiDia = 0;
+	TUWnd2.m_ia2Pos[m_iWndBunkiDia] = Bunki.getDia(m_iIdx, m_iDiaPos) & 1;
+}
+
+/// <summary>
+/// The year's settlement: assets by kind and the year's profit. Returns the profit.
+/// </summary>
+public long putStatus() {
+	long p = (long)m_sdwa[5] - m_sdwa[11];
+
+	TUWnd.setString(m_iWndAssets, 0, "車両 " + LongToFundString(m_la[4], 14));
+	TUWnd.setString(m_iWndAssets, 1, "駅   " + LongToFundString(m_la[6], 14));
+	TUWnd.setString(m_iWndAssets, 2, "土地 " + LongToFundString(m_la[8], 14));
+	TUWnd.setString(m_iWndAssets, 3, "線路 " + LongToFundString(m_la[10], 14));
+	TUWnd.setString(m_iWndAssets, 4, "利益 " + LongToFundString(p, 14));
+	TUWnd.setString(m_iWndAssets, 5, "自己資本比率 " + getEquityRatio() + "%");
+	m_iCapitalState = getCapitalState();
+
+	return p;
+}
+
+/// <summary>
+/// The year's accounts: income, expenses and the profit; the tax, 40 percent of a profit, is
+/// returned and paid two months later.
+/// </summary>
+public long putAccount() {
+	long p = m_la[11] - m_la[12];
+	long tax = (p > 0 ? p * 4 / 10 : 0);
+
+	TUWnd.setString(m_iWndAccount, 0, "決算");
+	TUWnd.setString(m_iWndAccount, 1, "収益 " + LongToFundString(m_la[11], 14));
+	TUWnd.setString(m_iWndAccount, 2, "費用 " + LongToFundString(m_la[12], 14));
+	TUWnd.setString(m_iWndAccount, 3, "利益 " + LongToFundString(p, 14));
+	TUWnd.setString(m_iWndAccount, 4, "税金 " + LongToFundString(tax, 14));
+	TUWnd.setString(m_iWndAccount, 5, "資金 " + LongToFundString(m_la[1], 14));
+
+	return tax;
+}
+
+public void putAccountWnd() {
+	m_bAccount = 1;
+	m_bRepaint = 1;
+}
+#endregion
+
+#region --Quit, IME, files--
+/// <summary>
+/// The quit key: the settings are saved (slot 0) and the window may close.
+/// </summary>
+public int wm_destroy() {
+	saveStat();
+	return 1;
+}
+
+/// <summary>
+/// Opens the text input over the window with s as its text; the result comes back through
+/// DJCanvas.callbackIME to processIMEEvent.
+/// </summary>
+public unsafe void imeOn(J_String s, int displayMode, int inputMode) {
+	sbyte[] b = s.getBytes();
+	sbyte[] z = new sbyte[b.Length + 1];
+
+	System.Array.Copy(b, z, b.Length);
+	m_this = this;
+	fixed (sbyte* p = z) {
+		Module1.DialogBoxIME(Activity.s_hWnd, p, getDJFont().m_hf, Module1.ac);
+	}
+}
+
+/// <summary>
+/// The text from the IME names the station or train being renamed; an empty text changes nothing.
+/// </summary>
+public void setIMEText() {
+	m_b2IME = 0;
+	if (m_sIME.length() > 0) {
+		if (m_bStation != 0) {
+			Station.setName(m_iIdx, m_sIME);
+		} else if (m_iTrainIdx >= 0) {
+			Train.setName(m_iTrainIdx, m_sIME);
+			putTrainPrm();
+		}
+	}
+	m_bRepaint = 1;
+}
+
+/// <summary>
+/// Save slot n is the file savedata_n.bin beside the program.
+/// </summary>
+/// <summary>
+/// Save slot n as the scratchpad name Connector takes, zero-ended: its 20-byte prefix, then the
+/// path of savedata_n.bin beside the program.
+/// </summary>
+public sbyte[] getSavedataName(int n) {
+	sbyte[] b = toJString("scratchpad:///0;pos=" + System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "savedata_" + n + ".bin")).getBytes();
+	sbyte[] z = new sbyte[b.Length + 1];
+
+	System.Array.Copy(b, z, b.Length);
+	return z;
+}
+
+public unsafe DataInputStream openSavedataInput(int n) {
+	fixed (sbyte* p = getSavedataName(n)) {
+		return Connector.openDataInputStream_savedata(p);
+	}
+}
+
+public unsafe DataOutputStream openSavedataOutput(int n) {
+	fixed (sbyte* p = getSavedataName(n)) {
+		return Connector.openDataOutputStream(p);
+	}
+}
+#endregion
+
+#region --Commands--
+/// <summary>
+/// The command windows: select opens the chosen item's window or starts its tool, cancel closes
+/// the top window. The tools then run on the map (checkMapKey).
+/// </summary>
+public void checkCmdKey(int ms) {
+	int w = m_vWnd.last();
+	int c = checkWndKey(w);
+	int p = c - 1;
+
+	if (c < 0) {
+		if (w == m_iWndTrainCmd) { m_bTrainCmd = 0; }
+		endCmdWnd();
+		return;
+	}
+	if (c == 0) { return; }
+
+	if (w == m_iWndTrainCmd) {
+		execTrainCmd(p);
+		return;
+	}
+	if (w == m_iWndCmd) {
+		if (p == 0) { startCmdWnd(m_iWndCRail); }
+		if (p == 1) { startCmdWnd(m_iWndCTrain); }
+		if (p == 2) { startCmdWnd(m_iWndCStation); }
+		if (p == 3) { startCmdWnd(m_iWndCSignal); }
+		if (p == 4) { startCmdWnd(m_iWndCProp); }
+		if (p == 5) { startCmdWnd(m_iWndCRoad); }
+		if (p == 6) { startCmdWnd(m_iWndCFunc); }
+		if (p == 7) { startCmdWnd(m_iWndCInfo); }
+		return;
+	}
+	if (w == m_iWndCRail) {
+		// lay, elevated, embankment, tunnel, speed, remove, points
+		startTool(1 + p, 0, (p == 1 ? 1 : (p == 2 ? 60 : (p == 3 ? 50 : 0))));
+	} else if (w == m_iWndCTrain) {
+		if (p == 0) {
+			m_bBuyTrain = 1;
+			m_app.m_lvBuyTrain.setState(0);
+			m_app.setCurrentListView(m_app.m_lvBuyTrain);
+		} else {
+			m_bTrain = 1;
+			createTrainList();
+		}
+	} else if (w == m_iWndCStation) {
+		startTool(11 + p, (byte)(p == 2 ? 1 : 0), 300 + (p == 1 ? 1 : 0));
+	} else if (w == m_iWndCSignal) {
+		startTool(21 + p, 0, -1);
+	} else if (w == m_iWndCProp) {
+		if (p == 2) {
+			startCmdWnd(m_iWndCPBuild);
+			return;
+		}
+		startTool(31 + p, 1, 100 + p);
+	} else if (w == m_iWndCPBuild) {
+		m_iIdx = 28;
+		startTool(33 + p, 1, -1);
+	} else if (w == m_iWndCRoad) {
+		startTool(41 + p, 1, (p == 0 ? -1 : 500));
+	} else if (w == m_iWndCFunc) {
+		execFuncCmd(p);
+		return;
+	} else if (w == m_iWndCFCBalance) {
+		m_sba[15] = (sbyte)p;
+		putBalanceName();
+		setFund();
+	} else if (w == m_iWndCFCFont) {
+		m_sba[16] = (sbyte)p;
+		wm_size();
+		renewBlockSize(0);
+	} else if (w == m_iWndCFCCursor) {
+		m_bCursorM = (p == 0 ? 1 : 0);
+	} else if (w == m_iWndCInfo) {
+		if (p == 0) {
+			putStatus();
+			m_bCStatus = 1 - m_bCStatus;
+		} else {
+			putAccount();
+			m_bAccount = 1 - m_bAccount;
+		}
+	}
+	endAllCmdWnd();
+}
+
+/// <summary>
+/// Functions: load, save, balance period, font, grid, cursor, date display, back to the title.
+/// </summary>
+public void execFuncCmd(int p) {
+	if (p == 0) {
+		endAllCmdWnd();
+		if (loadGame() != 0) {
+			m_bLoad = 1;
+			m_iState = 15;
+		}
+	} else if (p == 1) {
+		endAllCmdWnd();
+		putMsg(saveGame() != 0 ? "セーブしました" : "セーブできません");
+	} else if (p == 2) {
+		startCmdWnd(m_iWndCFCBalance);
+	} else if (p == 3) {
+		startCmdWnd(m_iWndCFCFont);
+	} else if (p == 4) {
+		m_bRailGrid = (byte)(1 - m_bRailGrid);
+		endAllCmdWnd();
+	} else if (p == 5) {
+		startCmdWnd(m_iWndCFCCursor);
+	} else if (p == 6) {
+		m_bPutDateTime = (byte)(1 - m_bPutDateTime);
+		endAllCmdWnd();
+	} else {
+		endAllCmdWnd();
+		m_iState = 2;
+	}
+}
+
+/// <summary>
+/// Starts tool n on the map with the cell cursor (cell != 0) or the rail cursor, ft the preview
+/// putCursorM/R draws once a start point is set (-1 none).
+/// </summary>
+public void startTool(int n, byte cell, int ft) {
+	endAllCmdWnd();
+	m_iCmdNow = n;
+	m_bCursorM = cell;
+	m_iFT = ft;
+	m_iFY = -1;
+	m_iNY = -1;
+	m_iCmdPrm = 32767;
+	m_bRailTyp = (n <= 5 ? 1 : 0);
+	m_bCCost = 1;
+	m_sqwCost = 0;
+	setWndCost(0);
+}
+
+public void endTool() {
+	m_iCmdNow = 0;
+	m_iFT = -1;
+	m_iFY = -1;
+	m_bRailTyp = 0;
+	m_bCCost = 0;
+	m_bCursorM = 1;
+	m_bRepaint = 1;
+}
+
+/// <summary>
+/// The cost of the tool at the cursor; the rail and region tools price their preview while
+/// drawing it.
+/// </summary>
+public void renewToolCost() {
+	int n = m_iCmdNow;
+
+	if (m_iFY == -1) { return; }
+	if (n == 3 || n == 4) {
+		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+	} else if (n == 11 || n == 12) {
+		renewCostForm((byte)(n - 11));
+	}
+	if (n != 1 && n != 2) {
+		setWndCost(m_sqwCost);
+	}
+}
+
+/// <summary>
+/// Select on the map with a tool: the first select sets the start point where the tool needs
+/// two, the next builds from it.
+/// </summary>
+public void execTool() {
+	int n = m_iCmdNow;
+
+	m_bRepaint = 1;
+	if (n == 13 || n == 33 || n == 34 || n == 41 || n == 42 || n == 5 || n == 6 || n == 7 || n == 21 || n == 22) {
+		execToolOne(n);
+		return;
+	}
+	if (m_iFY == -1) {
+		if (m_bCursorM != 0) {
+			m_iFY = m_swa[4];
+			m_iFX = m_swa[5];
+		} else {
+			m_iFZ = m_sdwa[12];
+			m_iFY = m_sdwa[13];
+			m_iFX = m_sdwa[14];
+		}
+		return;
+	}
+	if (m_sqwCost < 0) { return; }
+	m_iNZ = m_sdwa[12];
+	m_iNY = m_sdwa[13];
+	m_iNX = m_sdwa[14];
+	if (n == 1 || n == 2) {
+		constructRail();
+		return;
+	}
+	if (n == 3) {
+		constructMorido();
+	} else if (n == 4) {
+		m_iNZ = m_iFZ;
+		constructTunnel();
+	} else if (n == 11 || n == 12) {
+		constructFoBuild((byte)(n - 11));
+	} else if (n == 31) {
+		buyTochi();
+	} else if (n == 32) {
+		sellTochi();
+	}
+	m_iFY = -1;
+}
+
+public void execToolOne(int n) {
+	if (n == 5 || n == 6) {
+		m_iaRailList = getRailListR(0);
+		if (m_iaRailList == null) { return; }
+		if (n == 5) {
+			changeRail();
+		} else {
+			removeRail();
+		}
+		Rail.renewPutList();
+	} else if (n == 7) {
+		// A point is set where the cursor is on a rail end, splitting the rails there.
+		addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
+	} else if (n == 13) {
+		constructStation();
+	} else if (n == 21) {
+		setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+	} else if (n == 22) {
+		eraseSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+	} else if (n == 33 || n == 34) {
+		m_iNY = -1;
+		if (n == 33) {
+			renewCostBuildProp();
+			if (m_sqwCost > 0) { buildProp(); }
+		} else {
+			renewCostRemoveProp();
+			if (m_sqwCost >= 0) { removeProp(); }
+		}
+	} else if (n == 41) {
+		m_sqwCost = (isRoad(m_swa[4], m_swa[5]) != 0 ? -1 : 1000);
+		createRoad();
+	} else if (n == 42) {
+		m_sqwCost = 20;
+		eraseRoad(new int[] { m_swa[4], m_swa[5] });
+	}
+	setFund();
+}
+
+/// <summary>
+/// After a list closes: the train type chosen to buy, then the number for it, or the train
+/// chosen from the list.
+/// </summary>
+public void checkListView() {
+	ListViewEx b = m_app.m_lvBuyTrain;
+	ListViewEx l = m_app.m_lvTrainList;
+
+	if (m_bBuyTrain == 1 && b.m_state >= 2) {
+		m_bBuyTrain = (b.m_state == 2 ? 2 : 0);
+		if (m_bBuyTrain == 2) {
+			m_iBuyTrainCom = 3;
+			createTrainList();
+		}
+	} else if (m_bBuyTrain == 2 && l != null && l.m_state >= 2) {
+		m_bBuyTrain = 0;
+		if (l.m_state == 2) {
+			putMsg(buyTrain() != 0 ? "購入しました" : "購入できません");
+		}
+	} else if (m_bTrain != 0 && l != null && l.m_state >= 2) {
+		m_bTrain = 0;
+		if (l.m_state == 2 && Train.isNonPurchaseFromNo(l.m_pos) == 0) {
+			m_iTrainIdx = Train.toIndex(l.m_pos);
+			m_bTrainCmd = 1;
+			putTrainPrm();
+			startCmdWnd(m_iWndTrainCmd);
+		}
+	}
+}
+
+/// <summary>
+/// The train command window: place it at the rail cursor, rename it, or sell it.
+/// </summary>
+public void execTrainCmd(int p) {
+	int t = m_iTrainIdx;
+	int[] a;
+
+	endAllCmdWnd();
+	if (p == 0) {
+		a = Rail.getAll_RYX(m_sdwa[13], m_sdwa[14]);
+		if (a.Length > 0 && Train.setRail(t, m_sdwa[13], m_sdwa[14], Rail.getVectorY(a[0]), Rail.getVectorX(a[0])) != 0) {
+			putMsg("配置しました");
+		} else {
+			putMsg("線路の上に置いてください");
+		}
+	} else if (p == 1) {
+		m_sIME.op_Assign(new J_String());
+		m_b2IME = 1;
+	} else if (p == 3) {
+		m_bYesNo = 1;
+		startWndYesNo();
+		return;
+	}
+	m_bTrainCmd = 0;
+}
+
+public void execYesNo(int c) {
+	// Only selling a train asks.
+	if (c == 1 && m_iTrainIdx >= 0) {
+		sellTrain(m_iTrainIdx);
+		m_iTrainIdx = -1;
+		setFund();
+	}
+	m_bYesNo = 0;
+	m_bTrainCmd = 0;
+	m_bRepaint = 1;
+}
+#endregion
+
+#region --Save--
+/// <summary>
+/// The save table in the slot order of setSaveAry, each slot named by its number.
+/// </summary>
+public MTP[] getSaveAry() {
+	object[] o = {
+		m_sba, m_swa, m_sdwa, m_la, Map.m_aTyC, Map.m_aSLC, Block.m_sbC, Block.m_swC, Block.m_swLVC, BuyTrainClr,
+		Bunki.m_sbaDia, Bunki.m_z, Bunki.m_y, Bunki.m_x, Bunki.m_my, Bunki.m_mx,
+		Station.m_y, Station.m_x, Station.m_PDH, Station.m_PDO, Station.m_PLM, Station.m_PTM, Station.m_sName,
+		Train.m_n, Train.getAry_rc(), Train.getAry_rs(), Train.m_re, Train.m_NF, Train.m_NP, Train.m_di, Train.m_SP,
+		Train.m_ac, Train.m_lLastMS, Train.m_Typ, Train.m_Clr, Train.m_Signal, Train.m_IncomeD, Train.m_IncomeM,
+		Train.m_IncomeY, Train.m_DiaIdx, Train.m_aDiaFo, Train.m_aDiaAr, Train.m_aDiaLe, Train.m_sName,
+		Train_rs.m_ac, Train_rs.m_ari, Train_rs.m_arp, Train_rs.m_gym, Train_rs.m_az, Train_rs.m_ay, Train_rs.m_ax,
+		Rail.m_typ, Rail.m_spd, Rail.m_iFZ, Rail.m_iFY, Rail.m_iFX, Rail.m_iTZ, Rail.m_iTY, Rail.m_iTX, Rail.m_iHS,
+		Rail.m_iSS, Rail.m_iSE, Rail.m_iRL, Form.m_st, Form.m_no, Form.m_DD,
+		FoBuild.m_typ, FoBuild.m_fo, FoBuild.m_ri, FoBuild.m_fz, FoBuild.m_fy, FoBuild.m_fx, FoBuild.m_tz, FoBuild.m_ty,
+		FoBuild.m_tx, FoBuild.m_gym, StBuild.getAry_st(), StBuild.getAry_my(), StBuild.getAry_mx(), StBuild.getAry_gym(),
+		Property.m_bi, Building.getAry_type(), Building.getAry_my(), Building.getAry_mx(), Building.getAry_an3(),
+		Building.m_id, Heisoku.m_ti, Antenna.m_t, Antenna.m_z, Antenna.m_y, Antenna.m_x, Signal.m_st,
+		RoadExtend.m_sb, RoadExtend.m_my, RoadExtend.m_mx, RoadExtend.m_vy, RoadExtend.m_vx,
+		Traveler.getAry_DI(), Traveler.getAry_DTI(), Traveler.getAry_TRI(), Traveler.getAry_FT(), Traveler.getAry_NP(),
+		Destination.m_swaP, Destination.m_swaC, Transfer.m_typ, Transfer.m_swaP, Transfer.m_swaC, Route.m_sw,
+		Crossing.m_my, Crossing.m_mx, Crossing.m_aNI, Crossing.m_aNT };
+	MTP[] a = new MTP[o.Length];
+
+	for (int i = 0; i < o.Length; i++) {
+		a[i] = new MTP();
+		a[i].sb = o[i] as sbyte[];
+		a[i].sw = o[i] as short[];
+		a[i].sdw = o[i] as int[];
+		a[i].sqw = o[i] as long[];
+		a[i].m_sName = toJString("s" + i);
+	}
+
+	return a;
+}
+
+/// <summary>
+/// Saves the game to slot 1: every table of getSaveAry, then an empty name that ends the file.
+/// </summary>
+public byte saveGame() {
+	DataOutputStream dos = null;
+	MTP[] a;
+
+	try {
+		Map.compress();
+		Block.compress();
+		a = getSaveAry();
+		dos = openSavedataOutput(1);
+		for (int i = 0; i < a.Length; i++) {
+			SPWrite(dos, a[i], -1);
+		}
+		writeDOS(dos, new J_String());
+		dos.close();
+	} catch (System.Exception) {
+		return 0;
+	} finally {
+		Map.freeCompressArea();
+		Block.freeCompressArea();
+	}
+
+	return 1;
+}
+
+/// <summary>
+/// Loads slot 1 into the tables and rebuilds what hangs on their sizes. 0 when there is no save.
+/// </summary>
+public byte loadGame() {
+	DataInputStream dis = null;
+	MTP[] a;
+
+	try {
+		dis = openSavedataInput(1);
+		if (dis == null) { return 0; }
+		Map.compress();
+		Block.compress();
+		a = getSaveAry();
+		for (int i = 0; i < a.Length; i++) {
+			if (SPRead(dis, a[i]) == 0) { return 0; }
+		}
+		dis.close();
+	} catch (System.Exception) {
+		return 0;
+	}
+	setSaveAry(a);
+	// Sub keeps its own references to these four arrays, and setSaveAry has just replaced them.
+	Sub.create(m_sba, m_swa, m_sdwa, m_la);
+	Sub.init(m_swa[0], m_swa[1], m_swa[6], m_sba[17]);
+	Map.init(m_swa[0], m_swa[1], m_swa[6], m_swa[7]);
+	Map.decompress();
+	Block.init(Sub.m_iBY * Sub.m_iBX);
+	Block.decompress();
+	RoadCross.init();
+	renewDiaUnit();
+	Sub.s_sbDiaLines = m_sba[25];
+	setMeshSize(m_swa[6]);
+
+	return 1;
+}
+#endregion
+}
