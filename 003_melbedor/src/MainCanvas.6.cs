@@ -1037,7 +1037,7 @@ internal partial class MainCanvas : CanvasEx
         Sub.s_iTSDenominator = pow_2(m_sba[17] - 1);
     }
 
-    public void startGame_main2()
+    public unsafe void startGame_main2()
     {
         clearGroundID();
         Building.clearDL();

@@ -162,7 +162,7 @@ public byte boot() {
 	m_iWndTitleHajime = createWnd(48, 64, 4, 12, 0x000066, new string[] { "通常", "シナリオ１", "平地", "シナリオ２" });
 	m_iWndTitleChoDiaUnit = createWnd(48, 64, 5, 6, 0x000066, new string[] { "10分", "15分", "20分", "30分", "60分" });
 	m_iWndTitleChoMeshSize = createWnd(48, 64, 3, 6, 0x000066, new string[] { "50", "100", "200" });
-	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "128×128", "256×256", "384×384", "512×512" });
+	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256×256", "384×384", "512×512", "640×640" });
 	m_iWndTitleChoTimeScale = createWnd(48, 64, 6, 6, 0x000066, new string[] { "1", "2", "3", "4", "5", "6" });
 	m_iWndTitleSonotaA = createWnd(48, 64, 2, 12, 0x000066, new string[] { "文字の大きさ", "ファンクション" });
 	m_iWndTitleSonotaB = createWnd(64, 96, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
@@ -272,16 +272,9 @@ public int wm_timer_main(int t, int i) {
 		}
 	}
 
-	// The press of the left button counts up its milliseconds while held (read as a hold above
-	// 200), and a release or a right click is used up by this tick.
-	if (TUBase.m_iMouseL > 0 && t > 0) {
-		TUBase.m_iMouseL += t;
-	}
+	// A release of either button is used up by this tick (the timer counts a held button up).
 	if (TUBase.m_iMouseL < 0) {
 		TUBase.m_iMouseL = 0;
-	}
-	if (TUBase.m_iMouseR == 1) {
-		TUBase.m_iMouseR = 2;
 	}
 	if (TUBase.m_iMouseR < 0) {
 		TUBase.m_iMouseR = 0;
@@ -346,7 +339,8 @@ public void checkTitleKey() {
 		setMapSize(m_swa[0], m_swa[1]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMapSize) {
-		setMapSize(128 * (p + 1), 128 * (p + 1));
+		// The generator needs room for its peaks outside the middle third, where the town goes.
+		setMapSize(128 * (p + 2), 128 * (p + 2));
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoTimeScale) {
 		m_sba[17] = (sbyte)(p + 1);
@@ -403,6 +397,7 @@ public void checkMapKey(int ms) {
 /// </summary>
 public void nextFrame(int cnt, int quiet) {
 	int n;
+	int z = 0;
 	long m;
 	byte ev;
 
@@ -410,10 +405,14 @@ public void nextFrame(int cnt, int quiet) {
 		m = m_la[0] / 3600;
 		n = advanceTrain_nextCount(cnt);
 		ev = execTrainEvent();
-		// A train that cannot go on lets the clock run to the end of the frame.
-		if (n == 0 && ev == 0) {
+		if (n > 0) {
+			z = 0;
+		} else if (ev == 0 || ++z > 8) {
+			// No train can go on, or their events leave them where they are: the clock runs to
+			// the end of the frame.
 			n = cnt;
 			m_la[0] += n;
+			z = 0;
 		}
 		cnt -= n;
 		Traveler.advance(n);
@@ -473,18 +472,21 @@ public byte execTrainEvent() {
 			}
 			continue;
 		}
-		if (Train.m_NP[a] > 0) { continue; }
-		r = 1;
-		if (Train.m_ac[a] == 4 && fi >= 0) {
-			Train.searchForm_setNP(a, fi);
-			Train.m_ac[a] = 5;
-		} else if (Train.getRP(a, 0) <= 0) {
+		if (Train.getRP(a, 0) <= 0) {
+			r = 1;
 			rb = Bunki.getRailConnect(Train.getRI(a, 0));
 			if (rb < 0) {
 				Train.reverse(a, 1);
 			} else {
 				moveRail(a, rb);
 			}
+			continue;
+		}
+		if (Train.m_NP[a] > 0) { continue; }
+		r = 1;
+		if (Train.m_ac[a] == 4 && fi >= 0) {
+			Train.searchForm_setNP(a, fi);
+			Train.m_ac[a] = 5;
 		} else if (fi >= 0 && (Form.getDD(fi, Sub.getDiaIndex()) & 0x1f) != 0) {
 			arriveTrain(a, fi);
 		} else {
@@ -1264,6 +1266,123 @@ public byte loadGame() {
 	setMeshSize(m_swa[6]);
 
 	return 1;
+}
+#endregion
+
+#region --Start files--
+public unsafe string readStartFile(sbyte* fn) {
+	return System.IO.File.ReadAllText(new J_String(fn)._toString(), System.Text.Encoding.GetEncoding(932));
+}
+
+/// <summary>
+/// The numbers between &lt;tag&gt; and &lt;/tag&gt;, read with the invariant culture.
+/// </summary>
+public double[] getXMLNumbers(string t, string tag) {
+	int f = t.IndexOf("<" + tag + ">");
+	int e = t.IndexOf("</" + tag + ">");
+	string[] sa;
+	double[] r;
+
+	if (f < 0 || e < f) { return new double[] { 0, 0 }; }
+	sa = t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Split(new char[] { ' ', '\t', '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+	r = new double[sa.Length];
+	for (int i = 0; i < sa.Length; i++) {
+		r[i] = double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture);
+	}
+
+	return r;
+}
+
+/// <summary>
+/// Heights from an elevation grid in GML (lowerCorner/upperCorner "lat lon", the grid's high
+/// "x y", a tupleList of "kind,metres" rows from the north-west corner, row by row, and its
+/// startPoint). Each point sets the nearest mesh corner in tenths of a metre; no-data (below
+/// -9000) is sea. The first file (n 0) sets the origin of getRY/getRX at its south-west corner.
+/// </summary>
+public unsafe void loadTopogr(sbyte* fn, int n) {
+	string t = readStartFile(fn);
+	double[] lo = getXMLNumbers(t, "gml:lowerCorner");
+	double[] up = getXMLNumbers(t, "gml:upperCorner");
+	double[] hi = getXMLNumbers(t, "gml:high");
+	double[] st = getXMLNumbers(t, "gml:startPoint");
+	int f = t.IndexOf("<gml:tupleList>");
+	int e = t.IndexOf("</gml:tupleList>");
+	int w = (int)hi[0] + 1;
+	int h = (int)hi[1] + 1;
+	int k = (int)st[1] * w + (int)st[0];
+	int my, mx;
+	double v;
+
+	if (f < 0 || e < f) { return; }
+	if (n == 0) {
+		m_sdwa[20] = (int)(lo[0] * 10000000);
+		m_sdwa[21] = (int)(lo[1] * 10000000);
+	}
+	foreach (string l in t.Substring(f, e - f).Split('\n')) {
+		if (l.IndexOf(',') < 0) { continue; }
+		v = double.Parse(l.Substring(l.IndexOf(',') + 1), System.Globalization.CultureInfo.InvariantCulture);
+		my = (getRY(up[0] - (k / w + 0.5) * (up[0] - lo[0]) / h) + m_swa[6] / 2) / m_swa[6];
+		mx = (getRX(lo[1] + (k % w + 0.5) * (up[1] - lo[1]) / w) + m_swa[6] / 2) / m_swa[6];
+		if (my >= 0 && mx >= 0) {
+			Map.setSLv(my, mx, (short)(v < -9000 ? -32768 : v * 10));
+		}
+		k++;
+	}
+	Map.checkTypSea();
+}
+
+/// <summary>
+/// Rails from the LINE and LWPOLYLINE entities of a DXF drawing (x longitude, y latitude), each
+/// segment laid on the ground with its ends on the rail grid.
+/// </summary>
+public unsafe void loadRail(sbyte* fn) {
+	string[] l = readStartFile(fn).Split('\n');
+	string ent = "";
+	int[] p = new int[0];
+	int i, c;
+	double v;
+
+	for (i = 0; i + 1 < l.Length; i += 2) {
+		c = int.Parse(l[i].Trim());
+		if (c == 0) {
+			loadRail_main(ent, p);
+			ent = l[i + 1].Trim();
+			p = new int[0];
+		} else if (c == 10 || c == 11 || c == 20 || c == 21) {
+			v = double.Parse(l[i + 1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+			// x then y for each point: (rx, ry) on the rail grid.
+			c = (c % 10 == 0 ? getRX(v) : getRY(v));
+			p = TUJLib.arrayadd(p, (c + m_swa[7] / 2) / m_swa[7] * m_swa[7]);
+		}
+	}
+	loadRail_main(ent, p);
+}
+
+public void loadRail_main(string ent, int[] p) {
+	if (ent != "LINE" && ent != "LWPOLYLINE") { return; }
+	for (int i = 0; i + 3 < p.Length; i += 2) {
+		if (p[i] == p[i + 2] && p[i + 1] == p[i + 3]) { continue; }
+		if (p[i + 1] < 0 || p[i] < 0 || p[i + 3] < 0 || p[i + 2] < 0) { continue; }
+		addRail(0, m_iRailSpd, p[i + 1], p[i], p[i + 3], p[i + 2]);
+	}
+}
+
+/// <summary>
+/// Stations from CSV rows "name,latitude,longitude", each built on its mesh and named.
+/// </summary>
+public unsafe void loadStation(sbyte* fn) {
+	string[] f;
+	int si;
+
+	foreach (string l in readStartFile(fn).Split('\n')) {
+		f = l.Trim().Split(',');
+		if (f.Length < 3) { continue; }
+		si = constructStation(0, getRY(double.Parse(f[1], System.Globalization.CultureInfo.InvariantCulture)) / m_swa[6],
+			getRX(double.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture)) / m_swa[6]);
+		if (si >= 0) {
+			Station.setName(si, f[0]);
+		}
+	}
 }
 #endregion
 }

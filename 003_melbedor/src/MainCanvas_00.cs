@@ -701,6 +701,7 @@ public void	wm_size() {
 	}
 
 	TUBtnMgr.setHeight(0, getFuncHeight(), 12);
+	renewWndFundY();
 
 	if (m_bTrain != 0) {
 		createTrainList();

@@ -1,0 +1,156 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
+using Xunit;
+
+// The game as the start joins it: taldelia, MainCanvas on the screen stack, keys, a window size,
+// then its timer. The game's tables are static, so these tests run one after another.
+[Collection("static tables")]
+public class MainCanvasTests {
+
+	static MainCanvas start() {
+		TUScreen.s_vStack = new SurfaceViewEx[0];
+		TUScreen.s_vCurrent = null;
+		taldelia app = new taldelia();
+		taldelia.s_o = app;
+		IApplication.s_o = app;
+		MainCanvas c = new MainCanvas(app);
+		MainCanvas.s_o = c;
+		DJCanvas.m_this = c;
+		TUScreen.pushCurrent(c);
+		c.initKey();
+		IApplication._wm_size(600, 800);
+		c._wm_size(600, 800);
+		c.wm_size();
+		for (int i = 0; i < 4 && c.m_iState < 3; i++) {
+			taldelia.s_o.wm_timer();
+		}
+		return c;
+	}
+
+	// A key held for one tick of the game, then let go (PC scan codes).
+	const int UP = 328, DOWN = 336, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
+
+	static void press(MainCanvas c, int scan) {
+		Activity.m_sbaKey[scan] = 1;
+		c.wm_timer_main(16, 0);
+		Activity.m_sbaKey[scan] = 0;
+		c.wm_timer_main(16, 0);
+	}
+
+	// The window's cursor stays where it was left, so it goes to the top first.
+	static void choose(MainCanvas c, int item) {
+		for (int i = 0; i < 8; i++) {
+			press(c, UP);
+		}
+		for (int i = 0; i < item; i++) {
+			press(c, DOWN);
+		}
+		press(c, ENTER);
+	}
+
+	// Title menu item 4 (map) then 384 x 384, item 0 (start) then the given start choice; the
+	// game then makes its map over the following ticks.
+	static MainCanvas newGame(int hajime) {
+		MainCanvas c = start();
+		choose(c, 4);
+		choose(c, 1);
+		choose(c, 0);
+		choose(c, hajime);
+		for (int i = 0; i < 3 && c.m_iState != 16 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		c.m_sba[5] = 1;
+		return c;
+	}
+
+	[Fact]
+	public void BootBringsUpTheTitleMenu() {
+		MainCanvas c = start();
+
+		Assert.Equal(3, c.m_iState);
+		Assert.Equal(c.m_iWndTitleMenu, c.m_vWnd.last());
+		Assert.Equal(30, c.m_sba[22]);
+		Assert.Equal(2401, c.m_praGroundP.Length);
+		// Cancel on the title menu keeps it open; a sub-window closes on cancel.
+		choose(c, 3);
+		Assert.Equal(c.m_iWndTitleChoMeshSize, c.m_vWnd.last());
+		press(c, 1);
+		Assert.Equal(c.m_iWndTitleMenu, c.m_vWnd.last());
+		press(c, 1);
+		Assert.Equal(c.m_iWndTitleMenu, c.m_vWnd.last());
+	}
+
+	[Fact]
+	public void NewGameMakesTheChosenMapAndRuns() {
+		MainCanvas c = newGame(0);
+
+		Assert.Equal(18, c.m_iState);
+		Assert.Equal(384, Map.m_my);
+		Assert.True(Building.count() >= 288);
+		int roads = 0;
+		for (int y = 0; y < 384; y++) {
+			for (int x = 0; x < 384; x++) {
+				roads += c.isRoad(y, x);
+			}
+		}
+		Assert.True(roads > 0);
+		Assert.Equal(Map.getArea() / 65536 * 1000000, c.m_la[1]);
+		Assert.Empty(c.m_vWnd.m_i);
+	}
+
+	[Fact]
+	public void FlatMapStartsWithTenTimesTheFunds() {
+		MainCanvas c = newGame(2);
+
+		Assert.Equal(Map.getArea() / 65536 * 10000000, c.m_la[1]);
+		Assert.Equal(0, Building.count());
+	}
+
+	[Fact]
+	public void ScenarioLaysItsLineAndItsTrainRuns() {
+		MainCanvas c = newGame(1);
+
+		Assert.Equal(16, c.m_iState);
+		Assert.True(Rail.size() > 0);
+		// Five platforms along the line and a yard at its far end.
+		Assert.Equal(5, Station.countNoYard());
+		Assert.Equal(1, Station.countYard());
+		Assert.Equal(1, Train.isArrange(0));
+
+		// The lead-up runs the clock to the start and the train along the line.
+		int ry = Train.getRY(0, 0), rx = Train.getRX(0, 0);
+		long t = c.m_la[0];
+		c.nextFrame(60 * 60 * 60, 1);
+		Assert.Equal(t + 60 * 60 * 60, c.m_la[0]);
+		Assert.True(Train.getRY(0, 0) != ry || Train.getRX(0, 0) != rx);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndSpeedStaysUnderTheLimit() {
+		MainCanvas c = newGame(2);
+		long t = c.m_la[0];
+
+		c.wm_timer_main(16, 60);
+		Assert.Equal(t + 60 * (1 << (c.m_sba[3] - 1)), c.m_la[0]);
+
+		press(c, F1);
+		t = c.m_la[0];
+		c.wm_timer_main(16, 60);
+		Assert.Equal(t, c.m_la[0]);
+		press(c, F1);
+
+		for (int i = 0; i < 20; i++) {
+			press(c, F3);
+		}
+		Assert.Equal(16, c.m_sba[3]);
+		c.Plugin[0] = 17;
+		for (int i = 0; i < 20; i++) {
+			press(c, F3);
+		}
+		Assert.Equal(22, c.m_sba[3]);
+		for (int i = 0; i < 30; i++) {
+			press(c, F2);
+		}
+		Assert.Equal(1, c.m_sba[3]);
+	}
+}
