@@ -841,21 +841,24 @@ class Rail
 	public static int[] getHeisokuBoth( int hs )
 	{
 		int i, j, d, rb;
+		int[] l = new int[0];
 		int[] a = new int[0];
 		int[] s;
 
 		for ( i = 0 ; i < size() ; i ++ )
+			if ( isValid( i ) != 0 && m_iHS[i] == hs )
+				l = TUJLib.arrayadd( l , i );
+
+		for ( i = 0 ; i < l.Length ; i ++ )
 		{
-			if ( isValid( i ) == 0 || m_iHS[i] != hs )
-				continue;
 			for ( d = 0 ; d < 2 ; d ++ )
 			{
-				rb = i | ( d * DIR );
+				rb = l[i] | ( d * DIR );
 				s = getStartZYX( rb );
-				for ( j = 0 ; j < size() ; j ++ )
-					if ( j != i && isValid( j ) != 0 && m_iHS[j] == hs && isStartEnd( j , s[0] , s[1] , s[2] ) != 0 )
+				for ( j = 0 ; j < l.Length ; j ++ )
+					if ( j != i && isStartEnd( l[j] , s[0] , s[1] , s[2] ) != 0 )
 						break;
-				if ( j == size() )
+				if ( j == l.Length )
 					a = TUJLib.arrayadd( a , rb );
 			}
 		}
