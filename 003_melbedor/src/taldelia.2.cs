@@ -31,7 +31,7 @@ internal class taldelia : IApplication
         int interval;
         if (TUScreen.s_vCurrent == null)
         {
-            // With no screen on the stack, keep ticking every 300 ms.
+            // With no screen on the stack, keep ticking every 100 ms (300 thirds of a millisecond).
             interval = 300;
         }
         else
