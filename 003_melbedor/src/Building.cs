@@ -322,7 +322,7 @@ internal class Building : BaseBuild {
 
         obj = resized;
 
-        m_id = TUJLib.afl(m_id, n);
+        m_id = TUJLib.arrayresize(m_id, n);
 
         // New owner slots start at -1, so a grown slot is unowned until add_main sets it.
         m_owner = TUJLib.arrayresize(m_owner, n, -1);

@@ -353,8 +353,8 @@ class Bunki
 		m_sbaDia = TUJLib.arrayresize( m_sbaDia , i*Sub.getDiaCount() );
 		m_z = TUJLib.arrayresize( m_z , i );
 		// New m_y entries start at -1, so slots added by growth count as free.
-		m_y = TUJLib.afk( m_y , i , -1);
-		m_x = TUJLib.afl( m_x , i );
+		m_y = TUJLib.arrayresize( m_y , i , -1);
+		m_x = TUJLib.arrayresize( m_x , i );
 		m_my = TUJLib.arrayresize( m_my , i );
 		m_mx = TUJLib.arrayresize( m_mx , i );
 		m_ri = TUJLib.arrayresize( m_ri , i );
@@ -372,7 +372,7 @@ class Bunki
 		for ( i = 0 ; i < size() ; i ++ )
 		{
 			if ( m_y[i] == y && m_x[i] == x )
-				ba = TUJLib.afj( ba , i );
+				ba = TUJLib.arrayadd( ba , i );
 		}
 
 		return ba;
@@ -450,7 +450,7 @@ class Bunki
 		ba = new int[0];
 		for ( i = size() - 1 ; i >= 0 ; i -- )
 			if ( m_my[i] == my && m_mx[i] == mx )
-				ba = TUJLib.afj( ba , i );
+				ba = TUJLib.arrayadd( ba , i );
 
 		return ba;
 

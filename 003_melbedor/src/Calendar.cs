@@ -45,6 +45,17 @@ internal class Calendar
     {
         this.m_i64MS = millis;
     }
+    /// <summary>
+    /// 指定フィールドの値 (UTC, 1970年1月1日0時 = 0ms)。MONTHは0始まり
+    /// </summary>
+    /// <param name="field">YEAR(1)〜MILLISECOND(7)</param>
+    public int get(int field)
+    {
+        System.DateTime t = new System.DateTime(1970, 1, 1).AddTicks(this.m_i64MS * 10000);
+        // Indexed by the field numbers of the static constructor.
+        int[] v = { 0, t.Year, t.Month - 1, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond };
+        return v[field];
+    }
     static Calendar()
     {
         Calendar.MILLISECOND = 7;

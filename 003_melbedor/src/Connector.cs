@@ -24,11 +24,18 @@ unsafe partial class Connector
         return o;
     }
 
-    public static DataInputStream openDataInputStream(System.String s)
+    public static InputStream openInputStream(System.String s)
     {
         // A resource URL is mapped to a path relative to the resource folder.
         s = s.Replace("resource:///", "resource/");
-        DataInputStream o = new DataInputStream(new FileInputStream(s));
+        InputStream o = new FileInputStream(s);
+
+        return o;
+    }
+
+    public static DataInputStream openDataInputStream(System.String s)
+    {
+        DataInputStream o = new DataInputStream(openInputStream(s));
 
         return o;
     }
@@ -38,7 +45,7 @@ unsafe partial class Connector
         InputStream i = null;
         i = new InputStream();
         // The first 20 bytes of s are skipped, and the rest is taken as the file path.
-        i.m_h = CreateFile_read(s + 20);
+        i.m_h = solvevan.TULib.CreateFile_read(s + 20);
         // -1 is INVALID_HANDLE_VALUE, which CreateFile returns on failure.
         if (i.m_h == (void*)-1) return null;
         DataInputStream o = new DataInputStream(i);
@@ -53,7 +60,7 @@ unsafe partial class Connector
         o = new DataOutputStream();
 
         // The 20-byte prefix is skipped as in the read case; a failed open is not checked.
-        o.m_h = CreateFile_write(s + 20);
+        o.m_h = solvevan.TULib.CreateFile_write(s + 20);
 
         DataOutputStream o2 = o;
         return o2;

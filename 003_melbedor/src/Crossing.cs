@@ -131,7 +131,7 @@ class Crossing {
                             if (vl < 0) {
                                 return null;
                             }
-                            via = TUJLib.afj(v, vl);
+                            via = TUJLib.arrayadd(v, vl);
                         }
                     }
                 }

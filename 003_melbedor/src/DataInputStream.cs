@@ -20,11 +20,33 @@ unsafe class DataInputStream : InputStream
     public DataInputStream() { }
 
     /// <summary>
-    /// Closes the handle without checking it for null.
+    /// Big-endian reads, as DataOutputStream writes; past the end they throw EOFException.
     /// </summary>
-    public void close()
+    public sbyte readByte()
     {
-        Module1.CloseHandle(m_h);
+        if (available() <= 0) throw new EOFException();
+
+        return m_ca[m_iPos++];
+    }
+
+    public short readShort()
+    {
+        return (short)((readByte() << 8) | (byte)readByte());
+    }
+
+    public int readInt()
+    {
+        return (readShort() << 16) | (ushort)readShort();
+    }
+
+    public long readLong()
+    {
+        return ((long)readInt() << 32) | (uint)readInt();
+    }
+
+    public void read(short[] v)
+    {
+        for (int i = 0; i < v.Length; i++) v[i] = readShort();
     }
 
 }

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 unsafe class DataOutputStream : OutputStream
 {
 
-    public DataOutputStream(DataOutputStream obj)
+    public DataOutputStream(OutputStream obj)
     {
         m_h = obj.m_h;
         m_ca = obj.m_ca;
@@ -14,11 +14,28 @@ unsafe class DataOutputStream : OutputStream
     }
 
     /// <summary>
-    /// The handle is cleared after closing, so the stream keeps no stale handle.
+    /// Big-endian writes, as DataInputStream reads them.
     /// </summary>
-    public void close()
+    public void writeByte(int v)
     {
-        Module1.CloseHandle(m_h);
-        m_h = null;
+        write(new sbyte[] { (sbyte)v }, 0, 1);
+    }
+
+    public void writeShort(int v)
+    {
+        writeByte(v >> 8);
+        writeByte(v);
+    }
+
+    public void writeInt(int v)
+    {
+        writeShort(v >> 16);
+        writeShort(v);
+    }
+
+    public void writeLong(long v)
+    {
+        writeInt((int)(v >> 32));
+        writeInt((int)v);
     }
 }

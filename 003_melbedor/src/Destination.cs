@@ -212,7 +212,7 @@ class Destination
 			{
 				int si=getStationIndex(n,1,i);
 				if(si<0)break;
-				sl_si=TUJLib.afj(sl_si,si);
+				sl_si=TUJLib.arrayadd(sl_si,si);
 			}
 			res=sl_si;
 		}
@@ -479,7 +479,7 @@ class Destination
 			if(isUseTransfer(i,ta)!=0)
 			{
 				remove(i);
-				res=TUJLib.afj(res,i);
+				res=TUJLib.arrayadd(res,i);
 			}
 		}
 

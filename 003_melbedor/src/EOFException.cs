@@ -1,7 +1,7 @@
 /// <summary>
-/// Not derived from any exception type, so it cannot be thrown.
+/// Thrown by DataInputStream reads past the end; caught as an IOException.
 /// </summary>
-class EOFException
+class EOFException : IOException
 {
     public EOFException()
     {

@@ -3,7 +3,7 @@ unsafe class Float : JObject
 {
     
     /// <summary>
-    /// The sign is split off as in parseInt; parsing uses the current culture's number format.
+    /// The sign is split off as in parseInt; a dot is the decimal point whatever the culture.
     /// </summary>
     public static float parseFloat(string s)
     {
@@ -15,7 +15,7 @@ unsafe class Float : JObject
             s = s.Substring(1);
         }
 
-        float ret = (float)(Convert.ToSingle(s) * sign);
+        float ret = (float)(Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture) * sign);
 
         return ret;
     }

@@ -99,6 +99,97 @@ internal class Graphics
 		Module1.SelectObject(m_hDC, ptr);
 	}
 
+	public unsafe void drawString(J_String str, int x, int y)
+	{
+		drawString(str._toCP(), x, y);
+	}
+
+	/// <summary>
+	/// Filled with 1-pixel lines along the shorter side; LineTo leaves out its end point, so each
+	/// line covers exactly w (or h) pixels.
+	/// </summary>
+	public virtual unsafe void fillRect(int x, int y, int w, int h)
+	{
+		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
+		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
+		for (int i = 0; i < ((w < h) ? w : h); i++)
+		{
+			if (w < h)
+			{
+				Module1.MoveToEx(m_hDC, x + i, y, null);
+				Module1.LineTo(m_hDC, x + i, y + h);
+			}
+			else
+			{
+				Module1.MoveToEx(m_hDC, x, y + i, null);
+				Module1.LineTo(m_hDC, x + w, y + i);
+			}
+		}
+		Module1.SelectObject(m_hDC, hgdiobj);
+		Module1.DeleteObject(ptr);
+	}
+
+	/// <summary>
+	/// The outline from (x, y) to (x + w, y + h), both corners included.
+	/// </summary>
+	public virtual void drawRect(int x, int y, int w, int h)
+	{
+		drawPolyline(new int[] { x, x + w, x + w, x, x }, new int[] { y, y, y + h, y + h, y }, 5);
+	}
+
+	public virtual unsafe void drawPolyline(int[] xPoints, int[] yPoints, int nPoints)
+	{
+		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
+		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
+		Module1.MoveToEx(m_hDC, xPoints[0], yPoints[0], null);
+		for (int i = 1; i < nPoints; i++)
+		{
+			Module1.LineTo(m_hDC, xPoints[i], yPoints[i]);
+		}
+		Module1.SelectObject(m_hDC, hgdiobj);
+		Module1.DeleteObject(ptr);
+	}
+
+	/// <summary>
+	/// Scanline fill, even-odd: on each row the edges are cut at the pixel centre, and the sorted
+	/// crossings are joined in pairs.
+	/// </summary>
+	public virtual unsafe void fillPolygon(int[] xPoints, int[] yPoints, int nPoints)
+	{
+		int i;
+		int j;
+		int n;
+		int y0 = int.MaxValue;
+		int y1 = int.MinValue;
+		int[] xs = new int[nPoints];
+		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
+		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
+		for (i = 0; i < nPoints; i++)
+		{
+			if (yPoints[i] < y0) y0 = yPoints[i];
+			if (yPoints[i] > y1) y1 = yPoints[i];
+		}
+		for (int y = y0; y < y1; y++)
+		{
+			n = 0;
+			for (i = 0, j = nPoints - 1; i < nPoints; j = i++)
+			{
+				if ((yPoints[i] <= y) != (yPoints[j] <= y))
+				{
+					xs[n++] = (int)(xPoints[i] + (y + 0.5 - yPoints[i]) * (xPoints[j] - xPoints[i]) / (yPoints[j] - yPoints[i]) + 0.5);
+				}
+			}
+			Array.Sort(xs, 0, n);
+			for (i = 0; i + 1 < n; i += 2)
+			{
+				Module1.MoveToEx(m_hDC, xs[i], y, null);
+				Module1.LineTo(m_hDC, xs[i + 1], y);
+			}
+		}
+		Module1.SelectObject(m_hDC, hgdiobj);
+		Module1.DeleteObject(ptr);
+	}
+
 	public static int getColorOfRGB(int r, int g, int b)
 	{
 		// Packs as 0x00BBGGRR, the Win32 COLORREF order; each part is truncated to its low byte,

@@ -696,7 +696,7 @@ class Heisoku
 
 		// Slots added by growth are filled with -2 and so count as free.
 		m_ti = TUJLib.arrayresize( m_ti , n , -2 );
-		m_ri = TUJLib.afl( m_ri , n*2 );
+		m_ri = TUJLib.arrayresize( m_ri , n*2 );
 
 	}
 

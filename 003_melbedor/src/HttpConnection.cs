@@ -28,6 +28,51 @@ unsafe partial class HttpConnection
         if (init(url2) == 0) throw new IOException();
     }
 
+    /// <summary>
+    /// Opens the WinINet handles for a POST to url (http://host[:port]/path); 0 when one cannot be
+    /// opened.
+    /// </summary>
+    public int init(J_String url)
+    {
+        System.Uri u = new System.Uri(url._toString());
+        J_String host = new J_String();
+        J_String path = new J_String();
+        J_String verb = new J_String();
+
+        host.op_Assign(u.Host);
+        path.op_Assign(u.PathAndQuery);
+        verb.op_Assign("POST");
+        // 0 is INTERNET_OPEN_TYPE_PRECONFIG, 3 INTERNET_SERVICE_HTTP.
+        m_hInternet = Module1.InternetOpenA(null, 0, null, null, 0);
+        if (m_hInternet == null) return 0;
+        m_hHttpSession = Module1.InternetConnectA(m_hInternet, host._toCP(), (ushort)u.Port, null, null, 3, 0, 0);
+        if (m_hHttpSession == null) return 0;
+        m_hHttpRequest = Module1.HttpOpenRequestA(m_hHttpSession, verb._toCP(), path._toCP(), null, null, null, 0, 0);
+        if (m_hHttpRequest == null) return 0;
+
+        return 1;
+    }
+
+    /// <summary>
+    /// Sends what was written to m_dos as the request body and reads the whole answer into m_dis.
+    /// </summary>
+    public void connect()
+    {
+        sbyte[] buf = new sbyte[4096];
+        uint n = 0;
+        int l;
+
+        fixed (sbyte* p = m_dos.m_ca) Module1.HttpSendRequestA(m_hHttpRequest, null, 0, p, (m_dos.m_ca == null) ? 0 : (uint)m_dos.m_ca.Length);
+        m_dis.m_ca = new sbyte[0];
+        do
+        {
+            fixed (sbyte* p = buf) Module1.InternetReadFile(m_hHttpRequest, p, (uint)buf.Length, &n);
+            l = m_dis.m_ca.Length;
+            System.Array.Resize(ref m_dis.m_ca, l + (int)n);
+            System.Array.Copy(buf, 0, m_dis.m_ca, l, (int)n);
+        } while (n > 0);
+    }
+
     public void setRequestMethod(int a)
     {
     }

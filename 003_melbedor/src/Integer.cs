@@ -26,7 +26,7 @@ unsafe partial class Integer : JObject
     public static int parseInt(J_String s)
     {
         int ret;
-        ret = parseInt(s, 10);
+        ret = parseInt(s._toString(), 10);
 
         return ret;
     }

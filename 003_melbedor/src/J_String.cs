@@ -70,15 +70,24 @@ unsafe partial class J_String : JObject
         addString(s);
     }
 
+    public void op_Assign(string s)
+    {
+        m_ca = new sbyte[0];
+        op_AdditionAssignment(s);
+    }
+
     public void op_AdditionAssignment(string s)
     {
-        // Converts the text to ANSI bytes in unmanaged memory, which must be freed once it has
-        // been appended.
-        IntPtr ptr = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(s);
-        sbyte* p = (sbyte*)ptr.ToPointer();
-        addString(p);
-        IntPtr ptr2 = new IntPtr((void*)p);
-        System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr2);
+        // Converts the text to Shift-JIS bytes (code page 932) on any host.
+        op_AdditionAssignment(new J_String((sbyte[])(Array)System.Text.Encoding.GetEncoding(932).GetBytes(s)));
+    }
+
+    /// <summary>
+    /// Appends the number in decimal, as a station name's block number.
+    /// </summary>
+    public void op_AdditionAssignment(int n)
+    {
+        op_AdditionAssignment(n.ToString());
     }
 
     /// <summary>
@@ -143,7 +152,7 @@ unsafe partial class J_String : JObject
         {
             n = _toIndex(index);
             if (_isZenB(n) != 0) ret = (ushort)(((byte)m_ca[n] << 8) | ((byte)m_ca[n + 1]));
-            else ret = (ushort)m_ca[n];
+            else ret = (ushort)(byte)m_ca[n];
         }
 
         return ret;
@@ -192,6 +201,23 @@ unsafe partial class J_String : JObject
         }
 
         return r;
+    }
+
+    /// <summary>
+    /// Returns the character index of the first character equal to ch (as charAt gives it) at or
+    /// after fromIndex, or -1.
+    /// </summary>
+    public int indexOf(int ch, int fromIndex)
+    {
+        int n;
+        int i;
+
+        for (n = _toIndex(fromIndex), i = fromIndex; n < m_ca.Length && m_ca[n] != 0; n += 1 + _isZenB(n), i++)
+        {
+            if ((_isZenB(n) != 0 ? (((byte)m_ca[n] << 8) | (byte)m_ca[n + 1]) : (byte)m_ca[n]) == ch) return i;
+        }
+
+        return (-1);
     }
 
     public int indexOf(sbyte* str)
@@ -373,13 +399,33 @@ unsafe partial class J_String : JObject
         return r;
     }
 
+    /// <summary>
+    /// Unmanaged copy of the bytes up to the first zero, zero-terminated; it stays valid until the
+    /// next call on this object.
+    /// </summary>
+    public sbyte* _toCP()
+    {
+        int n = 0;
+
+        while (n < m_ca.Length && m_ca[n] != 0) n++;
+        if (m_cp != IntPtr.Zero) Marshal.FreeHGlobal(m_cp);
+        m_cp = Marshal.AllocHGlobal(n + 1);
+        Marshal.Copy((byte[])(Array)m_ca, 0, m_cp, n);
+        Marshal.WriteByte(m_cp, n, 0);
+
+        return (sbyte*)m_cp;
+    }
+
+    IntPtr m_cp;
+
     public string _toString()
     {
         string ret;
         sbyte* p = _toCP();
         if (p == null) return null;
 
-        ret = new string(p);
+        // Decodes Shift-JIS (code page 932); new string(sbyte*) would decode UTF-8 off Windows.
+        ret = new string(p, 0, Module1.lstrlenA(p), System.Text.Encoding.GetEncoding(932));
 
         return ret;
     }

@@ -316,22 +316,22 @@ class StBuild : BaseBuild {
 		int i;
 		i = searchIndex(my - 1, mx - 1);
 		if (i >= 0) {
-			idx = TUJLib.afj(idx, i);
+			idx = TUJLib.arrayadd(idx, i);
 		}
 
 		i = searchIndex(my - 1, mx);
 		if (i >= 0) {
-			idx = TUJLib.afj(idx, i);
+			idx = TUJLib.arrayadd(idx, i);
 		}
 
 		i = searchIndex(my, mx - 1);
 		if (i >= 0) {
-			idx = TUJLib.afj(idx, i);
+			idx = TUJLib.arrayadd(idx, i);
 		}
 
 		i = searchIndex(my, mx);
 		if (i >= 0) {
-			idx = TUJLib.afj(idx, i);
+			idx = TUJLib.arrayadd(idx, i);
 		}
 
 		return idx;
@@ -361,7 +361,7 @@ class StBuild : BaseBuild {
 		if (b >= 0) {
 
 			// Holds at most one station, or is empty when the cell has no building.
-			idx = TUJLib.afj(idx, obj[b].m_st);
+			idx = TUJLib.arrayadd(idx, obj[b].m_st);
 		}
 
 		return idx;

@@ -461,7 +461,7 @@ internal partial class TUJLib {
 			s[i] = v;
 		}
 		if (src != null) {
-			JSystem.afe(src, 0, s, 0, (length < src.Length ? length: src.Length));
+			JSystem.arraycopy(src, 0, s, 0, (length < src.Length ? length: src.Length));
 		}
 		return s;
 	}
@@ -472,7 +472,7 @@ internal partial class TUJLib {
 		
 		s = new int[length];
 		if (src != null) {
-			JSystem.afe(src, 0, s, 0, (length < src.Length ? length: src.Length));
+			JSystem.arraycopy(src, 0, s, 0, (length < src.Length ? length: src.Length));
 		}
 		return s;
 	}
@@ -546,7 +546,7 @@ internal partial class TUJLib {
 		
 		s = new int[length];
 		if (src != null) {
-			JSystem.afe(src, idx, s, 0, (length < src.Length ? length: src.Length));
+			JSystem.arraycopy(src, idx, s, 0, (length < src.Length ? length: src.Length));
 		}
 		return s;
 	}
@@ -3018,7 +3018,7 @@ internal partial class TUJLib {
 		for (i = x - 1; i >= 0; i--) {
 			J_String trim = default;
 			sa[i].trim(ref trim);
-			s[i] = Float.afg(trim);
+			s[i] = Float.parseFloat(trim._toString());
 		}
 		
 		return s;
@@ -3034,7 +3034,7 @@ internal partial class TUJLib {
 		for (i = x - 1; i >= 0; i--) {
 			J_String trim = default;
 			sa[i].trim(ref trim);
-			s[i] = Integer.aff(trim);
+			s[i] = Integer.parseInt(trim);
 		}
 		
 		return s;
@@ -3107,6 +3107,22 @@ internal partial class TUJLib {
 	
 	static public J_String[] readFileTextJS (string fn) {
 		J_String[] s = BytesToJStringArray(readFileBytes(fn));
+		
+		return s;
+	}
+	
+	
+	static public string[] BytesToStringArray (sbyte[] sba) {
+		int i;
+		string[] s = null;
+		J_String[] js = BytesToJStringArray(sba);
+		
+		if (js == null) return null;
+		
+		s = new string[js.Length];
+		for (i = 0; i < js.Length; i++) {
+			s[i] = js[i]._toString();
+		}
 		
 		return s;
 	}
@@ -3334,6 +3350,16 @@ internal partial class TUJLib {
 	}
 	
 	
+	static public int toByteAry (
+		sbyte[] sba, int idx, string s, int len
+	) {
+		J_String js = new J_String();
+		js.op_Assign(s);
+		
+		return toByteAry(sba, idx, js, len);
+	}
+	
+	
 	static public sbyte[] toByteAryNull (
 		sbyte[] sba, int idx, string s, int len
 	) {
@@ -3369,4 +3395,15 @@ internal partial class TUJLib {
 		}
 		return (int) i;
 	}
+}
+
+
+/// <summary>
+/// Control characters of the text resources: lines end in CR, LF or CR LF, fields are split by tabs.
+/// </summary>
+static class TUJ
+{
+	public const int CR = 13;
+	public const int LF = 10;
+	public const int Tab = 9;
 }

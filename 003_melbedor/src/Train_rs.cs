@@ -871,7 +871,7 @@ internal class Train_rs
 
 				if (isPolygonInRectangle_myx(num, my, mx) != 0)
 				{
-					array = TUJLib.afj(array, num);
+					array = TUJLib.arrayadd(array, num);
 				}
 			}
 		}
@@ -899,7 +899,7 @@ internal class Train_rs
 
 				if (TUJLib.isPointInPolygon(sy, sx, m_as4, i * 8, 4) != 0)
 				{
-					array = TUJLib.afj(array, i);
+					array = TUJLib.arrayadd(array, i);
 				}
 			}
 		}
@@ -981,12 +981,12 @@ internal class Train_rs
 	public static void resize(int i)
 	{
 		m_ac = TUJLib.arrayresize(m_ac, i * 2, -2);
-		m_ari = TUJLib.afl(m_ari, i * 2);
-		m_arp = TUJLib.afl(m_arp, i * 2);
+		m_ari = TUJLib.arrayresize(m_ari, i * 2);
+		m_arp = TUJLib.arrayresize(m_arp, i * 2);
 		m_gym = TUJLib.arrayresize(m_gym, i);
-		m_az = TUJLib.afl(m_az, i * 2);
-		m_ay = TUJLib.afl(m_ay, i * 2);
-		m_ax = TUJLib.afl(m_ax, i * 2);
+		m_az = TUJLib.arrayresize(m_az, i * 2);
+		m_ay = TUJLib.arrayresize(m_ay, i * 2);
+		m_ax = TUJLib.arrayresize(m_ax, i * 2);
 		m_as4 = TUJLib.arrayresize(m_as4, i * 8);
 	}
 

@@ -434,7 +434,7 @@ class Transfer
 				int address_ri=i*8+j;
 				if(m_swaR[address_ri]<16384)break;
 				if(m_swaR[address_ri]-16384==si){
-					res=TUJLib.afj(res,i);
+					res=TUJLib.arrayadd(res,i);
 					remove(i);
 					break;
 				}

@@ -210,7 +210,7 @@ class Traveler : JObject {
 				continue;
 			}
 			if (obj[i].m_sdwC == -1 - ti) {
-				r = TUJLib.afj(r, i);
+				r = TUJLib.arrayadd(r, i);
 			}
 		}
 
@@ -558,7 +558,7 @@ class Traveler : JObject {
 				continue;
 			}
 			if (ti == -1 - obj[i].m_sdwC) {
-				r = TUJLib.afj(r, i);
+				r = TUJLib.arrayadd(r, i);
 			}
 		}
 
@@ -833,7 +833,7 @@ class Traveler : JObject {
 				continue;
 			}
 			if (ryx[0] >= y - s && ryx[0] <= y + s && ryx[1] >= x - s && ryx[1] <= x + s) {
-				r = TUJLib.afj(r, i);
+				r = TUJLib.arrayadd(r, i);
 			}
 		}
 

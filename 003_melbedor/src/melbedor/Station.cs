@@ -260,6 +260,13 @@ namespace melbedor
 		{
 			return StBuild.getValue_si(n, ym) + Form.getValue_si(n, ym);
 		}
+		/// <summary>
+		/// The station's 18-byte name slot; the text ends at its first zero byte.
+		/// </summary>
+		public static J_String getName(int n)
+		{
+			return new J_String(Station.m_sName, n * 18, 18);
+		}
 		public static J_String getName(int my, int mx)
 		{
 			int[] array = null;
@@ -355,7 +362,7 @@ namespace melbedor
 						// Manhattan distance in cells. Yards are never listed.
 						if((double)FastMath.abs(my - (int)Station.m_y[i]) + (double)FastMath.abs(mx - (int)Station.m_x[i]) <= (double)(float)len)
 						{
-							array = TUJLib.afj(array, i);
+							array = TUJLib.arrayadd(array, i);
 						}
 					}
 				}
@@ -429,6 +436,22 @@ namespace melbedor
 		public static int[] remove(int y, int x)
 		{
 			return Station.remove(Station.searchIndex_myx(y, x));
+		}
+		/// <summary>
+		/// Frees the slot (m_y = -1, as add looks for) and empties its waiting queue and name
+		/// cache. Returns 0 when n is no valid station.
+		/// </summary>
+		public static byte remove(int n)
+		{
+			if(Station.isValid(n) == 0)
+			{
+				return 0;
+			}
+			Station.m_y[n] = -1;
+			Station.m_x[n] = -1;
+			Station.m_wrT[n].clearTraveler();
+			Station.m_wcjName[n] = null;
+			return 1;
 		}
 		public static int[] remove(int[] ia)
 		{
@@ -570,9 +593,9 @@ namespace melbedor
 			{
 				return;
 			}
-			Station.m_my = TUJLib.afj(Station.m_my, my);
-			Station.m_mx = TUJLib.afj(Station.m_mx, mx);
-			Station.m_mi = TUJLib.afj(Station.m_mi, mi);
+			Station.m_my = TUJLib.arrayadd(Station.m_my, my);
+			Station.m_mx = TUJLib.arrayadd(Station.m_mx, mx);
+			Station.m_mi = TUJLib.arrayadd(Station.m_mi, mi);
 		}
 		public static byte setMesh(int i, int mi)
 		{
@@ -634,10 +657,10 @@ namespace melbedor
 		{
 			Station.m_y = TUJLib.arrayresize(Station.m_y, i);
 			Station.m_x = TUJLib.arrayresize(Station.m_x, i);
-			Station.m_PDH = TUJLib.afl(Station.m_PDH, i);
-			Station.m_PDO = TUJLib.afl(Station.m_PDO, i);
-			Station.m_PLM = TUJLib.afl(Station.m_PLM, i);
-			Station.m_PTM = TUJLib.afl(Station.m_PTM, i);
+			Station.m_PDH = TUJLib.arrayresize(Station.m_PDH, i);
+			Station.m_PDO = TUJLib.arrayresize(Station.m_PDO, i);
+			Station.m_PLM = TUJLib.arrayresize(Station.m_PLM, i);
+			Station.m_PTM = TUJLib.arrayresize(Station.m_PTM, i);
 			Station.m_sName = TUJLib.arrayresize(Station.m_sName, i * 18);
 			Station.m_wrT = Station.arrayresize(Station.m_wrT, i);
 			Station.m_wcjName = TUJLib.jagresize(Station.m_wcjName, i);
@@ -697,7 +720,7 @@ namespace melbedor
 				{
 					if((int)Station.m_y[i] == my && (int)Station.m_x[i] == mx)
 					{
-						array = TUJLib.afj(array, i);
+						array = TUJLib.arrayadd(array, i);
 					}
 				}
 			}
@@ -737,10 +760,10 @@ namespace melbedor
 		public static int[] searchStIndex_gyx(int gy, int gx)
 		{
 			int[] array = null;
-			int[] formList = null;
+			int formList;
 			array = StBuild.searchStIndex_gyx(gy, gx);
 			formList = Form.searchStIndex_gyx(gy, gx);
-			return TUJLib.afj(array, formList);
+			return TUJLib.arrayadd(array, formList);
 		}
 		public static int[] searchStIndex_myx(int[] myx)
 		{
@@ -767,7 +790,7 @@ namespace melbedor
 				{
 					if(Station.m_my[i] == my && Station.m_mx[i] == mx)
 					{
-						array = TUJLib.afj(array, Station.m_mi[i]);
+						array = TUJLib.arrayadd(array, Station.m_mi[i]);
 					}
 				}
 				result = array;

@@ -740,6 +740,13 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 		// データ要求処理
 		//
 
+		// 名前 (18バイト枠, 最大mバイト)
+		//
+		public static  J_String getJName( int n,  int m)
+		{
+			return new J_String( m_sName, n * 18, ( m < 18) ? m : 18);
+		}
+
 		public static  String getName( int n,  int m)
 		{
             return getJName(n, m)._toString();
@@ -1096,15 +1103,15 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			m_n = TUJLib.arrayresize( m_n, n, -1);
 			m_re = TUJLib.arrayresize( m_re, n);
 			m_NF = TUJLib.arrayresize( m_NF, n);
-			m_NP = TUJLib.afl( m_NP, n);
+			m_NP = TUJLib.arrayresize( m_NP, n);
 
 			m_di = TUJLib.arrayresize( m_di, n);
-			m_SP = TUJLib.afl( m_SP, n);
+			m_SP = TUJLib.arrayresize( m_SP, n);
 			m_ac = TUJLib.arrayresize( m_ac, n);
             m_lLastMS = TUJLib.arrayresize(m_lLastMS, n);
             m_Typ = TUJLib.arrayresize( m_Typ, n);
 			
-			m_Clr = TUJLib.afl( m_Clr, n);
+			m_Clr = TUJLib.arrayresize( m_Clr, n);
 			
 			m_IncomeD = TUJLib.arrayresize( m_IncomeD, n);
 			m_IncomeM = TUJLib.arrayresize( m_IncomeM, n);
@@ -1113,8 +1120,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 
 			m_DiaIdx = TUJLib.arrayresize( m_DiaIdx, n);
 			m_aDiaFo = TUJLib.arrayresize( m_aDiaFo, n * 2048);
-			m_aDiaAr = TUJLib.afl( m_aDiaAr, n * 2048);
-			m_aDiaLe = TUJLib.afl( m_aDiaLe, n * 2048);
+			m_aDiaAr = TUJLib.arrayresize( m_aDiaAr, n * 2048);
+			m_aDiaLe = TUJLib.arrayresize( m_aDiaLe, n * 2048);
 
 			m_sName = TUJLib.arrayresize( m_sName, n * 18);
 
@@ -1310,7 +1317,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
                 if (si != m_NF[i])                    
                     continue;
                 if (m_NP[i] <= 0 && m_SP[i] == 0)
-                    res = TUJLib.afj(res, i);
+                    res = TUJLib.arrayadd(res, i);
             }
             return res;
 		}
