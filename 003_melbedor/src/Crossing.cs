@@ -307,7 +307,9 @@ class Crossing {
                 }
             }
         }
-        return 0;
+        // A dead end: this side has no neighbour.
+        setNI(n, sd4, -1);
+        return -1;
     }
 
     public static int searchIndex(int my, int mx) {

@@ -840,9 +840,8 @@ internal partial class TUJLib {
 	
 	
 	/// <summary>
-	/// Same packing as compressSB for shorts, with 32767 as the count limit. The buffer is only
-	/// four thirds of the input length, so input with many short pairs, where every pair adds a
-	/// count word, can outgrow it.
+	/// Same packing as compressSB for shorts, with 32767 as the count limit; the buffer is twice
+	/// the input length, as there.
 	/// </summary>
 	static public short[] compressSW (short[] src) {
 		int idx, cnt;
@@ -853,7 +852,7 @@ internal partial class TUJLib {
 		int v, i, last;
 		int len = src.Length;
 		
-		s = new short[len * 4 / 3];
+		s = new short[len * 2];
 		idx = 0;
 		last = 0;
 		cnt = -2;

@@ -1,0 +1,124 @@
+using System.IO;
+using Xunit;
+
+/// The rules the game's jobs rest on, through the model and base classes as the game uses them.
+public class ModelTests
+{
+	// Save records pack sbyte arrays (type 1) and short arrays (type 2) by runs.
+	[Fact]
+	public void SaveDataPacking()
+	{
+		Assert.Equal(new sbyte[] { 5, 5, 2 }, TUJLib.compressSB(new sbyte[] { 5, 5, 5, 5 }));
+		sbyte[] sb = new sbyte[400];
+		for (int i = 0; i < 300; i++) sb[i] = 127;           // a run longer than one count byte, of the count marker itself
+		sb[300] = 0; sb[301] = 0; sb[302] = 3; sb[303] = 3; sb[304] = 3;
+		Assert.Equal(sb, TUJLib.decompressSB(TUJLib.compressSB(sb)));
+		short[] sw = new short[600];
+		for (int i = 0; i < sw.Length; i++) sw[i] = (short)(i / 2); // only pairs: each adds a count word
+		Assert.Equal(sw, TUJLib.decompressSW(TUJLib.compressSW(sw)));
+		sw = new short[40000];
+		for (int i = 0; i < sw.Length; i++) sw[i] = 32767;           // a run past one count word
+		Assert.Equal(sw, TUJLib.decompressSW(TUJLib.compressSW(sw)));
+	}
+
+	// Names and text resources are Shift-JIS bytes counted in characters.
+	[Fact]
+	public void JStringShiftJisLengths()
+	{
+		J_String s = new J_String();
+		s.op_Assign("流山");
+		s.op_AdditionAssignment(12);
+		s.op_AdditionAssignment("丁目ｱ");
+		Assert.Equal(7, s.length());
+		Assert.Equal(11, s.getBytes().Length);
+		Assert.Equal("流山12丁目ｱ", s._toString());
+		Assert.True(s.charAt(6) < 256);                      // half-width kana is one byte wide
+		Assert.Equal(3, s.indexOf('2', 1));
+		J_String sub = null;
+		s.substring(ref sub, 2, 5);
+		Assert.Equal("12丁", sub._toString());
+		J_String line = new J_String();
+		line.op_Assign("駅\t-3\t4.5");
+		J_String[] f = TUJLib.split(line, TUJ.Tab);
+		Assert.Equal(3, f.Length);
+		Assert.Equal(-3, Integer.parseInt(f[1]));
+		Assert.Equal(4.5f, TUJLib.parseFloat(new J_String[] { f[2] })[0]);
+	}
+
+	// The in-game clock: the new-game start time (MainCanvas startGame_main1) at 60 ticks a second.
+	[Fact]
+	public void CalendarOfGameTime()
+	{
+		Calendar c = Calendar.getInstance();
+		c.setTimeInMillis(468503998L * 1000 / 60);
+		Assert.Equal(new[] { 1, 4, 1, 8, 59, 59, 966 },
+			new[] { c.get(Calendar.YEAR) - 1969, c.get(Calendar.MONTH) + 1, c.get(Calendar.DATE),
+				c.get(Calendar.HOUR_OF_DAY), c.get(Calendar.MINUTE), c.get(Calendar.SECOND), c.get(Calendar.MILLISECOND) });
+	}
+
+	// Save files: what DataOutputStream writes, DataInputStream reads back; the end and a missing
+	// file are IOExceptions, which the loaders catch.
+	[Fact]
+	public void StreamRoundTripOverFile()
+	{
+		string fn = Path.Combine(Path.GetTempPath(), "model_stream_test.bin");
+		DataOutputStream dos = new DataOutputStream(new FileOutputStream(fn));
+		dos.writeByte(-2);
+		dos.writeShort(-12345);
+		dos.writeInt(0x12345678);
+		dos.writeLong(-0x123456789AL);
+		dos.write(new short[] { 1, -1 }, 0, 2);
+		dos.write(new sbyte[] { 9, 8, 7 }, 1, 2);
+		dos.close();
+		DataInputStream dis = Connector.openDataInputStream(fn);
+		Assert.Equal(21, dis.available());
+		Assert.Equal(-2, dis.readByte());
+		Assert.Equal(-12345, dis.readShort());
+		Assert.Equal(0x12345678, dis.readInt());
+		Assert.Equal(-0x123456789AL, dis.readLong());
+		short[] v = new short[2];
+		dis.read(v);
+		Assert.Equal(new short[] { 1, -1 }, v);
+		Assert.Equal(1, dis.skip(1));
+		Assert.Equal(7, dis.read());
+		Assert.Equal(-1, dis.read(new sbyte[4]));
+		Assert.Throws<EOFException>(() => dis.readByte());
+		dis.close();
+		File.Delete(fn);
+		Assert.Throws<FileNotFoundException>(() => Connector.openDataInputStream(fn));
+	}
+
+	// Text resources: resource:/// is the resource folder; CR/LF lines of tab-separated numbers up
+	// to the first empty line.
+	[Fact]
+	public void TextResourceLines()
+	{
+		Directory.CreateDirectory("resource");
+		File.WriteAllText("resource/model_test.txt", "1\t2\r\n-3\n4\r\r\n5\r\n");
+		try
+		{
+			J_String fn = new J_String();
+			fn.op_Assign("resource:///model_test.txt");
+			Assert.Equal(new[] { 1, 2, -3, 4 }, TUJLib.readFileArray(fn));
+		}
+		finally { File.Delete("resource/model_test.txt"); }
+	}
+
+	// Road crossings: links follow the road, round bends too, both ways with twice the distance
+	// between the crossings as time; a dead-end spur links nothing; the search takes the quickest.
+	[Fact]
+	public void CrossingSearch()
+	{
+		Map.init(10, 10, 16, 100);
+		Map.setTyp(new[] { 1,2, 1,3, 2,4, 3,4, 5,4, 6,4, 7,4, 1,0, 2,0, 3,0, 4,0, 5,0, 6,0, 7,0, 8,0, 8,2, 8,3, 0,8 }, 11);
+		int[] cross = { 1,1, 1,4, 4,4, 8,1, 8,4, 0,7 };       // A B C D E F
+		Map.setTyp(cross, 18);
+		Crossing.init(0);
+		for (int i = 0; i < cross.Length; i += 2) Crossing.add(cross[i], cross[i + 1]);
+		Assert.Equal(new[] { 1, 6, 0 }, new[] { Crossing.getNI(0, 0), Crossing.getNT(0, 0), Crossing.getNI(1, 2) });
+		Assert.Equal(new[] { 3, 14, 0 }, new[] { Crossing.getNI(0, 2), Crossing.getNT(0, 2), Crossing.getNI(3, 2) });
+		Assert.Equal(-1, Crossing.getNI(5, 0));
+		Assert.Null(Crossing.getTimeNeed(5, 2));
+		Assert.Equal(new[] { 13, 0, 1, 2 }, Crossing.getTimeNeed(0, 2));
+	}
+}
