@@ -419,9 +419,9 @@ internal class Block {
     }
 
     public static void setDestinationH(int n, int d) {
-        // getDIH has already advanced the cursor, so a non-negative d advances it a second time,
-        // two slots in all.
-        m_swaDH[n * 8 + getDIH(n)] = (short)d;
+        // Written at the cursor, which moves on past a destination, as getDestinationH does; a
+        // back-off count stays under the cursor to be stepped on the next call.
+        m_swaDH[n * 8 + getDestinationIdxH(n)] = (short)d;
 
         if (d >= 0) {
             incDIH(n);
@@ -429,7 +429,7 @@ internal class Block {
     }
 
     public static void setDestinationO(int n, int d) {
-        m_swaDO[n * 8 + getDIO(n)] = (short)d;
+        m_swaDO[n * 8 + getDestinationIdxO(n)] = (short)d;
 
         if (d >= 0) {
             incDIO(n);

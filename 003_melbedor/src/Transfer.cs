@@ -366,19 +366,18 @@ class Transfer
 
 
 	/// <summary>
-	/// Each route is removed only if no valid leg still uses it; n itself is still valid during
-	/// that check, so its own routes stay. The slot is freed afterwards.
+	/// The slot is freed first; then each of its routes is removed unless another valid leg still
+	/// uses it.
 	/// </summary>
 	public static void remove(int n)
 	{
 		int i;
 
+		m_typ[n]=-1;
 		for(i=0;i<8;i++)
 		{
 			removeRoute(m_swaR[n*8+i]);
 		}
-
-		m_typ[n]=-1;
 	}
 
 	public static byte removeRoute(int[] ra)

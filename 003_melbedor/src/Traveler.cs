@@ -159,9 +159,9 @@ class Traveler : JObject {
 						// marks the slot empty.
 						obj[i].m_swDI = -1;
 					} else {
-						// Stepping i back reprocesses the same traveler on the next pass, so a new
-						// train leg starts waiting in this same call.
-						i--;
+						// Stepping i back up (the loop counts down) reprocesses the same traveler on
+						// the next pass, so a new train leg starts waiting in this same call.
+						i++;
 					}
 					break;
 				}
@@ -875,19 +875,18 @@ class Traveler : JObject {
 	}
 
 	/// <summary>
-	/// The loop index is a train index, but obj[i] here is a Traveler slot. Each train whose rail
-	/// chain touches rail rn is taken off the track along with its riders.
+	/// Each train whose rail chain touches rail rn is taken off the track along with its riders.
 	/// </summary>
 	public static void setTrainNonPlacement_Rail(int rn) {
 		int i; // train index
 		int j; // rails index
 
 		for (i = 0; i < Train.size(); i++) {
-			if (obj[i].isValid() == 0) {
+			if (Train.isValid(i) == 0) {
 				continue;
 			}
 			for (j = Train.obj[i].m_rs; j != -1; j = Train_rs.m_ac[j * 2 + 1]) {
-				if ((Train_rs.m_ari[j * 2] & 0x3fff) == rn || (Train_rs.m_ari[j * 2 + 1] & 0x3fff) == rn) {
+				if ((Train_rs.m_ari[j * 2] & 0x3fffffff) == rn || (Train_rs.m_ari[j * 2 + 1] & 0x3fffffff) == rn) {
 					setTrainNonPlacement(i);
 				}
 			}

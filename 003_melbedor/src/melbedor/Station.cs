@@ -438,8 +438,8 @@ namespace melbedor
 			return Station.remove(Station.searchIndex_myx(y, x));
 		}
 		/// <summary>
-		/// Frees the slot (m_y = -1, as add looks for) and empties its waiting queue and name
-		/// cache. Returns 0 when n is no valid station.
+		/// Frees the slot (m_y = -1, as add looks for) and drops its cached name, so a station later
+		/// added in the slot shows its own. Returns 0 when n is no valid station.
 		/// </summary>
 		public static byte remove(int n)
 		{
@@ -449,7 +449,6 @@ namespace melbedor
 			}
 			Station.m_y[n] = -1;
 			Station.m_x[n] = -1;
-			Station.m_wrT[n].clearTraveler();
 			Station.m_wcjName[n] = null;
 			return 1;
 		}

@@ -403,7 +403,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 
             // Scans recorded entries until the first negative leave time. Both stations must
             // appear somewhere in the cycle; order does not matter.
-            for (i = 0; m_aDiaLe[ai + i] >= 0 && i < 2048; i++)
+            for (i = 0; i < 2048 && m_aDiaLe[ai + i] >= 0; i++)
             {
                 int s = Form.m_st[m_aDiaFo[ai + i]];
                 f |= (byte)(s == st0 ? 1 : 0);
@@ -1329,15 +1329,16 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			int c = m_DiaIdx[n];
 			if (getDiaSt( n, c) != fs)
                 return int.MaxValue;
-            for (i = c + 1; i != c; i = (i + 1) % 2048)
+            for (i = (c + 1) % 2048; i != c; i = (i + 1) % 2048)
             {
                 var st = getDiaSt(n, i);
                 if (st == fs)
                     return int.MaxValue;
                 if (st == ts)
                     return (getDiaAr(n, i) + 5184000 - getDiaLe(n, c)) % 5184000;
+                // Past the last entry the timetable starts again at entry 0.
                 if (getDiaLe(n, i) < 0)
-                    i = 0;
+                    i = -1;
             }
             return int.MaxValue;
         }
