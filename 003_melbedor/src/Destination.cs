@@ -176,6 +176,21 @@ class Destination
 		return (int)m_swaP[n*4 + 3];
 	}
 
+	/// <summary>
+	/// Start and end cell as text "(x,y)", as the traveller window shows them.
+	/// </summary>
+	public static void getSXY(ref J_String s, int n)
+	{
+		s = new J_String();
+		s.op_Assign("(" + getSX(n) + "," + getSY(n) + ")");
+	}
+
+	public static void getEXY(ref J_String s, int n)
+	{
+		s = new J_String();
+		s.op_Assign("(" + getEX(n) + "," + getEY(n) + ")");
+	}
+
 	public static string getTransferEXY(int i , int dti)
 	{
 		return Transfer.getEXY(getTI(i, dti));
