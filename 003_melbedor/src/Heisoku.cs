@@ -82,9 +82,8 @@ class Heisoku
 
 		}
 
-		// Runs before the n<0 check, so an index of -1 reaches Antenna.getType; when the stored
-		// type already matches, only the signal is re-added.
-		if ( Antenna.getType( n ) == t )
+		// When the stored type already matches, only the signal is re-added.
+		if ( n >= 0 && Antenna.getType( n ) == t )
 		{
 
 			Rail.setSignalAdd( z , y , x );
@@ -696,7 +695,7 @@ class Heisoku
 
 		// Slots added by growth are filled with -2 and so count as free.
 		m_ti = TUJLib.arrayresize( m_ti , n , -2 );
-		m_ri = TUJLib.afl( m_ri , n*2 );
+		m_ri = TUJLib.arrayresize( m_ri , n*2 );
 
 	}
 
