@@ -456,17 +456,18 @@ class Form {
 		return TUJLib.eraseRepeat(idx);
 	}
 
-	public static int searchStIndex_gyx(int gy, int gx) {
+	public static int[] searchStIndex_gyx(int gy, int gx) {
 
 		int[] idx = null;
 
 		idx = searchIndex_gyx(gy, gx);
 
-		if (idx.Length == 0) {
-			return -1;
+		for (int i = idx.Length - 1; i >= 0; i--) {
+
+			idx[i] = m_st[idx[i]];
 		}
 
-		return m_st[idx[0]];
+		return TUJLib.eraseRepeat(idx);
 	}
 
 	public static void setFB(int n, int p, int v) {
