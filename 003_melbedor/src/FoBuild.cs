@@ -20,12 +20,12 @@ class FoBuild {
 	public static short[] m_gym;
 
 	/// <summary>
-	/// Returns the new building, or -1 when there is no rail (ri negative), no form, or the rail
-	/// already carries a building.
+	/// Returns the new building, or -1 when there is no rail (ri negative) or the rail already
+	/// carries a building.
 	/// </summary>
 	public static int add(byte yard, int fo, int ri, int fz, int fy, int fx, int tz, int ty, int tx, int gym) {
 
-		if (ri < 0 || fo < 0 || searchIndex_rail(ri) >= 0) {
+		if (ri < 0 || searchIndex_rail(ri) >= 0) {
 			return -1;
 		}
 
