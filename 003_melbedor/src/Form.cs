@@ -36,15 +36,15 @@ class Form {
 			resize(i + 1);
 		}
 
-		// The station is stored before numbering so the scan below also visits slot i; m_no[i] was
-		// reset to 0 above, so it never raises the result.
+		// The station is stored before numbering so the scan below also visits slot i, whose m_no
+		// of 0 makes 1 the lowest number.
 		m_st[i] = (short) st;
 
 		int no = 0;
 		m_no[i] = 0;
 
 		// The new platform's number is one more than the highest number held by any live platform
-		// of the same station, or 0 if it is the first.
+		// of the same station, or 1 if it is the first.
 		for (int j = 0; j < size(); j++) {
 			if (isValid(j) != 0 && m_st[j] == st && no <= m_no[j]) {
 				no = m_no[j] + 1;
