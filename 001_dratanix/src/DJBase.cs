@@ -151,10 +151,9 @@ public class DJBase : nsj.Object
 		return cs;
 	}
 	/// <summary>
-	/// Rewrites s_sbaDisplay in three passes. Entries 1 to 3 are first parked as -1 to -3, then 7
+	/// Rewrites s_sbaDisplay in three passes. Entries 1 to 3 are first parked as -11 to -13, then 7
 	/// to 9 become 1 to 3, then the parked values become 7 to 9. Parking keeps the two groups from
-	/// overwriting each other. The pass uses negative numbers, which elsewhere in the table mean
-	/// "no key".
+	/// overwriting each other, and stays clear of -1, which in the table means "no key".
 	/// </summary>
 	public static void reverseTenkey(){
 		int i;
@@ -162,13 +161,13 @@ public class DJBase : nsj.Object
 		{
 			if(s_sbaDisplay[i] == (sbyte)1)
 			{
-				s_sbaDisplay[i]=(sbyte)-1;
+				s_sbaDisplay[i]=(sbyte)-11;
 			}else if(s_sbaDisplay[i] == (sbyte)2)
 				{
-				s_sbaDisplay[i]=(sbyte)-2;
+				s_sbaDisplay[i]=(sbyte)-12;
 			}else if(s_sbaDisplay[i] == (sbyte)3)
 				{
-				s_sbaDisplay[i]=(sbyte)-3;
+				s_sbaDisplay[i]=(sbyte)-13;
 			}
 		}
 		for(i=s_sbaDisplay.Length-1;i>=0;i--)
@@ -186,13 +185,13 @@ public class DJBase : nsj.Object
 		}
 		for(i=s_sbaDisplay.Length-1;i>=0;i--)
 		{
-			if(s_sbaDisplay[i] == (sbyte)-1)
+			if(s_sbaDisplay[i] == (sbyte)-11)
 			{
 				s_sbaDisplay[i]=(sbyte)7;
-			}else if(s_sbaDisplay[i] == (sbyte)-2)
+			}else if(s_sbaDisplay[i] == (sbyte)-12)
 				{
 				s_sbaDisplay[i]=(sbyte)8;
-			}else if(s_sbaDisplay[i] == (sbyte)-3)
+			}else if(s_sbaDisplay[i] == (sbyte)-13)
 				{
 				s_sbaDisplay[i]=(sbyte)9;
 			}
@@ -216,8 +215,8 @@ public class DJBase : nsj.Object
 		if(re < 0)
 			return -1;
 		// The held bit is set on every press, including repeats, so the mask stays right even when
-		// a release is missed.
-		s_iKS |= 1 << re;
+		// a release is missed. Keys from 32 (KEY_CLEAR) have no bit: 1 << 32 would be bit 0.
+		s_iKS |= re < 32 ? 1 << re : 0;
 		// The per-key press count saturates at 127 so that the sbyte cannot wrap to a negative
 		// value under long auto-repeat.
 		if(s_sbaKey[re] < 127)
@@ -240,7 +239,7 @@ public class DJBase : nsj.Object
 		int re=s_sbaDisplay[lp];
 		if(re < 0)
 			return -1;
-		s_iKS &= s_iKS & ~(1 << re);
+		s_iKS &= s_iKS & ~(re < 32 ? 1 << re : 0);
 		s_sbaKey[re]=0;
 		return re;
 	}

@@ -4,6 +4,11 @@ using System.Runtime.InteropServices;
 
 namespace dratanix
 {
+    // The library's own classes, not the game's global ones of the same names.
+    using TUBase = solvevan.TUBase;
+    using TUJLib = solvevan.TUJLib;
+    using TUOGL = solvevan.TUOGL;
+
     public class Vector3D : Object
     {
         public float m_x;
@@ -77,7 +82,7 @@ namespace dratanix
         {
             // A zero-length vector gives a zero divisor here, and the components become NaN.
             double num = (double)m_x * (double)m_x + (double)m_y * (double)m_y + (double)m_z * (double)m_z;
-            num = Math.sqrt(num);
+            num = global::System.Math.Sqrt(num);
             m_x = (float)((float)m_x / num);
             m_y = (float)((float)m_y / num);
             m_z = (float)((float)m_z / num);
@@ -96,6 +101,7 @@ namespace dratanix
 
         public Transform(Transform obj)
         {
+            op_Assign(obj);
         }
 
         public Transform()
@@ -108,6 +114,13 @@ namespace dratanix
 
         public void op_Assign(Transform t)
         {
+            m_fRotate = (float[])t.m_fRotate.Clone();
+            m_fScaleX = t.m_fScaleX;
+            m_fScaleY = t.m_fScaleY;
+            m_fScaleZ = t.m_fScaleZ;
+            m_fTranslateX = t.m_fTranslateX;
+            m_fTranslateY = t.m_fTranslateY;
+            m_fTranslateZ = t.m_fTranslateZ;
         }
 
         public void lookAt(Vector3D position, Vector3D look, Vector3D up)
@@ -423,7 +436,7 @@ namespace dratanix
             // The vector is rescaled to a length of 4096, which is 1.0 in fixed point, because
             // sqrt(16777216) is 4096. For example, (3,4,0) becomes (2457,3276,0). A zero vector
             // divides by zero here, and the resulting casts are undefined.
-            scale = Math.sqrt(16777216.0 / scale);
+            scale = global::System.Math.Sqrt(16777216.0 / scale);
             ary[index] = (int)(x * scale);
             ary[index + 1] = (int)(y * scale);
             ary[index + 2] = (int)(z * scale);
@@ -630,7 +643,7 @@ namespace dratanix
         public Font m_font;
         public static int s_iBColor;
         public static int BLUE = 255;
-        public static int GREEN = 16711680;
+        public static int GREEN = 65280;
         public static int WHITE = 16777215;
         public static int YELLOW = 16776960;
 
@@ -746,8 +759,7 @@ namespace dratanix
             else
             {
                 // The unmanaged ANSI copy made here is not freed after drawing.
-                global::System.IntPtr pointer = Marshal.StringToHGlobalAnsi(str);
-                sbyte* ip = (sbyte*)pointer.ToPointer();
+                sbyte* ip = TULib.toPointerChar(str);
                 drawString(ip, x, y);
             }
         }

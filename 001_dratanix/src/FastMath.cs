@@ -16,7 +16,7 @@ namespace dratanix
 		{
 			// The arguments are swapped into atan2(y, x), so a is x and b is y. For example a=0,
 			// b=1 gives 90.
-			float r = (float) (nsj.Math.atan2(b, a) * 180.0 / 3.141592653589793);
+			float r = (float) (global::System.Math.Atan2(b, a) * 180.0 / 3.141592653589793);
 			// Negative angles are shifted up, so the result lies in [0, 360), for example -90
 			// becomes 270.
 			if (r < 0.0)

@@ -24,11 +24,18 @@ namespace dratanix
 		}
 		
 		//! 終了処理
-		public void close()
+		/*
+		 * The handle belongs to the FileEntity, so only this stream's use of it ends.
+		 */
+		public unsafe void close()
 		{
+			m_h = null;
 		}
 		
 		//! 排出
+		/*
+		 * WriteFile writes through, so nothing is held back here.
+		 */
 		public void flush()
 		{
 		}
@@ -39,6 +46,46 @@ namespace dratanix
 		 */
 		public void writeByte(int v)
 		{
+			_writeBE(v, 1);
+		}
+		
+		//! 整数を上位バイトから出力
+		public void _writeBE(long v, int size)
+		{
+			sbyte[] b = new sbyte[size];
+			for (int i = size - 1; i >= 0; i--)
+			{
+				b[i] = (sbyte)v;
+				v = v >> 8;
+			}
+			write(b, 0, size);
+		}
+		
+		public void writeShort(int v)
+		{
+			_writeBE(v, 2);
+		}
+		
+		public void writeInt(int v)
+		{
+			_writeBE(v, 4);
+		}
+		
+		public void writeLong(long v)
+		{
+			_writeBE(v, 8);
+		}
+		
+		public unsafe void write(sbyte[] b, int off, int len)
+		{
+			uint n;
+			if (len > 0)
+			{
+				fixed (sbyte* p = &b[off])
+				{
+					Module1.WriteFile(m_h, p, (uint)len, &n, null);
+				}
+			}
 		}
 	}
 }

@@ -296,6 +296,22 @@ namespace dratanix
 			m_hf = (HFONT__*)libGDI.createHFont(m_iSize, 0);
 		}
 		
+		//! 文字列の幅を得る
+		/*
+		 * Measured in a memory DC with this font selected.
+		 */
+		public unsafe int getBBoxWidth(string str)
+		{
+			tagSIZE sz;
+			HDC__* hDC = Module1.CreateCompatibleDC(null);
+			Module1.SelectObject(hDC, m_hf);
+			sbyte* s = TULib.toPointerChar(str);
+			Module1.GetTextExtentPoint32A(hDC, s, Module1.lstrlenA(s), &sz);
+			Marshal.FreeHGlobal((IntPtr)s);
+			Module1.DeleteDC(hDC);
+			return sz.cx;
+		}
+
 		//! フォントの大きさを取得する
 		public int getHeight()
 		{

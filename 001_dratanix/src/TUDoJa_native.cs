@@ -131,9 +131,10 @@ namespace dratanix {
 		}
 		public unsafe void start() {
 			Module1.timeBeginPeriod(1);
-			// The value 2 is passed as the event-type argument of timeSetEvent. timeBeginPeriod(1)
-			// asks for 1 ms timer resolution so short intervals are kept more closely.
-			Module1.timeSetEvent((uint)m_time, 2, s_lpTimeProc, 0U, 0U);
+			// 2 is the resolution argument of timeSetEvent (ms), and m_repeat the event type:
+			// 1 (TIME_PERIODIC) repeats, 0 fires once. timeBeginPeriod(1) asks for 1 ms timer
+			// resolution so short intervals are kept more closely.
+			Module1.timeSetEvent((uint)m_time, 2, s_lpTimeProc, 0U, (uint)m_repeat);
 		}
         public Timer() {
 	    }
@@ -524,7 +525,7 @@ namespace dratanix {
 			buffer = new sbyte[4096];
 			try {
 				httpConnection = (HttpConnection)(object)nsj.Connector.open(url, nsj.Connector.READ_WRITE, (byte)1);
-				httpConnection.setRequestMethod(HttpConnection.POST);
+				httpConnection.setRequestMethod("POST");
 				httpConnection.setRequestProperty("Content-Type", "application/x-www-form-urlencoded");
 				outputStream = httpConnection.openOutputStream();
 				outputStream.write(prm);

@@ -55,6 +55,36 @@ namespace solvevan
 		public static int openFile(sbyte* fn, sbyte* filter) {
 			return openFile(fn, filter, 260, 0, 0);
 		}
+		/// <summary>
+		/// The open-file dialog: filter is "description\0pattern\0...\0", the chosen path goes to
+		/// fn (nMaxFile bytes). Returns 0 when cancelled.
+		/// </summary>
+		public static int openFile(sbyte* fn, sbyte* filter, uint nMaxFile, uint flags, int filterIndex) {
+			tagOFNA ofn = new tagOFNA();
+			ofn.lStructSize = (uint)sizeof(tagOFNA);
+			ofn.hwndOwner = s_hWnd;
+			ofn.lpstrFilter = filter;
+			ofn.nFilterIndex = (uint)filterIndex;
+			ofn.lpstrFile = fn;
+			ofn.nMaxFile = nMaxFile;
+			ofn.Flags = flags;
+			return Module1.GetOpenFileNameA(&ofn);
+		}
+		/// <summary>
+		/// Opens the text input over the window with text and font hf; proc gets the text typed.
+		/// Returns the input window.
+		/// </summary>
+		public static void* imeOn(sbyte* text, HFONT__* hf, IMECALLBACK proc) {
+			return Module1.DialogBoxIME(s_hWnd, text, hf, proc);
+		}
+		/// <summary>
+		/// Hands url to the browser.
+		/// </summary>
+		public static void launch(string url) {
+			sbyte* u = TULib.toPointerChar(url);
+			Module1.ShellExecuteA(s_hWnd, null, u, null, null, 1/* SW_SHOWNORMAL */);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal((System.IntPtr)u);
+		}
 		public static void* createCompatibleDC() {
 			return (void*)Module1.CreateCompatibleDC(s_hDC);
 		}

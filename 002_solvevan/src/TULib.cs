@@ -208,10 +208,18 @@ namespace solvevan
 		public static sbyte* toPointerChar(string s) {
 			sbyte* pc;
 			// The buffer comes from the unmanaged heap and must be released with
-			// Marshal.FreeHGlobal by the caller.
-			IntPtr ip = Marshal.StringToHGlobalAnsi(s);
+			// Marshal.FreeHGlobal by the caller. It holds the Shift_JIS bytes and a 0, as the
+			// ANSI calls read them (StringToHGlobalAnsi gives UTF-8 off Windows); null stays null.
+			if (s == null) return null;
+			byte[] bx = toByteArray(s);
+			IntPtr ip = Marshal.AllocHGlobal(bx.Length + 1);
+			Marshal.Copy(bx, 0, ip, bx.Length);
+			Marshal.WriteByte(ip, bx.Length, 0);
 			pc = (sbyte*)ip.ToPointer();
 			return pc;
+		}
+		public static sbyte* toPointerChar(char[] ca, int index, int count) {
+			return toPointerChar(new string(ca, index, count));
 		}
 	}
 }

@@ -34,6 +34,22 @@ namespace solvevan
 		public static void drawLine(int x1, int y1, int x2, int y2, int d, uint crColor) {
 			drawLine((void*)s_hDC, x1, y1, x2, y2, d, crColor);
 		}
+		public static void fillRect(void* hDC, int x, int y, int width, int height, uint crColor) {
+			tagRECT rc;
+			rc.left = x;
+			rc.top = y;
+			rc.right = x + width;
+			rc.bottom = y + height;
+			void* hbr = Module1.CreateSolidBrush(crColor);
+			Module1.FillRect((HDC__*)hDC, &rc, hbr);
+			Module1.DeleteObject(hbr);
+		}
+		/// <summary>
+		/// A Shift_JIS font of the given pixel height; weight 0 is the default, 700 bold.
+		/// </summary>
+		public static void* createHFont(int size, int weight) {
+			return Module1.CreateFontA(size, 0, 0, 0, weight, 0, 0, 0, 128/* SHIFTJIS_CHARSET */, 0, 0, 0, 1, null);
+		}
 		public static void fillRect(int x, int y, int width, int height, uint crColor) {
 			fillRect((void*)s_hDC, x, y, width, height, crColor);
 		}

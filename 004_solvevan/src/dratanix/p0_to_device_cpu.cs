@@ -22,14 +22,9 @@ namespace dratanix {
     }
 
     public interface HttpConnection : global::nsj.Connection {
-        /// <summary>
-        /// Passed to setRequestMethod; its value is null here.
-        /// </summary>
-        public static string POST = null;
-
         void close();
         void connect();
-        void setRequestMethod(string method); // setRequestMethod(HttpConnection.POST)
+        void setRequestMethod(string method); // setRequestMethod("POST"): net48 has no static members in interfaces
         void setRequestProperty(string key, string value);
 		
 		global::nsj.InputStream   openInputStream();

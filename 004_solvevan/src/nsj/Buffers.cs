@@ -77,6 +77,25 @@ namespace nsj
 	}
 	public abstract unsafe void* _getPtr();
 
+	/// <summary>
+	/// Pins the backing array for _getPtr, so the pointer stays valid while the buffer lives and
+	/// keeps that array; a new array (put of an array) is pinned in its place.
+	/// </summary>
+	private global::System.Runtime.InteropServices.GCHandle m_gch;
+	protected unsafe void* _pin(global::System.Array a)
+	{
+	if (m_gch.IsAllocated && m_gch.Target != (object)a)
+	m_gch.Free();
+	if (!m_gch.IsAllocated)
+	m_gch = global::System.Runtime.InteropServices.GCHandle.Alloc(a, global::System.Runtime.InteropServices.GCHandleType.Pinned);
+	return (void*)m_gch.AddrOfPinnedObject();
+	}
+	~Buffer()
+	{
+	if (m_gch.IsAllocated)
+	m_gch.Free();
+	}
+
 	public virtual void clearSegment()
 	{
 	}
@@ -94,6 +113,10 @@ namespace nsj
 	public partial class CharBuffer: Buffer
 	{
 	private char[] m_wca;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_wca);
+	}
 	
 	public CharBuffer(int capacity)
 	{
@@ -176,6 +199,10 @@ namespace nsj
 	public partial class DoubleBuffer: Buffer
 	{
 	private double[] m_da;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_da);
+	}
 	
 	public DoubleBuffer(int capacity)
 	{
@@ -246,6 +273,10 @@ namespace nsj
 	public partial class FloatBuffer: Buffer
 	{
 	private Single[] m_fa;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_fa);
+	}
 	
 	public FloatBuffer(int capacity)
 	{
@@ -311,6 +342,10 @@ namespace nsj
 	public partial class IntBuffer: Buffer
 	{
 	private int[] m_ia;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_ia);
+	}
 	
 	public IntBuffer(int capacity)
 	{
@@ -383,6 +418,10 @@ namespace nsj
 	public partial class LongBuffer: Buffer
 	{
 	private long[] m_la;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_la);
+	}
 	
 	public LongBuffer(int capacity)
 	{
@@ -458,6 +497,10 @@ namespace nsj
 	public partial class ShortBuffer: Buffer
 	{
 	private short[] m_sa;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_sa);
+	}
 	
 	public ShortBuffer(int capacity)
 	{
@@ -530,6 +573,10 @@ namespace nsj
 	public partial class ByteBuffer: Buffer
 	{
 	private sbyte[] m_sba;
+	public override unsafe void* _getPtr()
+	{
+	return _pin(m_sba);
+	}
 	public static ByteBuffer allocate(int capacity)
 	{
 	ByteBuffer bb=null;

@@ -3,10 +3,11 @@ using System;
 namespace nsj
 {
 	/// <summary>
-	/// Base for the Java-style exception types. Dispose(true) runs _dtor and then suppresses
-	/// finalization, following the standard .NET dispose pattern.
+	/// Base for the Java-style exception types, a System.Exception so that they can be thrown and
+	/// caught. Dispose(true) runs _dtor and then suppresses finalization, following the standard
+	/// .NET dispose pattern.
 	/// </summary>
-	public class Exception: IDisposable
+	public class Exception: global::System.Exception, IDisposable
 	{
 	public Exception()
 	{

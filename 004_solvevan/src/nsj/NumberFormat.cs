@@ -28,8 +28,8 @@ namespace nsj
 	s=s+u[u.Length-i];
 	
 	// Here i is the count of characters not yet emitted, including this one. A comma goes in when
-	// the remaining i-1 characters are a positive multiple of 3.
-	if((i!=1)&&(((i-1)%3)==0))
+	// the remaining i-1 characters are a positive multiple of 3, never after the minus sign.
+	if((i!=1)&&(((i-1)%3)==0)&&(u[u.Length-i]!='-'))
 	s=s+",";
 	i--;
 	}

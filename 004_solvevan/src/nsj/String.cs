@@ -321,7 +321,7 @@ namespace nsj
 	int i;
 	
 	i = 0;
-	        while(i < prefix.m_ca.Length)
+	        while(i < prefix.length())
 	        {
 	       		// charAt compares logical characters, so a double-byte pair must match as a whole.
 	       		if (charAt(toffset+i)!=prefix.charAt(i))
@@ -379,13 +379,14 @@ namespace nsj
 	}
 	public int _isZenB(int nb)
 	{
-	// The cast keeps only the low 8 bits of the char.
-	int b=_isZen((sbyte)m_ca[nb]);
+	// Only an element holding a byte (0..255) can be a lead byte; a UTF-16 char above that, as
+	// String(string) stores, is one whole character.
+	int b=(m_ca[nb]>0xff)?0:_isZen((sbyte)m_ca[nb]);
 	return(b);
 	}
 	public int _isZenC(int n)
 	{
-	int b=_isZen((sbyte)m_ca[_toIndex(n)]);
+	int b=_isZenB(_toIndex(n));
 	return(b);
 	}
 	public int _isZen(sbyte c)

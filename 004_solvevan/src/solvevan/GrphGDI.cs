@@ -15,6 +15,16 @@ namespace solvevan
 	libGDI.drawString(TULib.toPointerChar(str),x,y,crColor,hFont);
 	}
 	
+	/// <summary>
+	/// The font of the given pixel size, created on first use and kept in s_hfa.
+	/// </summary>
+	public static void* getHFONT(int size)
+	{
+	if (s_hfa[size] == null)
+	s_hfa[size] = (HFONT__*)libGDI.createHFont(size, 0);
+	return s_hfa[size];
+	}
+	
 	public static void setHDC(void*  hDC)
 	{
 	libGDI.setHDC(hDC);

@@ -38,7 +38,7 @@ namespace solvevan {
         /// <summary>
         /// Positions the buffer at the start of the pixel data taken from the header.
         /// </summary>
-        public TUBMP(InputStream @is) {
+        public TUBMP(global::InputStream @is) {
             m_bb = ByteBuffer.wrap(TUJLib.readInputStream(@is));
             m_bb.position(getOffBits());
         }

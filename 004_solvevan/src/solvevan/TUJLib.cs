@@ -5,6 +5,8 @@ using NSJ_UTIL;
 
 namespace solvevan
 {
+    using ByteBuffer = nsj.ByteBuffer;
+
     internal partial class TUJLib {
 
         /// <summary>
@@ -110,7 +112,7 @@ namespace solvevan
             if(src.Length - (int)src_p < dst.Length - (int)dst_p) me = src.Length - (int)src_p;
     		else                                                  me = dst.Length - (int)dst_p;
 
-            nsj.System.eh(src,(int)src_p,dst,(int)dst_p,me);
+            nsj.System.arraycopy(src,(int)src_p,dst,(int)dst_p,me);
 
             return dst;
         }
@@ -393,7 +395,7 @@ namespace solvevan
     		    if(length < src.Length) le = length;
     		    else                    le = src.Length;
 
-    		    nsj.System.eh(src,0,d,0,le);
+    		    nsj.System.arraycopy(src,0,d,0,le);
     	    }
     	    return d;
         }
@@ -525,11 +527,11 @@ namespace solvevan
         public static float diffAngle(float a,float b) {
             // Both differences are truncated to whole degrees; the shorter of the direct and
             // wrapped distances is returned, for example 350 and 10 give 20.
-            float abs2 = nsj.Math.abs((int)(a - b));
+            float abs2 = global::System.Math.Abs((int)(a - b));
 
             if(a < b) a = a + 360;
             else      b = b + 360;
-            float abs3 = nsj.Math.abs((int)(a - b));
+            float abs3 = global::System.Math.Abs((int)(a - b));
 
             return (abs3 < abs2) ? abs3: abs2;
         }
@@ -750,7 +752,7 @@ namespace solvevan
     	    //線を描くためのアドレス算出
     	    dx  = x1 - x0;
     	    dy  = y1 - y0;
-    	    le  = (float)(nsj.Math.sqrt(dx*dx+dy*dy));
+    	    le  = (float)(global::System.Math.Sqrt(dx*dx+dy*dy));
     	    // A zero-length segment has no direction, so null is returned and the buffer is left
     	    // untouched.
     	    if(le==0) return null;
@@ -792,7 +794,7 @@ namespace solvevan
     	    //線を描くためのアドレス算出
     	    dx  = x1 - x0;
     	    dy  = y1 - y0;
-    	    le  = (float) (nsj.Math.sqrt(dx*dx+dy*dy));
+    	    le  = (float) (global::System.Math.Sqrt(dx*dx+dy*dy));
     	    if(le==0) return null;
 
     	    // In this overload the names swap meaning: hdx comes from dy and offsets x, hdy comes
@@ -834,7 +836,7 @@ namespace solvevan
     	  dx  = x1 - x0;
     	  dy  = y1 - y0;
     	  float le;
-    	  le  = (float)(nsj.Math.sqrt(dx*dx+dy*dy));
+    	  le  = (float)(global::System.Math.Sqrt(dx*dx+dy*dy));
     	  if(le==0) return null;
 
     	  float hdx;
@@ -1040,9 +1042,8 @@ namespace solvevan
             // ignored.
             for(p = 0;p < sba.Length && sba[p] != (sbyte)0x1a; p++) {
                 if(sba[p] == (sbyte)0x0d) {
-                    //CR
-                    rs[r] = p;
-                    r++;
+                    //CR (a blank line records no end)
+                    if(crlf != 0) rs[r++] = p;
                     crlf  = 0;
 
                     //CRLF
@@ -1052,8 +1053,7 @@ namespace solvevan
                     continue;
                 } else if(sba[p] == (sbyte)0x0a) {
                     //LF
-                    rs[r] = p;
-                    r++;
+                    if(crlf != 0) rs[r++] = p;
                     crlf  = 0;
                     continue;
                 }
@@ -1170,7 +1170,7 @@ namespace solvevan
             if(v < 0) mod = 1;
             else      mod = 0;
 
-            v = nsj.Math.abs(v);
+            v = global::System.Math.Abs(v);
             // Digits are written from idx leftwards for at most len cells; once v reaches zero,
             // the first free cell gets '-' for negatives and the rest get the pad char z.
             for(i = idx;i >= 0 && len > 0;i--) {
@@ -1346,16 +1346,15 @@ namespace solvevan
 
             r = new sbyte[len][];
             for(i = 0,tab=0;i < len;i++) {
+                // Consecutive CR and LF bytes are skipped, so blank lines are merged and give no
+                // empty rows (scanCRLF records no end for them).
+                while(tab < sba.Length && (sba[tab] == (sbyte)0x0d || sba[tab] == (sbyte)0x0a)) {
+                    tab = tab + 1;
+                }
                 // Each field runs from tab up to the recorded end; arraycopy creates the row
                 // because r[i] is still null.
                 r[i] = arraycopy(sba,tab,r[i],0,(int)rs[i] - tab);
                 tab  = rs[i] + 1;
-
-                // Consecutive CR and LF bytes are skipped, so blank lines are merged and give no
-                // empty rows.
-                while(tab < sba.Length && (sba[tab] == (sbyte)0x0d || sba[tab] == (sbyte)0x0a)) {
-                    tab = tab + 1;
-                }
             }
             return r;
         }
@@ -1771,11 +1770,29 @@ namespace solvevan
             return r;
         }
 
+        /// <summary>
+        /// The size chars from index count (callers pass index and count).
+        /// </summary>
         public static string toString(char[] ca,int count,int size) {
             string r;
 
-            r = new string(ca);
+            r = new string(ca,count,size);
             return r;
+        }
+
+        /// <summary>
+        /// Shift_JIS bytes to a string.
+        /// </summary>
+        public static string toString(sbyte[] sba) {
+            byte[] ba = (byte[])(Array)sba;
+            return System.Text.Encoding.GetEncoding(932).GetString(ba);
+        }
+
+        /// <summary>
+        /// 1 when the Shift_JIS bytes sba spell s, else 0.
+        /// </summary>
+        public static byte isEquals(string s,sbyte[] sba) {
+            return (byte)(s == toString(sba) ? 1 : 0);
         }
 
         public static float[] toFloatAry(sbyte[][] sbj) {

@@ -39,7 +39,78 @@ namespace solvevan {
         }
 
         public static void drawArrays(int mode, int[] va, int[] na, int[] ta) {
+            drawArrays(mode, va, na, ta, null);
+        }
 
+        /// <summary>
+        /// Sets the lit material (ambient and diffuse) from 0xRRGGBB. The last one set is kept in
+        /// s_iMaterial, so setting it again does nothing until s_iMaterial is reset to -1.
+        /// </summary>
+        public static void m_glMaterialfv(int rgb) {
+            if (s_iMaterial == rgb) return;
+            s_iMaterial = rgb;
+            float[] ca = new float[]{((rgb >> 16) & 0xff) / (float)0xff,
+                ((rgb >> 8) & 0xff) / (float)0xff,
+                (rgb & 0xff) / (float)0xff, 1.0f};
+            m_gl.glMaterialfv(GL.GL_FRONT_AND_BACK, GL.GL_AMBIENT_AND_DIFFUSE, ca, 0);
+        }
+
+        /// <summary>
+        /// c is in GDI order, 0xBBGGRR with red in the low byte, as toGLColor gives it.
+        /// </summary>
+        public static void _glColor3f(int c) {
+            Module1.glColor3f((c & 0xff) / (float)0xff,
+                    ((c >> 8) & 0xff) / (float)0xff,
+                    ((c >> 16) & 0xff) / (float)0xff);
+        }
+
+        /// <summary>
+        /// Draws xyz vertices (3 floats each) with the optional arrays: normals (3 per vertex),
+        /// texture coordinates (2 per vertex) and colours (RGB, 3 per vertex). A null array is not
+        /// used; the arrays used are switched off again afterwards.
+        /// </summary>
+        public static void drawArrays(int mode, float[] vp, float[] np, float[] tp, float[] cp) {
+            m_gl.glVertexPointer(3, GL.GL_FLOAT, 0, vp);
+            m_gl.glEnableClientState(GL.GL_VERTEX_ARRAY);
+            if (np != null) {
+                m_gl.glNormalPointer(GL.GL_FLOAT, 0, np);
+                m_gl.glEnableClientState(GL.GL_NORMAL_ARRAY);
+            }
+            if (tp != null) {
+                m_gl.glTexCoordPointer(2, GL.GL_FLOAT, 0, tp);
+                m_gl.glEnableClientState(GL.GL_TEXTURE_COORD_ARRAY);
+            }
+            if (cp != null) {
+                m_gl.glColorPointer(3, GL.GL_FLOAT, 0, cp);
+                m_gl.glEnableClientState(GL.GL_COLOR_ARRAY);
+            }
+            m_gl.glDrawArrays(mode, 0, vp.Length / 3);
+            m_gl.glDisableClientState(GL.GL_NORMAL_ARRAY);
+            m_gl.glDisableClientState(GL.GL_TEXTURE_COORD_ARRAY);
+            m_gl.glDisableClientState(GL.GL_COLOR_ARRAY);
+        }
+
+        /// <summary>
+        /// The integer arrays of a dratanix Primitive: normals in 4096ths, one per vertex or one
+        /// per face; colours 0xRRGGBB, one per face or a single one for all; texture coordinates
+        /// as they are. Per-face values are repeated for the getType(mode) vertices of the face.
+        /// </summary>
+        public static void drawArrays(int mode, int[] va, int[] na, int[] ta, int[] ca) {
+            int n = va.Length / 3;
+            int vf = getType(mode);
+            float[] vp = new float[va.Length];
+            float[] np = (na == null) ? null : new float[va.Length];
+            float[] tp = (ta == null) ? null : new float[ta.Length];
+            float[] cp = (ca == null) ? null : new float[va.Length];
+            for (int i = 0; i < va.Length; i++) vp[i] = va[i];
+            if (ta != null) for (int i = 0; i < ta.Length; i++) tp[i] = ta[i];
+            for (int v = 0; v < n; v++) {
+                for (int k = 0; k < 3; k++) {
+                    if (na != null) np[v * 3 + k] = na[((na.Length == va.Length) ? v : v / vf) * 3 + k] / 4096.0f;
+                    if (ca != null) cp[v * 3 + k] = ((ca[(ca.Length == 1) ? 0 : v / vf] >> (16 - 8 * k)) & 0xff) / (float)0xff;
+                }
+            }
+            drawArrays(mode, vp, np, tp, cp);
         }
 
         /// <summary>
