@@ -1207,8 +1207,9 @@ namespace dratanix
 
         public static unsafe void callbackIME(sbyte* s)
         {
+            // The IME gives Shift_JIS; new string(sbyte*) alone would read UTF-8 off Windows.
             if (m_this != null)
-                m_this.processIMEEvent(0, new string(s));
+                m_this.processIMEEvent(0, new string(s, 0, global::Module1.lstrlenA(s), global::System.Text.Encoding.GetEncoding(932)));
         }
     }
 }

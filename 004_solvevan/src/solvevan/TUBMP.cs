@@ -76,15 +76,14 @@ namespace solvevan {
     
                 m_bb32 = ByteBuffer.allocateDirect(w*h*4);
     
-                int k = 0;
+                // Each pixel row of the file is padded to a multiple of 4 bytes.
                 for (int j=0; j < h; j++) {
                     for (int i=0; i < w; i++) {
-                        int n = getBit(k);
+                        int n = getBit(j * ((w + 3) & ~3) + i);
                         m_bb32.put((sbyte)getPalette(n, 0));
                         m_bb32.put((sbyte)getPalette(n, 1));
                         m_bb32.put((sbyte)getPalette(n, 2));
                         m_bb32.put((sbyte)getPalette(n, 3));
-                        k++;
                     }
                 }
             }

@@ -1784,7 +1784,8 @@ namespace solvevan
         /// Shift_JIS bytes to a string.
         /// </summary>
         public static string toString(sbyte[] sba) {
-            byte[] ba = (byte[])(Array)sba;
+            byte[] ba = new byte[sba.Length];
+            global::System.Buffer.BlockCopy(sba, 0, ba, 0, sba.Length);
             return System.Text.Encoding.GetEncoding(932).GetString(ba);
         }
 
