@@ -111,6 +111,16 @@ public unsafe class LibraryTests
 	}
 
 	[Fact]
+	public void TSV_ResourceReadAsRowsOfFields()
+	{
+		System.IO.Directory.CreateDirectory("resource");
+		System.IO.File.WriteAllBytes("resource/lib.tsv", SJIS.GetBytes("1\t東京\r\n2\t大阪\r\n"));
+		string[][] t = new TUTSV("lib.tsv").m_sja;
+		Assert.Equal(new[] { "2", "大阪" }, t[1]);
+		Assert.Equal(2, t.Length);
+	}
+
+	[Fact]
 	public void Buffer_PointerReadsTheArray()
 	{
 		nsj.IntBuffer b = nsj.IntBuffer.wrap(new int[] { 1, 2, 3 });
