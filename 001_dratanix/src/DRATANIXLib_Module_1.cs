@@ -284,7 +284,7 @@ namespace dratanix
                 {
                     // Per-face normals hold one triple per face, so each triple is copied to every
                     // vertex of that face. m_iPrimitiveType is the vertex count per face: 3 for
-                    // triangles and 4 for quads. For example, 2 quads have an 8-int m_normal array
+                    // triangles and 4 for quads. For example, 2 quads have a 6-int m_normal array
                     // but need 24 floats here.
                     m_normal_f = new float[m_normal.Length * m_iPrimitiveType];
                     for (int length = m_normal.Length - 3; length >= 0; length -= 3)

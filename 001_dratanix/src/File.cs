@@ -49,15 +49,15 @@ namespace dratanix
 					break;
 				
 				case 2: 
-					// Read-write mode also truncates, so existing contents are lost on open.
+					// Read-write mode keeps existing contents, creating the file when missing.
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
-					dwCreationDisposition = 2u; // CREATE_ALWAYS
+					dwCreationDisposition = 4u; // OPEN_ALWAYS
 					break;
 				
-				// Any unknown mode is treated like MODE_READ_WRITE and truncates the file.
+				// Any unknown mode is treated like MODE_READ_WRITE.
 				default: 
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
-					dwCreationDisposition = 2u; // CREATE_ALWAYS
+					dwCreationDisposition = 4u; // OPEN_ALWAYS
 					break;
 				
 			}

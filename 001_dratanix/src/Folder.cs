@@ -17,7 +17,8 @@ namespace dratanix
 		{
 			File r = null;
 			// Names are relative to the working directory, so "a.dat" becomes "Storage/a.dat"; the
-			// Storage folder must already exist.
+			// Storage folder is made when missing.
+			global::System.IO.Directory.CreateDirectory("Storage");
 			r = new File("Storage/" + fileName);
 			return r;
 		}

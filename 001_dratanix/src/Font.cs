@@ -85,8 +85,8 @@ namespace dratanix
 		public static int _toSize(int type)
 		{
 			int r;
-			// TINY is tested first because its bits contain SMALL's bits, so the order of these
-			// tests matters.
+			// TINY (0x400), SMALL (0x100) and MEDIUM (0x200) have separate bits; any other value
+			// counts as MEDIUM.
 			if ((type & 1879049216) == 1879049216)
 			{
 				r = 0;

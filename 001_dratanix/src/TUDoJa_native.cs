@@ -534,8 +534,10 @@ namespace dratanix {
 				httpConnection.connect();
 				inputStream = httpConnection.openInputStream();
 				// A single read is done into a 4096-byte buffer, so any longer reply is cut short.
-				// The buffer is then resized to the count returned by that read.
+				// The buffer is then resized to the count returned by that read (-1, an empty
+				// reply, gives an empty array).
 				int length = inputStream.read(buffer);
+				if (length < 0) length = 0;
 				inputStream.close();
 				httpConnection.close();
 				buffer = solvevan.TUJLib.arrayresize(buffer, length);

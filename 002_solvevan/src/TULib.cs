@@ -50,8 +50,8 @@ namespace solvevan
 			} else {
 				int f = 0;
 				int n;
-				// Counts how many right shifts empty v; for 5 that is 3 shifts, giving 1 << 2 = 4,
-				// so values between powers round down, not up.
+				// Counts how many right shifts empty v; for 5 that is 3 shifts (f ends at 4), giving
+				// 1 << 3 = 8, so values between powers round up.
 				do {
 					n = v >> f;
 					f = f + 1;
@@ -78,8 +78,8 @@ namespace solvevan
 					RND_type = RND_type % 65535;
 				}
 				RND_count++;
-				// C# remainder keeps the sign of n1, so the result can be negative if n1 is
-				// negative.
+				// RND_type stays within 0..65535 and RND_count is positive, so n1 and the result
+				// are never negative.
 				int n1 = (1561650090 - RND_type) / RND_count;
 				RND_count = RND_count + n;
 				r = (n1 % n);

@@ -121,10 +121,12 @@ namespace nsj
 	public CharBuffer(int capacity)
 	{
 	m_wca=new char[capacity];
+	m_lim=m_cap=capacity;
 	}
 	public CharBuffer(char[] wca)
 	{
 	m_wca=wca;
+	m_lim=m_cap=wca.Length;
 	}
 	public static CharBuffer allocate(int capacity)
 	{
@@ -350,10 +352,12 @@ namespace nsj
 	public IntBuffer(int capacity)
 	{
 	m_ia=new int[capacity];
+	m_lim=m_cap=capacity;
 	}
 	public IntBuffer(int[] ia)
 	{
 	m_ia=ia;
+	m_lim=m_cap=ia.Length;
 	}
 	public static IntBuffer allocate(int capacity)
 	{

@@ -459,7 +459,7 @@ namespace solvevan
             if(src != null) {
                 int le;
                 if(length < src.Length) le = length;
-                else                    le = src.Length;
+                else                    le = src.Length - idx;
 
                 nsj.System.arraycopy(src,idx,d,0,le);
             }
@@ -1034,7 +1034,7 @@ namespace solvevan
             byte   crlf = 0;
 
             //1パス目:改行があったら、位置するインデックスを配列に入れる。
-            rs = new int[4096];
+            rs = new int[sba.Length + 1];
             p  = 0;
             r  = 0;
             crlf = 0;
@@ -1081,7 +1081,7 @@ namespace solvevan
             byte  crlf;
 
             //1パス目:区切り文字があったら、位置するインデックスを配列に入れる。
-            rs = new int[4096];
+            rs = new int[sba.Length + 1];
             for(p = 0,r=0,crlf=0;p < sba.Length;p++) {
                 // Any byte under 32 (tab, CR, LF and so on) acts as a separator, and a run of them
                 // counts as one.
@@ -1120,7 +1120,7 @@ namespace solvevan
         /// </summary>
         /// <param name="dt">タイムスタンプ</param>
         /// <param name="fr">タイムスタンプのフレームレート</param>
-        /// <returns>int Year, int Month, int Date, int Day, int hour, int Minute, int Sec</returns>
+        /// <returns>int Year, int Month, int Date, int Hour, int Minute, int Sec, int Millisec (Calendar fields 1 to 7)</returns>
         public static int[] splitDT(long dt,int fr,int div) {
             int[] r = null;
             r = splitDT(dt,fr);
@@ -1133,7 +1133,7 @@ namespace solvevan
         /// </summary>
         /// <param name="dt">タイムスタンプ</param>
         /// <param name="fr">タイムスタンプのフレームレート</param>
-        /// <returns>int Year, int Month, int Date, int Day, int hour, int Minute, int Sec</returns>
+        /// <returns>int Year, int Month, int Date, int Hour, int Minute, int Sec, int Millisec (Calendar fields 1 to 7)</returns>
         public static int[] splitDT(long dt,int fr) {
             Calendar cate = null;
             cate = getCalendar();
@@ -1196,11 +1196,15 @@ namespace solvevan
 
         public static char[] setInteger(char[] str,int v) {
             // Digits are written right-aligned and stop at the first zero quotient, so a zero
-            // value writes nothing and the cells to the left are left unchanged.
-            for(int i = str.Length - 1;i >=0  && v != 0;i--) {
-                str[i] = (char)((Int32)'0' + (v % 10));
-                v = v / 10;
+            // value writes nothing and the cells to the left are left unchanged. A negative value
+            // gets its '-' left of the digits.
+            int i;
+            int a = global::System.Math.Abs(v);
+            for(i = str.Length - 1;i >=0  && a != 0;i--) {
+                str[i] = (char)((Int32)'0' + (a % 10));
+                a = a / 10;
             }
+            if(v < 0 && i >= 0) str[i] = '-';
             return str;
         }
 
@@ -1247,9 +1251,8 @@ namespace solvevan
             long v;
     	    v = v1;
     	    v = v << 32;
-    	    // Only the low 16 bits of v0 are kept while v1 fills the upper 32 bits, so bits 16 to
-    	    // 31 of the result are always zero.
-    	    v = v | (v0 & 0xFFFF);
+    	    // v1 fills the upper 32 bits and v0 the lower 32, as toInt(v, 0/1) reads them back.
+    	    v = v | (v0 & 0xFFFFFFFFL);
 
     	    return v;
         }
