@@ -13,6 +13,14 @@ unsafe class ByteBuffer : Buffer
         m_a = a;
     }
 
+    /// <summary>
+    /// The wrapped bytes themselves, as InputStream._getPtr gives its content.
+    /// </summary>
+    public sbyte[] _getPtr()
+    {
+        return m_a;
+    }
+
     public static ByteBuffer wrap(sbyte[] a)
     {
         ByteBuffer ret;

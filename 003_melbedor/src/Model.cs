@@ -252,7 +252,7 @@ internal class Model
             }
             // This keeps the selection mirrored with countPrimitive: without 0x200 it takes
             // records with lig >= 0 or nor == 0, and with 0x200 it takes the rest.
-            if ((lig[e] >= 0) && (nor != 0))
+            if ((lig[e] < 0) && (nor != 0))
             {
                 if ((param & 0x200) == 0)
                 {

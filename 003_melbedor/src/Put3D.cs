@@ -71,6 +71,50 @@ partial class Put3D {
 			addObject3D(s_3dOffice[i], nor, Building.getListBYX(m_iBY, m_iBX, s_iBlockSize, s_exclusion, i + 40));
 		}
 	}
+	/// <summary>
+	/// Adds the road tiles of this block. A road type minus 11 is the mask of its connected sides
+	/// (bit d4: 0 east, 1 south, 2 west, 3 north); each model is drawn for sides east-west (RoadH),
+	/// east-south (RoadL), all but north (RoadT) or all four (RoadC) and turned by 90 degrees per
+	/// step, since a quarter turn takes side d4 to d4 + 1.
+	/// </summary>
+	public void addObject3DGround(byte nor, int by, int bx) {
+		int fy = by * s_iBlockSize / Map.m_ms;
+		int fx = bx * s_iBlockSize / Map.m_ms;
+		int ty = (by + 1) * s_iBlockSize / Map.m_ms;
+		int tx = (bx + 1) * s_iBlockSize / Map.m_ms;
+		for (int my = fy; my < ty && my < Map.m_my; my = my + 1) {
+			for (int mx = fx; mx < tx && mx < Map.m_mx; mx = mx + 1) {
+				if (Map.isRoad(my, mx) == 0) {
+					continue;
+				}
+				int m = Map.getTyp(my, mx) - 11;
+				int n = (m & 1) + (m >> 1 & 1) + (m >> 2 & 1) + (m >> 3 & 1);
+				TU3D t3;
+				int turn = 0;
+				if (n == 4) {
+					t3 = s_3dRoadC;
+				} else if (n == 3) {
+					t3 = s_3dRoadT;
+					while ((m >> (turn + 3) % 4 & 1) != 0) {
+						turn = turn + 1;
+					}
+				} else if (n == 2 && m != 5 && m != 10) {
+					t3 = s_3dRoadL;
+					while ((m >> turn & 1) == 0 || (m >> (turn + 1) % 4 & 1) == 0) {
+						turn = turn + 1;
+					}
+				} else {
+					t3 = s_3dRoadH;
+					if ((m & 5) == 0 && m != 0) {
+						turn = 1;
+					}
+				}
+				int ry = my * Map.m_ms + Map.m_ms / 2;
+				int rx = mx * Map.m_ms + Map.m_ms / 2;
+				m_3dg.addElement(t3, nor, (double)(int)Map.getZ_RYX(ry, rx), (double)getY_my(my), (double)getX_mx(mx), turn * Math.PI / 2d);
+			}
+		}
+	}
 	public void addObject3D(TU3D t3, byte nor, Vector ol) {
 		for (int i = ol.size() - 1; i >= 0; i = i - 1) {
 			BaseBuild build = (BaseBuild)ol.elementAt(i);
@@ -543,8 +587,8 @@ partial class Put3D {
 		house3Tex[8] = new int[]{33, 50, 33, 63, 63, 50, 63, 63};
 		int[] house3Colors = new int[]{ -1, -1, -1, -1, -1, 0, 0, 0, 0};
 		s_3dHouse[3] = new TU3D(house3Verts, house3Tex, house3Colors, 0, 192);
-		// Each larger house is the previous model with another copy of model 3 added, offset by
-		// 100 units along x. Model 4 therefore adds an offset of 100, and model 11 adds 800.
+		// Each larger house is the previous model with another copy of model 3 added, raised by
+		// 100 units (one more storey). Model 4 therefore adds a height of 100, and model 11 adds 800.
 		for (int i = 4; i < 12; i = i + 1) {
 			s_3dHouse[i] = new TU3D(s_3dHouse[i - 1]);
 			s_3dHouse[i].addTU3DBase(s_3dHouse[3], i * 100 - 300, 0, 0);

@@ -147,9 +147,9 @@ class TU3D : TU3DBase
 		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, -1), Primitive.PRIMITIVE_TRIANGLES);
 		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, -2), Primitive.PRIMITIVE_TRIANGLES);
 
-		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, 0), Primitive.PRIMITIVE_QUADRANGLES);
-		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, -1), Primitive.PRIMITIVE_QUADRANGLES);
-		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, -2), Primitive.PRIMITIVE_QUADRANGLES);
+		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADS, 0), Primitive.PRIMITIVE_QUADS);
+		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADS, -1), Primitive.PRIMITIVE_QUADS);
+		addPointVector3D(v, x, y, z, getVertexArrayf(Primitive.PRIMITIVE_QUADS, -2), Primitive.PRIMITIVE_QUADS);
 
 		return v;
 	}
@@ -264,9 +264,9 @@ class TU3D : TU3DBase
 		// clears param, so they render unlit.
 		addPrimitive(gr, Primitive.PRIMITIVE_TRIANGLES, 512, nor, getVertexArrayi(Primitive.PRIMITIVE_TRIANGLES, -1), getColorArray(Primitive.PRIMITIVE_TRIANGLES, -1), getTexCoordArray(Primitive.PRIMITIVE_TRIANGLES, -1));
 		addPrimitive(gr, Primitive.PRIMITIVE_TRIANGLES, 768, nor, getVertexArrayi(Primitive.PRIMITIVE_TRIANGLES, -2), getColorArray(Primitive.PRIMITIVE_TRIANGLES, -2), getTexCoordArray(Primitive.PRIMITIVE_TRIANGLES, -2));
-		addPrimitive(gr, Primitive.PRIMITIVE_QUADRANGLES, 0, (byte)0, getVertexArrayi(Primitive.PRIMITIVE_QUADRANGLES, 0), getColorArray(Primitive.PRIMITIVE_QUADRANGLES, 0), getTexCoordArray(Primitive.PRIMITIVE_QUADRANGLES, 0));
-		addPrimitive(gr, Primitive.PRIMITIVE_QUADRANGLES, 512, nor, getVertexArrayi(Primitive.PRIMITIVE_QUADRANGLES, -1), getColorArray(Primitive.PRIMITIVE_QUADRANGLES, -1), getTexCoordArray(Primitive.PRIMITIVE_QUADRANGLES, -1));
-		addPrimitive(gr, Primitive.PRIMITIVE_QUADRANGLES, 768, nor, getVertexArrayi(Primitive.PRIMITIVE_QUADRANGLES, -2), getColorArray(Primitive.PRIMITIVE_QUADRANGLES, -2), getTexCoordArray(Primitive.PRIMITIVE_QUADRANGLES, -2));
+		addPrimitive(gr, Primitive.PRIMITIVE_QUADS, 0, (byte)0, getVertexArrayi(Primitive.PRIMITIVE_QUADS, 0), getColorArray(Primitive.PRIMITIVE_QUADS, 0), getTexCoordArray(Primitive.PRIMITIVE_QUADS, 0));
+		addPrimitive(gr, Primitive.PRIMITIVE_QUADS, 512, nor, getVertexArrayi(Primitive.PRIMITIVE_QUADS, -1), getColorArray(Primitive.PRIMITIVE_QUADS, -1), getTexCoordArray(Primitive.PRIMITIVE_QUADS, -1));
+		addPrimitive(gr, Primitive.PRIMITIVE_QUADS, 768, nor, getVertexArrayi(Primitive.PRIMITIVE_QUADS, -2), getColorArray(Primitive.PRIMITIVE_QUADS, -2), getTexCoordArray(Primitive.PRIMITIVE_QUADS, -2));
 
 		return gr;
 	}
@@ -291,7 +291,7 @@ class TU3D : TU3DBase
 		{
 			t = 3;
 		}
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
 			t = 4;
 		}
@@ -336,15 +336,15 @@ class TU3D : TU3DBase
 	{
 		if(nor != 0)
 		{
-			if(type == Primitive.PRIMITIVE_QUADRANGLES)
+			if(type == Primitive.PRIMITIVE_QUADS)
 			{
-				return getTexCoordArray(Primitive.PRIMITIVE_QUADRANGLES, -3);
+				return getTexCoordArray(Primitive.PRIMITIVE_QUADS, -3);
 			}
 			return getTexCoordArray(Primitive.PRIMITIVE_TRIANGLES, -3);
 		}
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
-			return getTexCoordArray(Primitive.PRIMITIVE_QUADRANGLES, 0);
+			return getTexCoordArray(Primitive.PRIMITIVE_QUADS, 0);
 		}
 		return getTexCoordArray(Primitive.PRIMITIVE_TRIANGLES, 0);
 	}
@@ -393,15 +393,15 @@ class TU3D : TU3DBase
 		}
 		if(nor != 0)
 		{
-			if(type == Primitive.PRIMITIVE_QUADRANGLES)
+			if(type == Primitive.PRIMITIVE_QUADS)
 			{
-				return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, -3), z, y, x, ha, za, sx, sz);
+				return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_QUADS, -3), z, y, x, ha, za, sx, sz);
 			}
 			return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, -3), z, y, x, ha, za, sx, sz);
 		}
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
-			return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, 0), z, y, x, ha, za, sx, sz);
+			return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_QUADS, 0), z, y, x, ha, za, sx, sz);
 		}
 		return getVertexArrayf(getVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, 0), z, y, x, ha, za, sx, sz);
 	}
@@ -447,15 +447,15 @@ class TU3D : TU3DBase
 		}
 		if(nor != 0)
 		{
-			if(type == Primitive.PRIMITIVE_QUADRANGLES)
+			if(type == Primitive.PRIMITIVE_QUADS)
 			{
-				return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_QUADRANGLES, -3), z, y, x, ha, za, sx, sz);
+				return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_QUADS, -3), z, y, x, ha, za, sx, sz);
 			}
 			return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_TRIANGLES, -3), z, y, x, ha, za, sx, sz);
 		}
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
-			return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_QUADRANGLES, 0), z, y, x, ha, za, sx, sz);
+			return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_QUADS, 0), z, y, x, ha, za, sx, sz);
 		}
 		return getVertexArrayi(getVertexArrayi(Primitive.PRIMITIVE_TRIANGLES, 0), z, y, x, ha, za, sx, sz);
 	}

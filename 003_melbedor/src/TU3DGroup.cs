@@ -131,24 +131,24 @@ class TU3DGroup : JObject, System.IDisposable
 			m_tcpv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_tcpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
 			m_tcpc = addColorArray(Primitive.PRIMITIVE_TRIANGLES, m_tcpc, t3, (byte)1);
 
-			m_qcpv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qcpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
-			m_qcpc = addColorArray(Primitive.PRIMITIVE_QUADRANGLES, m_qcpc, t3, (byte)1);
+			m_qcpv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qcpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
+			m_qcpc = addColorArray(Primitive.PRIMITIVE_QUADS, m_qcpc, t3, (byte)1);
 		}
 		else
 		{
 			m_tcnv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_tcnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
 			m_tcnc = addColorArray(Primitive.PRIMITIVE_TRIANGLES, m_tcnc, t3, (byte)1);
 
-			m_qcnv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qcnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
-			m_qcnc = addColorArray(Primitive.PRIMITIVE_QUADRANGLES, m_qcnc, t3, (byte)1);
+			m_qcnv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qcnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
+			m_qcnc = addColorArray(Primitive.PRIMITIVE_QUADS, m_qcnc, t3, (byte)1);
 		}
 
 		// Source set 0 is always unlit and appended regardless of nor.
 		m_tcnv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_tcnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
 		m_tcnc = addColorArray(Primitive.PRIMITIVE_TRIANGLES, m_tcnc, t3, (byte)0);
 
-		m_qcnv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qcnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
-		m_qcnc = addColorArray(Primitive.PRIMITIVE_QUADRANGLES, m_qcnc, t3, (byte)0);
+		m_qcnv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qcnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
+		m_qcnc = addColorArray(Primitive.PRIMITIVE_QUADS, m_qcnc, t3, (byte)0);
 	}
 	//---------------------------------------------------------------------
 	public void addElementT(TU3D t3, byte nor, double z, double y, double x, double ha, double za, double sx, double sz)
@@ -158,23 +158,23 @@ class TU3DGroup : JObject, System.IDisposable
 			m_ttpv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_ttpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
 			m_ttpt = addTextureCoordArray(Primitive.PRIMITIVE_TRIANGLES, m_ttpt, t3, (byte)1);
 
-			m_qtpv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qtpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
-			m_qtpt = addTextureCoordArray(Primitive.PRIMITIVE_QUADRANGLES, m_qtpt, t3, (byte)1);
+			m_qtpv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qtpv, t3, (byte)1, z, y, x, ha, za, sx, sz);
+			m_qtpt = addTextureCoordArray(Primitive.PRIMITIVE_QUADS, m_qtpt, t3, (byte)1);
 		}
 		else
 		{
 			m_ttnv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_ttnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
 			m_ttnt = addTextureCoordArray(Primitive.PRIMITIVE_TRIANGLES, m_ttnt, t3, (byte)1);
 
-			m_qtnv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qtnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
-			m_qtnt = addTextureCoordArray(Primitive.PRIMITIVE_QUADRANGLES, m_qtnt, t3, (byte)1);
+			m_qtnv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qtnv, t3, (byte)1, z, y, x, ha, za, sx, sz);
+			m_qtnt = addTextureCoordArray(Primitive.PRIMITIVE_QUADS, m_qtnt, t3, (byte)1);
 		}
 
 		m_ttnv = addVertexArrayf(Primitive.PRIMITIVE_TRIANGLES, m_ttnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
 		m_ttnt = addTextureCoordArray(Primitive.PRIMITIVE_TRIANGLES, m_ttnt, t3, (byte)0);
 
-		m_qtnv = addVertexArrayf(Primitive.PRIMITIVE_QUADRANGLES, m_qtnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
-		m_qtnt = addTextureCoordArray(Primitive.PRIMITIVE_QUADRANGLES, m_qtnt, t3, (byte)0);
+		m_qtnv = addVertexArrayf(Primitive.PRIMITIVE_QUADS, m_qtnv, t3, (byte)0, z, y, x, ha, za, sx, sz);
+		m_qtnt = addTextureCoordArray(Primitive.PRIMITIVE_QUADS, m_qtnt, t3, (byte)0);
 	}
 
 	//---------------------------------------------------------------------
@@ -217,7 +217,7 @@ class TU3DGroup : JObject, System.IDisposable
 		{
 			t = 3;
 		}
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
 			t = 4;
 		}
@@ -280,7 +280,7 @@ class TU3DGroup : JObject, System.IDisposable
 		}
 		// Values per face: 3 vertices * 3 = 9 for triangles, 4 * 3 = 12 for quads.
 		int t = 9;
-		if(type == Primitive.PRIMITIVE_QUADRANGLES)
+		if(type == Primitive.PRIMITIVE_QUADS)
 		{
 			t = 12;
 		}
@@ -304,11 +304,11 @@ class TU3DGroup : JObject, System.IDisposable
 		addPrimitiveT(Primitive.PRIMITIVE_TRIANGLES,     512, m_ttpv, m_ttpt);
 		addPrimitiveT(Primitive.PRIMITIVE_TRIANGLES,     0,  m_ttnv, m_ttnt);
 
-		addPrimitiveC(Primitive.PRIMITIVE_QUADRANGLES,   512,  m_qcpv, m_qcpc);
-		addPrimitiveC(Primitive.PRIMITIVE_QUADRANGLES,   0,  m_qcnv, m_qcnc);
+		addPrimitiveC(Primitive.PRIMITIVE_QUADS,   512,  m_qcpv, m_qcpc);
+		addPrimitiveC(Primitive.PRIMITIVE_QUADS,   0,  m_qcnv, m_qcnc);
 
-		addPrimitiveT(Primitive.PRIMITIVE_QUADRANGLES,   512, m_qtpv, m_qtpt);
-		addPrimitiveT(Primitive.PRIMITIVE_QUADRANGLES,   0,  m_qtnv, m_qtnt);
+		addPrimitiveT(Primitive.PRIMITIVE_QUADS,   512, m_qtpv, m_qtpt);
+		addPrimitiveT(Primitive.PRIMITIVE_QUADS,   0,  m_qtnv, m_qtnt);
 		
 		return m_gr;
 	}

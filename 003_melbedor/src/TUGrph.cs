@@ -232,7 +232,7 @@ internal class TUGrph
         n = sArray.Length;
         if (v == 0 || n * this.m_f.getHeight() / 2 <= v)
         {
-            this.m_g.afi(str, x, y);
+            this.m_g.drawString(str, x, y);
         }
         else
         {

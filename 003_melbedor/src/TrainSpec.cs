@@ -39,7 +39,7 @@ partial class TrainSpec :JObject
 		n = sa.Length;
 		m_palette = new int[n-6];
 		for ( i = 6 ; i < n ; i ++ )
-			m_palette[i-6] = Integer.parseInt(sa[i],16);
+			m_palette[i-6] = Integer.parseInt(sa[i]._toString(),16);
 		m_id = id;
 		m_color = createColor();
 	}
@@ -435,5 +435,68 @@ partial class TrainSpec :JObject
 	}
 	//</clss method>
 
+	//スタティック
+	//列車属性の読み込み
+	//<clss method>
+	// resource/train/train.txt holds one tab-separated line per type; the files of type i are in
+	// the folder resource/train/<i>/.
+	public static void load()
+	{
+		int i;
+		J_String[] sa = TUJLib.readFileTextJS( s_sDir + "train.txt" );
+
+		resize( 0 );
+		for ( i = 0 ; i < sa.Length ; i ++ )
+			add( new TrainSpec( s_sDir + i + "/" , sa[i] , i ) );
+	}
+	//</clss method>
+
+	//テクスチャ画像(8ビットのパレット付きBMP)
+	//<method>
+	public BMP readBMP()
+	{
+		return new BMP( TUJLib.readFileBytes( m_dir + "train.bmp" ) );
+	}
+	//</method>
+
+	//フォルダ内のファイルの数値(タブ区切り、全行)
+	//<method>
+	public int[] getArray(string str)
+	{
+		return TUJLib.readFileArray( getFileName( str ) );
+	}
+	//</method>
+
+	//1行ずつの配列
+	//<method>
+	public int[][] getJag(string str)
+	{
+		return TUJLib.readFileJag( getFileName( str ) );
+	}
+
+	public float[][] getJagf(string str)
+	{
+		return TUJLib.readFileJagf( getFileName( str ) );
+	}
+
+	public J_String getFileName(string str)
+	{
+		J_String fn = new J_String();
+		fn.op_AdditionAssignment( m_dir + str );
+		return fn;
+	}
+	//</method>
+
+	//全車両のモデルへテクスチャを設定する
+	//<method>
+	public void setTexture(TUTexture tex, byte nor)
+	{
+		int n;
+		for ( n = m_middle - 1 ; n >= 0 ; n -- )
+			getTU3D( n ).setTexture( tex , nor );
+	}
+	//</method>
+
+	public static string s_sDir = "resource:///train/";
 	public static TrainSpec[] s_o = new TrainSpec[0];
 }

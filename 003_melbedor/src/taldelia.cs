@@ -200,6 +200,24 @@ partial class TextureData: JObject
 	{
 		GL.glTexImage2D(3553, 0, (int)this.m_internalFormat, (int)this.m_width, (int)this.m_height, (int)this.m_border, (uint)this.m_pixelFormat, (uint)this.m_pixelType, m_buffer._getPtr());
 	}
+
+	// Loads the texture into GL once, with the GL context current; a paletted texture goes
+	// through the palette maps that bindTexture sets.
+	public byte enable()
+	{
+		if (m_iTexNo != 0) {
+			return 1;
+		}
+		m_iTexNo = (int)GL.glGenTexture();
+		if (m_iTexNo == 0) {
+			return 0;
+		}
+		TUOGL.bindTexture(this);
+		GL.glTexParameteri(GL.GL_TEXTURE_2D, GL.GL_TEXTURE_MIN_FILTER, GL.GL_NEAREST);
+		GL.glTexParameteri(GL.GL_TEXTURE_2D, GL.GL_TEXTURE_MAG_FILTER, GL.GL_NEAREST);
+		_TexImage2D();
+		return 1;
+	}
 }
 
 partial class TUOGL: JObject
@@ -221,6 +239,73 @@ partial class TUOGL: JObject
 	public static void _glPixelTransferi(int val)
 	{
 		GL.glPixelTransferi(3344, (int)val);
+	}
+
+	// A paletted texture maps its indices through its four palette maps; other textures load
+	// their colours as they are.
+	public static void setPixelTransfer(TextureData td)
+	{
+		if (td.m_faMapR == null) {
+			_glPixelTransferi(0);
+			return;
+		}
+		GL.glPixelMapfv(GL.GL_PIXEL_MAP_I_TO_R, td.m_faMapR);
+		GL.glPixelMapfv(GL.GL_PIXEL_MAP_I_TO_R + 1, td.m_faMapG);
+		GL.glPixelMapfv(GL.GL_PIXEL_MAP_I_TO_R + 2, td.m_faMapB);
+		GL.glPixelMapfv(GL.GL_PIXEL_MAP_I_TO_R + 3, td.m_faMapA);
+		_glPixelTransferi(1);
+	}
+
+	// c is a COLORREF (0x00BBGGRR), as toGLColor gives it.
+	public static void _glColor3f(int c)
+	{
+		GL.glColor3f((float)(c & 255) / 255, (float)(c >> 8 & 255) / 255, (float)(c >> 16 & 255) / 255);
+	}
+
+	// c is 0xRRGGBB; s_iMaterial keeps the material last set, -1 for none.
+	public static void m_glMaterialfv(int c)
+	{
+		if (s_iMaterial == c) {
+			return;
+		}
+		s_iMaterial = c;
+		float[] fa = new float[4];
+		fa[0] = (float)(c >> 16 & 255) / 255;
+		fa[1] = (float)(c >> 8 & 255) / 255;
+		fa[2] = (float)(c & 255) / 255;
+		fa[3] = 1.0f;
+		GL.glMaterialfv(GL.GL_FRONT_AND_BACK, GL.GL_AMBIENT_AND_DIFFUSE, fa);
+	}
+
+	// Draws va (x, y, z per vertex) as mode with the optional per-vertex normals (3), texture
+	// coordinates (2) and colours (3).
+	public static unsafe void drawArrays(int mode, float[] va, float[] na, float[] ta, float[] ca)
+	{
+		if (va == null || va.Length < 3) {
+			return;
+		}
+		fixed (float* pv = va, pn = na, pt = ta, pc = ca)
+		{
+			GL.glVertexPointer(3, pv);
+			GL.glEnableClientState(GL.GL_VERTEX_ARRAY);
+			if (na != null) {
+				GL.glNormalPointer(pn);
+				GL.glEnableClientState(GL.GL_NORMAL_ARRAY);
+			}
+			if (ta != null) {
+				GL.glTexCoordPointer(2, pt);
+				GL.glEnableClientState(GL.GL_TEXTURE_COORD_ARRAY);
+			}
+			if (ca != null) {
+				GL.glColorPointer(3, pc);
+				GL.glEnableClientState(GL.GL_COLOR_ARRAY);
+			}
+			GL.glDrawArrays((uint)mode, 0, va.Length / 3);
+			GL.glDisableClientState(GL.GL_COLOR_ARRAY);
+			GL.glDisableClientState(GL.GL_TEXTURE_COORD_ARRAY);
+			GL.glDisableClientState(GL.GL_NORMAL_ARRAY);
+			GL.glDisableClientState(GL.GL_VERTEX_ARRAY);
+		}
 	}
 
 	public static void ClearLoadIdentity()

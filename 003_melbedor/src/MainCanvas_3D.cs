@@ -1,0 +1,140 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+
+/// <summary>
+/// The 3D views (quarter view m_sba[5] 2 and 3, 3D 4): the ground, the buildings and roads of
+/// Put3D and the trains drawn with OpenGL, then copied under the 2D drawing of the frame.
+/// </summary>
+partial class MainCanvas : CanvasEx
+{
+	// Ground colour of a map type, as the 2D map shows it; roads and buildings stand on grass.
+	public static int[] s_iaGroundClr = new int[]{0x000099, 0x99ffff, 0xddcc66, 0xaa9933, 0x55bb44, 0x66dd33, 0x449955, 0xc0b890, 0xcccccc, 0xaacccc};
+
+	//---------------------------------------------------------------------
+	public unsafe void putMap3D()
+	{
+		Graphics_GL gl = Activity.s_gl;
+		Graphics3D g3 = Activity.s_g3;
+		int w = getWidth();
+		int h = getHeight();
+		float cy = (float)(m_la[15] / 1000L);
+		float cx = (float)(m_la[16] / 1000L);
+		float cz = Map.getZ_RYX(cy, cx);
+		Vector3D eye;
+
+		if (cz < 0f) {
+			cz = 0f;
+		}
+		gl.@lock();
+		setPutArea();
+		if ((m_sba[5] & 7) == 4) {
+			// The 3D camera stands m_iVA away (scaled by the zoom), m_iVV degrees above the
+			// ground (30 when unset), turned by the view angle plus the train view's m_iVR.
+			float a = m_swa[3] + m_iVR;
+			float v = (m_iVV != 0) ? m_iVV : 30;
+			float d = (float)m_iVA * m_swa[2] / 24f;
+			eye = new Vector3D(cx + FastMath.cos(a) * FastMath.cos(v) * d, cy + FastMath.sin(a) * FastMath.cos(v) * d, cz + FastMath.sin(v) * d);
+			g3.setView(w, h, 0f, d * 4f, 0x99ccff);
+		} else {
+			// The quarter view looks down 30 degrees from the direction of m_swa[3], at the 2D
+			// map's scale of m_iBlockSize pixels per mesh.
+			eye = new Vector3D(cx + get3DPosX(), cy + get3DPosY(), cz + 8000f);
+			g3.setView(w, h, (float)m_swa[6] / m_iBlockSize, 40000f, 0x99ccff);
+		}
+		g3.lookAt(eye, new Vector3D(cx, cy, cz));
+
+		putGround3D(g3);
+		Put3D.start(g3, m_texMain[0], null, m_bBuNorNow);
+		// The blocks not built yet are queued; wm_timer builds them while this count is above 0.
+		m_iPut3DCreate = Put3D.putAll((byte)0);
+		putTrain3D(g3);
+
+		gl.unlock(1);
+		// 13369376 is SRCCOPY: the GL frame goes under the windows drawn after it.
+		Module1.BitBlt(s_tug.m_g.m_hDC, 0, 0, w, h, gl.m_hDC, 0, 0, 13369376u);
+	}
+
+	//---------------------------------------------------------------------
+	// Draws the 8x8-mesh ground pieces of the put area (m_iPFY..m_iPTX); a piece is refilled
+	// with heights and colours when its slot (index mod 2401) held another piece.
+	public void putGround3D(Graphics3D g3)
+	{
+		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundP : m_praGroundN;
+		for (int py = System.Math.Max(m_iPFY, 0); py <= m_iPTY && py < Map.m_puy; py++) {
+			for (int px = System.Math.Max(m_iPFX, 0); px <= m_iPTX && px < Map.m_pux; px++) {
+				int id = py * Map.m_pux + px;
+				int ig = id % 2401;
+				if (m_iaGroundID[ig] != id) {
+					setGround(pa[ig], py * 8, px * 8);
+					m_iaGroundID[ig] = id;
+				}
+				Transform tr = new Transform();
+				tr.translate((float)(px * 8 * m_swa[6]), (float)(py * 8 * m_swa[6]), 0f);
+				g3.renderObject3D(pa[ig], tr);
+			}
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// Quad (h, g) of the piece is mesh (fy + h, fx + g); its corners run (y, x), (y, x+1),
+	// (y+1, x+1), (y+1, x) as setMeshSize lays them. Meshes past the map edge are sea.
+	public void setGround(Primitive pr, int fy, int fx)
+	{
+		int[] a = pr.getVertexArray();
+		int[] c = pr.getColorArray();
+		for (int h = 0; h < 8; h++) {
+			for (int g = 0; g < 8; g++) {
+				int my = fy + h;
+				int mx = fx + g;
+				int d = (h * 8 + g) * 12;
+				a[d + 2] = getGroundZ(my, mx);
+				a[d + 5] = getGroundZ(my, mx + 1);
+				a[d + 8] = getGroundZ(my + 1, mx + 1);
+				a[d + 11] = getGroundZ(my + 1, mx);
+				int t = (my < Map.m_my && mx < Map.m_mx) ? Map.getTyp(my, mx) : 0;
+				c[h * 8 + g] = (t >= 0 && t < s_iaGroundClr.Length) ? s_iaGroundClr[t] : s_iaGroundClr[5];
+			}
+		}
+		createNormalArray(pr);
+	}
+
+	public int getGroundZ(int gy, int gx)
+	{
+		return Map.getZ(System.Math.Min(gy, Map.m_my), System.Math.Min(gx, Map.m_mx));
+	}
+
+	//---------------------------------------------------------------------
+	// Each car is its type's model 0 at the ends (the last one turned round) and model 1 in the
+	// middle when the type has one, in the train's colour.
+	public void putTrain3D(Graphics3D g3)
+	{
+		byte nor = m_bBuNorNow;
+		for (int ti = Train.size() - 1; ti >= 0; ti--) {
+			if (Train.isValid(ti) == 0) {
+				continue;
+			}
+			int typ = Train.m_Typ[ti];
+			int rc = Train.obj[ti].m_rc;
+			setPrimitiveTrainClr(typ, Train.m_Clr[ti]);
+			for (int n = 0; n < rc; n++) {
+				int k = (n == 0 || n == rc - 1 || TrainSpec.getMiddle(typ) < 2) ? 0 : 1;
+				float an = Train.obj[ti].getAngleYX360f(n);
+				if (n == rc - 1 && n > 0) {
+					an = an + 180f;
+				}
+				Transform tr = new Transform();
+				tr.translate(Train.getRCXf(ti, n), Train.getRCYf(ti, n), Train.getRCZf(ti, n));
+				tr.rotate(0f, 0f, 1f, an);
+				TrainSpec.getTU3D(typ, k).render(g3, tr, nor);
+			}
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// Switches the buildings between lit (nor 1, with normals) and unlit models; Put3D drops
+	// the blocks built the other way.
+	public void setPrimitiveBuilding(byte nor)
+	{
+		m_bBuNorNow = nor;
+		Put3D.clear(nor);
+	}
+}
