@@ -779,7 +779,7 @@ class Object3D:JObject
 		{
 			tmp = new sbyte[System.Math.Max(bufLen, checked(height * width * bytePerPixel))];
 			int srcLen = checked(bmp.getWidth() * bmp.getHeight() * bytePerPixel);
-			JSystem.arraycopy(tex, 0, tmp, 0, System.Math.Min(Math.Min(srcLen, tex.Length), tmp.Length));
+			JSystem.arraycopy(tex, 0, tmp, 0, System.Math.Min(System.Math.Min(srcLen, tex.Length), tmp.Length));
 			buffer = ByteBuffer.wrap(tmp);
 		}
 		else
