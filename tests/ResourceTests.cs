@@ -1,0 +1,61 @@
+using Xunit;
+
+// The shipped resource/ data read through the game's own loaders (resource:/// is resource/ of
+// the current directory, which the build fills beside the tests).
+public class ResourceTests
+{
+	static ResourceTests()
+	{
+		System.Environment.CurrentDirectory = System.AppDomain.CurrentDomain.BaseDirectory;
+	}
+
+	[Fact]
+	public void TrainSpecsLoad()
+	{
+		TrainSpec.load();
+		Assert.Equal(2, TrainSpec.size());
+		Assert.Equal("Express EMU", TrainSpec.getName(1));
+		// Speed 16 (160 km/h) is price step 16/5 = 3: 256*83/64 = 332, 332*10000/256000 = 12, *2500.
+		Assert.Equal(30000, TrainSpec.getPrice(1));
+		// Palette entry 1 is -2 (buyer's colour), so the default colour is that entry of the bitmap.
+		Assert.Equal(0xcc3333, TrainSpec.getColor(1));
+		// The end car: 5 quads, lit (normal -1), vertices scaled by 10 and handed on in outline order.
+		Primitive pr = (Primitive)TrainSpec.getTU3D(0, 0).getGroup((byte)1).getElement(0);
+		Assert.Equal(Primitive.PRIMITIVE_QUADS, pr.getPrimitiveType());
+		Assert.Equal(5 * 4 * 3, pr.getVertexArray().Length);
+		Assert.Equal(new int[]{-100, -15, 40, -100, -15, 5, 100, -15, 5, 100, -15, 40}, TUJLib.arrayresize(pr.getVertexArray(), 12));
+		Assert.Equal(5 * 3, pr.getNormalArray().Length);
+	}
+
+	[Fact]
+	public void TexturesLoad()
+	{
+		TUTexture map = new TUTexture("resource:///map.bmp");
+		Assert.Equal(256, map.m_djt.m_iTexW);
+		Assert.Equal(256, map.m_djt.m_jotex.m_data.m_height);
+		Assert.Equal(64, new TUTexture("resource:///platform.bmp").m_djt.m_iTexH);
+
+		// A train's bitmap is paletted: entry 1 takes the chosen colour, entry 0 (magenta, the
+		// colour of alpha.txt) is transparent.
+		TrainSpec.load();
+		TextureData td = TrainSpec.getTexture(0, 0x0000ff).m_djt.m_jotex.m_data;
+		Assert.Equal(64, td.m_width);
+		Assert.Equal(1.0f, td.m_faMapB[1]);
+		Assert.Equal(0.0f, td.m_faMapR[1]);
+		Assert.Equal(0.0f, td.m_faMapA[0]);
+		Assert.Equal(1.0f, td.m_faMapA[1]);
+	}
+
+	[Fact]
+	public void MissingFilesAreChecked()
+	{
+		TrainSpec.load();
+		// Type 1 ships no alpha.txt or replace.txt: black is the transparent colour.
+		Assert.Equal(new int[3], TrainSpec.s_o[1].getAlphaColor());
+		Assert.Null(TrainSpec.s_o[1].getReplaceColor());
+		Assert.Equal(0.0f, TrainSpec.getTexture(1, 0).m_djt.m_jotex.m_data.m_faMapA[0]);
+		// A type whose folder is missing has no texture.
+		TrainSpec t = new TrainSpec("resource:///train/9/", TrainSpec.s_o[0].getFileName("x\t10\t1\t1\t1\t1\t-1"), 9);
+		Assert.Null(t.getTexture(0));
+	}
+}
