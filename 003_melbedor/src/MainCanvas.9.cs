@@ -777,7 +777,7 @@ partial class MainCanvas : CanvasEx
 			}
 			else
 			{
-				TUWnd.afo( m_iWndTravelerPrm, i, Station.getName(j));
+				TUWnd.setString( m_iWndTravelerPrm, i, Station.getName(j));
 				continue;
 			}
 		}

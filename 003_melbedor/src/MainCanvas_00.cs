@@ -58,7 +58,7 @@ public void setTrainStateC(int ti, int fo) {
 
 	s = Station.getName((int)Form.m_st[fo]);
 
-	TUWnd.afo(m_iWndTrainStateC, 0, s);
+	TUWnd.setString(m_iWndTrainStateC, 0, s);
 
 	i = 6;
 
