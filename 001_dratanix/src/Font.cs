@@ -85,8 +85,8 @@ namespace dratanix
 		public static int _toSize(int type)
 		{
 			int r;
-			// TINY is tested first because its bits contain SMALL's bits, so the order of these
-			// tests matters.
+			// TINY (0x400), SMALL (0x100) and MEDIUM (0x200) have separate bits; any other value
+			// counts as MEDIUM.
 			if ((type & 1879049216) == 1879049216)
 			{
 				r = 0;
@@ -296,6 +296,22 @@ namespace dratanix
 			m_hf = (HFONT__*)libGDI.createHFont(m_iSize, 0);
 		}
 		
+		//! 文字列の幅を得る
+		/*
+		 * Measured in a memory DC with this font selected.
+		 */
+		public unsafe int getBBoxWidth(string str)
+		{
+			tagSIZE sz;
+			HDC__* hDC = Module1.CreateCompatibleDC(null);
+			Module1.SelectObject(hDC, m_hf);
+			sbyte* s = TULib.toPointerChar(str);
+			Module1.GetTextExtentPoint32A(hDC, s, Module1.lstrlenA(s), &sz);
+			Marshal.FreeHGlobal((IntPtr)s);
+			Module1.DeleteDC(hDC);
+			return sz.cx;
+		}
+
 		//! フォントの大きさを取得する
 		public int getHeight()
 		{

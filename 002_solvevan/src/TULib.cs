@@ -50,8 +50,8 @@ namespace solvevan
 			} else {
 				int f = 0;
 				int n;
-				// Counts how many right shifts empty v; for 5 that is 3 shifts, giving 1 << 2 = 4,
-				// so values between powers round down, not up.
+				// Counts how many right shifts empty v; for 5 that is 3 shifts (f ends at 4), giving
+				// 1 << 3 = 8, so values between powers round up.
 				do {
 					n = v >> f;
 					f = f + 1;
@@ -78,8 +78,8 @@ namespace solvevan
 					RND_type = RND_type % 65535;
 				}
 				RND_count++;
-				// C# remainder keeps the sign of n1, so the result can be negative if n1 is
-				// negative.
+				// RND_type stays within 0..65535 and RND_count is positive, so n1 and the result
+				// are never negative.
 				int n1 = (1561650090 - RND_type) / RND_count;
 				RND_count = RND_count + n;
 				r = (n1 % n);
@@ -208,10 +208,18 @@ namespace solvevan
 		public static sbyte* toPointerChar(string s) {
 			sbyte* pc;
 			// The buffer comes from the unmanaged heap and must be released with
-			// Marshal.FreeHGlobal by the caller.
-			IntPtr ip = Marshal.StringToHGlobalAnsi(s);
+			// Marshal.FreeHGlobal by the caller. It holds the Shift_JIS bytes and a 0, as the
+			// ANSI calls read them (StringToHGlobalAnsi gives UTF-8 off Windows); null stays null.
+			if (s == null) return null;
+			byte[] bx = toByteArray(s);
+			IntPtr ip = Marshal.AllocHGlobal(bx.Length + 1);
+			Marshal.Copy(bx, 0, ip, bx.Length);
+			Marshal.WriteByte(ip, bx.Length, 0);
 			pc = (sbyte*)ip.ToPointer();
 			return pc;
+		}
+		public static sbyte* toPointerChar(char[] ca, int index, int count) {
+			return toPointerChar(new string(ca, index, count));
 		}
 	}
 }
