@@ -72,7 +72,8 @@ class Rail
 	}
 
 	/// <summary>
-	/// Lays a piece from f to t in the lowest free slot, with no block (m_iHS -1) and no signals.
+	/// Lays a piece from f to t (or t to f, see below) in the lowest free slot, with no block (m_iHS
+	/// -1) and no signals.
 	/// Returns -1, and lays nothing, for a piece without length in y, x or for one that runs along an
 	/// existing piece at the same height over more than a point.
 	/// </summary>
@@ -91,8 +92,13 @@ class Rail
 				return -1;
 		}
 
-		// Above the ground at either end, as Train_rs.isElevated tests a car.
-		return put( typ , spd , fz , fy , fx , tz , ty , tx , -1 , ( fz > Map.getZ_RYX( fy , fx ) || tz > Map.getZ_RYX( ty , tx ) ) ? 1 : 0 );
+		// The piece is turned round when more pieces meet it head to head (from end to from end, or
+		// to end to to end) than in line, so a run of pieces keeps one direction and the two ends
+		// of a block get opposite direction bits (Heisoku.getSignalSP_rail).
+		if ( countJoint( fz , fy , fx , 1 ) + countJoint( tz , ty , tx , 0 ) > countJoint( fz , fy , fx , 0 ) + countJoint( tz , ty , tx , 1 ) )
+			return put( typ , spd , tz , ty , tx , fz , fy , fx , -1 , isAbove( tz , ty , tx , fz , fy , fx ) );
+
+		return put( typ , spd , fz , fy , fx , tz , ty , tx , -1 , isAbove( fz , fy , fx , tz , ty , tx ) );
 	}
 
 	/// <summary>
@@ -862,6 +868,15 @@ class Rail
 					a = TUJLib.arrayadd( a , rb );
 			}
 		}
+		// A train reads the signal of side 1 with bit 30 set (Heisoku.getSignalSP_rail), and its
+		// rail value points the other way from the one starting at the side it entered by; so side
+		// 0 is the end with bit 30.
+		if ( a.Length >= 2 && ( a[0] & DIR ) == 0 && ( a[1] & DIR ) != 0 )
+		{
+			d = a[0];
+			a[0] = a[1];
+			a[1] = d;
+		}
 
 		return a;
 	}
@@ -1067,6 +1082,28 @@ class Rail
 		m_iaPutList = null;
 
 		return i;
+	}
+
+	/// <summary>
+	/// Number of pieces with their from end (s 1) or to end (s 0) at z,y,x.
+	/// </summary>
+	static int countJoint( int z , int y , int x , int s )
+	{
+		int i, n = 0;
+
+		for ( i = 0 ; i < size() ; i ++ )
+			if ( isValid( i ) != 0 && isStart( i | ( s == 0 ? DIR : 0 ) , z , y , x ) != 0 )
+				n ++;
+
+		return n;
+	}
+
+	/// <summary>
+	/// 1 when either end is above the ground, as Train_rs.isElevated tests a car.
+	/// </summary>
+	static int isAbove( int fz , int fy , int fx , int tz , int ty , int tx )
+	{
+		return ( fz > Map.getZ_RYX( fy , fx ) || tz > Map.getZ_RYX( ty , tx ) ) ? 1 : 0;
 	}
 
 	static void delSignal( int rb )
