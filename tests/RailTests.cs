@@ -112,4 +112,25 @@ public class RailTests {
 			Assert.Equal(0, Rail.getPos_cm_yx(rb, s[0], s[1]));
 		}
 	}
+
+	[Fact]
+	public void SignalSplittingAPieceLeavesTheTrainWhereItIs() {
+		reset();
+		Train_rs.resize(0);
+		int a = lay(0, 0, 0, 2000);
+		int rs = Train_rs.add(2, -1, 0);
+		// Two cars of 200 cm heading for x 2000, the ends at x 1099, 901, 899 and 701.
+		Train_rs.setTrain(rs, 200, a | DIR, 0, 1000);
+		float[][] before = new float[4][];
+		for (int p = 0; p < 4; p++) before[p] = Train_rs.getRYXf(rs, p);
+		// MainCanvas.setSignal at x 1000, between the cars.
+		Heisoku.addSignalAntennaHeisoku(Z, 0, 1000, 3);
+		int n = Rail.getIndex(Z, 0, 1000, Z, 0, 2000);
+		Assert.True(n >= 0 && n != a);
+		Assert.Equal(new[] { n | DIR, a | DIR, a | DIR, a | DIR }, new[] { Train_rs.getRailIndex(rs, 0), Train_rs.getRailIndex(rs, 1), Train_rs.getRailIndex(rs, 2), Train_rs.getRailIndex(rs, 3) });
+		for (int p = 0; p < 4; p++) {
+			Assert.Equal(before[p][0], Train_rs.getRYXf(rs, p)[0], 2);
+			Assert.Equal(before[p][1], Train_rs.getRYXf(rs, p)[1], 2);
+		}
+	}
 }

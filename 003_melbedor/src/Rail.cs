@@ -107,10 +107,13 @@ class Rail
 	/// </summary>
 	public static int[] erase( int ri )
 	{
+		int[] o;
+
 		if ( isValid( ri ) == 0 )
 			return null;
 
 		ri &= MASK;
+		o = getZYX2( ri );
 		Signal.remove( m_iSS[ri] );
 		Signal.remove( m_iSE[ri] );
 		m_iSS[ri] = -1;
@@ -119,7 +122,7 @@ class Rail
 		m_typ[ri] = -1;
 		m_iaPutList = null;
 
-		return new int[] { m_iFZ[ri] , m_iFY[ri] , m_iFX[ri] , m_iTZ[ri] , m_iTY[ri] , m_iTX[ri] };
+		return o;
 	}
 
 	/// <summary>
@@ -130,6 +133,7 @@ class Rail
 	public static int division( int z , int y , int x )
 	{
 		int ri, n;
+		int[] o;
 
 		for ( ri = size() - 1 ; ri >= 0 ; ri -- )
 			if ( isValid( ri ) != 0 && onLine( ri , z , y , x ) == 2 )
@@ -137,12 +141,14 @@ class Rail
 		if ( ri < 0 )
 			return -1;
 
+		o = getZYX2( ri );
 		n = put( m_typ[ri] , m_spd[ri] , z , y , x , m_iTZ[ri] , m_iTY[ri] , m_iTX[ri] , m_iHS[ri] , m_iRL[ri] );
 		m_iSE[n] = m_iSE[ri];
 		m_iTZ[ri] = ( short )z;
 		m_iTY[ri] = y;
 		m_iTX[ri] = x;
 		m_iSE[ri] = -1;
+		moveTrain( ri , o , new int[] { ri , n } );
 
 		return n;
 	}
@@ -157,7 +163,7 @@ class Rail
 	{
 		int[] ha;
 		int a, b;
-		int[] e;
+		int[] e, oa, ob;
 
 		ha = getAll_StartEnd( z , y , x );
 		if ( ha == null || ha.Length != 2 )
@@ -175,6 +181,8 @@ class Rail
 		if ( isParallel( ha[0] , getVectorY( ha[1] ) , getVectorX( ha[1] ) ) >= 0 )
 			return -1;
 
+		oa = getZYX2( a );
+		ob = getZYX2( b );
 		delSignal( ha[0] );
 		delSignal( ha[1] );
 		// The far end of b, with its signal, becomes the end of a that lay at the point.
@@ -190,6 +198,8 @@ class Rail
 			m_iSE[a] = ( short )getSignal( ha[1] ^ DIR );
 		}
 		m_iRL[a] |= m_iRL[b];
+		moveTrain( a , oa , new int[] { a } );
+		moveTrain( b , ob , new int[] { a } );
 		m_iSS[b] = -1;
 		m_iSE[b] = -1;
 		m_typ[b] = -1;
@@ -1082,6 +1092,55 @@ class Rail
 		m_iaPutList = null;
 
 		return i;
+	}
+
+	static int[] getZYX2( int ri )
+	{
+		return new int[] { m_iFZ[ri] , m_iFY[ri] , m_iFX[ri] , m_iTZ[ri] , m_iTY[ri] , m_iTX[ri] };
+	}
+
+	/// <summary>
+	/// Carries the car ends (Train_rs) on piece r, whose ends were o (from z, y, x, to z, y, x),
+	/// over to the piece of ra that now holds their point, keeping the way they head.
+	/// </summary>
+	static void moveTrain( int r , int[] o , int[] ra )
+	{
+		int e, i, c;
+		double t, y, x, vy, vx, tc, d, best;
+
+		for ( e = 0 ; Train_rs.m_ari != null && e < Train_rs.m_ari.Length ; e ++ )
+		{
+			if ( ( Train_rs.m_ari[e] & MASK ) != r || Train_rs.isValid( e / 2 ) == 0 )
+				continue;
+			vy = o[4] - o[1];
+			vx = o[5] - o[2];
+			t = Train_rs.m_arp[e] / 103680.0 / System.Math.Sqrt( ( o[3] - o[0] ) * ( o[3] - o[0] ) + vy * vy + vx * vx );
+			if ( ( Train_rs.m_ari[e] & DIR ) != 0 )
+				t = 1 - t;
+			y = o[1] + vy * t;
+			x = o[2] + vx * t;
+			// The piece whose span holds the point, or the nearest one beyond a piece's end.
+			c = ra[0];
+			tc = 0;
+			best = double.MaxValue;
+			for ( i = 0 ; i < ra.Length ; i ++ )
+			{
+				double ty = getVectorY( ra[i] ), tx = getVectorX( ra[i] );
+				double ti = ( ( y - m_iFY[ra[i]] ) * ty + ( x - m_iFX[ra[i]] ) * tx ) / ( ty * ty + tx * tx );
+				d = System.Math.Max( 0 , System.Math.Max( -ti , ti - 1 ) );
+				if ( d < best )
+				{
+					best = d;
+					c = ra[i];
+					tc = ti;
+				}
+			}
+			c |= ( Train_rs.m_ari[e] & DIR ) ^ ( vy * getVectorY( c ) + vx * getVectorX( c ) > 0 ? 0 : DIR );
+			if ( ( c & DIR ) != 0 )
+				tc = 1 - tc;
+			Train_rs.m_ari[e] = c;
+			Train_rs.m_arp[e] = ( int )( tc * lengthf( c ) * 103680 );
+		}
 	}
 
 	/// <summary>
