@@ -226,12 +226,12 @@ internal class TUWnd2
         return 1;
     }
     /// <summary>
-    /// Opens a command window on top of the others, its cursor on the first item.
+    /// Opens a command window on top of the others, its cursor on m_ia2Pos[id]: the first item
+    /// of a new window, else where it was left or set (setWndFormDia).
     /// </summary>
     public static void startCmd(int id)
     {
-        TUWnd2.m_ia2Pos[id] = 0;
-        TUWnd.swapTextColor(id, 0);
+        TUWnd.swapTextColor(id, TUWnd2.m_ia2Pos[id]);
         TUWnd2.s_vCmd.push(id);
     }
     /// <summary>
