@@ -350,7 +350,7 @@ internal static unsafe partial class Module1
 	// proc, Cancel gives an empty string.
 	public static HWND__* DialogBoxIME(HWND__* hWndParent, sbyte* text, HFONT__* hf, IMECALLBACK proc)
 	{
-		System.Windows.Forms.Form f = new System.Windows.Forms.Form { FormBorderStyle = FormBorderStyle.FixedDialog, Text = "IME", ClientSize = new Size(320, 64), StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false };
+		System.Windows.Forms.Form f = new System.Windows.Forms.Form { FormBorderStyle = FormBorderStyle.FixedDialog, Text = "IME", ClientSize = new Size(320, 64), MinimizeBox = false, MaximizeBox = false };
 		Encoding sjis = Encoding.GetEncoding(932);
 		TextBox tb = new TextBox { Left = 8, Top = 8, Width = 304, Text = text != null ? sjis.GetString((byte*)text, lstrlenA(text)) : "" };
 		Font font = handleObject<Font>(hf);
@@ -360,6 +360,14 @@ internal static unsafe partial class Module1
 		f.Controls.AddRange(new Control[] { tb, ok, cancel });
 		f.AcceptButton = ok;
 		f.CancelButton = cancel;
+		ok.Click += (s, e) => f.Close();
+		cancel.Click += (s, e) => f.Close();
+		// The loop pumps with DoEvents, which gives no dialog keys: Enter and Esc are taken here.
+		tb.KeyDown += (s, e) =>
+		{
+			if (e.KeyCode == Keys.Enter) ok.PerformClick();
+			if (e.KeyCode == Keys.Escape) cancel.PerformClick();
+		};
 		f.FormClosed += (s, e) =>
 		{
 			byte[] b = sjis.GetBytes(f.DialogResult == DialogResult.OK ? tb.Text : "");
