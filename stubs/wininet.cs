@@ -1,112 +1,104 @@
-// Stand-in for Windows wininet (HTTP requests) over System.Net. The server is the one the caller
-// names, unless the setting STANDIN_HTTP_SERVER (an environment variable such as
-// http://127.0.0.1:8080) is given: then its scheme, host and port take the caller's place.
+// Stand-in for Windows wininet: the HTTP calls of the code (open, connect, request, send, read,
+// close) over System.Net, on the handle table of this folder. The host and port are the ones the
+// caller's URL names; nothing here names an address of its own.
 using System.IO;
 using System.Net;
-using System;
 using System.Text;
-
-internal class InetHandle
-{
-	public string m_sHost, m_sVerb, m_sPath;
-	public int m_iPort;
-	public byte[] m_baAnswer;
-	public int m_iPos;
-}
 
 internal static unsafe partial class Module1
 {
-	static string ansi(sbyte* s)
+	class InetConnect { public string m_host; public int m_port; }
+	class InetRequest
 	{
-		return s == null ? null : Encoding.GetEncoding(932).GetString((byte*)s, lstrlenA(s));
+		public InetConnect m_c; public string m_verb; public string m_path;
+		public MemoryStream m_answer = new MemoryStream();
+	}
+
+	static string ansi(sbyte* s, int n)
+	{
+		if (s == null) return null;
+		if (n < 0) n = lstrlenA(s);
+		return Encoding.GetEncoding(932).GetString((byte*)s, n);
 	}
 
 	public static void* InternetOpenA(sbyte* lpszAgent, uint dwAccessType, sbyte* lpszProxy, sbyte* lpszProxyBypass, uint dwFlags)
 	{
-		return newHandle(new InetHandle());
+		return newHandle(new object());
 	}
 
-	public static void* InternetConnectA(void* hInternet, sbyte* lpszServerName, ushort nServerPort, sbyte* lpszUserName,
-		sbyte* lpszPassword, uint dwService, uint dwFlags, uint dwContext)
+	public static void* InternetConnectA(void* hInternet, sbyte* lpszServerName, ushort nServerPort, sbyte* lpszUserName, sbyte* lpszPassword, uint dwService, uint dwFlags, uint dwContext)
 	{
-		if (handleObject<InetHandle>(hInternet) == null) return null;
-		return newHandle(new InetHandle { m_sHost = ansi(lpszServerName), m_iPort = nServerPort });
+		if (handleObject<object>(hInternet) == null) return null;
+		InetConnect c = new InetConnect();
+		c.m_host = ansi(lpszServerName, -1);
+		c.m_port = nServerPort;
+		return newHandle(c);
 	}
 
-	public static void* HttpOpenRequestA(void* hConnect, sbyte* lpszVerb, sbyte* lpszObjectName, sbyte* lpszVersion,
-		sbyte* lpszReferrer, sbyte** lplpszAcceptTypes, uint dwFlags, uint dwContext)
+	public static void* HttpOpenRequestA(void* hConnect, sbyte* lpszVerb, sbyte* lpszObjectName, sbyte* lpszVersion, sbyte* lpszReferrer, sbyte** lplpszAcceptTypes, uint dwFlags, uint dwContext)
 	{
-		InetHandle c = handleObject<InetHandle>(hConnect);
+		InetConnect c = handleObject<InetConnect>(hConnect);
 		if (c == null) return null;
-		return newHandle(new InetHandle { m_sHost = c.m_sHost, m_iPort = c.m_iPort, m_sVerb = lpszVerb != null ? ansi(lpszVerb) : "GET", m_sPath = ansi(lpszObjectName) });
+		InetRequest r = new InetRequest();
+		r.m_c = c;
+		r.m_verb = (lpszVerb == null) ? "GET" : ansi(lpszVerb, -1);
+		r.m_path = (lpszObjectName == null) ? "/" : ansi(lpszObjectName, -1);
+		return newHandle(r);
 	}
 
-	// Sends the request with its "Name: value" header lines and body; the answer is kept for
-	// InternetReadFile. 0 when no server answers.
+	// Sends the request with its body and keeps the whole answer for InternetReadFile; 0 when the
+	// server cannot be reached or answers with an error.
 	public static int HttpSendRequestA(void* hRequest, sbyte* lpszHeaders, uint dwHeadersLength, void* lpOptional, uint dwOptionalLength)
 	{
-		InetHandle r = handleObject<InetHandle>(hRequest);
+		InetRequest r = handleObject<InetRequest>(hRequest);
 		if (r == null) return 0;
-		UriBuilder u = new UriBuilder("http", r.m_sHost, r.m_iPort, "");
-		string setting = System.Environment.GetEnvironmentVariable("STANDIN_HTTP_SERVER");
-		if (!string.IsNullOrEmpty(setting)) u = new UriBuilder(setting);
-		HttpWebRequest q = (HttpWebRequest)WebRequest.Create(u.Uri.GetLeftPart(System.UriPartial.Authority) + r.m_sPath);
-		q.Method = r.m_sVerb;
-		if (lpszHeaders != null)
-		{
-			foreach (string line in Encoding.GetEncoding(932).GetString((byte*)lpszHeaders, (int)dwHeadersLength).Split('\n'))
-			{
-				int c = line.IndexOf(':');
-				if (c <= 0) continue;
-				string name = line.Substring(0, c).Trim(), value = line.Substring(c + 1).Trim();
-				if (string.Equals(name, "Content-Type", System.StringComparison.OrdinalIgnoreCase)) q.ContentType = value;
-				else q.Headers[name] = value;
-			}
-		}
 		try
 		{
-			if (lpOptional != null && dwOptionalLength > 0)
+			HttpWebRequest q = (HttpWebRequest)WebRequest.Create("http://" + r.m_c.m_host + ":" + r.m_c.m_port + r.m_path);
+			q.Method = r.m_verb;
+			q.Proxy = null;
+			string hed = ansi(lpszHeaders, (int)dwHeadersLength);
+			if (hed != null)
+				foreach (string line in hed.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries))
+				{
+					int i = line.IndexOf(':');
+					if (i <= 0) continue;
+					string k = line.Substring(0, i).Trim(), v = line.Substring(i + 1).Trim();
+					if (string.Compare(k, "Content-Type", true) == 0) q.ContentType = v;
+					else q.Headers[k] = v;
+				}
+			if (r.m_verb != "GET")
 			{
 				byte[] body = new byte[dwOptionalLength];
-				System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)lpOptional, body, 0, body.Length);
+				if (lpOptional != null) System.Runtime.InteropServices.Marshal.Copy((System.IntPtr)lpOptional, body, 0, body.Length);
+				q.ContentLength = body.Length;
 				using (Stream s = q.GetRequestStream()) s.Write(body, 0, body.Length);
 			}
-			using (WebResponse a = q.GetResponse()) r.m_baAnswer = readAll(a);
+			using (WebResponse a = q.GetResponse())
+			using (Stream s = a.GetResponseStream()) s.CopyTo(r.m_answer);
+			r.m_answer.Position = 0;
+			return 1;
 		}
-		catch (WebException e)
+		catch (WebException)
 		{
-			if (e.Response == null) return 0;
-			using (WebResponse a = e.Response) r.m_baAnswer = readAll(a);
-		}
-		r.m_iPos = 0;
-		return 1;
-	}
-
-	static byte[] readAll(WebResponse a)
-	{
-		using (Stream s = a.GetResponseStream())
-		using (MemoryStream m = new MemoryStream())
-		{
-			s.CopyTo(m);
-			return m.ToArray();
+			return 0;
 		}
 	}
 
-	// The answer in pieces; *lpdwNumberOfBytesRead is 0 at its end.
-	public static int InternetReadFile(void* hFile, void* lpBuffer, uint dwNumberOfBytesToRead, uint* lpdwNumberOfBytesRead)
+	public static int InternetReadFile(void* hFile, sbyte* lpBuffer, uint dwNumberOfBytesToRead, uint* lpdwNumberOfBytesRead)
 	{
-		InetHandle r = handleObject<InetHandle>(hFile);
+		InetRequest r = handleObject<InetRequest>(hFile);
 		*lpdwNumberOfBytesRead = 0;
-		if (r == null || r.m_baAnswer == null) return 0;
-		int n = System.Math.Min((int)dwNumberOfBytesToRead, r.m_baAnswer.Length - r.m_iPos);
-		System.Runtime.InteropServices.Marshal.Copy(r.m_baAnswer, r.m_iPos, (System.IntPtr)lpBuffer, n);
-		r.m_iPos += n;
+		if (r == null) return 0;
+		byte[] b = new byte[dwNumberOfBytesToRead];
+		int n = r.m_answer.Read(b, 0, b.Length);
+		System.Runtime.InteropServices.Marshal.Copy(b, 0, (System.IntPtr)lpBuffer, n);
 		*lpdwNumberOfBytesRead = (uint)n;
 		return 1;
 	}
 
 	public static int InternetCloseHandle(void* hInternet)
 	{
-		return freeHandle(hInternet) is InetHandle ? 1 : 0;
+		return (freeHandle(hInternet) == null) ? 0 : 1;
 	}
 }
