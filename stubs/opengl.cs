@@ -170,7 +170,6 @@ internal static unsafe partial class Module1
 	[DllImport(OSMESA)] public static extern void glPixelMapfv(uint map, int mapsize, float* values);
 	[DllImport(OSMESA)] public static extern void glPixelStorei(uint pname, int param);
 	[DllImport(OSMESA)] public static extern void glPixelTransferi(uint pname, int param);
-	[DllImport(OSMESA)] public static extern void glPixelMapfv(uint map, int mapsize, float* values);
 	[DllImport(OSMESA)] public static extern void glPointSize(float size);
 	[DllImport(OSMESA)] public static extern void glPolygonMode(uint face, uint mode);
 	[DllImport(OSMESA)] public static extern void glPopMatrix();
