@@ -76,16 +76,12 @@ internal class Graphics
 
 	public unsafe void drawString(string str, int x, int y)
 	{
-		// Converts to ANSI bytes for TextOutA; freed in finally even if drawing throws.
-		IntPtr intPtr = Marshal.StringToHGlobalAnsi(str);
-		try
+		// Converts to Shift-JIS bytes for TextOutA, the ANSI code page the fonts are made for
+		// (StringToHGlobalAnsi gives UTF-8 off Windows).
+		byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(str + "\0");
+		fixed (byte* p = b)
 		{
-			sbyte* str2 = (sbyte*)intPtr.ToPointer();
-			drawString(str2, x, y);
-		}
-		finally
-		{
-			Marshal.FreeHGlobal(intPtr);
+			drawString((sbyte*)p, x, y);
 		}
 	}
 
