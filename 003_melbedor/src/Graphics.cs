@@ -105,28 +105,18 @@ internal class Graphics
 	}
 
 	/// <summary>
-	/// Filled with 1-pixel lines along the shorter side; LineTo leaves out its end point, so each
-	/// line covers exactly w (or h) pixels.
+	/// FillRect leaves out the right and bottom edges, so w by h pixels are filled.
 	/// </summary>
 	public virtual unsafe void fillRect(int x, int y, int w, int h)
 	{
-		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
-		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
-		for (int i = 0; i < ((w < h) ? w : h); i++)
-		{
-			if (w < h)
-			{
-				Module1.MoveToEx(m_hDC, x + i, y, null);
-				Module1.LineTo(m_hDC, x + i, y + h);
-			}
-			else
-			{
-				Module1.MoveToEx(m_hDC, x, y + i, null);
-				Module1.LineTo(m_hDC, x + w, y + i);
-			}
-		}
-		Module1.SelectObject(m_hDC, hgdiobj);
-		Module1.DeleteObject(ptr);
+		tagRECT rc;
+		rc.left = x;
+		rc.top = y;
+		rc.right = x + w;
+		rc.bottom = y + h;
+		void* hbr = Module1.CreateSolidBrush((uint)m_iColor);
+		Module1.FillRect(m_hDC, &rc, hbr);
+		Module1.DeleteObject(hbr);
 	}
 
 	/// <summary>

@@ -759,7 +759,7 @@ namespace melbedor
 		public static int[] searchStIndex_gyx(int gy, int gx)
 		{
 			int[] array = null;
-			int formList;
+			int[] formList = null;
 			array = StBuild.searchStIndex_gyx(gy, gx);
 			formList = Form.searchStIndex_gyx(gy, gx);
 			return TUJLib.arrayadd(array, formList);
