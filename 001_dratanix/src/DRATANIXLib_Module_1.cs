@@ -847,14 +847,14 @@ namespace dratanix
             else
             {
                 // The back buffer is created once and reused until _deleteDCC runs, for example on
-                // a resize. It starts as a copy of what the current DC shows, so partial repaints
-                // keep the rest of the frame.
+                // a resize. It starts as a copy of what the window DC shows (m_hDC is not set before
+                // the first frame), so partial repaints keep the rest of the frame.
                 if (m_hDCC == null)
                 {
                     m_hDCC = global::Module1.CreateCompatibleDC(m_hDCO);
                     m_hBMP = (global::HBITMAP__*)global::Module1.CreateCompatibleBitmap(m_hDCO, TUBase.s_getWidth(), TUBase.s_getHeight());
                     global::Module1.SelectObject(m_hDCC, m_hBMP);
-                    global::Module1.BitBlt(m_hDCC, 0, 0, TUBase.s_getWidth(), TUBase.s_getHeight(), m_hDC, 0, 0, 13369376u);
+                    global::Module1.BitBlt(m_hDCC, 0, 0, TUBase.s_getWidth(), TUBase.s_getHeight(), m_hDCO, 0, 0, 13369376u);
                 }
                 setHDC(m_hDCC);
             }
