@@ -123,6 +123,33 @@ public unsafe class LibraryTests
 	}
 
 	[Fact]
+	public void Http_PostSendsTheFormAndReadsTheAnswer()
+	{
+		System.Net.Sockets.TcpListener t = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		t.Start();
+		int port = ((System.Net.IPEndPoint)t.LocalEndpoint).Port;
+		t.Stop();
+		System.Net.HttpListener l = new System.Net.HttpListener();
+		l.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		l.Start();
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				System.Net.HttpListenerContext c = l.GetContext();
+				string body = new System.IO.StreamReader(c.Request.InputStream).ReadToEnd();
+				byte[] a = Encoding.ASCII.GetBytes(i == 0 ? c.Request.ContentType + "|" + body : "");
+				c.Response.OutputStream.Write(a, 0, a.Length);
+				c.Response.Close();
+			}
+		});
+		string url = "http://127.0.0.1:" + port + "/post";
+		Assert.Equal("application/x-www-form-urlencoded|a=1", TUJLib.toString(DJLibNet.httpPost(url, new nsj.String("a=1"))));
+		Assert.Empty(DJLibNet.httpPost(url, new nsj.String("b=2")));    // an empty answer
+		l.Stop();
+	}
+
+	[Fact]
 	public void Buffer_PointerReadsTheArray()
 	{
 		nsj.IntBuffer b = nsj.IntBuffer.wrap(new int[] { 1, 2, 3 });
