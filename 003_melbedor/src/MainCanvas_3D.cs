@@ -47,6 +47,14 @@ partial class MainCanvas : CanvasEx
 		// The blocks not built yet are queued; wm_timer builds them while this count is above 0.
 		m_iPut3DCreate = Put3D.putAll((byte)0);
 		putTrain3D(g3);
+		// The cursor pillars are translucent, so they come last.
+		Transform tr = new Transform();
+		tr.translate((float)m_sdwa[14], (float)m_sdwa[13], (float)m_sdwa[12]);
+		if (m_bCursorR != 0) {
+			g3.renderObject3D(m_grCursorR, tr);
+		} else if (m_bCursorM != 0) {
+			g3.renderObject3D(m_grCursorM, tr);
+		}
 
 		gl.unlock(1);
 		// 13369376 is SRCCOPY: the GL frame goes under the windows drawn after it.
@@ -54,8 +62,9 @@ partial class MainCanvas : CanvasEx
 	}
 
 	//---------------------------------------------------------------------
-	// Draws the 8x8-mesh ground pieces of the put area (m_iPFY..m_iPTX); a piece is refilled
-	// with heights and colours when its slot (index mod 2401) held another piece.
+	// Draws the 8x8-mesh ground pieces of the put area (m_iPFY..m_iPTX), each over a piece of
+	// sea (m_t3dSea, the same size, below the ground); a piece is refilled with heights and
+	// colours when its slot (index mod 2401) held another piece.
 	public void putGround3D(Graphics3D g3)
 	{
 		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundP : m_praGroundN;
@@ -70,6 +79,7 @@ partial class MainCanvas : CanvasEx
 				Transform tr = new Transform();
 				tr.translate((float)(px * 8 * m_swa[6]), (float)(py * 8 * m_swa[6]), 0f);
 				g3.renderObject3D(pa[ig], tr);
+				m_t3dSea.render(g3, tr, m_bBuNorNow);
 			}
 		}
 	}
