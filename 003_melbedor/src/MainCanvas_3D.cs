@@ -47,6 +47,13 @@ partial class MainCanvas : CanvasEx
 		// The blocks not built yet are queued; wm_timer builds them while this count is above 0.
 		m_iPut3DCreate = Put3D.putAll((byte)0);
 		putTrain3D(g3);
+		// In the 3D views selectRegion lists the selected meshes instead of drawing them; each
+		// is outlined on the ground.
+		for (int i = 0; m_iaUseMesh != null && i + 1 < m_iaUseMesh.Length; i += 2) {
+			Transform ts = new Transform();
+			ts.translate((float)(m_iaUseMesh[i + 1] * m_swa[6]), (float)(m_iaUseMesh[i] * m_swa[6]), (float)getGroundZ(m_iaUseMesh[i], m_iaUseMesh[i + 1]));
+			g3.renderObject3D(m_prSelectRegion, ts);
+		}
 		// The cursor pillars are translucent, so they come last.
 		Transform tr = new Transform();
 		tr.translate((float)m_sdwa[14], (float)m_sdwa[13], (float)m_sdwa[12]);
