@@ -403,7 +403,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 
             // Scans recorded entries until the first negative leave time. Both stations must
             // appear somewhere in the cycle; order does not matter.
-            for (i = 0; m_aDiaLe[ai + i] >= 0 && i < 2048; i++)
+            for (i = 0; i < 2048 && m_aDiaLe[ai + i] >= 0; i++)
             {
                 int s = Form.m_st[m_aDiaFo[ai + i]];
                 f |= (byte)(s == st0 ? 1 : 0);
@@ -739,6 +739,13 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 
 		// データ要求処理
 		//
+
+		// 名前 (18バイト枠, 最大mバイト)
+		//
+		public static  J_String getJName( int n,  int m)
+		{
+			return new J_String( m_sName, n * 18, ( m < 18) ? m : 18);
+		}
 
 		public static  String getName( int n,  int m)
 		{
@@ -1096,15 +1103,15 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			m_n = TUJLib.arrayresize( m_n, n, -1);
 			m_re = TUJLib.arrayresize( m_re, n);
 			m_NF = TUJLib.arrayresize( m_NF, n);
-			m_NP = TUJLib.afl( m_NP, n);
+			m_NP = TUJLib.arrayresize( m_NP, n);
 
 			m_di = TUJLib.arrayresize( m_di, n);
-			m_SP = TUJLib.afl( m_SP, n);
+			m_SP = TUJLib.arrayresize( m_SP, n);
 			m_ac = TUJLib.arrayresize( m_ac, n);
             m_lLastMS = TUJLib.arrayresize(m_lLastMS, n);
             m_Typ = TUJLib.arrayresize( m_Typ, n);
 			
-			m_Clr = TUJLib.afl( m_Clr, n);
+			m_Clr = TUJLib.arrayresize( m_Clr, n);
 			
 			m_IncomeD = TUJLib.arrayresize( m_IncomeD, n);
 			m_IncomeM = TUJLib.arrayresize( m_IncomeM, n);
@@ -1113,8 +1120,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 
 			m_DiaIdx = TUJLib.arrayresize( m_DiaIdx, n);
 			m_aDiaFo = TUJLib.arrayresize( m_aDiaFo, n * 2048);
-			m_aDiaAr = TUJLib.afl( m_aDiaAr, n * 2048);
-			m_aDiaLe = TUJLib.afl( m_aDiaLe, n * 2048);
+			m_aDiaAr = TUJLib.arrayresize( m_aDiaAr, n * 2048);
+			m_aDiaLe = TUJLib.arrayresize( m_aDiaLe, n * 2048);
 
 			m_sName = TUJLib.arrayresize( m_sName, n * 18);
 
@@ -1310,7 +1317,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
                 if (si != m_NF[i])                    
                     continue;
                 if (m_NP[i] <= 0 && m_SP[i] == 0)
-                    res = TUJLib.afj(res, i);
+                    res = TUJLib.arrayadd(res, i);
             }
             return res;
 		}
@@ -1322,15 +1329,16 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			int c = m_DiaIdx[n];
 			if (getDiaSt( n, c) != fs)
                 return int.MaxValue;
-            for (i = c + 1; i != c; i = (i + 1) % 2048)
+            for (i = (c + 1) % 2048; i != c; i = (i + 1) % 2048)
             {
                 var st = getDiaSt(n, i);
                 if (st == fs)
                     return int.MaxValue;
                 if (st == ts)
                     return (getDiaAr(n, i) + 5184000 - getDiaLe(n, c)) % 5184000;
+                // Past the last entry the timetable starts again at entry 0.
                 if (getDiaLe(n, i) < 0)
-                    i = 0;
+                    i = -1;
             }
             return int.MaxValue;
         }
