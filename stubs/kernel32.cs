@@ -19,7 +19,7 @@ internal static unsafe partial class Module1
 		{
 			return newHandle(new FileStream(fn, mode, access, dwShareMode == 0 ? FileShare.None : FileShare.ReadWrite));
 		}
-		catch (IOException) { return (void*)-1; }
+		catch (System.IO.IOException) { return (void*)-1; }
 		catch (System.UnauthorizedAccessException) { return (void*)-1; }
 		catch (System.ArgumentException) { return (void*)-1; }
 	}
