@@ -167,7 +167,6 @@ internal static unsafe partial class Module1
 	[DllImport(OSMESA)] public static extern void glNormal3f(float nx, float ny, float nz);
 	[DllImport(OSMESA)] public static extern void glNormalPointer(uint type, int stride, void* pointer);
 	[DllImport(OSMESA)] public static extern void glOrtho(double left, double right, double bottom, double top, double zNear, double zFar);
-	[DllImport(OSMESA)] public static extern void glPixelMapfv(uint map, int mapsize, float* values);
 	[DllImport(OSMESA)] public static extern void glPixelStorei(uint pname, int param);
 	[DllImport(OSMESA)] public static extern void glPixelTransferi(uint pname, int param);
 	[DllImport(OSMESA)] public static extern void glPixelMapfv(uint map, int mapsize, float* values);
