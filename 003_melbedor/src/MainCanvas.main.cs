@@ -121,7 +121,7 @@ public byte boot() {
 	m_praGroundN = new Primitive[2401];
 	for (i = 0; i < 2401; i++) {
 		m_praGroundP[i] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 64);
-		m_praGroundN[i] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE | Primitive.NORMAL_PER_VERTEX, 64);
+		m_praGroundN[i] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE | Primitive.NORMAL_PER_FACE, 64);
 	}
 	m_iaGroundID = new int[2401];
 	m_iaDraw = new int[2401];

@@ -74,7 +74,8 @@ partial class MainCanvas : CanvasEx
 	// colours when its slot (index mod 2401) held another piece.
 	public void putGround3D(Graphics3D g3)
 	{
-		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundP : m_praGroundN;
+		// m_praGroundN carries normals for the lit views, m_praGroundP is plain.
+		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundN : m_praGroundP;
 		for (int py = System.Math.Max(m_iPFY, 0); py <= m_iPTY && py < Map.m_puy; py++) {
 			for (int px = System.Math.Max(m_iPFX, 0); px <= m_iPTX && px < Map.m_pux; px++) {
 				int id = py * Map.m_pux + px;
