@@ -1,6 +1,10 @@
 using Xunit;
 using melbedor;
 
+// The game's tables (Rail, Heisoku, Map, Train_rs...) are static and several test classes fill
+// them, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Rail pieces laid, switched and removed as the game does it (MainCanvas.addRail, addPoint,
 /// removeRail): through Bunki and Heisoku, on flat ground at height 80.
