@@ -314,7 +314,7 @@ class Rail
 	//////////////////////////////////////////////////////////////
 	// Geometry of a rail value: start, end, direction, length and positions along it
 
-	public static int[] getStartZYX( int rb )
+	static int[] getStartZYX( int rb )
 	{
 		int ri = rb & MASK;
 
@@ -602,32 +602,31 @@ class Rail
 	public static int getConnect( int rb , int n )
 	{
 		int[] e, ca;
-		int[] way = new int[0];
-		float[] turn = new float[0];
-		int i, j;
-		float d;
+		float[] turn;
+		int i, k, m;
 
 		e = getEndZYX( rb );
 		ca = getAll_StartEnd( e[0] , e[1] , e[2] );
-		for ( i = 0 ; ca != null && i < ca.Length ; i ++ )
-		{
-			if ( ( ca[i] & MASK ) == ( rb & MASK ) )
-				continue;
-			d = TUJLib.diffAngle360f( getAngleYX360f( rb ) , getAngleYX360f( ca[i] ) );
-			if ( d >= 90 )
-				continue;
-			// Insertion keeps the ways sorted by their turn.
-			for ( j = way.Length ; j > 0 && turn[j - 1] > d ; j -- ) ;
-			way = insert( way , j , ca[i] );
-			turn = TUJLib.arrayresize( turn , turn.Length + 1 );
-			Array.Copy( turn , j , turn , j + 1 , turn.Length - 1 - j );
-			turn[j] = d;
-		}
-
-		if ( n < 0 || n >= way.Length )
+		if ( ca == null )
 			return -1;
 
-		return way[n];
+		turn = new float[ca.Length];
+		for ( i = 0 ; i < ca.Length ; i ++ )
+			turn[i] = ( ca[i] & MASK ) == ( rb & MASK ) ? 360 : TUJLib.diffAngle360f( getAngleYX360f( rb ) , getAngleYX360f( ca[i] ) );
+
+		// The straightest way left is taken out until the n-th is reached.
+		for ( k = 0 ; ; k ++ )
+		{
+			m = -1;
+			for ( i = 0 ; i < ca.Length ; i ++ )
+				if ( turn[i] < 90 && ( m < 0 || turn[i] < turn[m] ) )
+					m = i;
+			if ( m < 0 )
+				return -1;
+			if ( k == n )
+				return ca[m];
+			turn[m] = 360;
+		}
 	}
 
 	/// <summary>
@@ -1338,14 +1337,4 @@ class Rail
 	{
 		return ( byte )( a[ai] == b[bi] && a[ai + 1] == b[bi + 1] && a[ai + 2] == b[bi + 2] ? 1 : 0 );
 	}
-
-	static int[] insert( int[] a , int j , int v )
-	{
-		a = TUJLib.arrayresize( a , a.Length + 1 );
-		Array.Copy( a , j , a , j + 1 , a.Length - 1 - j );
-		a[j] = v;
-
-		return a;
-	}
-
 }
