@@ -1,57 +1,46 @@
 using Xunit;
 using melbedor;
+using jp.ne.paypal.obdenix.mbp.S3;
 
 // The game's tables (Rail, Heisoku, Map, Train_rs...) are static and several test classes fill
 // them, so the test classes run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Rail pieces laid, switched and removed as the game does it (MainCanvas.addRail, addPoint,
-/// removeRail): through Bunki and Heisoku, on flat ground at height 80.
+/// Rail pieces laid, switched and removed as the game does it: MainCanvas.addRail (type 3, a
+/// tunnel piece, buys no land), Heisoku.removeRail, Heisoku.addSignalAntennaHeisoku (setSignal); on
+/// flat ground at height 80.
 /// </summary>
 public class RailTests {
 	const int Z = 80, DIR = 0x40000000;
+	static MainCanvas mc;
 
+	// The canvas without its constructor, which needs the window and GL; its new-game settings and
+	// the tables' resets as the constructor and startGame_main1 make them.
 	static void reset() {
-		Sub.s_sbDiaUnit = 30;
-		Sub.create(new sbyte[28], new short[10], new int[24], new long[20]);
-		Sub.init(100, 100, 100, 50);
-		Map.init(100, 100, 100, 50);
-		Rail.resize(0); Heisoku.resize(0); Antenna.resize(0); Signal.resize(0);
-		FoBuild.resize(0); Form.resize(0); Bunki.init(4096);
+		mc = (MainCanvas)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainCanvas));
+		mc.m_sba = new sbyte[28]; mc.m_swa = new short[10]; mc.m_sdwa = new int[24]; mc.m_la = new long[20];
+		Sub.create(mc.m_sba, mc.m_swa, mc.m_sdwa, mc.m_la);
+		mc.setDiaUnit(30);
+		mc.m_swa[6] = 100; mc.m_swa[7] = 50;
+		mc.setMapSize(100, 100);
+		FoBuild.resize(0); Form.resize(0); Train_rs.resize(0); Train.init();
+		Antenna.resize(0); Rail.resize(0); Heisoku.resize(0); Signal.resize(0); Bunki.init(4096);
 	}
 
-	// MainCanvas.addRail: a switch where the new piece leaves a rail, then the piece and the
-	// antenna checks at both its ends.
-	static int lay(int fy, int fx, int ty, int tx) {
-		int dy = ty - fy, dx = tx - fx, g = TUJLib.getGCD(dy, dx);
-		dy = dy / g * 4; dx = dx / g * 4;
-		float a = TUJLib.getAngleYX360f(ty - fy, tx - fx);
-		if (Bunki.isSet(Z, fy, fx, a, fy + dy, fx + dx) != 0) addPoint(fy, fx, a);
-		a = a + 180 >= 360 ? a - 180 : a + 180;
-		if (Bunki.isSet(Z, ty, tx, a, ty - dy, tx - dx) != 0) addPoint(ty, tx, a);
-		int ri = Heisoku.addRail(0, 12, Z, fy, fx, Z, ty, tx);
-		Heisoku.checkSignalAntennaHeisoku(Z, fy, fx);
-		Heisoku.checkSignalAntennaHeisoku(Z, ty, tx);
-		return ri;
-	}
+	static void lay(int fy, int fx, int ty, int tx) { mc.addRail(3, 12, Z, fy, fx, Z, ty, tx); }
 
-	// MainCanvas.addPoint with s = 1.
-	static void addPoint(int y, int x, float d) {
-		Rail.division(Z, y, x);
-		Heisoku.division(Z, y, x);
-		Bunki.add(Z, y, x, d);
-	}
+	static int piece(int fy, int fx, int ty, int tx) { return Rail.getIndex(Z, fy, fx, Z, ty, tx); }
 
 	[Fact]
 	public void StraightAndCurvedRunConnect_RemovalDisconnects() {
 		reset();
 		lay(0, 0, 0, 1000);
 		lay(0, 1000, 0, 2000);
-		int c = lay(0, 2000, 300, 2900);
+		lay(0, 2000, 300, 2900);
 		// The straight pieces become one; the curve joins it in the same block.
-		int a = Rail.getIndex(Z, 0, 0, Z, 0, 2000);
-		Assert.True(a >= 0);
+		int a = piece(0, 0, 0, 2000), c = piece(0, 2000, 300, 2900);
+		Assert.True(a >= 0 && c >= 0);
 		Assert.Equal(2000, Rail.length_cm(a));
 		Assert.Equal(c, Rail.getConnect(a, 0));
 		Assert.Equal(a | DIR, Rail.getConnect(c | DIR, 0));
@@ -67,9 +56,10 @@ public class RailTests {
 	public void PointSwitchesBetweenItsTwoWays() {
 		reset();
 		// The curve is laid before the straight way, so it has the lower index.
-		int a = lay(0, 0, 0, 1000);
-		int b = lay(0, 1000, 300, 1900);
-		int n = lay(0, 1000, 0, 2000);
+		lay(0, 0, 0, 1000);
+		lay(0, 1000, 300, 1900);
+		lay(0, 1000, 0, 2000);
+		int a = piece(0, 0, 0, 1000), b = piece(0, 1000, 300, 1900), n = piece(0, 1000, 0, 2000);
 		int p = Bunki.searchIndex(Z, 0, 1000);
 		Assert.True(p >= 0 && b < n);
 		// From the trunk both ways go on, the straight one first; from the branch only back.
@@ -90,6 +80,7 @@ public class RailTests {
 	public void InvalidPlacementIsRefused() {
 		reset();
 		lay(0, 0, 0, 1000);
+		// Heisoku.addRail is what MainCanvas.addRail lays with.
 		Assert.Equal(-1, Heisoku.addRail(0, 12, Z, 0, 500, Z, 0, 500));
 		Assert.Equal(-1, Heisoku.addRail(0, 12, Z, 0, 1000, Z, 0, 0));
 		Assert.Equal(-1, Heisoku.addRail(0, 12, Z, 0, 500, Z, 0, 1500));
@@ -104,7 +95,8 @@ public class RailTests {
 	[Fact]
 	public void PositionAlongAPieceAtBothEnds() {
 		reset();
-		int c = lay(100, 200, 400, 1100);
+		lay(100, 200, 400, 1100);
+		int c = piece(100, 200, 400, 1100);
 		foreach (int rb in new[] { c, c | DIR }) {
 			int[] s = rb == c ? new[] { 100, 200 } : new[] { 400, 1100 }, e = rb == c ? new[] { 400, 1100 } : new[] { 100, 200 };
 			Assert.Equal(s, Rail.getPosRYX(rb, 0));
@@ -118,10 +110,11 @@ public class RailTests {
 	}
 
 	[Fact]
-	public void SignalSplittingAPieceLeavesTheTrainWhereItIs() {
+	public void SignalSplitsPieceAndBlock_TrainStaysWhereItIs() {
 		reset();
-		Train_rs.resize(0);
-		int a = lay(0, 0, 0, 2000);
+		lay(0, 0, 0, 2000);
+		lay(0, 2000, 300, 2900);
+		int a = piece(0, 0, 0, 2000), c = piece(0, 2000, 300, 2900);
 		int rs = Train_rs.add(2, -1, 0);
 		// Two cars of 200 cm heading for x 2000, the ends at x 1099, 901, 899 and 701.
 		Train_rs.setTrain(rs, 200, a | DIR, 0, 1000);
@@ -131,6 +124,9 @@ public class RailTests {
 		Heisoku.addSignalAntennaHeisoku(Z, 0, 1000, 3);
 		int n = Rail.getIndex(Z, 0, 1000, Z, 0, 2000);
 		Assert.True(n >= 0 && n != a);
+		// The far half takes a new block, and the curve beyond it goes along.
+		Assert.NotEqual(Rail.getHS(a), Rail.getHS(n));
+		Assert.Equal(Rail.getHS(n), Rail.getHS(c));
 		Assert.Equal(new[] { n | DIR, a | DIR, a | DIR, a | DIR }, new[] { Train_rs.getRailIndex(rs, 0), Train_rs.getRailIndex(rs, 1), Train_rs.getRailIndex(rs, 2), Train_rs.getRailIndex(rs, 3) });
 		for (int p = 0; p < 4; p++) {
 			Assert.Equal(before[p][0], Train_rs.getRYXf(rs, p)[0], 2);
