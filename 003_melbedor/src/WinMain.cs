@@ -17,8 +17,8 @@ unsafe partial class Module1
 	public static IMECALLBACK ac;
 
 	// Kept here so that the delegates outlive the calls they are passed to.
-	static WNDPROC s_lpfnWndProc;
-	static LPTIMECALLBACK s_lpTimeProc;
+	static WNDPROC s_lpfnWndProc = WndProc;
+	static LPTIMECALLBACK s_lpTimeProc = TimeProc;
 
 	const uint WM_DESTROY = 2, WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
 	const uint WM_MOUSEMOVE = 0x200, WM_LBUTTONDOWN = 0x201, WM_LBUTTONUP = 0x202, WM_RBUTTONDOWN = 0x204;
@@ -40,7 +40,6 @@ unsafe partial class Module1
 		sbyte* sXML = stackalloc sbyte[260];
 
 		toSJIS("melbedor", sClass, 9);
-		s_lpfnWndProc = WndProc;
 		wc.lpfnWndProc = s_lpfnWndProc;
 		wc.hInstance = hInstance;
 		wc.lpszClassName = sClass;
@@ -81,7 +80,6 @@ unsafe partial class Module1
 		ShowWindow(hWnd, 1);
 
 		timeBeginPeriod(1);
-		s_lpTimeProc = TimeProc;
 		timeSetEvent(1, 1, s_lpTimeProc, 0, 0);
 
 		while (GetMessageA(&msg, null, 0, 0) > 0)
