@@ -200,9 +200,13 @@ internal static unsafe partial class Module1
 		return handleObject<StandInWindow>(hWnd);
 	}
 
+	static HINSTANCE__* s_hModule;
+
+	// The program's own module (lpModuleName NULL): its assembly, in the handle table.
 	public static HINSTANCE__* GetModuleHandleA(sbyte* lpModuleName)
 	{
-		return (HINSTANCE__*)0x400000;
+		if (s_hModule == null) s_hModule = (HINSTANCE__*)newHandle(System.Reflection.Assembly.GetEntryAssembly());
+		return s_hModule;
 	}
 
 	public static ushort RegisterClassA(ref WNDCLASSA wc)
@@ -229,9 +233,10 @@ internal static unsafe partial class Module1
 	public static int ShowWindow(HWND__* hWnd, int nCmdShow)
 	{
 		StandInWindow w = window(hWnd);
+		int wasVisible = w.Visible ? 1 : 0;
 		w.Show();
 		postMessage(hWnd, WM_SIZE, 0, (w.ClientSize.Height << 16) | w.ClientSize.Width);
-		return 0;
+		return wasVisible;
 	}
 
 	public static int DestroyWindow(HWND__* hWnd)
