@@ -1,61 +1,83 @@
 using Xunit;
+using melbedor;
 
-// Platforms (FoBuild) through Form, the game's front for them. Both tables are static, so the
-// tests of this class run one after another and start from empty tables.
-[Collection("static tables")]
+// The game's tables are static and every test class fills them, so no two tests may run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Platforms (FoBuild, Form) and signal heads (Antenna) as the game builds them: MainCanvas's
+/// constructFoBuild, removeFoBuild, setSignal and eraseSignal through Heisoku, on flat ground at
+/// height 80.
+/// </summary>
 public class FoBuildTests {
+	const int Z = 80;
 
-	static void clear() {
+	static void reset() {
 		Sub.s_sbDiaUnit = 30;
-		Form.resize(0);
-		FoBuild.resize(0);
+		Sub.create(new sbyte[28], new short[10], new int[24], new long[20]);
+		Sub.init(100, 100, 100, 50);
+		Map.init(100, 100, 100, 50);
+		Rail.resize(0); Heisoku.resize(0); Antenna.resize(0); Signal.resize(0);
+		FoBuild.resize(0); Form.resize(0); Bunki.init(4096); StBuild.resize(0);
+		Station.resize(0); Station.m_max = 50; Station.renewMesh();
+		Heisoku.addRail(0, 12, Z, 0, 0, Z, 0, 3000);
 	}
 
 	[Fact]
 	public void PlatformBesideRailIsFoundByItsStationAndRemoved() {
-		clear();
-		int fb = Form.addFoBuild(0, 4, -1, 7, 10, 0, 0, 10, 0, 160, 300);
+		reset();
+		int fb = Heisoku.addFoBuild(0, Z, 0, 500, Z, 0, 1500, -1, -1, 300);
 		int fo = FoBuild.m_fo[fb];
+		int st = Station.searchStIndex(Z, 0, 1500);
 
-		Assert.Equal(4, Form.getSt_fb(fb));
-		Assert.Equal(fo, Form.searchIndex(10, 0, 160));
-		Assert.Equal(fo, Form.searchIndex_ri(7 | 0x40000000));
-		Assert.Equal(new[] { fb }, Form.searchFoBuild_Station(4));
-		Assert.Equal(160, Form.getLength(fo));
+		Assert.True(st >= 0);
+		Assert.Equal(st, Form.getSt_fb(fb));
+		Assert.Equal(new[] { fb }, Form.searchFoBuild_Station(st));
+		Assert.Equal(fo, FoBuild.searchForm_rail(Rail.getIndex(Z, 0, 1500, Z, 0, 500)));
+		// Both edges of the platform are block boundaries (antenna type 1).
+		Assert.Equal(new[] { 1, 1 }, new[] { Antenna.getType(Z, 0, 500), Antenna.getType(Z, 0, 1500) });
 
-		// The last building of the form frees the form too.
-		Assert.Equal(fo | 1 << 14, Form.removeFoBuild(10, 0, 160, 10, 0, 0));
-		Assert.Equal(0, Form.isValid(fo));
-		Assert.Null(Form.searchFoBuild_Station(4));
-		Assert.Equal(-1, Form.searchIndex_ri(7));
-	}
-
-	[Fact]
-	public void BuildingAtAFormEndJoinsItAndRemovingOneKeepsTheForm() {
-		clear();
-		int fb1 = Form.addFoBuild(1, 2, -1, 3, 10, 0, 0, 10, 0, 160, 300);
-		int fb2 = Form.addFoBuild(1, 2, -1, 4, 10, 0, 160, 10, 0, 320, 290);
-		int fo = FoBuild.m_fo[fb1];
-
+		// A second platform at its end joins the form.
+		int fb2 = Heisoku.addFoBuild(0, Z, 0, 1500, Z, 0, 2000, -1, -1, 301);
 		Assert.Equal(fo, FoBuild.m_fo[fb2]);
-		Assert.Equal(1, Form.count());
-		Assert.Equal(320, Form.getLength(fo));
-		Assert.Equal(290, Form.getGYM_si(2));
+		Assert.Equal(1500, Form.getLength(fo));
 
-		Assert.Equal(fo, Form.removeFoBuild_rail(3));
+		// Removed by its ends (the span removed is the form's length), then by its rail: the last
+		// building takes form and station along.
+		Assert.Equal(1500, Heisoku.removeFoBuild(Z, 0, 500, Z, 0, 1500));
 		Assert.Equal(1, Form.isValid(fo));
-		Assert.Equal(160, Form.getLength(fo));
+		Assert.Equal(1, Heisoku.removeFoBuild_rail(Rail.getIndex(Z, 0, 2000, Z, 0, 1500)));
+		Assert.Equal(0, Form.isValid(fo));
+		Assert.Equal(-1, FoBuild.searchIndex_rail(Rail.getIndex(Z, 0, 1500, Z, 0, 2000)));
+		Assert.Equal(0, Station.isValid(st));
 	}
 
 	[Fact]
-	public void PlatformWithoutStationOrRailOrOnAnOccupiedRailIsRefused() {
-		clear();
-		Form.addFoBuild(0, 1, -1, 5, 10, 0, 0, 10, 0, 160, 300);
+	public void SignalOnABlockSplitsItAndErasingJoinsIt() {
+		reset();
+		int before = Rail.getHS(Rail.getIndex(Z, 0, 0, Z, 0, 3000));
 
-		Assert.Equal(-1, Form.addFoBuild(0, -1, -1, 6, 10, 0, 200, 10, 0, 360, 300));
+		Assert.Equal(1, Heisoku.addSignalAntennaHeisoku(Z, 0, 1000, 3));
+		int a = Rail.getIndex(Z, 0, 0, Z, 0, 1000), b = Rail.getIndex(Z, 0, 1000, Z, 0, 3000);
+		Assert.NotEqual(Rail.getHS(a), Rail.getHS(b));
+		Assert.Equal(3, Antenna.getType(Z, 0, 1000));
 
-		Assert.Equal(-1, Form.addFoBuild(0, 1, -1, 5 | 0x40000000, 10, 0, 0, 10, 0, 160, 300));
-		Assert.Equal(-1, Form.addFoBuild(0, 1, -1, -1, 10, 0, 200, 10, 0, 360, 300));
-		Assert.Equal(1, FoBuild.size());
+		Heisoku.eraseSignalAntennaHeisoku(Z, 0, 1000);
+		Assert.Equal(-1, Antenna.searchIndex(Z, 0, 1000));
+		Assert.Equal(before, Rail.getHS(Rail.getIndex(Z, 0, 0, Z, 0, 3000)));
+	}
+
+	[Fact]
+	public void PlacementsTheCodeChecksAreRefused() {
+		reset();
+		// No signal at a dead end: the rail's end keeps its plain antenna.
+		Assert.Equal(0, Heisoku.addSignalAntennaHeisoku(Z, 0, 0, 3));
+		Assert.Equal(0, Antenna.getType(Z, 0, 0));
+		// No platform where no rail runs, or on a rail that carries one already.
+		Heisoku.addFoBuild(0, Z, 0, 500, Z, 0, 1500, -1, -1, 300);
+		int n = FoBuild.size();
+		Assert.Equal(-1, Form.addFoBuild(0, 0, -1, -1, Z, 0, 200, Z, 200, 200, 300));
+		Assert.Equal(-1, Form.addFoBuild(0, 0, -1, Rail.getIndex(Z, 0, 500, Z, 0, 1500), Z, 0, 500, Z, 0, 1500, 300));
+		Assert.Equal(n, FoBuild.size());
 	}
 }

@@ -1012,7 +1012,7 @@ class Rail
 	/// </summary>
 	public static void removeFoBuild( int fz , int fy , int fx , int tz , int ty , int tx )
 	{
-		renewForm( Form.removeFoBuild( fz , fy , fx , tz , ty , tx ) );
+		renewForm( Station.removeFoBuild( fz , fy , fx , tz , ty , tx ) );
 	}
 
 	/// <summary>
@@ -1020,7 +1020,7 @@ class Rail
 	/// </summary>
 	public static byte removeFoBuild_rail( int ri )
 	{
-		int fb = Form.removeFoBuild_rail( ri & MASK );
+		int fb = Station.removeFoBuild_rail( ri & MASK );
 
 		if ( fb < 0 )
 			return 0;

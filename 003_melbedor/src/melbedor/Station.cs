@@ -819,7 +819,7 @@ namespace melbedor
 		}
 		public static int searchStIndex_rail(int ri)
 		{
-			return FoBuild.searchIndex_rail(ri);
+			return Form.getSt_fb(FoBuild.searchIndex_rail(ri));
 		}
 		public static unsafe void setName(int n, sbyte* s)
 		{
