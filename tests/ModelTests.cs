@@ -1,7 +1,9 @@
 using System.IO;
 using Xunit;
+using melbedor;
 
 /// The rules the game's jobs rest on, through the model and base classes as the game uses them.
+[Collection("static tables")]
 public class ModelTests
 {
 	// Save records pack sbyte arrays (type 1) and short arrays (type 2) by runs.
@@ -120,5 +122,54 @@ public class ModelTests
 		Assert.Equal(-1, Crossing.getNI(5, 0));
 		Assert.Null(Crossing.getTimeNeed(5, 2));
 		Assert.Equal(new[] { 13, 0, 1, 2 }, Crossing.getTimeNeed(0, 2));
+	}
+
+	const int Z = 80;
+
+	// An empty flat map with no rails (as a new game starts), for the rail-side tests.
+	static void newRailMap()
+	{
+		Sub.s_sbDiaUnit = 30;
+		Sub.create(new sbyte[28], new short[10], new int[24], new long[20]);
+		Sub.init(100, 100, 100, 50);
+		Map.init(100, 100, 100, 50);
+		Rail.resize(0); Heisoku.resize(0); Antenna.resize(0); Signal.resize(0);
+		FoBuild.resize(0); Form.resize(0); Bunki.init(4096); Train_rs.resize(0);
+	}
+
+	// A one-car train standing with both ends on rail ri, holding its block (Train_rs.setHeisoku).
+	static int placeCar(int ti, int ri)
+	{
+		int st = Train_rs.add(1, -1, 0);
+		Train_rs.m_ari[st * 2] = Train_rs.m_ari[st * 2 + 1] = ri;
+		Train_rs.m_arp[st * 2] = Train_rs.m_arp[st * 2 + 1] = 103680;
+		Train_rs.setHeisoku(ti, st, 1);
+		return st;
+	}
+
+	// Signal blocks: signals set on a line split it into blocks; a train holds its block, and the
+	// signal into the block before it shows caution (9) until the train has left; no other train
+	// may move into a held block.
+	[Fact]
+	public void HeisokuBlocks()
+	{
+		newRailMap();
+		Heisoku.addRail(0, 12, Z, 0, 0, Z, 0, 3000);
+		Heisoku.addSignalAntennaHeisoku(Z, 0, 1000, 3);           // MainCanvas.setSignal
+		Heisoku.addSignalAntennaHeisoku(Z, 0, 2000, 3);
+		int a = Rail.getIndex(Z, 0, 0, Z, 0, 1000), b = Rail.getIndex(Z, 0, 1000, Z, 0, 2000), c = Rail.getIndex(Z, 0, 2000, Z, 0, 3000);
+		Assert.Equal(3, Heisoku.count());
+		Assert.True(Rail.getHS(a) != Rail.getHS(b) && Rail.getHS(b) != Rail.getHS(c));
+		placeCar(0, c);
+		Assert.Equal(new[] { 9, 100 }, new int[] { Heisoku.getSignalSP_rail(b), Heisoku.getSignalSP_rail(b | 0x40000000) });
+		Heisoku.delTrain(0);
+		Assert.Equal(100, Heisoku.getSignalSP_rail(b));
+		placeCar(0, c);
+		int st1 = placeCar(1, b);
+		Assert.Equal(0, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(b, Train_rs.getRI(st1, 0));
+		Heisoku.delTrain(0);
+		Assert.Equal(1, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(1, Heisoku.getTI_Rail(c));
 	}
 }
