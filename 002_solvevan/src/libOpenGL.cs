@@ -109,6 +109,7 @@ namespace solvevan
 				Module1.glBitmap(sz.cx, sz.cy, 0, 0, sz.cx, 0, p);
 			}
 			Module1.glEndList();
+			Module1.glPixelStorei(0x0CF5/* GL_UNPACK_ALIGNMENT */, 4);
 			return list;
 		}
 		/// <summary>
