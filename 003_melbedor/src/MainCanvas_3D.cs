@@ -47,6 +47,21 @@ partial class MainCanvas : CanvasEx
 		// The blocks not built yet are queued; wm_timer builds them while this count is above 0.
 		m_iPut3DCreate = Put3D.putAll((byte)0);
 		putTrain3D(g3);
+		// In the 3D views selectRegion lists the selected meshes instead of drawing them; each
+		// is outlined on the ground.
+		for (int i = 0; m_iaUseMesh != null && i + 1 < m_iaUseMesh.Length; i += 2) {
+			Transform ts = new Transform();
+			ts.translate((float)(m_iaUseMesh[i + 1] * m_swa[6]), (float)(m_iaUseMesh[i] * m_swa[6]), (float)getGroundZ(m_iaUseMesh[i], m_iaUseMesh[i + 1]));
+			g3.renderObject3D(m_prSelectRegion, ts);
+		}
+		// The cursor pillars are translucent, so they come last.
+		Transform tr = new Transform();
+		tr.translate((float)m_sdwa[14], (float)m_sdwa[13], (float)m_sdwa[12]);
+		if (m_bCursorR != 0) {
+			g3.renderObject3D(m_grCursorR, tr);
+		} else if (m_bCursorM != 0) {
+			g3.renderObject3D(m_grCursorM, tr);
+		}
 
 		gl.unlock(1);
 		// 13369376 is SRCCOPY: the GL frame goes under the windows drawn after it.
@@ -54,11 +69,13 @@ partial class MainCanvas : CanvasEx
 	}
 
 	//---------------------------------------------------------------------
-	// Draws the 8x8-mesh ground pieces of the put area (m_iPFY..m_iPTX); a piece is refilled
-	// with heights and colours when its slot (index mod 2401) held another piece.
+	// Draws the 8x8-mesh ground pieces of the put area (m_iPFY..m_iPTX), each over a piece of
+	// sea (m_t3dSea, the same size, below the ground); a piece is refilled with heights and
+	// colours when its slot (index mod 2401) held another piece.
 	public void putGround3D(Graphics3D g3)
 	{
-		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundP : m_praGroundN;
+		// m_praGroundN carries normals for the lit views, m_praGroundP is plain.
+		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundN : m_praGroundP;
 		for (int py = System.Math.Max(m_iPFY, 0); py <= m_iPTY && py < Map.m_puy; py++) {
 			for (int px = System.Math.Max(m_iPFX, 0); px <= m_iPTX && px < Map.m_pux; px++) {
 				int id = py * Map.m_pux + px;
@@ -70,6 +87,7 @@ partial class MainCanvas : CanvasEx
 				Transform tr = new Transform();
 				tr.translate((float)(px * 8 * m_swa[6]), (float)(py * 8 * m_swa[6]), 0f);
 				g3.renderObject3D(pa[ig], tr);
+				m_t3dSea.render(g3, tr, m_bBuNorNow);
 			}
 		}
 	}
