@@ -1,6 +1,8 @@
 using Xunit;
 
 // The start's window procedure and timer chain, driven as the stand-in's message loop drives them.
+// The screen stack and input state are static, shared with the game's tests.
+[Collection("static tables")]
 public unsafe class StartTests
 {
 	// Win32 key packing: scan code in bits 16-23, extended flag bit 24, bits 30-31 on release.
@@ -82,5 +84,36 @@ public unsafe class StartTests
 		Module1.WndProc(null, 0x20A, (uint)(120 << 16), 0);
 		Assert.Equal(1, list.m_pos);
 		TUBase.m_iMouseR = 0;
+	}
+
+	[Fact]
+	public void LeftClickCountsOnlyWhereItWasPressed()
+	{
+		taldelia.s_o = new taldelia();
+		MainCanvas c = new MainCanvas(taldelia.s_o);
+		MainCanvas.s_o = c;
+		TUScreen.s_vStack = new SurfaceViewEx[0];
+		TUScreen.pushCurrent(c);
+		c.initKey();
+		Module1.WndProc(null, 5, 0, (600 << 16) | 800);
+		c.m_sdwa[15] = 7;
+		c.m_sdwa[16] = 9;
+
+		// The press keeps its point and the view centre then, for a click or a drag.
+		Module1.WndProc(null, 0x201, 1, (50 << 16) | 100);
+		Assert.Equal(1, TUBase.m_iMouseL);
+		Assert.Equal(100, c.m_iMouseLX);
+		Assert.Equal(50, c.m_iMouseLY);
+		Assert.Equal(7, c.m_iMouseLRCY);
+		Assert.Equal(9, c.m_iMouseLRCX);
+		Module1.WndProc(null, 0x202, 0, (50 << 16) | 100);
+		Assert.Equal(-1, TUBase.m_iMouseL);
+		Assert.Equal((byte)1, c.isMouseClickL());
+
+		// Let go elsewhere, it is a drag, not a click.
+		Module1.WndProc(null, 0x201, 1, (50 << 16) | 100);
+		Module1.WndProc(null, 0x202, 0, (50 << 16) | 104);
+		Assert.Equal((byte)0, c.isMouseClickL());
+		TUBase.m_iMouseL = 0;
 	}
 }
