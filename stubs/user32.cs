@@ -99,11 +99,20 @@ internal unsafe class StandInWindow : System.Windows.Forms.Form
 		Module1.postMessage(m_hWnd, Module1.WM_SIZE, 0, (s.Height << 16) | s.Width);
 	}
 
+	// Mono's X11 driver gives the X key code of a key message in lParam bits 16-23.
+	int m_iKeycode;
+
+	protected override void WndProc(ref Message m)
+	{
+		if (m.Msg >= 0x100 && m.Msg <= 0x105) m_iKeycode = (int)((long)m.LParam >> 16) & 0xff;
+		base.WndProc(ref m);
+	}
+
 	void key(KeyEventArgs e, bool down)
 	{
 		int vk = (int)e.KeyCode & 0xff;
 		Module1.s_baKeyDown[vk] = down;
-		int sc = Module1.scanCode(vk);
+		int sc = Module1.scanCode(m_iKeycode);
 		bool sys = e.Alt || vk == 0x79;  // Alt combinations and F10 are system keys
 		uint msg = (uint)(sys ? (down ? 0x104 : 0x105) : (down ? 0x100 : 0x101));
 		int lParam = 1 | ((sc & 0xff) << 16) | ((sc >> 8) << 24) | (e.Alt ? 1 << 29 : 0) | (down ? 0 : (3 << 30));
@@ -162,32 +171,19 @@ internal static unsafe partial class Module1
 	internal static readonly bool[] s_baKeyDown = new bool[256];
 	static StandInWindow s_wnd;
 
-	// Set-1 PC scan codes by virtual key; extended keys carry 0x100 (arrows 0x148 ...).
-	static int[] s_iaScan;
-
-	internal static int scanCode(int vk)
+	// The PC scan code (set 1, extended keys plus 0x100) of an X key code: under X the evdev code
+	// plus 8, and evdev codes 1-88 are the set-1 codes of the main block and keypad.
+	internal static int scanCode(int xKeycode)
 	{
-		if (s_iaScan == null)
+		int k = xKeycode - 8;
+		if (k >= 1 && k <= 88) return k;
+		int[] extended = { 96, 0x11C, 97, 0x11D, 98, 0x135, 100, 0x138, 102, 0x147, 103, 0x148, 104, 0x149,
+			105, 0x14B, 106, 0x14D, 107, 0x14F, 108, 0x150, 109, 0x151, 110, 0x152, 111, 0x153 };
+		for (int i = 0; i < extended.Length; i += 2)
 		{
-			int[] a = new int[256];
-			string row1 = "QWERTYUIOP", row2 = "ASDFGHJKL", row3 = "ZXCVBNM";
-			for (int i = 0; i < row1.Length; i++) a[row1[i]] = 16 + i;
-			for (int i = 0; i < row2.Length; i++) a[row2[i]] = 30 + i;
-			for (int i = 0; i < row3.Length; i++) a[row3[i]] = 44 + i;
-			for (int i = 1; i <= 9; i++) a['0' + i] = 1 + i;
-			a['0'] = 11;
-			for (int i = 0; i < 10; i++) a[0x70 + i] = 59 + i;    // F1-F10
-			int[] pairs = {
-				0x1B, 1, 0xBD, 12, 0xBB, 13, 8, 14, 9, 15, 0xDB, 26, 0xDD, 27, 13, 28, 17, 29, 0xBA, 39,
-				0xDE, 40, 0xC0, 41, 16, 42, 0xDC, 43, 0xBC, 51, 0xBE, 52, 0xBF, 53, 0x6A, 55, 18, 56,
-				32, 57, 20, 58, 0x90, 69, 0x91, 70, 0x67, 71, 0x68, 72, 0x69, 73, 0x6D, 74, 0x64, 75,
-				0x65, 76, 0x66, 77, 0x6B, 78, 0x61, 79, 0x62, 80, 0x63, 81, 0x60, 82, 0x6E, 83,
-				0x7A, 87, 0x7B, 88, 0x6F, 0x135, 0x26, 0x148, 0x28, 0x150, 0x25, 0x14B, 0x27, 0x14D,
-				0x24, 0x147, 0x23, 0x14F, 0x21, 0x149, 0x22, 0x151, 0x2D, 0x152, 0x2E, 0x153 };
-			for (int i = 0; i < pairs.Length; i += 2) a[pairs[i]] = pairs[i + 1];
-			s_iaScan = a;
+			if (extended[i] == k) return extended[i + 1];
 		}
-		return s_iaScan[vk & 0xff];
+		return 0;
 	}
 
 	internal static void postMessage(HWND__* hWnd, uint msg, uint wParam, int lParam)
