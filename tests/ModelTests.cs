@@ -1,6 +1,7 @@
 using System.IO;
 using Xunit;
 using melbedor;
+using jp.ne.paypal.obdenix.mbp.S3;
 
 /// The rules the game's jobs rest on, through the model and base classes as the game uses them.
 [Collection("static tables")]
@@ -171,5 +172,55 @@ public class ModelTests
 		Heisoku.delTrain(0);
 		Assert.Equal(1, Train_rs.moveRail(1, st1, c));
 		Assert.Equal(1, Heisoku.getTI_Rail(c));
+	}
+
+	// A train's braking toward its stop: braking distance v*(v/b)/2; with room left it speeds up
+	// while slower than 150, else cruises to the point where braking must start; without room it
+	// brakes now.
+	[Fact]
+	public void TrainBraking()
+	{
+		J_String spec = new J_String();
+		spec.op_Assign("試験\t120\t30\t50\t2\t20\tff0000");
+		int tp = TrainSpec.add(new TrainSpec("", spec, 0));
+		Sub.s_iTSDenominator = 1;
+		Train.resize(0); Train.resize(1);
+		Train.m_Typ[0] = (sbyte)tp;
+		Train.m_timesc = 4;
+		int[][] cases = { new[] { 100, 1000, 3, 1000 }, new[] { 200, 1000, 4, 600 }, new[] { 200, 300, 5, 300 } };
+		foreach (int[] c in cases)
+		{
+			Train.m_SP[0] = c[0];
+			Train.m_NP[0] = c[1];
+			Train.searchForm_checkBD(0, 1);
+			Assert.Equal(new[] { c[2], c[3] }, new[] { (int)Train.m_ac[0], Train.m_NP[0] });
+		}
+	}
+
+	// Travellers: a group waiting at its station boards the train that first reaches its next
+	// stop, as far as the seats go (255% of 100 per car), the rest waiting on as a clone; where
+	// the leg ends they get off and walk on to the next leg.
+	[Fact]
+	public void TravelerBoardingAndAlighting()
+	{
+		Sub.s_sbDiaUnit = 30;
+		Map.init(10, 10, 100, 50);
+		Station.resize(0); Station.resize(2);
+		Form.resize(0); Form.resize(2); Form.m_st[0] = 0; Form.m_st[1] = 1;
+		Transfer.m_max = Destination.m_max = Traveler.m_max = 10;
+		Transfer.resize(0); Destination.resize(0); Traveler.resize(0); Route.resize(0);
+		int t = Transfer.add(6, 0, 0, 9, 9, new[] { 16384 + 0, 16384 + 1 });   // by train, station 0 to 1
+		int tr = Traveler.add(Destination.add(0, 0, 9, 9, new[] { t }), int.MinValue, 300);
+		Station.addWaitingRide(0, tr);
+		Train_rs.resize(0); Train.resize(0); Train.resize(1);
+		Train.obj[0] = new Train(1, 0);
+		Train.m_n[0] = 0; Train.m_NF[0] = 0; Train.m_DiaIdx[0] = 0;   // standing at form 0
+		for (int i = 0; i < 2048; i++) Train.m_aDiaLe[i] = -1;
+		Train.m_aDiaLe[0] = 0; Train.m_aDiaFo[1] = 1; Train.m_aDiaAr[1] = 600; Train.m_aDiaLe[1] = 700;
+		Assert.Equal(255, Traveler.takeTrain(0)[0]);
+		Assert.Equal(new[] { 255, 45, -1 }, new[] { Train.m_iPassenger[0], Station.getWaitingNum(0), Traveler.obj[tr].m_sdwC });
+		Train.m_NF[0] = 1;
+		Assert.Equal(255, Traveler.trainGetOff(0)[0]);
+		Assert.Equal(new[] { 0, 1, 0 }, new[] { Train.m_iPassenger[0], (int)Traveler.obj[tr].m_sbDTI, Traveler.obj[tr].m_sdwC });
 	}
 }
