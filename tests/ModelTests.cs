@@ -24,6 +24,32 @@ public class ModelTests
 		Assert.Equal(sw, TUJLib.decompressSW(TUJLib.compressSW(sw)));
 	}
 
+	// The save table keeps a removed station building or building free through save and load
+	// (getSaveAry, then setSaveAry's order), and saving a full train table adds no empty slot.
+	[Fact]
+	public void SaveTablesKeepFreeSlots()
+	{
+		StBuild.resize(0);
+		StBuild.add(3, 4, 0, 1); StBuild.add(5, 6, 1, 2);
+		StBuild.remove(3, 4);
+		short[][] s = { StBuild.getAry_st(), StBuild.getAry_my(), StBuild.getAry_mx(), StBuild.getAry_gym() };
+		StBuild.setAry(2); StBuild.setAry_st(s[0]); StBuild.setAry_my(s[1]); StBuild.setAry_mx(s[2]); StBuild.setAry_gym(s[3]);
+		Assert.Equal(new[] { 0, 1, 5 }, new int[] { StBuild.isValid(0), StBuild.isValid(1), StBuild.obj[1].m_my });
+		Map.init(10, 10, 100, 50);
+		Building.resize(0); Property.resize(0);
+		Building.add(3, 4, 40, 0, -1); Building.add(5, 6, 41, 0, -1);
+		Building.remove(3, 4);
+		sbyte[] t = Building.getAry_type(), an = Building.getAry_an3();
+		short[] my = Building.getAry_my(), mx = Building.getAry_mx();
+		Building.setAry(2); Building.setAry_type(t); Building.setAry_my(my); Building.setAry_mx(mx); Building.setAry_an3(an);
+		Assert.Equal(new[] { 0, 1, 41 }, new int[] { Building.isValid(0), Building.isValid(1), Building.obj[1].m_type });
+		int tp = trainType();
+		Train.m_max = 1; Train.resize(0); Train_rs.resize(0);
+		Train.add(0, tp, 1, 0);
+		Assert.Equal(-1, Train.add(1, tp, 1, 0));
+		Assert.Equal(1, Train.getAry_rc().Length);
+	}
+
 	// Names and text resources are Shift-JIS bytes counted in characters.
 	[Fact]
 	public void JStringShiftJisLengths()
@@ -174,15 +200,21 @@ public class ModelTests
 		Assert.Equal(1, Heisoku.getTI_Rail(c));
 	}
 
+	// A train type (TrainSpec line: name, speed, acceleration, braking, middle cars, length, colour).
+	static int trainType()
+	{
+		J_String spec = new J_String();
+		spec.op_Assign("試験\t120\t30\t50\t2\t20\tff0000");
+		return TrainSpec.add(new TrainSpec("", spec, 0));
+	}
+
 	// A train's braking toward its stop: braking distance v*(v/b)/2; with room left it speeds up
 	// while slower than 150, else cruises to the point where braking must start; without room it
 	// brakes now.
 	[Fact]
 	public void TrainBraking()
 	{
-		J_String spec = new J_String();
-		spec.op_Assign("試験\t120\t30\t50\t2\t20\tff0000");
-		int tp = TrainSpec.add(new TrainSpec("", spec, 0));
+		int tp = trainType();
 		Sub.s_iTSDenominator = 1;
 		Train.resize(0); Train.resize(1);
 		Train.m_Typ[0] = (sbyte)tp;

@@ -352,13 +352,15 @@ internal class Building : BaseBuild {
         return result;
     }
 
+    /// <summary>
+    /// An empty slot is saved as -1 in all four arrays; setAry_an3, the last one loaded, empties
+    /// it again.
+    /// </summary>
     public static short[] getAry_my() {
-        // Reads every slot without a null check, so it needs every slot to be filled, as setAry or
-        // getAry_type leaves it.
         short[] values = new short[obj.Length];
 
         for (int i = 0; i < obj.Length; i++) {
-            values[i] = obj[i].m_my;
+            values[i] = (obj[i] == null) ? (short)-1 : obj[i].m_my;
         }
 
         return values;
@@ -368,7 +370,7 @@ internal class Building : BaseBuild {
         short[] values = new short[obj.Length];
 
         for (int i = 0; i < obj.Length; i++) {
-            values[i] = obj[i].m_mx;
+            values[i] = (obj[i] == null) ? (short)-1 : obj[i].m_mx;
         }
 
         return values;
@@ -380,13 +382,7 @@ internal class Building : BaseBuild {
         sbyte[] values = new sbyte[length];
 
         for (int i = length - 1; i >= 0; i--) {
-            if (obj[i] == null) {
-                // Fills empty slots with default buildings so that the save arrays line up index
-                // by index; after this call, those slots count as valid.
-                obj[i] = new Building();
-            }
-
-            values[i] = obj[i].m_type;
+            values[i] = (obj[i] == null) ? (sbyte)-1 : obj[i].m_type;
         }
 
         return values;
@@ -396,7 +392,7 @@ internal class Building : BaseBuild {
         sbyte[] values = new sbyte[obj.Length];
 
         for (int i = 0; i < obj.Length; i++) {
-            values[i] = obj[i].m_an3;
+            values[i] = (obj[i] == null) ? (sbyte)-1 : obj[i].m_an3;
         }
 
         return values;
@@ -435,6 +431,7 @@ internal class Building : BaseBuild {
     public static void setAry_an3(sbyte[] src) {
         for (int i = 0; i < src.Length; i++) {
             obj[i].m_an3 = src[i];
+            if (obj[i].m_type < 0) obj[i] = null;
         }
     }
 }

@@ -421,7 +421,7 @@ class StBuild : BaseBuild {
 	}
 
 	/// <summary>
-	/// Every slot is read, so a free slot here throws; callers need a table with no free slots.
+	/// A free slot is saved as -1 in all four arrays; setAry_gym, the last one loaded, frees it again.
 	/// </summary>
 	public static short[] getAry_st() {
 
@@ -431,7 +431,7 @@ class StBuild : BaseBuild {
 
 		for (int i = 0; i < obj.Length; i++) {
 
-			src[i] = obj[i].m_st;
+			src[i] = (obj[i] == null) ? (short)-1 : obj[i].m_st;
 		}
 
 		return src;
@@ -444,7 +444,7 @@ class StBuild : BaseBuild {
 
 		for (int i = 0; i < obj.Length; i++) {
 
-			src[i] = obj[i].m_my;
+			src[i] = (obj[i] == null) ? (short)-1 : obj[i].m_my;
 		}
 
 		return src;
@@ -457,7 +457,7 @@ class StBuild : BaseBuild {
 
 		for (int i = 0; i < obj.Length; i++) {
 
-			src[i] = obj[i].m_mx;
+			src[i] = (obj[i] == null) ? (short)-1 : obj[i].m_mx;
 		}
 
 		return src;
@@ -470,7 +470,7 @@ class StBuild : BaseBuild {
 
 		for (int i = 0; i < obj.Length; i++) {
 
-			src[i] = obj[i].m_gym;
+			src[i] = (obj[i] == null) ? (short)-1 : obj[i].m_gym;
 		}
 
 		return src;
@@ -521,6 +521,7 @@ class StBuild : BaseBuild {
 		for (int i = 0; i < src.Length; i++) {
 
 			obj[i].m_gym = src[i];
+			if (obj[i].m_st < 0) obj[i] = null;
 		}
 	}
 }

@@ -66,10 +66,10 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			for( n = 0; n < size(); n++)
 				if ( isValid( n) == 0)
 					break;
-			if ( n == size())
-				resize( n + 1);
 			if ( n >= m_max)
 				return - 1;
+			if ( n == size())
+				resize( n + 1);
 			
 			// The constructor creates the car list through Train_rs, so rc and gym must already be
 			// valid for that store.
