@@ -151,7 +151,7 @@ public class ModelTests
 		Assert.Equal(new[] { 13, 0, 1, 2 }, Crossing.getTimeNeed(0, 2));
 	}
 
-	const int Z = 80;
+	const int Z = 80, DIR = 0x40000000;
 
 	// An empty flat map with no rails (as a new game starts), for the rail-side tests.
 	static void newRailMap()
@@ -187,16 +187,18 @@ public class ModelTests
 		int a = Rail.getIndex(Z, 0, 0, Z, 0, 1000), b = Rail.getIndex(Z, 0, 1000, Z, 0, 2000), c = Rail.getIndex(Z, 0, 2000, Z, 0, 3000);
 		Assert.Equal(3, Heisoku.count());
 		Assert.True(Rail.getHS(a) != Rail.getHS(b) && Rail.getHS(b) != Rail.getHS(c));
+		// A train moving on to a piece reads the signal with the piece's value flipped
+		// (MainCanvas.moveRail): b ^ DIR heading east into B, toward C; b heading west.
 		placeCar(0, c);
-		Assert.Equal(new[] { 9, 100 }, new int[] { Heisoku.getSignalSP_rail(b), Heisoku.getSignalSP_rail(b | 0x40000000) });
+		Assert.Equal(new[] { 9, 100 }, new int[] { Heisoku.getSignalSP_rail(b ^ DIR), Heisoku.getSignalSP_rail(b) });
 		Heisoku.delTrain(0);
-		Assert.Equal(100, Heisoku.getSignalSP_rail(b));
+		Assert.Equal(100, Heisoku.getSignalSP_rail(b ^ DIR));
 		placeCar(0, c);
 		int st1 = placeCar(1, b);
-		Assert.Equal(0, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(0, Train_rs.moveRail(1, st1, c ^ DIR));
 		Assert.Equal(b, Train_rs.getRI(st1, 0));
 		Heisoku.delTrain(0);
-		Assert.Equal(1, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(1, Train_rs.moveRail(1, st1, c ^ DIR));
 		Assert.Equal(1, Heisoku.getTI_Rail(c));
 	}
 
