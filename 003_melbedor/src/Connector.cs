@@ -59,8 +59,10 @@ unsafe partial class Connector
         DataOutputStream o = null;
         o = new DataOutputStream();
 
-        // The 20-byte prefix is skipped as in the read case; a failed open is not checked.
+        // The 20-byte prefix is skipped as in the read case; a failed open throws, so the save
+        // reports it.
         o.m_h = solvevan.TULib.CreateFile_write(s + 20);
+        if (o.m_h == (void*)-1) throw new IOException();
 
         DataOutputStream o2 = o;
         return o2;

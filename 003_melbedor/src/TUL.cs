@@ -24,8 +24,8 @@ class TUL
     }
 
     /// <summary>
-    /// Powers of two, and 0, are returned unchanged; any other value gives its highest set bit, so
-    /// 5 gives 4 rather than 8. Negative input never ends the shift loop, because the arithmetic
+    /// Powers of two, and 0, are returned unchanged; any other value gives the next power of two
+    /// above it, so 5 gives 8. Negative input never ends the shift loop, because the arithmetic
     /// shift stops at -1.
     /// </summary>
     public static int toPow2(int v)
