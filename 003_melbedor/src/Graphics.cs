@@ -97,7 +97,7 @@ internal class Graphics
 
 	public unsafe void drawString(J_String str, int x, int y)
 	{
-		drawString(str._toCP(), x, y);
+		drawString(str._toString(), x, y);
 	}
 
 	/// <summary>

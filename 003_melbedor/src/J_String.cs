@@ -405,9 +405,8 @@ unsafe partial class J_String : JObject
     /// </summary>
     public sbyte* _toCP()
     {
-        int n = 0;
+        int n = _lengthB();
 
-        while (n < m_ca.Length && m_ca[n] != 0) n++;
         if (m_cp != IntPtr.Zero) Marshal.FreeHGlobal(m_cp);
         m_cp = Marshal.AllocHGlobal(n + 1);
         Marshal.Copy((byte[])(Array)m_ca, 0, m_cp, n);
@@ -418,14 +417,25 @@ unsafe partial class J_String : JObject
 
     IntPtr m_cp;
 
+    /// <summary>
+    /// The byte count up to the first zero.
+    /// </summary>
+    int _lengthB()
+    {
+        int n = 0;
+
+        while (n < m_ca.Length && m_ca[n] != 0) n++;
+
+        return n;
+    }
+
     public string _toString()
     {
         string ret;
-        sbyte* p = _toCP();
-        if (p == null) return null;
 
-        // Decodes Shift-JIS (code page 932); new string(sbyte*) would decode UTF-8 off Windows.
-        ret = new string(p, 0, Module1.lstrlenA(p), System.Text.Encoding.GetEncoding(932));
+        // Decodes Shift-JIS (code page 932) from the bytes themselves, so no unmanaged copy is
+        // left behind; new string(sbyte*) would decode UTF-8 off Windows.
+        ret = System.Text.Encoding.GetEncoding(932).GetString((byte[])(Array)m_ca, 0, _lengthB());
 
         return ret;
     }
