@@ -232,8 +232,8 @@ public class ModelTests
 	}
 
 	// Travellers: a group waiting at its station boards the train that first reaches its next
-	// stop, as far as the seats go (255% of 100 per car), the rest waiting on as a clone; where
-	// the leg ends they get off and walk on to the next leg.
+	// stop (counted from each train's arrival), as far as the seats go (255% of 100 per car), the
+	// rest waiting on as a clone; where the leg ends they get off and walk on to the next leg.
 	[Fact]
 	public void TravelerBoardingAndAlighting()
 	{
@@ -246,11 +246,20 @@ public class ModelTests
 		int t = Transfer.add(6, 0, 0, 9, 9, new[] { 16384 + 0, 16384 + 1 });   // by train, station 0 to 1
 		int tr = Traveler.add(Destination.add(0, 0, 9, 9, new[] { t }), int.MinValue, 300);
 		Station.addWaitingRide(0, tr);
-		Train_rs.resize(0); Train.resize(0); Train.resize(1);
-		Train.obj[0] = new Train(1, 0);
-		Train.m_n[0] = 0; Train.m_NF[0] = 0; Train.m_DiaIdx[0] = 0;   // standing at form 0
-		for (int i = 0; i < 2048; i++) Train.m_aDiaLe[i] = -1;
-		Train.m_aDiaLe[0] = 0; Train.m_aDiaFo[1] = 1; Train.m_aDiaAr[1] = 600; Train.m_aDiaLe[1] = 700;
+		Train_rs.resize(0); Train.resize(0); Train.resize(2);
+		for (int i = 0; i < 2 * 2048; i++) Train.m_aDiaLe[i] = -1;
+		// Timetables form 1, 0, 1: train 0 arrives at form 0 at 300 and at form 1 at 600; train 1
+		// at 500 and 700, later though its run is shorter.
+		int[][] dia = { new[] { 300, 600 }, new[] { 500, 700 } };
+		for (int n = 0; n < 2; n++)
+		{
+			Train.obj[n] = new Train(1, 0);
+			Train.m_n[n] = (short)n;
+			Train.m_aDiaFo[n * 2048] = Train.m_aDiaFo[n * 2048 + 2] = 1;
+			Train.m_aDiaAr[n * 2048 + 1] = dia[n][0]; Train.m_aDiaAr[n * 2048 + 2] = dia[n][1];
+			Train.m_aDiaLe[n * 2048] = 0; Train.m_aDiaLe[n * 2048 + 1] = dia[n][0] + 60; Train.m_aDiaLe[n * 2048 + 2] = dia[n][1] + 60;
+			Train.arrive(n, dia[n][0], 0);
+		}
 		Assert.Equal(255, Traveler.takeTrain(0)[0]);
 		Assert.Equal(new[] { 255, 45, -1 }, new[] { Train.m_iPassenger[0], Station.getWaitingNum(0), Traveler.obj[tr].m_sdwC });
 		Train.m_NF[0] = 1;

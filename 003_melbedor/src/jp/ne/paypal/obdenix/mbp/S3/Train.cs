@@ -146,6 +146,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
         public static byte arrive(int n, int cnt, int fn)
         {
             var ret_B = (byte)0;
+            // The time of this arrival, from which getArriveDT counts the later entries.
+            m_lLastMS[n] = cnt;
             // Slot of the next timetable entry. m_DiaIdx is -1 after clearDia, so the first
             // arrival goes to slot 0.
             int i = n * 2048 + m_DiaIdx[n] + 1;
