@@ -1,6 +1,7 @@
 using System.IO;
 using Xunit;
 using melbedor;
+using jp.ne.paypal.obdenix.mbp.S3;
 
 /// The rules the game's jobs rest on, through the model and base classes as the game uses them.
 [Collection("static tables")]
@@ -21,6 +22,32 @@ public class ModelTests
 		sw = new short[40000];
 		for (int i = 0; i < sw.Length; i++) sw[i] = 32767;           // a run past one count word
 		Assert.Equal(sw, TUJLib.decompressSW(TUJLib.compressSW(sw)));
+	}
+
+	// The save table keeps a removed station building or building free through save and load
+	// (getSaveAry, then setSaveAry's order), and saving a full train table adds no empty slot.
+	[Fact]
+	public void SaveTablesKeepFreeSlots()
+	{
+		StBuild.resize(0);
+		StBuild.add(3, 4, 0, 1); StBuild.add(5, 6, 1, 2);
+		StBuild.remove(3, 4);
+		short[][] s = { StBuild.getAry_st(), StBuild.getAry_my(), StBuild.getAry_mx(), StBuild.getAry_gym() };
+		StBuild.setAry(2); StBuild.setAry_st(s[0]); StBuild.setAry_my(s[1]); StBuild.setAry_mx(s[2]); StBuild.setAry_gym(s[3]);
+		Assert.Equal(new[] { 0, 1, 5 }, new int[] { StBuild.isValid(0), StBuild.isValid(1), StBuild.obj[1].m_my });
+		Map.init(10, 10, 100, 50);
+		Building.resize(0); Property.resize(0);
+		Building.add(3, 4, 40, 0, -1); Building.add(5, 6, 41, 0, -1);
+		Building.remove(3, 4);
+		sbyte[] t = Building.getAry_type(), an = Building.getAry_an3();
+		short[] my = Building.getAry_my(), mx = Building.getAry_mx();
+		Building.setAry(2); Building.setAry_type(t); Building.setAry_my(my); Building.setAry_mx(mx); Building.setAry_an3(an);
+		Assert.Equal(new[] { 0, 1, 41 }, new int[] { Building.isValid(0), Building.isValid(1), Building.obj[1].m_type });
+		int tp = trainType();
+		Train.m_max = 1; Train.resize(0); Train_rs.resize(0);
+		Train.add(0, tp, 1, 0);
+		Assert.Equal(-1, Train.add(1, tp, 1, 0));
+		Assert.Equal(1, Train.getAry_rc().Length);
 	}
 
 	// Names and text resources are Shift-JIS bytes counted in characters.
@@ -124,7 +151,7 @@ public class ModelTests
 		Assert.Equal(new[] { 13, 0, 1, 2 }, Crossing.getTimeNeed(0, 2));
 	}
 
-	const int Z = 80;
+	const int Z = 80, DIR = 0x40000000;
 
 	// An empty flat map with no rails (as a new game starts), for the rail-side tests.
 	static void newRailMap()
@@ -160,16 +187,83 @@ public class ModelTests
 		int a = Rail.getIndex(Z, 0, 0, Z, 0, 1000), b = Rail.getIndex(Z, 0, 1000, Z, 0, 2000), c = Rail.getIndex(Z, 0, 2000, Z, 0, 3000);
 		Assert.Equal(3, Heisoku.count());
 		Assert.True(Rail.getHS(a) != Rail.getHS(b) && Rail.getHS(b) != Rail.getHS(c));
+		// A train moving on to a piece reads the signal with the piece's value flipped
+		// (MainCanvas.moveRail): b ^ DIR heading east into B, toward C; b heading west.
 		placeCar(0, c);
-		Assert.Equal(new[] { 9, 100 }, new int[] { Heisoku.getSignalSP_rail(b), Heisoku.getSignalSP_rail(b | 0x40000000) });
+		Assert.Equal(new[] { 9, 100 }, new int[] { Heisoku.getSignalSP_rail(b ^ DIR), Heisoku.getSignalSP_rail(b) });
 		Heisoku.delTrain(0);
-		Assert.Equal(100, Heisoku.getSignalSP_rail(b));
+		Assert.Equal(100, Heisoku.getSignalSP_rail(b ^ DIR));
 		placeCar(0, c);
 		int st1 = placeCar(1, b);
-		Assert.Equal(0, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(0, Train_rs.moveRail(1, st1, c ^ DIR));
 		Assert.Equal(b, Train_rs.getRI(st1, 0));
 		Heisoku.delTrain(0);
-		Assert.Equal(1, Train_rs.moveRail(1, st1, c));
+		Assert.Equal(1, Train_rs.moveRail(1, st1, c ^ DIR));
 		Assert.Equal(1, Heisoku.getTI_Rail(c));
+	}
+
+	// A train type (TrainSpec line: name, speed, acceleration, braking, middle cars, length, colour).
+	static int trainType()
+	{
+		J_String spec = new J_String();
+		spec.op_Assign("試験\t120\t30\t50\t2\t20\tff0000");
+		return TrainSpec.add(new TrainSpec("", spec, 0));
+	}
+
+	// A train's braking toward its stop: braking distance v*(v/b)/2; with room left it speeds up
+	// while slower than 150, else cruises to the point where braking must start; without room it
+	// brakes now.
+	[Fact]
+	public void TrainBraking()
+	{
+		int tp = trainType();
+		Sub.s_iTSDenominator = 1;
+		Train.resize(0); Train.resize(1);
+		Train.m_Typ[0] = (sbyte)tp;
+		Train.m_timesc = 4;
+		int[][] cases = { new[] { 100, 1000, 3, 1000 }, new[] { 200, 1000, 4, 600 }, new[] { 200, 300, 5, 300 } };
+		foreach (int[] c in cases)
+		{
+			Train.m_SP[0] = c[0];
+			Train.m_NP[0] = c[1];
+			Train.searchForm_checkBD(0, 1);
+			Assert.Equal(new[] { c[2], c[3] }, new[] { (int)Train.m_ac[0], Train.m_NP[0] });
+		}
+	}
+
+	// Travellers: a group waiting at its station boards the train that first reaches its next
+	// stop (counted from each train's arrival), as far as the seats go (255% of 100 per car), the
+	// rest waiting on as a clone; where the leg ends they get off and walk on to the next leg.
+	[Fact]
+	public void TravelerBoardingAndAlighting()
+	{
+		Sub.s_sbDiaUnit = 30;
+		Map.init(10, 10, 100, 50);
+		Station.resize(0); Station.resize(2);
+		Form.resize(0); Form.resize(2); Form.m_st[0] = 0; Form.m_st[1] = 1;
+		Transfer.m_max = Destination.m_max = Traveler.m_max = 10;
+		Transfer.resize(0); Destination.resize(0); Traveler.resize(0); Route.resize(0);
+		int t = Transfer.add(6, 0, 0, 9, 9, new[] { 16384 + 0, 16384 + 1 });   // by train, station 0 to 1
+		int tr = Traveler.add(Destination.add(0, 0, 9, 9, new[] { t }), int.MinValue, 300);
+		Station.addWaitingRide(0, tr);
+		Train_rs.resize(0); Train.resize(0); Train.resize(2);
+		for (int i = 0; i < 2 * 2048; i++) Train.m_aDiaLe[i] = -1;
+		// Timetables form 1, 0, 1: train 0 arrives at form 0 at 300 and at form 1 at 600; train 1
+		// at 500 and 700, later though its run is shorter.
+		int[][] dia = { new[] { 300, 600 }, new[] { 500, 700 } };
+		for (int n = 0; n < 2; n++)
+		{
+			Train.obj[n] = new Train(1, 0);
+			Train.m_n[n] = (short)n;
+			Train.m_aDiaFo[n * 2048] = Train.m_aDiaFo[n * 2048 + 2] = 1;
+			Train.m_aDiaAr[n * 2048 + 1] = dia[n][0]; Train.m_aDiaAr[n * 2048 + 2] = dia[n][1];
+			Train.m_aDiaLe[n * 2048] = 0; Train.m_aDiaLe[n * 2048 + 1] = dia[n][0] + 60; Train.m_aDiaLe[n * 2048 + 2] = dia[n][1] + 60;
+			Train.arrive(n, dia[n][0], 0);
+		}
+		Assert.Equal(255, Traveler.takeTrain(0)[0]);
+		Assert.Equal(new[] { 255, 45, -1 }, new[] { Train.m_iPassenger[0], Station.getWaitingNum(0), Traveler.obj[tr].m_sdwC });
+		Train.m_NF[0] = 1;
+		Assert.Equal(255, Traveler.trainGetOff(0)[0]);
+		Assert.Equal(new[] { 0, 1, 0 }, new[] { Train.m_iPassenger[0], (int)Traveler.obj[tr].m_sbDTI, Traveler.obj[tr].m_sdwC });
 	}
 }
