@@ -2,10 +2,6 @@ using Xunit;
 using melbedor;
 using jp.ne.paypal.obdenix.mbp.S3;
 
-// The game's tables (Rail, Heisoku, Map, Train_rs...) are static and several test classes fill
-// them, so the test classes run one after another.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// Rail pieces laid, switched and removed as the game does it: MainCanvas.addRail (type 3, a
 /// tunnel piece, buys no land), Heisoku.removeRail, Heisoku.addSignalAntennaHeisoku (setSignal); on
