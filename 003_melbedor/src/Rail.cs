@@ -1215,14 +1215,8 @@ class Rail
 		ri &= MASK;
 		if ( isStartEnd( ri , z , y , x ) != 0 )
 			return 1;
-		if ( ( m_iFY[ri] == y && m_iFX[ri] == x ) || ( m_iTY[ri] == y && m_iTX[ri] == x ) )
-			return 0;
-		if ( isBetween( m_iFY[ri] , m_iFX[ri] , m_iTY[ri] , m_iTX[ri] , y , x ) == 0 )
-			return 0;
-		if ( System.Math.Abs( getZf( ri , y , x ) - z ) > 1 )
-			return 0;
 
-		return 2;
+		return isInner( m_iFZ[ri] , m_iFY[ri] , m_iFX[ri] , m_iTZ[ri] , m_iTY[ri] , m_iTX[ri] , z , y , x ) != 0 ? 2 : 0;
 	}
 
 	/// <summary>
@@ -1259,6 +1253,10 @@ class Rail
 		return 0;
 	}
 
+	/// <summary>
+	/// 1 when z,y,x lies on the segment f-t, not at an end, where the height along it may differ by
+	/// 1 from rounding.
+	/// </summary>
 	static byte isInner( int fz , int fy , int fx , int tz , int ty , int tx , int z , int y , int x )
 	{
 		double t;
