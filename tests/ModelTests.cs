@@ -231,6 +231,23 @@ public class ModelTests
 		}
 	}
 
+	// Traveler.advance steps down the table: a traveller whose walk ends starts waiting for its
+	// train in the same tick (joining the group already waiting), and the one before it still moves.
+	[Fact]
+	public void TravelersWalkOnToTheirTrain()
+	{
+		Station.resize(0); Station.resize(2);
+		Transfer.m_max = Destination.m_max = Traveler.m_max = 10;
+		Transfer.resize(0); Destination.resize(0); Traveler.resize(0); Route.resize(0); Route.resize(1);
+		Route.m_sw[4] = 0;                                                // a walk of no length
+		int walk = Transfer.add(1, 0, 0, 0, 0, new[] { 0 });
+		int ride = Transfer.add(6, 0, 0, 1, 1, new[] { 16384 + 0, 16384 + 1 });
+		int d = Destination.add(0, 0, 1, 1, new[] { walk, ride });
+		Traveler.add(d, 0, 5); Traveler.add(d, 0, 7);
+		Traveler.advance(10);
+		Assert.Equal(new[] { 0, int.MinValue, 12 }, new int[] { Traveler.obj[0].isValid(), Traveler.obj[1].m_sdwC, Station.getWaitingNum(0) });
+	}
+
 	// Travellers: a group waiting at its station boards the train that first reaches its next
 	// stop (counted from each train's arrival), as far as the seats go (255% of 100 per car), the
 	// rest waiting on as a clone; where the leg ends they get off and walk on to the next leg.
