@@ -76,16 +76,12 @@ internal class Graphics
 
 	public unsafe void drawString(string str, int x, int y)
 	{
-		// Converts to ANSI bytes for TextOutA; freed in finally even if drawing throws.
-		IntPtr intPtr = Marshal.StringToHGlobalAnsi(str);
-		try
+		// Converts to Shift-JIS bytes for TextOutA, the ANSI code page the fonts are made for
+		// (StringToHGlobalAnsi gives UTF-8 off Windows).
+		byte[] b = System.Text.Encoding.GetEncoding(932).GetBytes(str + "\0");
+		fixed (byte* p = b)
 		{
-			sbyte* str2 = (sbyte*)intPtr.ToPointer();
-			drawString(str2, x, y);
-		}
-		finally
-		{
-			Marshal.FreeHGlobal(intPtr);
+			drawString((sbyte*)p, x, y);
 		}
 	}
 
@@ -97,6 +93,87 @@ internal class Graphics
 		Module1.SetBkMode(m_hDC, 1);
 		Module1.TextOutA(m_hDC, x, y, str, Module1.lstrlenA(str));
 		Module1.SelectObject(m_hDC, ptr);
+	}
+
+	public unsafe void drawString(J_String str, int x, int y)
+	{
+		drawString(str._toString(), x, y);
+	}
+
+	/// <summary>
+	/// FillRect leaves out the right and bottom edges, so w by h pixels are filled.
+	/// </summary>
+	public virtual unsafe void fillRect(int x, int y, int w, int h)
+	{
+		tagRECT rc;
+		rc.left = x;
+		rc.top = y;
+		rc.right = x + w;
+		rc.bottom = y + h;
+		void* hbr = Module1.CreateSolidBrush((uint)m_iColor);
+		Module1.FillRect(m_hDC, &rc, hbr);
+		Module1.DeleteObject(hbr);
+	}
+
+	/// <summary>
+	/// The outline from (x, y) to (x + w, y + h), both corners included.
+	/// </summary>
+	public virtual void drawRect(int x, int y, int w, int h)
+	{
+		drawPolyline(new int[] { x, x + w, x + w, x, x }, new int[] { y, y, y + h, y + h, y }, 5);
+	}
+
+	public virtual unsafe void drawPolyline(int[] xPoints, int[] yPoints, int nPoints)
+	{
+		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
+		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
+		Module1.MoveToEx(m_hDC, xPoints[0], yPoints[0], null);
+		for (int i = 1; i < nPoints; i++)
+		{
+			Module1.LineTo(m_hDC, xPoints[i], yPoints[i]);
+		}
+		Module1.SelectObject(m_hDC, hgdiobj);
+		Module1.DeleteObject(ptr);
+	}
+
+	/// <summary>
+	/// Scanline fill, even-odd: on each row the edges are cut at the pixel centre, and the sorted
+	/// crossings are joined in pairs.
+	/// </summary>
+	public virtual unsafe void fillPolygon(int[] xPoints, int[] yPoints, int nPoints)
+	{
+		int i;
+		int j;
+		int n;
+		int y0 = int.MaxValue;
+		int y1 = int.MinValue;
+		int[] xs = new int[nPoints];
+		HPEN__* ptr = Module1.CreatePen(0, 1, (uint)m_iColor);
+		void* hgdiobj = Module1.SelectObject(m_hDC, ptr);
+		for (i = 0; i < nPoints; i++)
+		{
+			if (yPoints[i] < y0) y0 = yPoints[i];
+			if (yPoints[i] > y1) y1 = yPoints[i];
+		}
+		for (int y = y0; y < y1; y++)
+		{
+			n = 0;
+			for (i = 0, j = nPoints - 1; i < nPoints; j = i++)
+			{
+				if ((yPoints[i] <= y) != (yPoints[j] <= y))
+				{
+					xs[n++] = (int)(xPoints[i] + (y + 0.5 - yPoints[i]) * (xPoints[j] - xPoints[i]) / (yPoints[j] - yPoints[i]) + 0.5);
+				}
+			}
+			Array.Sort(xs, 0, n);
+			for (i = 0; i + 1 < n; i += 2)
+			{
+				Module1.MoveToEx(m_hDC, xs[i], y, null);
+				Module1.LineTo(m_hDC, xs[i + 1], y);
+			}
+		}
+		Module1.SelectObject(m_hDC, hgdiobj);
+		Module1.DeleteObject(ptr);
 	}
 
 	public static int getColorOfRGB(int r, int g, int b)
