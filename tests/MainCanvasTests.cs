@@ -117,12 +117,13 @@ public class MainCanvasTests {
 		Assert.Equal(1, Station.countYard());
 		Assert.Equal(1, Train.isArrange(0));
 
-		// The lead-up runs the clock to the start and the train along the line.
-		int ry = Train.getRY(0, 0), rx = Train.getRX(0, 0);
+		// A minute of the lead-up runs the clock and the train along its line.
+		int ri = Train.getRI(0, 0), rp = Train.getRP(0, 0);
 		long t = c.m_la[0];
-		c.nextFrame(60 * 60 * 60, 1);
-		Assert.Equal(t + 60 * 60 * 60, c.m_la[0]);
-		Assert.True(Train.getRY(0, 0) != ry || Train.getRX(0, 0) != rx);
+		c.nextFrame(60 * 60, 1);
+		Assert.Equal(t + 60 * 60, c.m_la[0]);
+		Assert.True(Train.m_SP[0] > 0);
+		Assert.True(Train.getRI(0, 0) != ri || Train.getRP(0, 0) < rp);
 	}
 
 	[Fact]

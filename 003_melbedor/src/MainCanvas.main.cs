@@ -491,11 +491,7 @@ public byte execTrainEvent() {
 			arriveTrain(a, fi);
 		} else {
 			// A form passed without stopping, or no form ahead: on to the next form or the rail's end.
-			Train.m_NF[a] = -1;
-			Train.searchForm(a);
-			if (Train.m_NF[a] < 0) {
-				Train.m_NP[a] = Train.getRP(a, 0);
-			}
+			searchNextForm(a);
 		}
 	}
 
@@ -525,7 +521,20 @@ public void arriveTrain(int a, int fi) {
 	takeTrain(a);
 	Train.m_ac[a] = 0;
 	Train.m_SP[a] = -(v > 0 ? v : 1) * 600;
+	searchNextForm(a);
+}
+
+/// <summary>
+/// The next form ahead of train a, or with none the end of its rail (searchForm gives the whole
+/// rail's length there, not what is left of it).
+/// </summary>
+public void searchNextForm(int a) {
+	Train.m_NF[a] = -1;
+	Train.m_NP[a] = 0;
 	Train.searchForm(a);
+	if (Train.m_NF[a] < 0) {
+		Train.m_NP[a] = Train.getRP(a, 0);
+	}
 }
 
 public int createTraveler(int di, int p) {
