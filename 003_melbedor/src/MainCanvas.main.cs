@@ -213,8 +213,33 @@ public byte boot() {
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
 	m_iWndCInfo = createWnd(48, 48, 2, 8, 0x000066, new string[] { "資産", "決算" });
 
+	renewWndPos();
 	m_bRepaint = 1;
 	return 1;
+}
+
+/// <summary>
+/// The status windows down the left edge: date, time, then the message; the train, traveller and
+/// station windows below them.
+/// </summary>
+public void renewWndPos() {
+	int y = TUWnd2.m_iaH[m_iWndDate];
+
+	TUWnd.m_iaY[m_iWndTime] = y;
+	y += TUWnd2.m_iaH[m_iWndTime];
+	TUWnd.m_iaY[m_iWndMsg] = y;
+	y += TUWnd2.m_iaH[m_iWndMsg];
+	TUWnd.m_iaY[m_iWndTrainPrm] = y;
+	TUWnd.m_iaY[m_iWndTravelerPrm] = y;
+	TUWnd.m_iaY[m_iWndStationName] = y;
+	TUWnd.m_iaY[m_iWndStationNameS] = y;
+	TUWnd.m_iaY[m_iWndAccount] = y;
+	TUWnd.m_iaY[m_iWndAssets] = y;
+	y += TUWnd2.m_iaH[m_iWndStationName];
+	TUWnd.m_iaY[m_iWndStationState] = y;
+	TUWnd.m_iaY[m_iWndFormState] = y;
+	TUWnd.m_iaY[m_iWndYesNo] = y;
+	TUWnd.m_iaY[m_iWndRailTyp] = y;
 }
 #endregion
 
@@ -474,7 +499,9 @@ public byte execTrainEvent() {
 		}
 		if (Train.getRP(a, 0) <= 0) {
 			r = 1;
-			rb = Bunki.getRailConnect(Train.getRI(a, 0));
+			// A train keeps its rail value facing back (moveRail turns it), so the way on is from
+			// the end of the value turned round.
+			rb = Bunki.getRailConnect(Train.getRI(a, 0) ^ 0x40000000);
 			if (rb < 0) {
 				Train.reverse(a, 1);
 			} else {
@@ -508,7 +535,10 @@ public void arriveTrain(int a, int fi) {
 	int v = Form.getDD(fi, Sub.getDiaIndex()) & 0x1f;
 	long l;
 
-	Train.arrive(a, getDiaRecordTime(), fi);
+	// A recording that has filled the timetable without finding its cycle starts again.
+	if (Train.arrive(a, getDiaRecordTime(), fi) == 0) {
+		Train.clearDia(a);
+	}
 	if (Train.isTestRun(a) == 0) {
 		off = Traveler.trainGetOff(a);
 		l = (long)off[0] * 100;
@@ -589,6 +619,7 @@ public void putSpeed() {
 	} else {
 		putMsg(toJString("速度 " + m_sba[3] + " / " + getMaxSpeed()), 2000);
 	}
+	m_bRepaint = 1;
 }
 #endregion
 
@@ -603,7 +634,7 @@ public void execPaint_main() {
 
 	if (m_iState < 15) {
 		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
-		s_tug.drawString("鉄道と街のシミュレーション", getFontSize(), getHeight() / 2, 0xffffff);
+		s_tug.drawString("鉄道と街のシミュレーション", getFontSize(), getHeight() - getFontSize() * 2, 0xffffff);
 	} else if (m_iState < 18) {
 		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
 		s_tug.drawString("マップ作成中 " + m_iIdx, getFontSize(), getHeight() / 2, 0xffffff);
@@ -665,6 +696,7 @@ public void execPaint_main() {
 
 public void putMsg(string s) {
 	putMsg(toJString(s), 3000);
+	m_bRepaint = 1;
 }
 
 public J_String toJString(string s) {

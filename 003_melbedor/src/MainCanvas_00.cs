@@ -702,6 +702,7 @@ public void	wm_size() {
 
 	TUBtnMgr.setHeight(0, getFuncHeight(), 12);
 	renewWndFundY();
+	renewWndPos();
 
 	if (m_bTrain != 0) {
 		createTrainList();
