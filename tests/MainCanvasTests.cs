@@ -154,4 +154,29 @@ public class MainCanvasTests {
 		}
 		Assert.Equal(1, c.m_sba[3]);
 	}
+
+	[Fact]
+	public void SavedGameLoadsBackFromTheFunctionMenu() {
+		MainCanvas c = newGame(0);
+		long fund = c.m_la[1], time = c.m_la[0];
+
+		// Select on the map opens the command menu; functions (6), save (1).
+		press(c, ENTER);
+		choose(c, 6);
+		choose(c, 1);
+		Assert.Empty(c.m_vWnd.m_i);
+		c.setFund(5);
+		c.wm_timer_main(16, 600);
+
+		press(c, ENTER);
+		choose(c, 6);
+		choose(c, 0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(18, c.m_iState);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(time, c.m_la[0]);
+		Assert.Equal(384, Map.m_my);
+	}
 }

@@ -229,17 +229,13 @@ public void renewWndPos() {
 	y += TUWnd2.m_iaH[m_iWndTime];
 	TUWnd.m_iaY[m_iWndMsg] = y;
 	y += TUWnd2.m_iaH[m_iWndMsg];
-	TUWnd.m_iaY[m_iWndTrainPrm] = y;
-	TUWnd.m_iaY[m_iWndTravelerPrm] = y;
-	TUWnd.m_iaY[m_iWndStationName] = y;
-	TUWnd.m_iaY[m_iWndStationNameS] = y;
-	TUWnd.m_iaY[m_iWndAccount] = y;
-	TUWnd.m_iaY[m_iWndAssets] = y;
+	foreach (int w in new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets }) {
+		TUWnd.m_iaY[w] = y;
+	}
 	y += TUWnd2.m_iaH[m_iWndStationName];
-	TUWnd.m_iaY[m_iWndStationState] = y;
-	TUWnd.m_iaY[m_iWndFormState] = y;
-	TUWnd.m_iaY[m_iWndYesNo] = y;
-	TUWnd.m_iaY[m_iWndRailTyp] = y;
+	foreach (int w in new int[] { m_iWndStationState, m_iWndFormState, m_iWndYesNo, m_iWndRailTyp }) {
+		TUWnd.m_iaY[w] = y;
+	}
 }
 #endregion
 
@@ -282,6 +278,8 @@ public int wm_timer_main(int t, int i) {
 		checkListView();
 		if (m_vWnd.size() > 0) {
 			checkCmdKey(t);
+		} else if (m_bStation != 0 || m_bFormCmd != 0 || m_bBunkiCmd != 0 || m_bTravelerCmd != 0) {
+			checkChosenKey();
 		} else if (m_bYesNo != 0) {
 			if ((c = checkYesNoKey(0, 0)) != 0) {
 				execYesNo(c);
@@ -408,8 +406,107 @@ public void checkMapKey(int ms) {
 	}
 	if (c != 0) {
 		m_bMouseClick = 1;
-		startCmdWnd(m_iWndCmd);
+		// Select on a train, platform, station or point offers them; anything else opens the menu.
+		if (c < 0 || openChoiceWnd() == 0) {
+			startCmdWnd(m_iWndCmd);
+		}
 	}
+}
+
+/// <summary>
+/// The choice of what stands at the cursor, as (kind, index) pairs for execChoiceWnd: 1 train,
+/// 2 platform, 3 station, 4 point. 0 when there is nothing.
+/// </summary>
+public byte openChoiceWnd() {
+	int[] a = new int[0];
+	int i;
+
+	foreach (int n in Train.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 1, n }); }
+	foreach (int n in searchFormIndex(m_sdwa[13], m_sdwa[14]) ?? new int[0]) { a = TUJLib.arrayadd(a, new int[] { 2, n }); }
+	foreach (int n in searchStationIndex(m_sdwa[13], m_sdwa[14])) { a = TUJLib.arrayadd(a, new int[] { 3, n }); }
+	foreach (int n in Bunki.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 4, n }); }
+	if (a.Length == 0) { return 0; }
+
+	createChoiceWnd(32, 16);
+	m_iaChoiceWnd = a;
+	for (i = 0; i < a.Length / 2; i++) {
+		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
+	}
+	m_bWndChoice = 1;
+	startCmdWnd(m_iWndChoice);
+
+	return 1;
+}
+
+/// <summary>
+/// Keys of what was chosen: a station's name or removal, a platform's or point's timetable
+/// (the slot with left and right, its value from the second window), a traveller's route.
+/// Cancel closes it.
+/// </summary>
+public void checkChosenKey() {
+	int c;
+
+	if (m_bStation != 0) {
+		c = checkWndKey(m_iWndStationCmd);
+		if (c == 1) {
+			m_sIME.op_Assign(Station.getName(m_iIdx));
+			m_b2IME = 1;
+		} else if (c == 2) {
+			m_swa[4] = (short)Station.m_y[m_iIdx];
+			m_swa[5] = (short)Station.m_x[m_iIdx];
+			removeStBuild();
+			c = -1;
+		}
+		if (c < 0) {
+			TUWnd2.endCmd(m_iWndStationCmd);
+			m_bStation = 0;
+		}
+		return;
+	}
+	if (m_bTravelerCmd != 0) {
+		if (checkWndKey(m_iWndTravelerPrm) < 0) { m_bTravelerCmd = 0; }
+		return;
+	}
+	int w = (m_bFormCmd != 0 ? (m_bFormDia == 0 ? m_iWndFormCmd : m_iWndFormDia) : (m_bBunkiDia == 0 ? m_iWndPointCmd : m_iWndBunkiDia));
+	c = checkDiaKey(w);
+	if (c == 0) { return; }
+	if (w == m_iWndFormCmd || w == m_iWndPointCmd) {
+		if (c == 1) {
+			if (m_bFormCmd != 0) { setWndFormDia(); m_bFormDia = 1; } else { setWndBunkiDia(); m_bBunkiDia = 1; }
+			TUWnd2.startCmd(m_bFormCmd != 0 ? m_iWndFormDia : m_iWndBunkiDia);
+			return;
+		}
+		if (c == 2 && m_bFormCmd != 0) {
+			int fb = Form.getFB(m_iIdx, 0);
+			m_iFZ = FoBuild.m_fz[fb];
+			m_iFY = FoBuild.m_fy[fb];
+			m_iFX = FoBuild.m_fx[fb];
+			m_iNZ = FoBuild.m_tz[fb];
+			m_iNY = FoBuild.m_ty[fb];
+			m_iNX = FoBuild.m_tx[fb];
+			removeFoBuild();
+			m_iFY = -1;
+		}
+		if (c == 2 && m_bBunkiCmd != 0) {
+			Bunki.remove(Bunki.m_z[m_iIdx], Bunki.m_y[m_iIdx], Bunki.m_x[m_iIdx]);
+		}
+		TUWnd2.endCmd(w);
+		m_bFormCmd = 0;
+		m_bBunkiCmd = 0;
+		m_bRepaint = 1;
+		return;
+	}
+	if (c > 0) {
+		if (m_bFormCmd != 0) {
+			Form.m_DD[m_iIdx * Sub.getDiaCount() + m_iDiaPos] = (sbyte)s_iaFormDia[c - 1];
+		} else {
+			Bunki.m_sbaDia[m_iIdx * Sub.getDiaCount() + m_iDiaPos] = (sbyte)(c - 1);
+		}
+	}
+	TUWnd2.endCmd(w);
+	m_bFormDia = 0;
+	m_bBunkiDia = 0;
+	m_bRepaint = 1;
 }
 #endregion
 
@@ -776,9 +873,17 @@ public void putFormState() {
 	TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) * 10 + "秒");
 }
 
+/// <summary>
+/// The dia values of the platform timetable window: pass, short stop, stop, long stop (10 seconds
+/// a step).
+/// </summary>
+public static readonly int[] s_iaFormDia = { 0, 1, 3, 6 };
+
 public void setWndFormDia() {
+	int v = Form.getDD(m_iIdx, m_iDiaPos) & 0x1f;
+
 	m_bFormDia = 0;
-	TUWnd2.m_ia2Pos[m_iWndFormDia] = Form.getDD(m_iIdx, m_iDiaPos) & 3;
+	TUWnd2.m_ia2Pos[m_iWndFormDia] = (v == 0 ? 0 : (v < 3 ? 1 : (v < 6 ? 2 : 3)));
 }
 
 public void setWndBunkiDia() {
@@ -914,6 +1019,15 @@ public void checkCmdKey(int ms) {
 
 	if (w == m_iWndTrainCmd) {
 		execTrainCmd(p);
+		return;
+	}
+	if (w == m_iWndChoice) {
+		endAllCmdWnd();
+		m_bWndChoice = 0;
+		execChoiceWnd(p);
+		if (m_bTrainCmd != 0) { startCmdWnd(m_iWndTrainCmd); }
+		if (m_bFormCmd != 0) { TUWnd2.startCmd(m_iWndFormCmd); }
+		if (m_bBunkiCmd != 0) { TUWnd2.startCmd(m_iWndPointCmd); }
 		return;
 	}
 	if (w == m_iWndCmd) {
@@ -1261,7 +1375,7 @@ public byte saveGame() {
 		for (int i = 0; i < a.Length; i++) {
 			SPWrite(dos, a[i], -1);
 		}
-		writeDOS(dos, new J_String());
+		dos.writeByte(0);
 		dos.close();
 	} catch (System.Exception) {
 		return 0;
