@@ -477,15 +477,9 @@ public void checkChosenKey() {
 			return;
 		}
 		if (c == 2 && m_bFormCmd != 0) {
+			// The platform goes from the cell at its middle.
 			int fb = Form.getFB(m_iIdx, 0);
-			m_iFZ = FoBuild.m_fz[fb];
-			m_iFY = FoBuild.m_fy[fb];
-			m_iFX = FoBuild.m_fx[fb];
-			m_iNZ = FoBuild.m_tz[fb];
-			m_iNY = FoBuild.m_ty[fb];
-			m_iNX = FoBuild.m_tx[fb];
-			removeFoBuild();
-			m_iFY = -1;
+			removeFoBuild((FoBuild.m_fy[fb] + FoBuild.m_ty[fb]) / 2 / m_swa[6], (FoBuild.m_fx[fb] + FoBuild.m_tx[fb]) / 2 / m_swa[6]);
 		}
 		if (c == 2 && m_bBunkiCmd != 0) {
 			Bunki.remove(Bunki.m_z[m_iIdx], Bunki.m_y[m_iIdx], Bunki.m_x[m_iIdx]);
