@@ -734,7 +734,11 @@ partial class MainCanvas : CanvasEx
 						+ IntToString( Train.getRY( idx,0)/m_swa[6], 4, " ")+")";
 			}
 
-			sa[i]+=" "+Train.getNameFromNo( i, 32);
+			// A number not bought has no train and so no name.
+			if(Train.isNonPurchaseFromNo(i)==0)
+			{
+				sa[i]+=" "+Train.getNameFromNo( i, 32);
+			}
 		}
 		m_app.m_lvTrainList = createListView(sa);
 	}

@@ -236,6 +236,7 @@ public void renewWndPos() {
 	foreach (int w in new int[] { m_iWndStationState, m_iWndFormState, m_iWndYesNo, m_iWndRailTyp }) {
 		TUWnd.m_iaY[w] = y;
 	}
+	TUWnd.m_iaX[m_iWndRailTyp] = getWidth() - TUWnd2.m_iaW[m_iWndRailTyp];
 }
 #endregion
 
@@ -747,6 +748,7 @@ public void execPaint_main() {
 			TUWnd2.put(m_iWndCost);
 		}
 		if (m_bRailTyp != 0) {
+			TUWnd.setString(m_iWndRailTyp, 2, "速度 " + m_iRailSpd);
 			TUWnd2.put(m_iWndRailTyp);
 		}
 		if (m_iMsgWait > 0) {
