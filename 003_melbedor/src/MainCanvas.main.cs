@@ -1502,7 +1502,7 @@ public unsafe void loadRail(sbyte* fn) {
 		} else if (c == 10 || c == 11 || c == 20 || c == 21) {
 			v = double.Parse(l[i + 1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			// x then y for each point: (rx, ry) on the rail grid.
-			c = (c % 10 == 0 ? getRX(v) : getRY(v));
+			c = (c < 20 ? getRX(v) : getRY(v));
 			p = TUJLib.arrayadd(p, (c + m_swa[7] / 2) / m_swa[7] * m_swa[7]);
 		}
 	}
