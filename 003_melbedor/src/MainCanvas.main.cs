@@ -207,11 +207,13 @@ public byte boot() {
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
 	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
-	m_iWndCFunc = createWnd(48, 48, 8, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "タイトル" });
+	m_iWndCFunc = createWnd(48, 48, 11, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "タイトル" });
 	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
 	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
-	m_iWndCInfo = createWnd(48, 48, 2, 8, 0x000066, new string[] { "資産", "決算" });
+	m_iWndCInfo = createWnd(48, 48, 4, 8, 0x000066, new string[] { "資産", "収支", "決算", "システム" });
+	m_iWndIncome = createWnd(0, 0, 4, 16, 0x003300, new string[0]);
+	m_iWndSystem = createWnd(0, 0, 5, 16, 0x003300, new string[0]);
 
 	renewWndPos();
 	m_bRepaint = 1;
@@ -229,7 +231,7 @@ public void renewWndPos() {
 	y += TUWnd2.m_iaH[m_iWndTime];
 	TUWnd.m_iaY[m_iWndMsg] = y;
 	y += TUWnd2.m_iaH[m_iWndMsg];
-	foreach (int w in new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets }) {
+	foreach (int w in new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets, m_iWndIncome, m_iWndSystem }) {
 		TUWnd.m_iaY[w] = y;
 	}
 	y += TUWnd2.m_iaH[m_iWndStationName];
@@ -760,6 +762,12 @@ public void execPaint_main() {
 		if (m_bCStatus != 0) {
 			TUWnd2.put(m_iWndAssets);
 		}
+		if (m_bCInfo != 0) {
+			TUWnd2.put(m_iWndIncome);
+		}
+		if (m_bCSystem != 0) {
+			TUWnd2.put(m_iWndSystem);
+		}
 		if (m_bTrainCmd != 0) {
 			TUWnd2.put(m_iWndTrainPrm);
 		}
@@ -922,6 +930,29 @@ public long putAccount() {
 	return tax;
 }
 
+/// <summary>
+/// Income and cost of the day, month and year.
+/// </summary>
+public void putIncome() {
+	string[] n = { "本日", "今月", "今期" };
+
+	TUWnd.setString(m_iWndIncome, 0, "       収益          費用");
+	for (int i = 0; i < 3; i++) {
+		TUWnd.setString(m_iWndIncome, i + 1, n[i] + LongToFundString(m_sdwa[i], 12) + LongToFundString(m_sdwa[i + 6], 12));
+	}
+}
+
+/// <summary>
+/// The game's settings: speed and its limit, time scale, map and mesh size, dia unit.
+/// </summary>
+public void putSystem() {
+	TUWnd.setString(m_iWndSystem, 0, "速度 " + m_sba[3] + " / " + getMaxSpeed());
+	TUWnd.setString(m_iWndSystem, 1, "時間 " + m_sba[17]);
+	TUWnd.setString(m_iWndSystem, 2, "マップ " + m_swa[0] + "×" + m_swa[1]);
+	TUWnd.setString(m_iWndSystem, 3, "メッシュ " + m_swa[6]);
+	TUWnd.setString(m_iWndSystem, 4, "ダイヤ " + m_sba[24] + "分");
+}
+
 public void putAccountWnd() {
 	m_bAccount = 1;
 	m_bRepaint = 1;
@@ -1081,16 +1112,23 @@ public void checkCmdKey(int ms) {
 		if (p == 0) {
 			putStatus();
 			m_bCStatus = 1 - m_bCStatus;
-		} else {
+		} else if (p == 1) {
+			putIncome();
+			m_bCInfo = 1 - m_bCInfo;
+		} else if (p == 2) {
 			putAccount();
 			m_bAccount = 1 - m_bAccount;
+		} else {
+			putSystem();
+			m_bCSystem = 1 - m_bCSystem;
 		}
 	}
 	endAllCmdWnd();
 }
 
 /// <summary>
-/// Functions: load, save, balance period, font, grid, cursor, date display, back to the title.
+/// Functions: load, save, balance period, font, grid, cursor, date display, stations, rails or
+/// heights from a file, back to the title.
 /// </summary>
 public void execFuncCmd(int p) {
 	if (p == 0) {
@@ -1114,6 +1152,9 @@ public void execFuncCmd(int p) {
 	} else if (p == 6) {
 		m_bPutDateTime = (byte)(1 - m_bPutDateTime);
 		endAllCmdWnd();
+	} else if (p < 10) {
+		endAllCmdWnd();
+		importFile(p - 7);
 	} else {
 		endAllCmdWnd();
 		m_iState = 2;
@@ -1421,6 +1462,30 @@ public byte loadGame() {
 #endregion
 
 #region --Start files--
+/// <summary>
+/// Stations (0), rails (1) or heights (2) from a file chosen in the open-file dialog.
+/// </summary>
+public unsafe void importFile(int n) {
+	sbyte* fn = stackalloc sbyte[260];
+	sbyte[] f = toJString(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]).getBytes();
+
+	*fn = 0;
+	fixed (sbyte* p = f) {
+		if (openFile(fn, p, 260u, 0u, 1) == 0) { return; }
+	}
+	if (n == 0) {
+		loadStation(fn);
+	} else if (n == 1) {
+		loadRail(fn);
+	} else {
+		loadTopogr(fn, 1);
+		clearGroundID();
+	}
+	Rail.renewPutList();
+	setFund();
+	m_bRepaint = 1;
+}
+
 public unsafe string readStartFile(sbyte* fn) {
 	return System.IO.File.ReadAllText(new J_String(fn)._toString(), System.Text.Encoding.GetEncoding(932));
 }
