@@ -23,7 +23,7 @@ public class ResourceTests
 		Primitive pr = (Primitive)TrainSpec.getTU3D(0, 0).getGroup((byte)1).getElement(0);
 		Assert.Equal(Primitive.PRIMITIVE_QUADS, pr.getPrimitiveType());
 		Assert.Equal(5 * 4 * 3, pr.getVertexArray().Length);
-		Assert.Equal(new int[]{-100, -15, 40, -100, -15, 5, 100, -15, 5, 100, -15, 40}, TUJLib.arrayresize(pr.getVertexArray(), 12));
+		Assert.Equal(new int[]{-10, -2, 4, -10, -2, 1, 10, -2, 1, 10, -2, 4}, TUJLib.arrayresize(pr.getVertexArray(), 12));
 		Assert.Equal(5 * 3, pr.getNormalArray().Length);
 	}
 
