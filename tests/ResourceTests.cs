@@ -55,7 +55,9 @@ public class ResourceTests
 		Assert.Null(TrainSpec.s_o[1].getReplaceColor());
 		Assert.Equal(0.0f, TrainSpec.getTexture(1, 0).m_djt.m_jotex.m_data.m_faMapA[0]);
 		// A type whose folder is missing has no texture.
-		TrainSpec t = new TrainSpec("resource:///train/9/", TrainSpec.s_o[0].getFileName("x\t10\t1\t1\t1\t1\t-1"), 9);
+		J_String line = new J_String();
+		line.op_AdditionAssignment("x\t10\t1\t1\t1\t20\t-1");
+		TrainSpec t = new TrainSpec("resource:///train/9/", line, 9);
 		Assert.Null(t.getTexture(0));
 	}
 }

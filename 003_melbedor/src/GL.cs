@@ -5,15 +5,10 @@
 /// </summary>
 unsafe static class GL
 {
-	public const uint GL_LINES = 1;
-	public const uint GL_TRIANGLES = 4;
-	public const uint GL_QUADS = 7;
 	public const uint GL_FRONT_AND_BACK = 1032;
-	public const uint GL_LIGHTING = 2896;
 	public const uint GL_LIGHT0 = 16384;
 	public const uint GL_COLOR_MATERIAL = 2903;
 	public const uint GL_DEPTH_TEST = 2929;
-	public const uint GL_BLEND = 3042;
 	public const uint GL_ALPHA_TEST = 3008;
 	public const uint GL_TEXTURE_2D = 3553;
 	public const uint GL_GREATER = 516;
@@ -31,7 +26,6 @@ unsafe static class GL
 	public const uint GL_TEXTURE_MAG_FILTER = 10240;
 	public const uint GL_TEXTURE_MIN_FILTER = 10241;
 	public const int GL_NEAREST = 9728;
-	public const uint GL_MAP_COLOR = 3344;
 	public const uint GL_PIXEL_MAP_I_TO_R = 3186;
 	public const uint GL_COLOR_BUFFER_BIT = 16384;
 	public const uint GL_DEPTH_BUFFER_BIT = 256;

@@ -497,6 +497,6 @@ partial class TrainSpec :JObject
 	}
 	//</method>
 
-	public static string s_sDir = "resource:///train/";
+	public const string s_sDir = "resource:///train/";
 	public static TrainSpec[] s_o = new TrainSpec[0];
 }
