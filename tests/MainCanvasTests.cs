@@ -117,12 +117,13 @@ public class MainCanvasTests {
 		Assert.Equal(1, Station.countYard());
 		Assert.Equal(1, Train.isArrange(0));
 
-		// The lead-up runs the clock to the start and the train along the line.
-		int ry = Train.getRY(0, 0), rx = Train.getRX(0, 0);
+		// A minute of the lead-up runs the clock and the train along its line.
+		int ri = Train.getRI(0, 0), rp = Train.getRP(0, 0);
 		long t = c.m_la[0];
-		c.nextFrame(60 * 60 * 60, 1);
-		Assert.Equal(t + 60 * 60 * 60, c.m_la[0]);
-		Assert.True(Train.getRY(0, 0) != ry || Train.getRX(0, 0) != rx);
+		c.nextFrame(60 * 60, 1);
+		Assert.Equal(t + 60 * 60, c.m_la[0]);
+		Assert.True(Train.m_SP[0] > 0);
+		Assert.True(Train.getRI(0, 0) != ri || Train.getRP(0, 0) < rp);
 	}
 
 	[Fact]
@@ -152,5 +153,30 @@ public class MainCanvasTests {
 			press(c, F2);
 		}
 		Assert.Equal(1, c.m_sba[3]);
+	}
+
+	[Fact]
+	public void SavedGameLoadsBackFromTheFunctionMenu() {
+		MainCanvas c = newGame(0);
+		long fund = c.m_la[1], time = c.m_la[0];
+
+		// Select on the map opens the command menu; functions (6), save (1).
+		press(c, ENTER);
+		choose(c, 6);
+		choose(c, 1);
+		Assert.Empty(c.m_vWnd.m_i);
+		c.setFund(5);
+		c.wm_timer_main(16, 600);
+
+		press(c, ENTER);
+		choose(c, 6);
+		choose(c, 0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(18, c.m_iState);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(time, c.m_la[0]);
+		Assert.Equal(384, Map.m_my);
 	}
 }

@@ -213,8 +213,29 @@ public byte boot() {
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
 	m_iWndCInfo = createWnd(48, 48, 2, 8, 0x000066, new string[] { "資産", "決算" });
 
+	renewWndPos();
 	m_bRepaint = 1;
 	return 1;
+}
+
+/// <summary>
+/// The status windows down the left edge: date, time, then the message; the train, traveller and
+/// station windows below them.
+/// </summary>
+public void renewWndPos() {
+	int y = TUWnd2.m_iaH[m_iWndDate];
+
+	TUWnd.m_iaY[m_iWndTime] = y;
+	y += TUWnd2.m_iaH[m_iWndTime];
+	TUWnd.m_iaY[m_iWndMsg] = y;
+	y += TUWnd2.m_iaH[m_iWndMsg];
+	foreach (int w in new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets }) {
+		TUWnd.m_iaY[w] = y;
+	}
+	y += TUWnd2.m_iaH[m_iWndStationName];
+	foreach (int w in new int[] { m_iWndStationState, m_iWndFormState, m_iWndYesNo, m_iWndRailTyp }) {
+		TUWnd.m_iaY[w] = y;
+	}
 }
 #endregion
 
@@ -257,6 +278,8 @@ public int wm_timer_main(int t, int i) {
 		checkListView();
 		if (m_vWnd.size() > 0) {
 			checkCmdKey(t);
+		} else if (m_bStation != 0 || m_bFormCmd != 0 || m_bBunkiCmd != 0 || m_bTravelerCmd != 0) {
+			checkChosenKey();
 		} else if (m_bYesNo != 0) {
 			if ((c = checkYesNoKey(0, 0)) != 0) {
 				execYesNo(c);
@@ -383,8 +406,101 @@ public void checkMapKey(int ms) {
 	}
 	if (c != 0) {
 		m_bMouseClick = 1;
-		startCmdWnd(m_iWndCmd);
+		// Select on a train, platform, station or point offers them; anything else opens the menu.
+		if (c < 0 || openChoiceWnd() == 0) {
+			startCmdWnd(m_iWndCmd);
+		}
 	}
+}
+
+/// <summary>
+/// The choice of what stands at the cursor, as (kind, index) pairs for execChoiceWnd: 1 train,
+/// 2 platform, 3 station, 4 point. 0 when there is nothing.
+/// </summary>
+public byte openChoiceWnd() {
+	int[] a = new int[0];
+	int i;
+
+	foreach (int n in Train.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 1, n }); }
+	foreach (int n in searchFormIndex(m_sdwa[13], m_sdwa[14]) ?? new int[0]) { a = TUJLib.arrayadd(a, new int[] { 2, n }); }
+	foreach (int n in searchStationIndex(m_sdwa[13], m_sdwa[14])) { a = TUJLib.arrayadd(a, new int[] { 3, n }); }
+	foreach (int n in Bunki.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 4, n }); }
+	if (a.Length == 0) { return 0; }
+
+	createChoiceWnd(32, 16);
+	m_iaChoiceWnd = a;
+	for (i = 0; i < a.Length / 2; i++) {
+		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
+	}
+	m_bWndChoice = 1;
+	startCmdWnd(m_iWndChoice);
+
+	return 1;
+}
+
+/// <summary>
+/// Keys of what was chosen: a station's name or removal, a platform's or point's timetable
+/// (the slot with left and right, its value from the second window), a traveller's route.
+/// Cancel closes it.
+/// </summary>
+public void checkChosenKey() {
+	int c;
+
+	if (m_bStation != 0) {
+		c = checkWndKey(m_iWndStationCmd);
+		if (c == 1) {
+			m_sIME.op_Assign(Station.getName(m_iIdx));
+			m_b2IME = 1;
+		} else if (c == 2) {
+			m_swa[4] = (short)Station.m_y[m_iIdx];
+			m_swa[5] = (short)Station.m_x[m_iIdx];
+			removeStBuild();
+			c = -1;
+		}
+		if (c < 0) {
+			TUWnd2.endCmd(m_iWndStationCmd);
+			m_bStation = 0;
+		}
+		return;
+	}
+	if (m_bTravelerCmd != 0) {
+		if (checkWndKey(m_iWndTravelerPrm) < 0) { m_bTravelerCmd = 0; }
+		return;
+	}
+	int w = (m_bFormCmd != 0 ? (m_bFormDia == 0 ? m_iWndFormCmd : m_iWndFormDia) : (m_bBunkiDia == 0 ? m_iWndPointCmd : m_iWndBunkiDia));
+	c = checkDiaKey(w);
+	if (c == 0) { return; }
+	if (w == m_iWndFormCmd || w == m_iWndPointCmd) {
+		if (c == 1) {
+			if (m_bFormCmd != 0) { setWndFormDia(); m_bFormDia = 1; } else { setWndBunkiDia(); m_bBunkiDia = 1; }
+			TUWnd2.startCmd(m_bFormCmd != 0 ? m_iWndFormDia : m_iWndBunkiDia);
+			return;
+		}
+		if (c == 2 && m_bFormCmd != 0) {
+			// The platform goes from the cell at its middle.
+			int fb = Form.getFB(m_iIdx, 0);
+			removeFoBuild((FoBuild.m_fy[fb] + FoBuild.m_ty[fb]) / 2 / m_swa[6], (FoBuild.m_fx[fb] + FoBuild.m_tx[fb]) / 2 / m_swa[6]);
+		}
+		if (c == 2 && m_bBunkiCmd != 0) {
+			Bunki.remove(Bunki.m_z[m_iIdx], Bunki.m_y[m_iIdx], Bunki.m_x[m_iIdx]);
+		}
+		TUWnd2.endCmd(w);
+		m_bFormCmd = 0;
+		m_bBunkiCmd = 0;
+		m_bRepaint = 1;
+		return;
+	}
+	if (c > 0) {
+		if (m_bFormCmd != 0) {
+			Form.m_DD[m_iIdx * Sub.getDiaCount() + m_iDiaPos] = (sbyte)s_iaFormDia[c - 1];
+		} else {
+			Bunki.m_sbaDia[m_iIdx * Sub.getDiaCount() + m_iDiaPos] = (sbyte)(c - 1);
+		}
+	}
+	TUWnd2.endCmd(w);
+	m_bFormDia = 0;
+	m_bBunkiDia = 0;
+	m_bRepaint = 1;
 }
 #endregion
 
@@ -474,7 +590,9 @@ public byte execTrainEvent() {
 		}
 		if (Train.getRP(a, 0) <= 0) {
 			r = 1;
-			rb = Bunki.getRailConnect(Train.getRI(a, 0));
+			// A train keeps its rail value facing back (moveRail turns it), so the way on is from
+			// the end of the value turned round.
+			rb = Bunki.getRailConnect(Train.getRI(a, 0) ^ 0x40000000);
 			if (rb < 0) {
 				Train.reverse(a, 1);
 			} else {
@@ -491,11 +609,7 @@ public byte execTrainEvent() {
 			arriveTrain(a, fi);
 		} else {
 			// A form passed without stopping, or no form ahead: on to the next form or the rail's end.
-			Train.m_NF[a] = -1;
-			Train.searchForm(a);
-			if (Train.m_NF[a] < 0) {
-				Train.m_NP[a] = Train.getRP(a, 0);
-			}
+			searchNextForm(a);
 		}
 	}
 
@@ -512,7 +626,10 @@ public void arriveTrain(int a, int fi) {
 	int v = Form.getDD(fi, Sub.getDiaIndex()) & 0x1f;
 	long l;
 
-	Train.arrive(a, getDiaRecordTime(), fi);
+	// A recording that has filled the timetable without finding its cycle starts again.
+	if (Train.arrive(a, getDiaRecordTime(), fi) == 0) {
+		Train.clearDia(a);
+	}
 	if (Train.isTestRun(a) == 0) {
 		off = Traveler.trainGetOff(a);
 		l = (long)off[0] * 100;
@@ -525,7 +642,20 @@ public void arriveTrain(int a, int fi) {
 	takeTrain(a);
 	Train.m_ac[a] = 0;
 	Train.m_SP[a] = -(v > 0 ? v : 1) * 600;
+	searchNextForm(a);
+}
+
+/// <summary>
+/// The next form ahead of train a, or with none the end of its rail (searchForm gives the whole
+/// rail's length there, not what is left of it).
+/// </summary>
+public void searchNextForm(int a) {
+	Train.m_NF[a] = -1;
+	Train.m_NP[a] = 0;
 	Train.searchForm(a);
+	if (Train.m_NF[a] < 0) {
+		Train.m_NP[a] = Train.getRP(a, 0);
+	}
 }
 
 public int createTraveler(int di, int p) {
@@ -580,6 +710,7 @@ public void putSpeed() {
 	} else {
 		putMsg(toJString("速度 " + m_sba[3] + " / " + getMaxSpeed()), 2000);
 	}
+	m_bRepaint = 1;
 }
 #endregion
 
@@ -594,7 +725,7 @@ public void execPaint_main() {
 
 	if (m_iState < 15) {
 		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
-		s_tug.drawString("鉄道と街のシミュレーション", getFontSize(), getHeight() / 2, 0xffffff);
+		s_tug.drawString("鉄道と街のシミュレーション", getFontSize(), getHeight() - getFontSize() * 2, 0xffffff);
 	} else if (m_iState < 18) {
 		s_tug.fillRect(0, 0, getWidth(), getHeight(), 0x000033);
 		s_tug.drawString("マップ作成中 " + m_iIdx, getFontSize(), getHeight() / 2, 0xffffff);
@@ -656,6 +787,7 @@ public void execPaint_main() {
 
 public void putMsg(string s) {
 	putMsg(toJString(s), 3000);
+	m_bRepaint = 1;
 }
 
 public J_String toJString(string s) {
@@ -735,9 +867,17 @@ public void putFormState() {
 	TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) * 10 + "秒");
 }
 
+/// <summary>
+/// The dia values of the platform timetable window: pass, short stop, stop, long stop (10 seconds
+/// a step).
+/// </summary>
+public static readonly int[] s_iaFormDia = { 0, 1, 3, 6 };
+
 public void setWndFormDia() {
+	int v = Form.getDD(m_iIdx, m_iDiaPos) & 0x1f;
+
 	m_bFormDia = 0;
-	TUWnd2.m_ia2Pos[m_iWndFormDia] = Form.getDD(m_iIdx, m_iDiaPos) & 3;
+	TUWnd2.m_ia2Pos[m_iWndFormDia] = (v == 0 ? 0 : (v < 3 ? 1 : (v < 6 ? 2 : 3)));
 }
 
 public void setWndBunkiDia() {
@@ -873,6 +1013,15 @@ public void checkCmdKey(int ms) {
 
 	if (w == m_iWndTrainCmd) {
 		execTrainCmd(p);
+		return;
+	}
+	if (w == m_iWndChoice) {
+		endAllCmdWnd();
+		m_bWndChoice = 0;
+		execChoiceWnd(p);
+		if (m_bTrainCmd != 0) { startCmdWnd(m_iWndTrainCmd); }
+		if (m_bFormCmd != 0) { TUWnd2.startCmd(m_iWndFormCmd); }
+		if (m_bBunkiCmd != 0) { TUWnd2.startCmd(m_iWndPointCmd); }
 		return;
 	}
 	if (w == m_iWndCmd) {
@@ -1220,7 +1369,7 @@ public byte saveGame() {
 		for (int i = 0; i < a.Length; i++) {
 			SPWrite(dos, a[i], -1);
 		}
-		writeDOS(dos, new J_String());
+		dos.writeByte(0);
 		dos.close();
 	} catch (System.Exception) {
 		return 0;
