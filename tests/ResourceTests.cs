@@ -23,7 +23,7 @@ public class ResourceTests
 		Primitive pr = (Primitive)TrainSpec.getTU3D(0, 0).getGroup((byte)1).getElement(0);
 		Assert.Equal(Primitive.PRIMITIVE_QUADS, pr.getPrimitiveType());
 		Assert.Equal(5 * 4 * 3, pr.getVertexArray().Length);
-		Assert.Equal(new int[]{-10, -2, 4, -10, -2, 1, 10, -2, 1, 10, -2, 4}, TUJLib.arrayresize(pr.getVertexArray(), 12));
+		Assert.Equal(new int[]{-100, -15, 40, -100, -15, 5, 100, -15, 5, 100, -15, 40}, TUJLib.arrayresize(pr.getVertexArray(), 12));
 		Assert.Equal(5 * 3, pr.getNormalArray().Length);
 	}
 
@@ -56,7 +56,7 @@ public class ResourceTests
 		Assert.Equal(0.0f, TrainSpec.getTexture(1, 0).m_djt.m_jotex.m_data.m_faMapA[0]);
 		// A type whose folder is missing has no texture.
 		J_String line = new J_String();
-		line.op_AdditionAssignment("x\t10\t1\t1\t1\t20\t-1");
+		line.op_AdditionAssignment("x\t10\t1\t1\t1\t200\t-1");
 		TrainSpec t = new TrainSpec("resource:///train/9/", line, 9);
 		Assert.Null(t.getTexture(0));
 	}
