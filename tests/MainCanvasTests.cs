@@ -117,13 +117,14 @@ public class MainCanvasTests {
 		Assert.Equal(1, Station.countYard());
 		Assert.Equal(1, Train.isArrange(0));
 
-		// A minute of the lead-up runs the clock and the train along its line.
+		// A day of the lead-up runs the clock, and the train along its line and back.
 		int ri = Train.getRI(0, 0), rp = Train.getRP(0, 0);
 		long t = c.m_la[0];
-		c.nextFrame(60 * 60, 1);
-		Assert.Equal(t + 60 * 60, c.m_la[0]);
-		Assert.True(Train.m_SP[0] > 0);
-		Assert.True(Train.getRI(0, 0) != ri || Train.getRP(0, 0) < rp);
+		c.nextFrame(60 * 60 * 60 * 24, 1);
+		Assert.Equal(t + 60 * 60 * 60 * 24, c.m_la[0]);
+		Assert.True(Train.getRI(0, 0) != ri || Train.getRP(0, 0) != rp);
+		// Its stops at the platforms are in its timetable (-2 is an empty slot).
+		Assert.True(Train.m_aDiaAr[0] >= 0);
 	}
 
 	[Fact]

@@ -587,7 +587,7 @@ public byte execTrainEvent() {
 				arriveTrain(a, fi);
 			} else {
 				Train.m_ac[a] = 0;
-				Train.searchForm(a);
+				searchNextForm(a);
 			}
 			continue;
 		}
@@ -629,9 +629,11 @@ public void arriveTrain(int a, int fi) {
 	int v = Form.getDD(fi, Sub.getDiaIndex()) & 0x1f;
 	long l;
 
-	// A recording that has filled the timetable without finding its cycle starts again.
+	// A recording that has filled the timetable without finding its cycle starts again with this
+	// arrival.
 	if (Train.arrive(a, getDiaRecordTime(), fi) == 0) {
 		Train.clearDia(a);
+		Train.arrive(a, getDiaRecordTime(), fi);
 	}
 	if (Train.isTestRun(a) == 0) {
 		off = Traveler.trainGetOff(a);
@@ -649,11 +651,10 @@ public void arriveTrain(int a, int fi) {
 }
 
 /// <summary>
-/// The next form ahead of train a, or with none the end of its rail (searchForm gives the whole
-/// rail's length there, not what is left of it).
+/// The next form ahead of train a after the one it is at, or with none the end of its rail
+/// (searchForm gives the whole rail's length there, not what is left of it).
 /// </summary>
 public void searchNextForm(int a) {
-	Train.m_NF[a] = -1;
 	Train.m_NP[a] = 0;
 	Train.searchForm(a);
 	if (Train.m_NF[a] < 0) {
