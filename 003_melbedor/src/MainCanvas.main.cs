@@ -581,6 +581,14 @@ public byte execTrainEvent() {
 	for (a = 0; a < Train.size(); a++) {
 		if (Train.isArrange(a) == 0 || Train.m_SP[a] < 0) { continue; }
 		fi = Train.m_NF[a];
+		// A train that has stood at its form (and left it, in advanceTrain_nextCount, with the
+		// form still its target) heads for the next.
+		if (Train.m_ac[a] == 6) {
+			r = 1;
+			Train.m_ac[a] = 0;
+			searchNextForm(a);
+			continue;
+		}
 		if (Train.m_ac[a] == 5 && Train.m_SP[a] == 0) {
 			r = 1;
 			if (fi >= 0) {
@@ -622,7 +630,7 @@ public byte execTrainEvent() {
 /// <summary>
 /// Train a stops at form fi: the timetable records the arrival, riders get off and pay 100 each
 /// (the train's, the year's and the fund's income), the waiting board, and it stands 10 seconds
-/// for each step of the form's dia value before it heads for the next form.
+/// for each step of the form's dia value.
 /// </summary>
 public void arriveTrain(int a, int fi) {
 	int[] off;
@@ -645,9 +653,9 @@ public void arriveTrain(int a, int fi) {
 		addFund(l);
 	}
 	takeTrain(a);
-	Train.m_ac[a] = 0;
+	// 6: standing at the form, which stays the target so the departure is recorded.
+	Train.m_ac[a] = 6;
 	Train.m_SP[a] = -(v > 0 ? v : 1) * 600;
-	searchNextForm(a);
 }
 
 /// <summary>
