@@ -116,7 +116,7 @@ public unsafe class LibraryTests
 	public void TSV_ResourceReadAsRowsOfFields()
 	{
 		System.IO.Directory.CreateDirectory("resource");
-		System.IO.File.WriteAllBytes("resource/lib.tsv", SJIS.GetBytes("1\t東京\r\n2\t大阪\r\n"));
+		System.IO.File.WriteAllBytes("resource/lib.tsv", SJIS.GetBytes("1\t東京\r\n\r\n2\t大阪\n"));
 		string[][] t = new TUTSV("lib.tsv").m_sja;
 		Assert.Equal(new[] { "2", "大阪" }, t[1]);
 		Assert.Equal(2, t.Length);
@@ -198,16 +198,6 @@ public unsafe class LibraryTests
 			Assert.Equal(-1, DJBase.s_sbaDisplay[0]);
 		}
 		finally { DJBase.reverseTenkey(); }
-	}
-
-	[Fact]
-	public void TSV_RowsSkipBlankLinesAndSplitOnTabs()
-	{
-		sbyte[] b = TULib.toSByteArray("a\tb\r\n\r\n駅\t日本\n");
-		string[][] r = TUJLib.toStringJag(TUJLib.splitCRLF(b));
-		Assert.Equal(2, r.Length);
-		Assert.Equal(new[] { "a", "b" }, r[0]);
-		Assert.Equal(new[] { "駅", "日本" }, r[1]);
 	}
 
 	[Fact]
