@@ -180,4 +180,39 @@ public class MainCanvasTests {
 		Assert.Equal(time, c.m_la[0]);
 		Assert.Equal(384, Map.m_my);
 	}
+
+	// The overview's pixel at the first car of train 0, drawn on a bitmap as the paint does.
+	static unsafe int carPixel(MainCanvas c) {
+		Graphics g = new Graphics();
+		g.m_hDC = Module1.CreateCompatibleDC(null);
+		HBITMAP__* h = Module1.CreateCompatibleBitmap(g.m_hDC, 800, 600);
+		Module1.SelectObject(g.m_hDC, h);
+		c.s_tug.m_g = g;
+		c.putMapS(g);
+		int y = 600 / 2 - Map.m_my / 2 + Map.m_my - 1 - Train.getRCY(0, 0) / c.m_swa[6];
+		int x = 800 / 2 - Map.m_mx / 2 + Train.getRCX(0, 0) / c.m_swa[6];
+		return Module1.handleObject<System.Drawing.Bitmap>(h).GetPixel(x, y).ToArgb() & 0xffffff;
+	}
+
+	[Fact]
+	public void DisplayWindowTogglesTheBlockColourOnTheMap() {
+		MainCanvas c = newGame(1);
+		while (c.m_iState != 18) {
+			c.wm_timer_main(16, 0);
+		}
+		c.m_sba[5] = 0;
+		int clr = Train.m_Clr[0];
+		Assert.NotEqual(clr, carPixel(c));
+
+		// Cancel on the map opens the command menu; functions (6), display (10), where the flags
+		// off are grey; blocks in their train's colour (3).
+		press(c, 1);
+		choose(c, 6);
+		choose(c, 10);
+		Assert.Equal(0x666666, TUW_Text.m_iaFC[TUWnd.getText(c.m_iWndCFCPut, 3)]);
+		choose(c, 3);
+		Assert.Equal(1, c.m_sba[12]);
+		Assert.Empty(c.m_vWnd.m_i);
+		Assert.Equal(clr, carPixel(c));
+	}
 }

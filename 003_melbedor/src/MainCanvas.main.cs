@@ -207,7 +207,8 @@ public byte boot() {
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
 	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
-	m_iWndCFunc = createWnd(48, 48, 11, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "タイトル" });
+	m_iWndCFunc = createWnd(48, 48, 12, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "表示", "タイトル" });
+	m_iWndCFCPut = createWnd(64, 80, 7, 8, 0x000066, new string[] { "列車番号", "乗客数", "駅名", "在線", "待ち人数", "速度色", "カーソル倍速" });
 	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
 	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
@@ -1117,6 +1118,8 @@ public void checkCmdKey(int ms) {
 		renewBlockSize(0);
 	} else if (w == m_iWndCFCCursor) {
 		m_bCursorM = (p == 0 ? 1 : 0);
+	} else if (w == m_iWndCFCPut) {
+		m_sba[s_iaPutFlag[p]] = (sbyte)(1 - m_sba[s_iaPutFlag[p]]);
 	} else if (w == m_iWndCInfo) {
 		if (p == 0) {
 			putStatus();
@@ -1137,7 +1140,7 @@ public void checkCmdKey(int ms) {
 
 /// <summary>
 /// Functions: load, save, balance period, font, grid, cursor, date display, stations, rails or
-/// heights from a file, back to the title.
+/// heights from a file, display flags (those on in white), back to the title.
 /// </summary>
 public void execFuncCmd(int p) {
 	if (p == 0) {
@@ -1164,11 +1167,23 @@ public void execFuncCmd(int p) {
 	} else if (p < 10) {
 		endAllCmdWnd();
 		importFile(p - 7);
+	} else if (p == 10) {
+		for (int i = 0; i < s_iaPutFlag.Length; i++) {
+			TUWnd.setTextFC(m_iWndCFCPut, i, (m_sba[s_iaPutFlag[i]] != 0 ? 0xffffff : 0x666666));
+		}
+		startCmdWnd(m_iWndCFCPut);
 	} else {
 		endAllCmdWnd();
 		m_iState = 2;
 	}
 }
+
+/// <summary>
+/// The m_sba flags of the display window, in its order: train numbers, passengers on the trains,
+/// station names, blocks in the colour of the train in them, waiting counts before the station
+/// names, rails in the colour of their speed, and the held cursor key's step doubled.
+/// </summary>
+public static readonly int[] s_iaPutFlag = { 7, 8, 9, 12, 13, 14, 23 };
 
 /// <summary>
 /// Starts tool n on the map with the cell cursor (cell != 0) or the rail cursor, ft the preview
