@@ -107,7 +107,7 @@ public class MainCanvasTests {
 	}
 
 	[Fact]
-	public void ScenarioLaysItsLineAndItsTrainRuns() {
+	public void ScenarioLaysItsLineAndItsTrainRunsIntoService() {
 		MainCanvas c = newGame(1);
 
 		Assert.Equal(16, c.m_iState);
@@ -125,6 +125,17 @@ public class MainCanvasTests {
 		Assert.True(Train.getRI(0, 0) != ri || Train.getRP(0, 0) != rp);
 		// Its stops at the platforms are in its timetable (-2 is an empty slot).
 		Assert.True(Train.m_aDiaAr[0] >= 0);
+
+		// It leaves its platforms at their dia times (value 3 in a 30-minute slot: every 10
+		// minutes), so its recorded run comes round at the same times of day and it goes into
+		// service; travellers then ride it and pay their fares.
+		long income = c.m_la[11];
+		for (int d = 0; d < 3; d++) {
+			c.nextFrame(60 * 60 * 60 * 24, 1);
+		}
+		Assert.Equal(0, Train.isTestRun(0));
+		Assert.Equal(0, Train.getDiaLe(0, 0) % (10 * 60 * 60));
+		Assert.True(c.m_la[11] > income);
 	}
 
 	[Fact]

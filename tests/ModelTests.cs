@@ -211,23 +211,27 @@ public class ModelTests
 	}
 
 	// A train's braking toward its stop: braking distance v*(v/b)/2; with room left it speeds up
-	// while slower than 150, else cruises to the point where braking must start; without room it
-	// brakes now.
+	// while slower than 150 and its limit (here the signal's, 50 a step), else cruises to the
+	// point where braking must start; without room it brakes now.
 	[Fact]
 	public void TrainBraking()
 	{
 		int tp = trainType();
+		newRailMap();
+		Heisoku.addRail(0, 12, Z, 0, 0, Z, 0, 3000);
 		Sub.s_iTSDenominator = 1;
-		Train.resize(0); Train.resize(1);
-		Train.m_Typ[0] = (sbyte)tp;
+		Train.m_max = 1; Train.resize(0);
+		Train.add(0, tp, 1, 0);
+		Train_rs.m_ari[Train.obj[0].m_rs * 2] = Rail.getIndex(Z, 0, 0, Z, 0, 3000);
 		Train.m_timesc = 4;
-		int[][] cases = { new[] { 100, 1000, 3, 1000 }, new[] { 200, 1000, 4, 600 }, new[] { 200, 300, 5, 300 } };
+		int[][] cases = { new[] { 100, 100, 1000, 3, 1000 }, new[] { 2, 100, 1000, 4, 900 }, new[] { 100, 200, 1000, 4, 600 }, new[] { 100, 200, 300, 5, 300 } };
 		foreach (int[] c in cases)
 		{
-			Train.m_SP[0] = c[0];
-			Train.m_NP[0] = c[1];
+			Train.m_Signal[0] = (sbyte)c[0];
+			Train.m_SP[0] = c[1];
+			Train.m_NP[0] = c[2];
 			Train.searchForm_checkBD(0, 1);
-			Assert.Equal(new[] { c[2], c[3] }, new[] { (int)Train.m_ac[0], Train.m_NP[0] });
+			Assert.Equal(new[] { c[3], c[4] }, new[] { (int)Train.m_ac[0], Train.m_NP[0] });
 		}
 	}
 

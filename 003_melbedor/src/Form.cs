@@ -144,6 +144,31 @@ class Form {
 		return m_DD[n * Sub.getDiaCount() + t];
 	}
 
+	/// <summary>
+	/// Ticks from t to the next departure at platform n: a dia slot whose value (low 5 bits) is v
+	/// has v departures spread evenly over it, 0 none, so a train's departures come round at the
+	/// same times of day (Train.leave finds its cycle by them). -1 when no slot has any.
+	/// </summary>
+	public static int getLeaveWait(int n, long t) {
+
+		long u = Sub.s_sbDiaUnit * 3600L;
+		long s = t / u;
+
+		for (int i = 0; i <= Sub.getDiaCount(); i++, s++) {
+
+			int v = getDD(n, (int) (s % Sub.getDiaCount())) & 0x1f;
+
+			for (int k = 0; k < v; k++) {
+
+				if (s * u + u * k / v > t) {
+					return (int) (s * u + u * k / v - t);
+				}
+			}
+		}
+
+		return -1;
+	}
+
 	public static int[] getRZYX(int n) {
 
 		int[] myx1 = FoBuild.getRZYX(getFB(n, 0));

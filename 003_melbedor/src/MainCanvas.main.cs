@@ -581,11 +581,11 @@ public byte execTrainEvent() {
 	for (a = 0; a < Train.size(); a++) {
 		if (Train.isArrange(a) == 0 || Train.m_SP[a] < 0) { continue; }
 		fi = Train.m_NF[a];
-		// A train that has stood at its form (and left it, in advanceTrain_nextCount, with the
-		// form still its target) heads for the next.
-		if (Train.m_ac[a] == 6) {
+		// A train that has stood at its form and left it (advanceTrain_nextCount records the
+		// departure with the form still its target, as Train.searchLeaveSt looks for: no distance
+		// left, speed 0) heads for the next; braking (5) is a train still arriving.
+		if (Train.m_ac[a] == 0 && Train.m_SP[a] == 0 && Train.m_NP[a] <= 0 && fi >= 0) {
 			r = 1;
-			Train.m_ac[a] = 0;
 			searchNextForm(a);
 			continue;
 		}
@@ -629,12 +629,12 @@ public byte execTrainEvent() {
 
 /// <summary>
 /// Train a stops at form fi: the timetable records the arrival, riders get off and pay 100 each
-/// (the train's, the year's and the fund's income), the waiting board, and it stands 10 seconds
-/// for each step of the form's dia value.
+/// (the train's, the year's and the fund's income), the waiting board, and it stands until the
+/// form's next departure by its dia (Form.getLeaveWait).
 /// </summary>
 public void arriveTrain(int a, int fi) {
 	int[] off;
-	int v = Form.getDD(fi, Sub.getDiaIndex()) & 0x1f;
+	int w = Form.getLeaveWait(fi, m_la[0]);
 	long l;
 
 	// A recording that has filled the timetable without finding its cycle starts again with this
@@ -653,9 +653,11 @@ public void arriveTrain(int a, int fi) {
 		addFund(l);
 	}
 	takeTrain(a);
-	// 6: standing at the form, which stays the target so the departure is recorded.
-	Train.m_ac[a] = 6;
-	Train.m_SP[a] = -(v > 0 ? v : 1) * 600;
+	// Stopped (0, as Train.reverse stops a train) at its stop point, with the form still its
+	// target so the departure is recorded.
+	Train.m_ac[a] = 0;
+	Train.m_NP[a] = 0;
+	Train.m_SP[a] = -(w > 0 ? w : 1);
 }
 
 /// <summary>

@@ -701,18 +701,19 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 		public static  int getMaxSP_um( int n)
 		{
 			int xxxsp1;
-            // Mode 3 uses a fixed 150 speed. Otherwise the limit is the smallest of the train's
-            // top speed, the rail limit and the signal limit, all in km/h * 10. Each is scaled by
-            // m_timesc / 4 into movement units per count.
-            if (m_ac[n] == 3)
-				xxxsp1 = m_timesc * 150 / 4;
-			else
+            // The limit is the smallest of the train's top speed, the rail limit and the signal
+            // limit, all in km/h * 10, scaled by m_timesc / 4 into movement units per count.
 				xxxsp1 = ( ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
 					? getMaxSP_km(n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
 					< ( int) getSignalSPkm( n)
 					? ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
 					? getMaxSP_km( n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
 					: ( int) getSignalSPkm( n)) * m_timesc / 4;
+			// Mode 3 (from a stop on to the brake point) goes no faster than 150. It was 150 even
+			// above the limit, so the train was cut back to the limit, set to mode 3 again and
+			// never braked to a stop.
+			if (m_ac[n] == 3 && xxxsp1 > m_timesc * 150 / 4)
+				xxxsp1 = m_timesc * 150 / 4;
 			return xxxsp1;
 		}
 
@@ -1471,7 +1472,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			// and mode 5 brakes now.
 			if( bl < m_NP[ti])
 			{
-				if( ac != 0 && m_SP[ti] < m_timesc * 150 / 4)
+				// Only below the limit too: at it, mode 3 never reached its next state.
+				if( ac != 0 && m_SP[ti] < m_timesc * 150 / 4 && m_SP[ti] < getMaxSP_um( ti))
 					m_ac[ti] = 3;
 				else
 				{
