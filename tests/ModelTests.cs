@@ -235,6 +235,21 @@ public class ModelTests
 		}
 	}
 
+	// A train stands at its platform until the next departure of the platform's dia: v departures
+	// spread over a 30-minute slot of value v (new platform: 1 a slot at night, 33 = 1 and the
+	// marking bit at 03:30, 3 from 04:00), none in a slot of 0 (on to the next day), -1 with none.
+	[Fact]
+	public void PlatformDepartures()
+	{
+		newRailMap();
+		int f = Form.add(0), m = 60 * 60;
+		Assert.Equal(new[] { 30 * m - 1, 30 * m - 1, 10 * m }, new[] { Form.getLeaveWait(f, 1), Form.getLeaveWait(f, 210 * m + 1), Form.getLeaveWait(f, 5184000 + 240 * m) });
+		for (int i = 1; i < Sub.getDiaCount(); i++) { Form.m_DD[f * Sub.getDiaCount() + i] = 0; }
+		Assert.Equal(5184000 - 1, Form.getLeaveWait(f, 1));
+		Form.m_DD[f * Sub.getDiaCount()] = 0;
+		Assert.Equal(-1, Form.getLeaveWait(f, 1));
+	}
+
 	// Traveler.advance steps down the table: a traveller whose walk ends starts waiting for its
 	// train in the same tick (joining the group already waiting), and the one before it still moves.
 	[Fact]

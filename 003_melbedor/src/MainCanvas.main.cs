@@ -616,7 +616,8 @@ public byte execTrainEvent() {
 		if (Train.m_ac[a] == 4 && fi >= 0) {
 			Train.searchForm_setNP(a, fi);
 			Train.m_ac[a] = 5;
-		} else if (fi >= 0 && (Form.getDD(fi, Sub.getDiaIndex()) & 0x1f) != 0) {
+		} else if (fi >= 0 && Form.getDD(fi, Train.m_di[a]) != 0 && FoBuild.getFormTotalLength(fi) >= Train.length_cm(a)) {
+			// Stops by the rule Train.searchForm braked by, in the dia slot it was found in.
 			arriveTrain(a, fi);
 		} else {
 			// A form passed without stopping, or no form ahead: on to the next form or the rail's end.
