@@ -138,6 +138,15 @@ public class MainCanvasTests {
 		Assert.True(c.m_la[11] > income);
 	}
 
+	// A new game in the same run starts from empty tables, the station cells included.
+	[Fact]
+	public void ASecondScenarioStartsFromEmptyTables() {
+		newGame(1);
+		MainCanvas c = newGame(1);
+		Assert.Equal(16, c.m_iState);
+		Assert.Equal(5, Station.countNoYard());
+	}
+
 	[Fact]
 	public void PauseStopsTheClockAndSpeedStaysUnderTheLimit() {
 		MainCanvas c = newGame(2);
