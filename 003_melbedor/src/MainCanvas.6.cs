@@ -961,8 +961,6 @@ internal partial class MainCanvas : CanvasEx
         Form.resize(0);
         Station.resize(0);
         StBuild.resize(0);
-        // The cell-to-station index of the last game would otherwise name stations no longer there.
-        Station.renewMesh();
         RoadExtend.resize(0);
         Traveler.resize(0);
         Destination.resize(0);
