@@ -28,7 +28,7 @@ public class MainCanvasTests {
 	}
 
 	// A key held for one tick of the game, then let go (PC scan codes).
-	const int UP = 328, DOWN = 336, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
+	const int UP = 328, DOWN = 336, RIGHT = 333, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
 
 	static void press(MainCanvas c, int scan) {
 		Activity.m_sbaKey[scan] = 1;
@@ -179,5 +179,29 @@ public class MainCanvasTests {
 		Assert.Equal(fund, c.m_la[1]);
 		Assert.Equal(time, c.m_la[0]);
 		Assert.Equal(384, Map.m_my);
+	}
+
+	[Fact]
+	public void BuyingATrainTakesItsCarsFromTheWindowUpToTheLimit() {
+		MainCanvas c = newGame(2);
+		long fund = c.m_la[1];
+
+		// Select on the map, trains (1), buy (0); the type list's first type is taken.
+		press(c, ENTER);
+		choose(c, 1);
+		choose(c, 0);
+		c.m_app.m_lvBuyTrain.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(1, c.m_bBuyTrainPrm);
+		// More cars (right on the first row) stop at 8 without plug-in 4; OK, then number 0.
+		for (int i = 0; i < 10; i++) {
+			press(c, RIGHT);
+		}
+		press(c, ENTER);
+		Assert.Equal(0, c.m_bBuyTrainPrm);
+		c.m_app.m_lvTrainList.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(8, Train.obj[Train.toIndex(0)].m_rc);
+		Assert.Equal(fund - TrainSpec.getPrice(0) * 8L, c.m_la[1]);
 	}
 }

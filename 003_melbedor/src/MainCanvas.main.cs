@@ -197,6 +197,15 @@ public byte boot() {
 	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
 	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
 	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
+	// Buying: rows of cars and red, green, blue with - at column 4, the value at 5 and + at 7
+	// (items 12..19, 7..10), OK and Cancel, then the swatch (6) and the price (11).
+	m_iWndBuyTrainPrm = createWnd(48, 48, 7, 8, 0x000066, new string[] { "編成", "赤", "緑", "青", "決定", "取消", "■" });
+	for (i = 7; i < 20; i++) {
+		TUWnd.setString(m_iWndBuyTrainPrm, i, (i < 12 ? "" : ((i & 1) == 0 ? "－" : "＋")));
+		int n = TUWnd.getText(m_iWndBuyTrainPrm, i);
+		TUW_Text.m_iaY[n] = TUWnd2.getRowY((i == 11 ? 6 : (i < 12 ? i - 7 : (i - 12) / 2)), TUWnd2.s_iFont);
+		TUW_Text.setX(n, TUWnd2.s_iFont / 6 + TUWnd2.s_iFont * (i == 11 ? 3 : (i < 12 ? 10 : 8 + (i & 1) * 6)) / 2);
+	}
 
 	// In-game commands (ESC or select on the map)
 	m_iWndCmd = createWnd(32, 16, 8, 8, 0x000066, new string[] { "線路", "列車", "駅", "信号", "土地", "道路", "機能", "情報" });
@@ -286,6 +295,15 @@ public int wm_timer_main(int t, int i) {
 		} else if (m_bYesNo != 0) {
 			if ((c = checkYesNoKey(0, 0)) != 0) {
 				execYesNo(c);
+			}
+		} else if (m_bBuyTrainPrm != 0) {
+			if ((c = checkBuyTrainPrmKey()) != 0) {
+				m_bBuyTrainPrm = 0;
+				TUWnd.swapTextColor(m_iWndBuyTrainPrm, m_iBuyTrainP);
+				if (c > 0) {
+					m_bBuyTrain = 2;
+					createTrainList();
+				}
 			}
 		} else {
 			checkMapKey(t < 0 ? 0 : t);
@@ -418,7 +436,8 @@ public void checkMapKey(int ms) {
 
 /// <summary>
 /// The choice of what stands at the cursor, as (kind, index) pairs for execChoiceWnd: 1 train,
-/// 2 platform, 3 station, 4 point. 0 when there is nothing.
+/// 2 platform, 3 station, 4 point, 5 traveller (within half a cell of the rail cursor). 0 when
+/// there is nothing.
 /// </summary>
 public byte openChoiceWnd() {
 	int[] a = new int[0];
@@ -428,12 +447,13 @@ public byte openChoiceWnd() {
 	foreach (int n in searchFormIndex(m_sdwa[13], m_sdwa[14]) ?? new int[0]) { a = TUJLib.arrayadd(a, new int[] { 2, n }); }
 	foreach (int n in searchStationIndex(m_sdwa[13], m_sdwa[14])) { a = TUJLib.arrayadd(a, new int[] { 3, n }); }
 	foreach (int n in Bunki.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 4, n }); }
+	foreach (int n in Traveler.searchIndex(m_sdwa[13], m_sdwa[14], Sub.m_iMS / 2)) { a = TUJLib.arrayadd(a, new int[] { 5, n }); }
 	if (a.Length == 0) { return 0; }
 
 	createChoiceWnd(32, 16);
 	m_iaChoiceWnd = a;
 	for (i = 0; i < a.Length / 2; i++) {
-		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
+		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐", "旅客" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
 	}
 	m_bWndChoice = 1;
 	startCmdWnd(m_iWndChoice);
@@ -443,7 +463,8 @@ public byte openChoiceWnd() {
 
 /// <summary>
 /// Keys of what was chosen: a station's name or removal, a platform's or point's timetable
-/// (the slot with left and right, its value from the second window), a traveller's route.
+/// (the slot with left and right, its value from the second window), a traveller's route (select
+/// follows it with the cursor).
 /// Cancel closes it.
 /// </summary>
 public void checkChosenKey() {
@@ -467,7 +488,12 @@ public void checkChosenKey() {
 		return;
 	}
 	if (m_bTravelerCmd != 0) {
-		if (checkWndKey(m_iWndTravelerPrm) < 0) { m_bTravelerCmd = 0; }
+		// Select follows the traveller with the cursor (the 3D view then takes its view).
+		c = checkWndKey(m_iWndTravelerPrm);
+		if (c > 0) {
+			m_bTravelerLock = setCursorTraveler();
+		}
+		if (c != 0) { m_bTravelerCmd = 0; }
 		return;
 	}
 	int w = (m_bFormCmd != 0 ? (m_bFormDia == 0 ? m_iWndFormCmd : m_iWndFormDia) : (m_bBunkiDia == 0 ? m_iWndPointCmd : m_iWndBunkiDia));
@@ -794,6 +820,10 @@ public void execPaint_main() {
 		}
 		if (m_bYesNo != 0) {
 			TUWnd2.put(m_iWndYesNo);
+		}
+		if (m_bBuyTrainPrm != 0) {
+			putBuyTrainPrm();
+			TUWnd2.put(m_iWndBuyTrainPrm);
 		}
 		if (isPutFunc() != 0) {
 			TUBtnMgr.draw(s_tug, m_fontS, m_fontT);
@@ -1301,18 +1331,18 @@ public void execToolOne(int n) {
 }
 
 /// <summary>
-/// After a list closes: the train type chosen to buy, then the number for it, or the train
-/// chosen from the list.
+/// After a list closes: the train type chosen to buy opens the window of its cars and colour, the
+/// number for it buys it; or the train chosen from the list.
 /// </summary>
 public void checkListView() {
 	ListViewEx b = m_app.m_lvBuyTrain;
 	ListViewEx l = m_app.m_lvTrainList;
 
 	if (m_bBuyTrain == 1 && b.m_state >= 2) {
-		m_bBuyTrain = (b.m_state == 2 ? 2 : 0);
-		if (m_bBuyTrain == 2) {
-			m_iBuyTrainCom = 3;
-			createTrainList();
+		m_bBuyTrain = 0;
+		if (b.m_state == 2) {
+			m_bBuyTrainPrm = 1;
+			TUWnd.swapTextColor(m_iWndBuyTrainPrm, m_iBuyTrainP);
 		}
 	} else if (m_bBuyTrain == 2 && l != null && l.m_state >= 2) {
 		m_bBuyTrain = 0;
