@@ -122,12 +122,13 @@ partial class MainCanvas : CanvasEx
 
 	//---------------------------------------------------------------------
 	// Each car is its type's model 0 at the ends (the last one turned round) and model 1 in the
-	// middle when the type has one, in the train's colour.
+	// middle when the type has one, in the train's colour. A train bought but not placed has no
+	// rail to stand on.
 	public void putTrain3D(Graphics3D g3)
 	{
 		byte nor = m_bBuNorNow;
 		for (int ti = Train.size() - 1; ti >= 0; ti--) {
-			if (Train.isValid(ti) == 0) {
+			if (Train.isArrange(ti) == 0) {
 				continue;
 			}
 			int typ = Train.m_Typ[ti];
