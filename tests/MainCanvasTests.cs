@@ -204,4 +204,28 @@ public class MainCanvasTests {
 		Assert.Equal(8, Train.obj[Train.toIndex(0)].m_rc);
 		Assert.Equal(fund - TrainSpec.getPrice(0) * 8L, c.m_la[1]);
 	}
+
+	// The sketch under the map: a bitmap spread over the map, and GML lines as (y, x, y, x) per
+	// segment, rail centre lines apart from the others; the map is then drawn over both.
+	[Fact]
+	public unsafe void SketchTakesABitmapAndTheLinesOfAGMLFile() {
+		MainCanvas c = newGame(2);
+		string bmp = System.IO.Path.GetTempFileName() + ".bmp", xml = System.IO.Path.GetTempFileName() + ".xml";
+		new System.Drawing.Bitmap(40, 20).Save(bmp, System.Drawing.Imaging.ImageFormat.Bmp);
+		System.IO.File.WriteAllText(xml, "<RailCL><gml:posList>0 0 0.001 0.001 0.002 0.001</gml:posList></RailCL>"
+			+ "<WL><gml:posList>0 0 0.001 0</gml:posList></WL>");
+
+		foreach (string f in new string[] { bmp, xml }) {
+			fixed (sbyte* p = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(f + "\0")) {
+				c.loadSketch(p);
+			}
+		}
+		Assert.Equal(40, c.m_iBMPWidth);
+		Assert.Equal(20, c.m_iBMPHeight);
+		Assert.Equal(new int[] { c.getRY(0), c.getRX(0), c.getRY(0.001), c.getRX(0.001), c.getRY(0.001), c.getRX(0.001), c.getRY(0.002), c.getRX(0.001) }, c.m_iaSketchR);
+		Assert.Equal(new int[] { c.getRY(0), c.getRX(0), c.getRY(0.001), c.getRX(0) }, c.m_iaSketchW);
+		c.m_sba[5] = 0;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(1, c.m_bPutSBMP);
+	}
 }

@@ -216,7 +216,7 @@ public byte boot() {
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
 	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
-	m_iWndCFunc = createWnd(48, 48, 11, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "タイトル" });
+	m_iWndCFunc = createWnd(48, 48, 12, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "下絵", "タイトル" });
 	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
 	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
@@ -1194,6 +1194,9 @@ public void execFuncCmd(int p) {
 	} else if (p < 10) {
 		endAllCmdWnd();
 		importFile(p - 7);
+	} else if (p == 10) {
+		endAllCmdWnd();
+		openSketch();
 	} else {
 		endAllCmdWnd();
 		m_iState = 2;
@@ -1522,6 +1525,70 @@ public unsafe void importFile(int n) {
 	}
 	Rail.renewPutList();
 	setFund();
+	m_bRepaint = 1;
+}
+
+/// <summary>
+/// The sketch under the map from a file chosen in the open-file dialog; cancelling it takes the
+/// sketch away.
+/// </summary>
+public unsafe void openSketch() {
+	sbyte* fn = stackalloc sbyte[260];
+	sbyte[] f = toJString("BMP (*.bmp)\0*.bmp\0XML (*.xml)\0*.xml\0\0").getBytes();
+
+	*fn = 0;
+	fixed (sbyte* p = f) {
+		if (openFile(fn, p, 260u, 0u, 1) == 0) {
+			m_bPutSketch = 0;
+			m_bPutSBMP = 0;
+			m_bPutSXMLR = 0;
+			m_bPutSXMLW = 0;
+			m_bRepaint = 1;
+			return;
+		}
+	}
+	loadSketch(fn);
+}
+
+/// <summary>
+/// A bitmap spread over the whole map, or the lines of a GML file in the coordinates of the
+/// height files (getRY/getRX): rail centre lines (RailCL) to m_iaSketchR, all others (water lines)
+/// to m_iaSketchW, as (y, x, y, x) per segment. The map then draws its cells as frames over it.
+/// </summary>
+public unsafe void loadSketch(sbyte* fn) {
+	string t;
+	int i, e, k;
+	double[] d;
+	System.Collections.Generic.List<int>[] la;
+
+	if (new J_String(fn)._toString().ToLower().EndsWith(".bmp")) {
+		if (m_hBMP != null) {
+			Module1.DeleteObject(m_hBMP);
+		}
+		m_hBMP = (HBITMAP__*)solvevan.TULib.loadBitmap(fn);
+		BMP b = new BMP(new J_String(fn));
+		m_iBMPWidth = b.getWidth();
+		m_iBMPHeight = b.getHeight();
+		m_bPutSBMP = 1;
+	} else {
+		t = readStartFile(fn);
+		la = new System.Collections.Generic.List<int>[] { new System.Collections.Generic.List<int>(), new System.Collections.Generic.List<int>() };
+		for (i = t.IndexOf("<gml:posList>"); i >= 0; i = t.IndexOf("<gml:posList>", e)) {
+			e = t.IndexOf("</gml:posList>", i) + 14;
+			d = getXMLNumbers(t.Substring(i, e - i), "gml:posList");
+			k = t.LastIndexOf("<RailCL", i);
+			k = (k >= 0 && t.IndexOf("</RailCL>", k) > i ? 0 : 1);
+			// "lat lon" pairs; each segment repeats its start point.
+			for (int j = 0; j + 3 < d.Length; j += 2) {
+				la[k].AddRange(new int[] { getRY(d[j]), getRX(d[j + 1]), getRY(d[j + 2]), getRX(d[j + 3]) });
+			}
+		}
+		m_iaSketchR = la[0].ToArray();
+		m_iaSketchW = la[1].ToArray();
+		m_bPutSXMLR = 1;
+		m_bPutSXMLW = 1;
+	}
+	m_bPutSketch = 1;
 	m_bRepaint = 1;
 }
 
