@@ -181,6 +181,24 @@ public class MainCanvasTests {
 		Assert.Equal(384, Map.m_my);
 	}
 
+	// What the save leaves out (the ends of the platforms, the cells of the stations, the block
+	// boundaries) is rebuilt on loading: a loaded scenario over another game runs its train and
+	// records its stops.
+	[Fact]
+	public void ALoadedTrainStillStopsAtItsPlatforms() {
+		MainCanvas c = newGame(1);
+
+		Assert.Equal(1, c.saveGame());
+		c = newGame(2);
+		c.execFuncCmd(0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(5, Station.countNoYard());
+		c.nextFrame(60 * 60 * 60 * 24, 1);
+		Assert.True(Train.m_aDiaAr[0] >= 0);
+	}
+
 	[Fact]
 	public void BuyingATrainTakesItsCarsFromTheWindowUpToTheLimit() {
 		MainCanvas c = newGame(2);

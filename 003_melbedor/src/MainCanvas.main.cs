@@ -1495,6 +1495,15 @@ public byte loadGame() {
 	Block.init(Sub.m_iBY * Sub.m_iBX);
 	Block.decompress();
 	RoadCross.init();
+	// Not saved, so rebuilt from what was: the ends of the platforms, the cells of the stations,
+	// the block boundaries and the trains' counts to their next event.
+	Form.init_ary();
+	for (int i = 0; i < Form.size(); i++) {
+		Rail.renewFormRIRP(i);
+	}
+	Station.renewMesh();
+	Heisoku.m_bCreateRI = 0;
+	Train.init_ary();
 	renewDiaUnit();
 	Sub.s_sbDiaLines = m_sba[25];
 	setMeshSize(m_swa[6]);
