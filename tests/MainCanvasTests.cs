@@ -127,6 +127,23 @@ public class MainCanvasTests {
 		Assert.True(Train.m_aDiaAr[0] >= 0);
 	}
 
+	// A platform over the scenario's long rail 1, removed at its middle: every cell it marked goes
+	// back to owned land (7) unless another platform still stands on it. The scenario is the
+	// second in a row, which starts clean of the first one's stations.
+	[Fact]
+	public void RemovingAPlatformClearsAllItsCells() {
+		newGame(1);
+		MainCanvas c = newGame(1);
+		int fb = c.constructFoBuild(0, Rail.m_iFZ[1], Rail.m_iFY[1], Rail.m_iFX[1], Rail.m_iTZ[1], Rail.m_iTY[1], Rail.m_iTX[1], -1, -1);
+		int[] u = FoBuild.getUseMesh(fb);
+
+		c.removeFoBuild((FoBuild.m_fy[fb] + FoBuild.m_ty[fb]) / 2 / c.m_swa[6], (FoBuild.m_fx[fb] + FoBuild.m_tx[fb]) / 2 / c.m_swa[6]);
+		Assert.Equal(0, FoBuild.isValid(fb));
+		for (int i = 0; i < u.Length; i += 2) {
+			Assert.True(c.getMapTyp(u[i], u[i + 1]) == 7 || FoBuild.getAllM_main(u[i], u[i + 1], 0, 32767).Length > 0);
+		}
+	}
+
 	[Fact]
 	public void PauseStopsTheClockAndSpeedStaysUnderTheLimit() {
 		MainCanvas c = newGame(2);

@@ -73,7 +73,7 @@ partial class MainCanvas : CanvasEx
 		h = 0;
 		for (i = 0; i < Ri.Length; i++) {
 			bi |= (byte) Heisoku.removeFoBuild_rail(Ri[i]);
-			h = h > (Rail.length_cm(i)) / m_swa[6] + 1 ? h : (Rail.length_cm(i)) / m_swa[6] + 1;
+			h = h > (Rail.length_cm(Ri[i])) / m_swa[6] + 1 ? h : (Rail.length_cm(Ri[i])) / m_swa[6] + 1;
 		}
 		// bi is the OR of every rail's removal result, so it is zero only when no rail removed
 		// anything.
@@ -103,11 +103,11 @@ partial class MainCanvas : CanvasEx
 	public void removeFoBuild_setIdx_main(int my, int mx) {
 		int[] fs = null;
 
-		// Only cells of type 7 are touched.
-		if (getMapTyp(my, mx) != 7) return;
+		// Only the cells constructFoBuild marked (8 platform, 9 yard) are touched.
+		if (getMapTyp(my, mx) != 8 && getMapTyp(my, mx) != 9) return;
 		fs = FoBuild.getAllM_main(my, mx, 0, 32767);
-		// Re-applying the type goes through setMapTyp, so the block counts are adjusted and the
-		// cell's 3D object is deleted.
+		// With no building left the cell is rail (7) again, through setMapTyp, so the block counts
+		// are adjusted and the cell's 3D object is deleted.
 		if (fs.Length == 0)
 			setMapTyp(my, mx, 7, (byte) 1);
 	}
