@@ -263,4 +263,26 @@ public class MainCanvasTests {
 		c.wm_timer_main(16, 0);
 		Assert.Equal(1, c.m_bPutSBMP);
 	}
+
+	// A game started with a height file opens in the topography view, where a click picks the
+	// view of the cell at the cursor (none here).
+	[Fact]
+	public unsafe void TopographyViewTakesAClick() {
+		MainCanvas c = start();
+		string xml = System.IO.Path.GetTempFileName() + ".xml";
+		System.IO.File.WriteAllText(xml, "<gml:lowerCorner>35 139</gml:lowerCorner><gml:upperCorner>35.001 139.001</gml:upperCorner>"
+			+ "<gml:high>1 1</gml:high><gml:startPoint>0 0</gml:startPoint><gml:tupleList>\na,1\na,2\na,3\na,4\n</gml:tupleList>");
+		fixed (sbyte* n = new sbyte[1], p = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(xml + "\0")) {
+			c.setStartFile(n, n, p);
+		}
+		choose(c, 0);
+		choose(c, 0);
+		for (int i = 0; i < 3 && c.m_iState < 16; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(1, c.m_b3DView);
+		TUBase.m_iMouseL = -1;
+		c.wm_timer();
+		Assert.Equal(-1, c.m_i3DView);
+	}
 }

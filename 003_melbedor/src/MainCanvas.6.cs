@@ -1109,6 +1109,8 @@ internal partial class MainCanvas : CanvasEx
                 loadStation(m_sCSV._toCP());
             }
             m_b3DView = 1;
+            // One view number per cell (0 none) for a click in this view to pick.
+            m_swa3DView = new short[Map.m_my * Map.m_mx];
             m_swa[2] = 10;
             m_bCursorM = 0;
             m_sba[9] = 0;

@@ -132,7 +132,6 @@ public byte boot() {
 		m_iaGroundID[i] = -1;
 		m_iaDraw[i] = -1;
 	}
-	m_swa3DView = new short[0];
 
 	m_sba[22] = 30;		// frames per second
 	m_sba[17] = 3;		// time scale
