@@ -215,7 +215,8 @@ public byte boot() {
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
 	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
-	m_iWndCFunc = createWnd(48, 48, 12, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "下絵", "タイトル" });
+	m_iWndCFunc = createWnd(48, 48, 9, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "読込", "タイトル" });
+	m_iWndCFCLoad = createWnd(64, 80, 4, 8, 0x000066, new string[] { "駅 CSV", "線路 DXF", "地形 XML", "下絵" });
 	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
 	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
 	m_iWndCFCCursor = createWnd(64, 80, 2, 8, 0x000066, new string[] { "マス", "線路" });
@@ -1149,6 +1150,10 @@ public void checkCmdKey(int ms) {
 		renewBlockSize(0);
 	} else if (w == m_iWndCFCCursor) {
 		m_bCursorM = (p == 0 ? 1 : 0);
+	} else if (w == m_iWndCFCLoad) {
+		endAllCmdWnd();
+		if (p < 3) { importFile(p); } else { openSketch(); }
+		return;
 	} else if (w == m_iWndCInfo) {
 		if (p == 0) {
 			putStatus();
@@ -1168,8 +1173,8 @@ public void checkCmdKey(int ms) {
 }
 
 /// <summary>
-/// Functions: load, save, balance period, font, grid, cursor, date display, stations, rails or
-/// heights from a file, back to the title.
+/// Functions: load, save, balance period, font, grid, cursor, date display, files (stations, rails
+/// or heights, the sketch), back to the title.
 /// </summary>
 public void execFuncCmd(int p) {
 	if (p == 0) {
@@ -1193,12 +1198,8 @@ public void execFuncCmd(int p) {
 	} else if (p == 6) {
 		m_bPutDateTime = (byte)(1 - m_bPutDateTime);
 		endAllCmdWnd();
-	} else if (p < 10) {
-		endAllCmdWnd();
-		importFile(p - 7);
-	} else if (p == 10) {
-		endAllCmdWnd();
-		openSketch();
+	} else if (p == 7) {
+		startCmdWnd(m_iWndCFCLoad);
 	} else {
 		endAllCmdWnd();
 		m_iState = 2;
@@ -1520,7 +1521,8 @@ public byte loadGame() {
 /// </summary>
 public unsafe void importFile(int n) {
 	sbyte* fn = stackalloc sbyte[260];
-	sbyte[] f = toJString(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]).getBytes();
+	// The pairs are split by zero bytes, which a J_String would end at.
+	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]);
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
@@ -1545,7 +1547,7 @@ public unsafe void importFile(int n) {
 /// </summary>
 public unsafe void openSketch() {
 	sbyte* fn = stackalloc sbyte[260];
-	sbyte[] f = toJString("BMP (*.bmp)\0*.bmp\0XML (*.xml)\0*.xml\0\0").getBytes();
+	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes("BMP (*.bmp)\0*.bmp\0XML (*.xml)\0*.xml\0\0");
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
