@@ -28,7 +28,7 @@ public class MainCanvasTests {
 	}
 
 	// A key held for one tick of the game, then let go (PC scan codes).
-	const int UP = 328, DOWN = 336, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
+	const int UP = 328, DOWN = 336, RIGHT = 333, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
 
 	static void press(MainCanvas c, int scan) {
 		Activity.m_sbaKey[scan] = 1;
@@ -138,13 +138,21 @@ public class MainCanvasTests {
 		Assert.True(c.m_la[11] > income);
 	}
 
-	// A new game in the same run starts from empty tables, the station cells included.
+	// A platform over the scenario's long rail 1, removed at its middle: every cell it marked goes
+	// back to owned land (7) unless another platform still stands on it. The scenario is the
+	// second in a row, which starts clean of the first one's stations.
 	[Fact]
-	public void ASecondScenarioStartsFromEmptyTables() {
+	public void RemovingAPlatformClearsAllItsCells() {
 		newGame(1);
 		MainCanvas c = newGame(1);
-		Assert.Equal(16, c.m_iState);
-		Assert.Equal(5, Station.countNoYard());
+		int fb = c.constructFoBuild(0, Rail.m_iFZ[1], Rail.m_iFY[1], Rail.m_iFX[1], Rail.m_iTZ[1], Rail.m_iTY[1], Rail.m_iTX[1], -1, -1);
+		int[] u = FoBuild.getUseMesh(fb);
+
+		c.removeFoBuild((FoBuild.m_fy[fb] + FoBuild.m_ty[fb]) / 2 / c.m_swa[6], (FoBuild.m_fx[fb] + FoBuild.m_tx[fb]) / 2 / c.m_swa[6]);
+		Assert.Equal(0, FoBuild.isValid(fb));
+		for (int i = 0; i < u.Length; i += 2) {
+			Assert.True(c.getMapTyp(u[i], u[i + 1]) == 7 || FoBuild.getAllM_main(u[i], u[i + 1], 0, 32767).Length > 0);
+		}
 	}
 
 	[Fact]
@@ -224,15 +232,103 @@ public class MainCanvasTests {
 		int clr = Train.m_Clr[0];
 		Assert.NotEqual(clr, carPixel(c));
 
-		// Cancel on the map opens the command menu; functions (6), display (10), where the flags
+		// Cancel on the map opens the command menu; functions (6), display (8), where the flags
 		// off are grey; blocks in their train's colour (3).
 		press(c, 1);
 		choose(c, 6);
-		choose(c, 10);
+		choose(c, 8);
 		Assert.Equal(0x666666, TUW_Text.m_iaFC[TUWnd.getText(c.m_iWndCFCPut, 3)]);
 		choose(c, 3);
 		Assert.Equal(1, c.m_sba[12]);
 		Assert.Empty(c.m_vWnd.m_i);
 		Assert.Equal(clr, carPixel(c));
+	}
+
+	// What the save leaves out (the ends of the platforms, the cells of the stations, the block
+	// boundaries) is rebuilt on loading: a loaded scenario over another game runs its train and
+	// records its stops.
+	[Fact]
+	public void ALoadedTrainStillStopsAtItsPlatforms() {
+		MainCanvas c = newGame(1);
+
+		Assert.Equal(1, c.saveGame());
+		c = newGame(2);
+		c.execFuncCmd(0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(5, Station.countNoYard());
+		c.nextFrame(60 * 60 * 60 * 24, 1);
+		Assert.True(Train.m_aDiaAr[0] >= 0);
+	}
+
+	[Fact]
+	public void BuyingATrainTakesItsCarsFromTheWindowUpToTheLimit() {
+		MainCanvas c = newGame(2);
+		long fund = c.m_la[1];
+
+		// Select on the map, trains (1), buy (0); the type list's first type is taken.
+		press(c, ENTER);
+		choose(c, 1);
+		choose(c, 0);
+		c.m_app.m_lvBuyTrain.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(1, c.m_bBuyTrainPrm);
+		// More cars (right on the first row) stop at 8 without plug-in 4; OK, then number 0.
+		for (int i = 0; i < 10; i++) {
+			press(c, RIGHT);
+		}
+		press(c, ENTER);
+		Assert.Equal(0, c.m_bBuyTrainPrm);
+		c.m_app.m_lvTrainList.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(8, Train.obj[Train.toIndex(0)].m_rc);
+		Assert.Equal(fund - TrainSpec.getPrice(0) * 8L, c.m_la[1]);
+	}
+
+	// The sketch under the map: a bitmap spread over the map, and GML lines as (y, x, y, x) per
+	// segment, rail centre lines apart from the others; the map is then drawn over both.
+	[Fact]
+	public unsafe void SketchTakesABitmapAndTheLinesOfAGMLFile() {
+		MainCanvas c = newGame(2);
+		string bmp = System.IO.Path.GetTempFileName() + ".bmp", xml = System.IO.Path.GetTempFileName() + ".xml";
+		new System.Drawing.Bitmap(40, 20).Save(bmp, System.Drawing.Imaging.ImageFormat.Bmp);
+		System.IO.File.WriteAllText(xml, "<RailCL><gml:posList>0 0 0.001 0.001 0.002 0.001</gml:posList></RailCL>"
+			+ "<WL><gml:posList>0 0 0.001 0</gml:posList></WL>");
+
+		foreach (string f in new string[] { bmp, xml }) {
+			fixed (sbyte* p = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(f + "\0")) {
+				c.loadSketch(p);
+			}
+		}
+		Assert.Equal(40, c.m_iBMPWidth);
+		Assert.Equal(20, c.m_iBMPHeight);
+		Assert.Equal(new int[] { c.getRY(0), c.getRX(0), c.getRY(0.001), c.getRX(0.001), c.getRY(0.001), c.getRX(0.001), c.getRY(0.002), c.getRX(0.001) }, c.m_iaSketchR);
+		Assert.Equal(new int[] { c.getRY(0), c.getRX(0), c.getRY(0.001), c.getRX(0) }, c.m_iaSketchW);
+		c.m_sba[5] = 0;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(1, c.m_bPutSBMP);
+	}
+
+	// A game started with a height file opens in the topography view, where a click picks the
+	// view of the cell at the cursor (none here).
+	[Fact]
+	public unsafe void TopographyViewTakesAClick() {
+		MainCanvas c = start();
+		string xml = System.IO.Path.GetTempFileName() + ".xml";
+		System.IO.File.WriteAllText(xml, "<gml:lowerCorner>35 139</gml:lowerCorner><gml:upperCorner>35.001 139.001</gml:upperCorner>"
+			+ "<gml:high>1 1</gml:high><gml:startPoint>0 0</gml:startPoint><gml:tupleList>\na,1\na,2\na,3\na,4\n</gml:tupleList>");
+		fixed (sbyte* n = new sbyte[1], p = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(xml + "\0")) {
+			c.setStartFile(n, n, p);
+		}
+		choose(c, 0);
+		choose(c, 0);
+		for (int i = 0; i < 3 && c.m_iState < 16; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(1, c.m_b3DView);
+		TUBase.m_iMouseL = -1;
+		c.wm_timer();
+		Assert.Equal(-1, c.m_i3DView);
 	}
 }

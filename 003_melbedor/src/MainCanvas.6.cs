@@ -961,6 +961,8 @@ internal partial class MainCanvas : CanvasEx
         Form.resize(0);
         Station.resize(0);
         StBuild.resize(0);
+        // The cells of the stations go with them (a second game found the first one's stations).
+        Station.renewMesh();
         RoadExtend.resize(0);
         Traveler.resize(0);
         Destination.resize(0);
@@ -1108,6 +1110,8 @@ internal partial class MainCanvas : CanvasEx
                 loadStation(m_sCSV._toCP());
             }
             m_b3DView = 1;
+            // One view number per cell (0 none) for a click in this view to pick.
+            m_swa3DView = new short[Map.m_my * Map.m_mx];
             m_swa[2] = 10;
             m_bCursorM = 0;
             m_sba[9] = 0;

@@ -132,7 +132,6 @@ public byte boot() {
 		m_iaGroundID[i] = -1;
 		m_iaDraw[i] = -1;
 	}
-	m_swa3DView = new short[0];
 
 	m_sba[22] = 30;		// frames per second
 	m_sba[17] = 3;		// time scale
@@ -197,6 +196,15 @@ public byte boot() {
 	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
 	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
 	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
+	// Buying: rows of cars and red, green, blue with - at column 4, the value at 5 and + at 7
+	// (items 12..19, 7..10), OK and Cancel, then the swatch (6) and the price (11).
+	m_iWndBuyTrainPrm = createWnd(48, 48, 7, 8, 0x000066, new string[] { "編成", "赤", "緑", "青", "決定", "取消", "■" });
+	for (i = 7; i < 20; i++) {
+		TUWnd.setString(m_iWndBuyTrainPrm, i, (i < 12 ? "" : ((i & 1) == 0 ? "－" : "＋")));
+		int n = TUWnd.getText(m_iWndBuyTrainPrm, i);
+		TUW_Text.m_iaY[n] = TUWnd2.getRowY((i == 11 ? 6 : (i < 12 ? i - 7 : (i - 12) / 2)), TUWnd2.s_iFont);
+		TUW_Text.setX(n, TUWnd2.s_iFont / 6 + TUWnd2.s_iFont * (i == 11 ? 3 : (i < 12 ? 10 : 8 + (i & 1) * 6)) / 2);
+	}
 
 	// In-game commands (ESC or select on the map)
 	m_iWndCmd = createWnd(32, 16, 8, 8, 0x000066, new string[] { "線路", "列車", "駅", "信号", "土地", "道路", "機能", "情報" });
@@ -207,7 +215,8 @@ public byte boot() {
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
 	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
-	m_iWndCFunc = createWnd(48, 48, 12, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "駅 CSV", "線路 DXF", "地形 XML", "表示", "タイトル" });
+	m_iWndCFunc = createWnd(48, 48, 10, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "読込", "表示", "タイトル" });
+	m_iWndCFCLoad = createWnd(64, 80, 4, 8, 0x000066, new string[] { "駅 CSV", "線路 DXF", "地形 XML", "下絵" });
 	m_iWndCFCPut = createWnd(64, 80, 7, 8, 0x000066, new string[] { "列車番号", "乗客数", "駅名", "在線", "待ち人数", "速度色", "カーソル倍速" });
 	m_iWndCFCBalance = createWnd(64, 80, 3, 6, 0x000066, new string[] { "日", "月", "年" });
 	m_iWndCFCFont = createWnd(64, 80, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
@@ -287,6 +296,15 @@ public int wm_timer_main(int t, int i) {
 		} else if (m_bYesNo != 0) {
 			if ((c = checkYesNoKey(0, 0)) != 0) {
 				execYesNo(c);
+			}
+		} else if (m_bBuyTrainPrm != 0) {
+			if ((c = checkBuyTrainPrmKey()) != 0) {
+				m_bBuyTrainPrm = 0;
+				TUWnd.swapTextColor(m_iWndBuyTrainPrm, m_iBuyTrainP);
+				if (c > 0) {
+					m_bBuyTrain = 2;
+					createTrainList();
+				}
 			}
 		} else {
 			checkMapKey(t < 0 ? 0 : t);
@@ -419,7 +437,8 @@ public void checkMapKey(int ms) {
 
 /// <summary>
 /// The choice of what stands at the cursor, as (kind, index) pairs for execChoiceWnd: 1 train,
-/// 2 platform, 3 station, 4 point. 0 when there is nothing.
+/// 2 platform, 3 station, 4 point, 5 traveller (within half a cell of the rail cursor). 0 when
+/// there is nothing.
 /// </summary>
 public byte openChoiceWnd() {
 	int[] a = new int[0];
@@ -429,12 +448,13 @@ public byte openChoiceWnd() {
 	foreach (int n in searchFormIndex(m_sdwa[13], m_sdwa[14]) ?? new int[0]) { a = TUJLib.arrayadd(a, new int[] { 2, n }); }
 	foreach (int n in searchStationIndex(m_sdwa[13], m_sdwa[14])) { a = TUJLib.arrayadd(a, new int[] { 3, n }); }
 	foreach (int n in Bunki.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 4, n }); }
+	foreach (int n in Traveler.searchIndex(m_sdwa[13], m_sdwa[14], Sub.m_iMS / 2)) { a = TUJLib.arrayadd(a, new int[] { 5, n }); }
 	if (a.Length == 0) { return 0; }
 
 	createChoiceWnd(32, 16);
 	m_iaChoiceWnd = a;
 	for (i = 0; i < a.Length / 2; i++) {
-		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
+		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐", "旅客" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
 	}
 	m_bWndChoice = 1;
 	startCmdWnd(m_iWndChoice);
@@ -444,7 +464,8 @@ public byte openChoiceWnd() {
 
 /// <summary>
 /// Keys of what was chosen: a station's name or removal, a platform's or point's timetable
-/// (the slot with left and right, its value from the second window), a traveller's route.
+/// (the slot with left and right, its value from the second window), a traveller's route (select
+/// follows it with the cursor).
 /// Cancel closes it.
 /// </summary>
 public void checkChosenKey() {
@@ -468,7 +489,12 @@ public void checkChosenKey() {
 		return;
 	}
 	if (m_bTravelerCmd != 0) {
-		if (checkWndKey(m_iWndTravelerPrm) < 0) { m_bTravelerCmd = 0; }
+		// Select follows the traveller with the cursor (the 3D view then takes its view).
+		c = checkWndKey(m_iWndTravelerPrm);
+		if (c > 0) {
+			m_bTravelerLock = setCursorTraveler();
+		}
+		if (c != 0) { m_bTravelerCmd = 0; }
 		return;
 	}
 	int w = (m_bFormCmd != 0 ? (m_bFormDia == 0 ? m_iWndFormCmd : m_iWndFormDia) : (m_bBunkiDia == 0 ? m_iWndPointCmd : m_iWndBunkiDia));
@@ -799,6 +825,10 @@ public void execPaint_main() {
 		if (m_bYesNo != 0) {
 			TUWnd2.put(m_iWndYesNo);
 		}
+		if (m_bBuyTrainPrm != 0) {
+			putBuyTrainPrm();
+			TUWnd2.put(m_iWndBuyTrainPrm);
+		}
 		if (isPutFunc() != 0) {
 			TUBtnMgr.draw(s_tug, m_fontS, m_fontT);
 		}
@@ -1123,6 +1153,10 @@ public void checkCmdKey(int ms) {
 		m_bCursorM = (p == 0 ? 1 : 0);
 	} else if (w == m_iWndCFCPut) {
 		m_sba[s_iaPutFlag[p]] = (sbyte)(1 - m_sba[s_iaPutFlag[p]]);
+	} else if (w == m_iWndCFCLoad) {
+		endAllCmdWnd();
+		if (p < 3) { importFile(p); } else { openSketch(); }
+		return;
 	} else if (w == m_iWndCInfo) {
 		if (p == 0) {
 			putStatus();
@@ -1142,8 +1176,8 @@ public void checkCmdKey(int ms) {
 }
 
 /// <summary>
-/// Functions: load, save, balance period, font, grid, cursor, date display, stations, rails or
-/// heights from a file, display flags (those on in white), back to the title.
+/// Functions: load, save, balance period, font, grid, cursor, date display, files (stations, rails
+/// or heights, the sketch), display flags (those on in white), back to the title.
 /// </summary>
 public void execFuncCmd(int p) {
 	if (p == 0) {
@@ -1167,10 +1201,9 @@ public void execFuncCmd(int p) {
 	} else if (p == 6) {
 		m_bPutDateTime = (byte)(1 - m_bPutDateTime);
 		endAllCmdWnd();
-	} else if (p < 10) {
-		endAllCmdWnd();
-		importFile(p - 7);
-	} else if (p == 10) {
+	} else if (p == 7) {
+		startCmdWnd(m_iWndCFCLoad);
+	} else if (p == 8) {
 		for (int i = 0; i < s_iaPutFlag.Length; i++) {
 			TUWnd.setTextFC(m_iWndCFCPut, i, (m_sba[s_iaPutFlag[i]] != 0 ? 0xffffff : 0x666666));
 		}
@@ -1319,18 +1352,18 @@ public void execToolOne(int n) {
 }
 
 /// <summary>
-/// After a list closes: the train type chosen to buy, then the number for it, or the train
-/// chosen from the list.
+/// After a list closes: the train type chosen to buy opens the window of its cars and colour, the
+/// number for it buys it; or the train chosen from the list.
 /// </summary>
 public void checkListView() {
 	ListViewEx b = m_app.m_lvBuyTrain;
 	ListViewEx l = m_app.m_lvTrainList;
 
 	if (m_bBuyTrain == 1 && b.m_state >= 2) {
-		m_bBuyTrain = (b.m_state == 2 ? 2 : 0);
-		if (m_bBuyTrain == 2) {
-			m_iBuyTrainCom = 3;
-			createTrainList();
+		m_bBuyTrain = 0;
+		if (b.m_state == 2) {
+			m_bBuyTrainPrm = 1;
+			TUWnd.swapTextColor(m_iWndBuyTrainPrm, m_iBuyTrainP);
 		}
 	} else if (m_bBuyTrain == 2 && l != null && l.m_state >= 2) {
 		m_bBuyTrain = 0;
@@ -1480,6 +1513,15 @@ public byte loadGame() {
 	Block.init(Sub.m_iBY * Sub.m_iBX);
 	Block.decompress();
 	RoadCross.init();
+	// Not saved, so rebuilt from what was: the ends of the platforms, the cells of the stations,
+	// the block boundaries and the trains' counts to their next event.
+	Form.init_ary();
+	for (int i = 0; i < Form.size(); i++) {
+		Rail.renewFormRIRP(i);
+	}
+	Station.renewMesh();
+	Heisoku.m_bCreateRI = 0;
+	Train.init_ary();
 	renewDiaUnit();
 	Sub.s_sbDiaLines = m_sba[25];
 	setMeshSize(m_swa[6]);
@@ -1494,7 +1536,8 @@ public byte loadGame() {
 /// </summary>
 public unsafe void importFile(int n) {
 	sbyte* fn = stackalloc sbyte[260];
-	sbyte[] f = toJString(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]).getBytes();
+	// The pairs are split by zero bytes, which a J_String would end at.
+	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]);
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
@@ -1510,6 +1553,70 @@ public unsafe void importFile(int n) {
 	}
 	Rail.renewPutList();
 	setFund();
+	m_bRepaint = 1;
+}
+
+/// <summary>
+/// The sketch under the map from a file chosen in the open-file dialog; cancelling it takes the
+/// sketch away.
+/// </summary>
+public unsafe void openSketch() {
+	sbyte* fn = stackalloc sbyte[260];
+	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes("BMP (*.bmp)\0*.bmp\0XML (*.xml)\0*.xml\0\0");
+
+	*fn = 0;
+	fixed (sbyte* p = f) {
+		if (openFile(fn, p, 260u, 0u, 1) == 0) {
+			m_bPutSketch = 0;
+			m_bPutSBMP = 0;
+			m_bPutSXMLR = 0;
+			m_bPutSXMLW = 0;
+			m_bRepaint = 1;
+			return;
+		}
+	}
+	loadSketch(fn);
+}
+
+/// <summary>
+/// A bitmap spread over the whole map, or the lines of a GML file in the coordinates of the
+/// height files (getRY/getRX): rail centre lines (RailCL) to m_iaSketchR, all others (water lines)
+/// to m_iaSketchW, as (y, x, y, x) per segment. The map then draws its cells as frames over it.
+/// </summary>
+public unsafe void loadSketch(sbyte* fn) {
+	string t;
+	int i, e, k;
+	double[] d;
+	System.Collections.Generic.List<int>[] la;
+
+	if (new J_String(fn)._toString().ToLower().EndsWith(".bmp")) {
+		if (m_hBMP != null) {
+			Module1.DeleteObject(m_hBMP);
+		}
+		m_hBMP = (HBITMAP__*)solvevan.TULib.loadBitmap(fn);
+		BMP b = new BMP(new J_String(fn));
+		m_iBMPWidth = b.getWidth();
+		m_iBMPHeight = b.getHeight();
+		m_bPutSBMP = 1;
+	} else {
+		t = readStartFile(fn);
+		la = new System.Collections.Generic.List<int>[] { new System.Collections.Generic.List<int>(), new System.Collections.Generic.List<int>() };
+		for (i = t.IndexOf("<gml:posList>"); i >= 0; i = t.IndexOf("<gml:posList>", e)) {
+			e = t.IndexOf("</gml:posList>", i) + 14;
+			d = getXMLNumbers(t.Substring(i, e - i), "gml:posList");
+			k = t.LastIndexOf("<RailCL", i);
+			k = (k >= 0 && t.IndexOf("</RailCL>", k) > i ? 0 : 1);
+			// "lat lon" pairs; each segment repeats its start point.
+			for (int j = 0; j + 3 < d.Length; j += 2) {
+				la[k].AddRange(new int[] { getRY(d[j]), getRX(d[j + 1]), getRY(d[j + 2]), getRX(d[j + 3]) });
+			}
+		}
+		m_iaSketchR = la[0].ToArray();
+		m_iaSketchW = la[1].ToArray();
+		m_bPutSXMLR = 1;
+		m_bPutSXMLW = 1;
+	}
+	m_bPutSketch = 1;
 	m_bRepaint = 1;
 }
 
