@@ -192,7 +192,7 @@ public byte boot() {
 	m_iWndFormState = createWnd(0, 0, 3, 16, 0x000066, new string[0]);
 	m_iWndForm_p = m_iWndFormState;
 	m_iWndFormCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "停車設定", "撤去" });
-	m_iWndFormDia = createWnd(0, 0, 4, 8, 0x000066, new string[] { "通過", "短時間停車", "停車", "長時間停車" });
+	m_iWndFormDia = createWnd(0, 0, 4, 8, 0x000066, new string[] { "通過", "発車 1本", "発車 3本", "発車 6本" });
 	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
 	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
 	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
@@ -917,12 +917,12 @@ public void putFormState() {
 
 	TUWnd.setString(m_iWndFormState, 0, (Form.m_no[f] + 1) + "番線");
 	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
-	TUWnd.setString(m_iWndFormState, 2, "停車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) * 10 + "秒");
+	TUWnd.setString(m_iWndFormState, 2, "発車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) + "本");
 }
 
 /// <summary>
-/// The dia values of the platform timetable window: pass, short stop, stop, long stop (10 seconds
-/// a step).
+/// The dia values of the platform timetable window: pass, or the departures spread over the dia
+/// slot (Form.getLeaveWait).
 /// </summary>
 public static readonly int[] s_iaFormDia = { 0, 1, 3, 6 };
 
@@ -1382,7 +1382,8 @@ public void checkListView() {
 }
 
 /// <summary>
-/// The train command window: place it at the rail cursor, rename it, or sell it.
+/// The train command window: place it at the rail cursor, rename it, ride in its driver's seat (the
+/// train view), or sell it.
 /// </summary>
 public void execTrainCmd(int p) {
 	int t = m_iTrainIdx;
@@ -1399,6 +1400,9 @@ public void execTrainCmd(int p) {
 	} else if (p == 1) {
 		m_sIME.op_Assign(new J_String());
 		m_b2IME = 1;
+	} else if (p == 2 && Train.isArrange(t) != 0) {
+		setCursorTrain();
+		startTrainView(1);
 	} else if (p == 3) {
 		m_bYesNo = 1;
 		startWndYesNo();
