@@ -867,7 +867,7 @@ internal partial class MainCanvas : CanvasEx {
     
     /// Open file dialog with default buffer length
     public static unsafe int openFile(sbyte* fn, sbyte* filter) {
-        int a = openFile(fn, filter, 260u, 0u, 0);
+        int a = solvevan.TUBase.openFile(fn, filter, 260u, 0u, 0);
         return a;
     }
     

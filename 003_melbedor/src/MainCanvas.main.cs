@@ -73,23 +73,6 @@ public void createTimeString(ref J_String a, int h, int m) {
 	a.op_AdditionAssignment(s);
 }
 
-/// <summary>
-/// The open-file dialog: the chosen path goes to fn (max bytes), filter is the list of
-/// "description\0pattern\0" pairs and idx the pair shown first. 0 when cancelled.
-/// </summary>
-public static unsafe int openFile(sbyte* fn, sbyte* filter, uint max, uint flags, int idx) {
-	tagOFNA ofn = new tagOFNA();
-
-	ofn.lStructSize = (uint)sizeof(tagOFNA);
-	ofn.hwndOwner = Activity.s_hWnd;
-	ofn.lpstrFilter = filter;
-	ofn.nFilterIndex = (uint)idx;
-	ofn.lpstrFile = fn;
-	ofn.nMaxFile = max;
-	ofn.Flags = flags;
-
-	return Module1.GetOpenFileNameA(&ofn);
-}
 #endregion
 
 #region --Boot--
@@ -1545,7 +1528,7 @@ public unsafe void importFile(int n) {
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
-		if (openFile(fn, p, 260u, 0u, 1) == 0) { return; }
+		if (solvevan.TUBase.openFile(fn, p, 260u, 0u, 1) == 0) { return; }
 	}
 	if (n == 0) {
 		loadStation(fn);
@@ -1570,7 +1553,7 @@ public unsafe void openSketch() {
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
-		if (openFile(fn, p, 260u, 0u, 1) == 0) {
+		if (solvevan.TUBase.openFile(fn, p, 260u, 0u, 1) == 0) {
 			m_bPutSketch = 0;
 			m_bPutSBMP = 0;
 			m_bPutSXMLR = 0;

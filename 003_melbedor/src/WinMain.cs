@@ -49,6 +49,7 @@ unsafe partial class Module1
 		HWND__* hWnd = CreateWindowExA(0, sClass, sClass, 0xCF0000, unchecked((int)0x80000000), 0, 800, 600, null, null, hInstance, null);
 		Activity.s_hInstance = hInstance;
 		Activity.s_hWnd = hWnd;
+		solvevan.TUBase.s_hWnd = hWnd;		// owner of the open-file dialog
 
 		// The GL context draws through the window's DC, kept for the program's life.
 		Activity.s_gl.m_hDC = GetDC(hWnd);
