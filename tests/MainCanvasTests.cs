@@ -10,14 +10,7 @@ public class MainCanvasTests {
 	static MainCanvas start() {
 		TUScreen.s_vStack = new SurfaceViewEx[0];
 		TUScreen.s_vCurrent = null;
-		taldelia app = new taldelia();
-		taldelia.s_o = app;
-		IApplication.s_o = app;
-		MainCanvas c = new MainCanvas(app);
-		MainCanvas.s_o = c;
-		DJCanvas.m_this = c;
-		TUScreen.pushCurrent(c);
-		c.initKey();
+		MainCanvas c = Module1.startGame();
 		IApplication._wm_size(600, 800);
 		c._wm_size(600, 800);
 		c.wm_size();

@@ -89,12 +89,8 @@ public unsafe class StartTests
 	[Fact]
 	public void LeftClickCountsOnlyWhereItWasPressed()
 	{
-		taldelia.s_o = new taldelia();
-		MainCanvas c = new MainCanvas(taldelia.s_o);
-		MainCanvas.s_o = c;
 		TUScreen.s_vStack = new SurfaceViewEx[0];
-		TUScreen.pushCurrent(c);
-		c.initKey();
+		MainCanvas c = Module1.startGame();
 		Module1.WndProc(null, 5, 0, (600 << 16) | 800);
 		c.m_sdwa[15] = 7;
 		c.m_sdwa[16] = 9;

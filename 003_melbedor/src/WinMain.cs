@@ -57,15 +57,7 @@ unsafe partial class Module1
 		wglMakeCurrent(Activity.s_gl.m_hDC, g_hRC);
 
 		ac = DJCanvas.callbackIME;
-		taldelia app = new taldelia();
-		taldelia.s_o = app;
-		IApplication.s_o = app;
-		MainCanvas canvas = new MainCanvas(app);
-		MainCanvas.s_o = canvas;
-		DJCanvas.m_this = canvas;
-		TUScreen.pushCurrent(canvas);
-		canvas.initKey();
-		TUW_Text.init();
+		MainCanvas canvas = startGame();
 
 		// The command line's CSV, DXF and XML files, by their extension.
 		*sCSV = *sDXF = *sXML = 0;
@@ -92,6 +84,24 @@ unsafe partial class Module1
 		wglDeleteContext(g_hRC);
 		ReleaseDC(hWnd, Activity.s_gl.m_hDC);
 		return (int)msg.wParam;
+	}
+
+	/// <summary>
+	/// The game: the application and its canvas, pushed on the screen stack, with its keys and
+	/// text slots.
+	/// </summary>
+	public static MainCanvas startGame()
+	{
+		taldelia app = new taldelia();
+		taldelia.s_o = app;
+		IApplication.s_o = app;
+		MainCanvas canvas = new MainCanvas(app);
+		MainCanvas.s_o = canvas;
+		DJCanvas.m_this = canvas;
+		TUScreen.pushCurrent(canvas);
+		canvas.initKey();
+		TUW_Text.init();
+		return canvas;
 	}
 
 	// Zero-ended Shift-JIS, cut to the buffer.
