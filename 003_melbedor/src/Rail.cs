@@ -114,10 +114,8 @@ class Rail
 
 		ri &= MASK;
 		o = getZYX2( ri );
-		Signal.remove( m_iSS[ri] );
-		Signal.remove( m_iSE[ri] );
-		m_iSS[ri] = -1;
-		m_iSE[ri] = -1;
+		delSignal( ri );
+		delSignal( ri | DIR );
 		m_iHS[ri] = -1;
 		m_typ[ri] = -1;
 		m_iaPutList = null;
@@ -329,6 +327,19 @@ class Rail
 		return getStartZYX( rb ^ DIR );
 	}
 
+	// Coordinate k (0 z, 1 y, 2 x) of the start of rail value rb, read without a new array.
+	static int getStart( int rb , int k )
+	{
+		int ri = rb & MASK;
+		bool r = ( rb & DIR ) != 0;
+
+		if ( k == 0 )
+			return r ? m_iTZ[ri] : m_iFZ[ri];
+		if ( k == 1 )
+			return r ? m_iTY[ri] : m_iFY[ri];
+		return r ? m_iTX[ri] : m_iFX[ri];
+	}
+
 	public static long getStartRYXq( int rb )
 	{
 		int[] s = getStartZYX( rb );
@@ -338,12 +349,12 @@ class Rail
 
 	public static int getVectorY( int rb )
 	{
-		return getEndZYX( rb )[1] - getStartZYX( rb )[1];
+		return getStart( rb ^ DIR , 1 ) - getStart( rb , 1 );
 	}
 
 	public static int getVectorX( int rb )
 	{
-		return getEndZYX( rb )[2] - getStartZYX( rb )[2];
+		return getStart( rb ^ DIR , 2 ) - getStart( rb , 2 );
 	}
 
 	public static float getAngle( int rb )
@@ -603,6 +614,7 @@ class Rail
 	{
 		int[] e, ca;
 		float[] turn;
+		float a;
 		int i, k, m;
 
 		e = getEndZYX( rb );
@@ -610,9 +622,10 @@ class Rail
 		if ( ca == null )
 			return -1;
 
+		a = getAngleYX360f( rb );
 		turn = new float[ca.Length];
 		for ( i = 0 ; i < ca.Length ; i ++ )
-			turn[i] = ( ca[i] & MASK ) == ( rb & MASK ) ? 360 : TUJLib.diffAngle360f( getAngleYX360f( rb ) , getAngleYX360f( ca[i] ) );
+			turn[i] = ( ca[i] & MASK ) == ( rb & MASK ) ? 360 : TUJLib.diffAngle360f( a , getAngleYX360f( ca[i] ) );
 
 		// The straightest way left is taken out until the n-th is reached.
 		for ( k = 0 ; ; k ++ )
@@ -1183,10 +1196,9 @@ class Rail
 
 	static float getPosf( int rb , float cm , int k )
 	{
-		int[] s = getStartZYX( rb );
-		int[] e = getEndZYX( rb );
+		int s = getStart( rb , k );
 
-		return ( float )( s[k] + ( e[k] - s[k] ) * cm / lengthf( rb ) );
+		return ( float )( s + ( getStart( rb ^ DIR , k ) - s ) * cm / lengthf( rb ) );
 	}
 
 	/// <summary>

@@ -19,17 +19,11 @@ internal class TUWnd
     public static int getText(int wnd, int item)
     {
         int[] ia;
-        int n;
 
         ia = TUWnd.m_ia2Text[wnd];
         if (item >= ia.Length)
         {
-            n = ia.Length;
-            ia = TUJLib.arrayresize(ia, item + 1);
-            for (; n <= item; n++)
-            {
-                ia[n] = -1;
-            }
+            ia = TUJLib.arrayresize(ia, item + 1, -1);
             TUWnd.m_ia2Text[wnd] = ia;
         }
         if (ia[item] == -1)
