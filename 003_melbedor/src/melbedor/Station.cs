@@ -438,8 +438,7 @@ namespace melbedor
 			return Station.remove(Station.searchIndex_myx(y, x));
 		}
 		/// <summary>
-		/// Frees the slot (m_y = -1, as add looks for) and drops its cached name, so a station later
-		/// added in the slot shows its own. Returns 0 when n is no valid station.
+		/// Frees the slot (m_y = -1, as add looks for). Returns 0 when n is no valid station.
 		/// </summary>
 		public static byte remove(int n)
 		{
@@ -449,7 +448,6 @@ namespace melbedor
 			}
 			Station.m_y[n] = -1;
 			Station.m_x[n] = -1;
-			Station.m_wcjName[n] = null;
 			return 1;
 		}
 		public static int[] remove(int[] ia)
@@ -827,6 +825,8 @@ namespace melbedor
 			{
 				return;
 			}
+			// The name cache of getNameCA is made again from the new name.
+			Station.m_wcjName[n] = null;
 			// Copies up to 18 bytes and stops right after the terminator. Bytes past it are left
 			// unchanged.
 			for(int i = 0; i < 18; i++)
@@ -840,10 +840,12 @@ namespace melbedor
 		}
 		public static void setName(int n, string s)
 		{
+			Station.m_wcjName[n] = null;
 			TUJLib.toByteAryNull(Station.m_sName, n * 18, s, 18);
 		}
 		public static void setName(int n, J_String s)
 		{
+			Station.m_wcjName[n] = null;
 			TUJLib.toByteAryNull(Station.m_sName, n * 18, s, 18);
 		}
 		public static void setNameAuto(int n, int y, int x)
