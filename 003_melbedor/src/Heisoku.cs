@@ -82,8 +82,9 @@ class Heisoku
 
 		}
 
-		// When the stored type already matches, only the signal is re-added.
-		if ( n >= 0 && Antenna.getType( n ) == t )
+		// Runs before the n<0 check, so an index of -1 reaches Antenna.getType; when the stored
+		// type already matches, only the signal is re-added.
+		if ( Antenna.getType( n ) == t )
 		{
 
 			Rail.setSignalAdd( z , y , x );
