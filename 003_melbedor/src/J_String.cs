@@ -79,7 +79,7 @@ unsafe partial class J_String : JObject
     public void op_AdditionAssignment(string s)
     {
         // Converts the text to Shift-JIS bytes (code page 932) on any host.
-        op_AdditionAssignment(new J_String((sbyte[])(Array)System.Text.Encoding.GetEncoding(932).GetBytes(s)));
+        op_AdditionAssignment(new J_String(solvevan.TULib.toSByteArray(s)));
     }
 
     /// <summary>

@@ -59,9 +59,7 @@ namespace solvevan {
         /// c is in GDI order, 0xBBGGRR with red in the low byte, as toGLColor gives it.
         /// </summary>
         public static void _glColor3f(int c) {
-            Module1.glColor3f((c & 0xff) / (float)0xff,
-                    ((c >> 8) & 0xff) / (float)0xff,
-                    ((c >> 16) & 0xff) / (float)0xff);
+            libOpenGL.setColor3f(c);
         }
 
         /// <summary>
