@@ -469,26 +469,21 @@ class Form {
 
 	public static int[] searchStIndex_myx(int my, int mx) {
 
-		int[] idx = null;
-
-		idx = searchIndex_myx(my, mx);
-		
-		for (int i = idx.Length - 1; i >= 0; i--) {
-			
-			idx[i] = m_st[idx[i]];
-		}
-
-		return TUJLib.eraseRepeat(idx);
+		return getSt(searchIndex_myx(my, mx));
 	}
 
 	public static int[] searchStIndex_gyx(int gy, int gx) {
 
-		int[] idx = null;
+		return getSt(searchIndex_gyx(gy, gx));
+	}
 
-		idx = searchIndex_gyx(gy, gx);
+	/// <summary>
+	/// The stations of the forms in idx, each once.
+	/// </summary>
+	static int[] getSt(int[] idx) {
 
 		for (int i = idx.Length - 1; i >= 0; i--) {
-
+			
 			idx[i] = m_st[idx[i]];
 		}
 
