@@ -105,14 +105,7 @@ internal class Graphics
 	/// </summary>
 	public virtual unsafe void fillRect(int x, int y, int w, int h)
 	{
-		tagRECT rc;
-		rc.left = x;
-		rc.top = y;
-		rc.right = x + w;
-		rc.bottom = y + h;
-		void* hbr = Module1.CreateSolidBrush((uint)m_iColor);
-		Module1.FillRect(m_hDC, &rc, hbr);
-		Module1.DeleteObject(hbr);
+		solvevan.libGDI.fillRect(m_hDC, x, y, w, h, (uint)m_iColor);
 	}
 
 	/// <summary>
