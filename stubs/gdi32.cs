@@ -48,7 +48,6 @@ internal unsafe class GdiDC
 	}
 }
 
-internal class GdiPen { public Color m_c; public int m_iWidth; }
 internal class GdiBrush { public Color m_c; }
 
 internal static unsafe partial class Module1
@@ -69,7 +68,7 @@ internal static unsafe partial class Module1
 	{
 		if (s_hStockPen == null)
 		{
-			s_hStockPen = newHandle(new GdiPen { m_c = Color.Black, m_iWidth = 1 });
+			s_hStockPen = newHandle(new Pen(Color.Black, 1));
 			s_hStockFont = CreateFontA(16, 0, 0, 0, 400, 0, 0, 0, 128, 0, 0, 0, 1, null);
 			s_hStockBitmap = newHandle(new Bitmap(1, 1, PixelFormat.Format32bppRgb));
 		}
@@ -97,7 +96,7 @@ internal static unsafe partial class Module1
 
 	public static HPEN__* CreatePen(int iStyle, int cWidth, uint color)
 	{
-		return (HPEN__*)newHandle(new GdiPen { m_c = colorOf(color), m_iWidth = cWidth > 0 ? cWidth : 1 });
+		return (HPEN__*)newHandle(new Pen(colorOf(color), cWidth > 0 ? cWidth : 1));
 	}
 
 	public static void* CreateSolidBrush(uint color)
@@ -124,7 +123,7 @@ internal static unsafe partial class Module1
 		void* old = null;
 		if (d == null || o == null) return null;
 		if (o is Bitmap) { old = d.m_hBitmap; d.m_hBitmap = h; }
-		else if (o is GdiPen) { old = d.m_hPen; d.m_hPen = h; }
+		else if (o is Pen) { old = d.m_hPen; d.m_hPen = h; }
 		else if (o is Font) { old = d.m_hFont; d.m_hFont = h; }
 		else if (o is GdiBrush) { old = d.m_hBrush; d.m_hBrush = h; }
 		return old;
@@ -166,11 +165,7 @@ internal static unsafe partial class Module1
 	public static int LineTo(HDC__* hdc, int x, int y)
 	{
 		GdiDC d = dc(hdc);
-		GdiPen p = handleObject<GdiPen>(d.m_hPen);
-		using (Pen pen = new Pen(p.m_c, p.m_iWidth))
-		{
-			d.graphics().DrawLine(pen, d.m_x, d.m_y, x, y);
-		}
+		d.graphics().DrawLine(handleObject<Pen>(d.m_hPen), d.m_x, d.m_y, x, y);
 		d.m_x = x;
 		d.m_y = y;
 		return 1;
