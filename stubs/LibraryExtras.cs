@@ -21,7 +21,7 @@ internal static unsafe partial class Module1
 	public static int GetTextExtentPoint32A(HDC__* hdc, sbyte* lpString, int c, tagSIZE* lpSize)
 	{
 		GdiDC d = dc(hdc);
-		string s = Encoding.GetEncoding(932).GetString((byte*)lpString, c);
+		string s = ansi(lpString, c);
 		Font f = handleObject<Font>(d.m_hFont);
 		System.Drawing.Graphics g = d.graphics();
 		SizeF sz = g.MeasureString(s, f, PointF.Empty, StringFormat.GenericTypographic);
@@ -33,7 +33,7 @@ internal static unsafe partial class Module1
 	// Opens lpFile (a URL) with the desktop's opener; above 32 on success, as in Windows.
 	public static void* ShellExecuteA(HWND__* hwnd, sbyte* lpOperation, sbyte* lpFile, sbyte* lpParameters, sbyte* lpDirectory, int nShowCmd)
 	{
-		string url = Encoding.GetEncoding(932).GetString((byte*)lpFile, lstrlenA(lpFile));
+		string url = ansi(lpFile, -1);
 		try
 		{
 			System.Diagnostics.Process.Start("xdg-open", url);

@@ -193,7 +193,7 @@ internal static unsafe partial class Module1
 	public static int TextOutA(HDC__* hdc, int x, int y, sbyte* lpString, int c)
 	{
 		GdiDC d = dc(hdc);
-		string s = Encoding.GetEncoding(932).GetString((byte*)lpString, c);
+		string s = ansi(lpString, c);
 		Font f = handleObject<Font>(d.m_hFont);
 		System.Drawing.Graphics g = d.graphics();
 		StringFormat sf = StringFormat.GenericTypographic;

@@ -218,7 +218,7 @@ internal static unsafe partial class Module1
 		WNDPROC proc;
 		if (!s_classes.TryGetValue(new string(lpClassName), out proc)) return null;
 		StandInWindow w = new StandInWindow(nWidth, nHeight);
-		if (lpWindowName != null) w.Text = Encoding.GetEncoding(932).GetString((byte*)lpWindowName, lstrlenA(lpWindowName));
+		if (lpWindowName != null) w.Text = ansi(lpWindowName, -1);
 		w.m_proc = proc;
 		w.m_hWnd = (HWND__*)newHandle(w);
 		w.m_hDCPaint = newDC(w);
