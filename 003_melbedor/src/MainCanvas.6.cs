@@ -968,7 +968,6 @@ internal partial class MainCanvas : CanvasEx
         Destination.resize(0);
         Transfer.resize(0);
         Route.resize(0);
-        Station.renewMesh();
         // The Bunki and Station slots are marked empty with y = -1 rather than being freed.
         for (int i = 0; i < Bunki.size(); i++)
         {
