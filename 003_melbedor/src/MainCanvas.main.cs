@@ -264,7 +264,6 @@ public int wm_timer_main(int t, int i) {
 		createScenario();
 	} else if (m_iState == 17) {
 		startGame_main3();
-		renewWndFundY();
 		setFund();
 		m_bRepaint = 1;
 	} else if (m_iState == 18) {
