@@ -236,7 +236,7 @@ internal static unsafe partial class Module1
 	// Loads a bitmap file (LR_LOADFROMFILE); a missing or unreadable file gives NULL.
 	public static void* LoadImageA(HINSTANCE__* hInst, sbyte* name, uint type, int cx, int cy, uint fuLoad)
 	{
-		string fn = new string(name).Replace('\\', '/');
+		string fn = ansi(name, -1).Replace('\\', '/');
 		if (!System.IO.File.Exists(fn)) return null;
 		try
 		{

@@ -10,7 +10,7 @@ internal static unsafe partial class Module1
 	public static void* CreateFileA(sbyte* lpFileName, uint dwDesiredAccess, uint dwShareMode, void* lpSecurityAttributes,
 		uint dwCreationDisposition, uint dwFlagsAndAttributes, void* hTemplateFile)
 	{
-		string fn = new string(lpFileName).Replace('\\', '/');
+		string fn = ansi(lpFileName, -1).Replace('\\', '/');
 		FileAccess access = (dwDesiredAccess & 0xC0000000) == 0xC0000000 ? FileAccess.ReadWrite
 			: (dwDesiredAccess & 0x40000000) != 0 ? FileAccess.Write : FileAccess.Read;
 		FileMode mode = dwCreationDisposition == 1 ? FileMode.CreateNew : dwCreationDisposition == 2 ? FileMode.Create
