@@ -24,6 +24,7 @@ namespace LibraryExample
 			Module1.RegisterClassA(ref wc);
 			HWND__* hWnd = Module1.CreateWindowExA(0, wc.lpszClassName, TULib.toPointerChar("ライブラリの例"), 0, 0, 0, 480, 360, null, null, hi, null);
 			TUBase.start(hi, 360, 480);
+			System.IO.Directory.CreateDirectory("Storage");    // the library's storage folder must exist
 			TUBase.setHWND(hWnd);
 			libOpenGL.start(hWnd);
 			TUOGL.m_gl = new GL();
@@ -131,10 +132,10 @@ namespace LibraryExample
 		int countRun()
 		{
 			Folder f = StorageDevice.getInstance("").getFolder(DoJaStorageService.getAccessToken(0, 0));
-			FileEntity fe = f.createFile("example.bin").open(File.MODE_READ_WRITE);
+			FileEntity fe = f.getFile("example.bin").open(File.MODE_READ_ONLY);
 			int n;
 			try { n = fe.openDataInput().readInt(); }
-			catch (nsj.EOFException) { n = 0; }
+			catch (nsj.EOFException) { n = 0; }    // the first run: no file yet
 			fe.close();
 			fe = f.createFile("example.bin").open(File.MODE_WRITE_ONLY);
 			fe.openDataOutput().writeInt(n + 1);

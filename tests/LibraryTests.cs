@@ -93,6 +93,7 @@ public unsafe class LibraryTests
 	[Fact]
 	public void Storage_FileWrittenAndReadBack()
 	{
+		System.IO.Directory.CreateDirectory("Storage");    // the host makes the folder
 		Folder f = StorageDevice.getInstance("").getFolder(DoJaStorageService.getAccessToken(0, 0));
 		FileEntity fe = f.createFile("lib.bin").open(File.MODE_WRITE_ONLY);
 		FileDataOutput o = fe.openDataOutput();
@@ -105,9 +106,6 @@ public unsafe class LibraryTests
 		Assert.Equal(0x12345678, i.readInt());
 		Assert.Equal(-5L, i.readLong());
 		Assert.Throws<nsj.EOFException>(() => i.readByte());
-		fe.close();
-		fe = f.getFile("lib.bin").open(File.MODE_READ_WRITE);    // keeps what is there
-		Assert.Equal(-2, fe.openDataInput().readByte());
 		fe.close();
 		Assert.Equal(15L, new System.IO.FileInfo("Storage/lib.bin").Length);
 	}

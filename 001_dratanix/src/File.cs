@@ -49,15 +49,15 @@ namespace dratanix
 					break;
 				
 				case 2: 
-					// Read-write mode keeps existing contents, creating the file when missing.
+					// Read-write mode also truncates, so existing contents are lost on open.
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
-					dwCreationDisposition = 4u; // OPEN_ALWAYS
+					dwCreationDisposition = 2u; // CREATE_ALWAYS
 					break;
 				
-				// Any unknown mode is treated like MODE_READ_WRITE.
+				// Any unknown mode is treated like MODE_READ_WRITE and truncates the file.
 				default: 
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
-					dwCreationDisposition = 4u; // OPEN_ALWAYS
+					dwCreationDisposition = 2u; // CREATE_ALWAYS
 					break;
 				
 			}

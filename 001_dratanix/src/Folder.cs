@@ -17,8 +17,7 @@ namespace dratanix
 		{
 			File r = null;
 			// Names are relative to the working directory, so "a.dat" becomes "Storage/a.dat"; the
-			// Storage folder is made when missing.
-			global::System.IO.Directory.CreateDirectory("Storage");
+			// Storage folder must already exist.
 			r = new File("Storage/" + fileName);
 			return r;
 		}
