@@ -1,10 +1,16 @@
 // Stand-in for Windows: the few gdi32 and shell32 calls that only the platform library
-// (001/002/004) makes - GetPixel, GetTextExtentPoint32A, ShellExecuteA - over System.Drawing
+// (001/002/004) makes - GetPixel, GetTextExtentPoint32A, GetObjectA, ShellExecuteA - over System.Drawing
 // and the desktop's URL opener, on the handle table of this folder.
 using System.Drawing;
 using System.Text;
 
 public struct tagSIZE { public int cx; public int cy; }
+public unsafe struct tagBITMAP
+{
+	public int bmType, bmWidth, bmHeight, bmWidthBytes;
+	public ushort bmPlanes, bmBitsPixel;
+	public void* bmBits;
+}
 
 internal static unsafe partial class Module1
 {
@@ -28,6 +34,16 @@ internal static unsafe partial class Module1
 		lpSize->cx = (int)System.Math.Ceiling(sz.Width);
 		lpSize->cy = (int)System.Math.Ceiling(f.GetHeight(g));
 		return 1;
+	}
+
+	// The size and depth of a bitmap (a tagBITMAP); 0, writing nothing, for another handle.
+	public static int GetObjectA(void* h, int c, void* pv)
+	{
+		Bitmap b = handleObject<Bitmap>(h);
+		if (b == null || c < sizeof(tagBITMAP)) return 0;
+		int bits = Image.GetPixelFormatSize(b.PixelFormat);
+		*(tagBITMAP*)pv = new tagBITMAP { bmWidth = b.Width, bmHeight = b.Height, bmWidthBytes = (b.Width * bits + 15) / 16 * 2, bmPlanes = 1, bmBitsPixel = (ushort)bits };
+		return sizeof(tagBITMAP);
 	}
 
 	// Opens lpFile (a URL) with the desktop's opener; above 32 on success, as in Windows.

@@ -602,6 +602,11 @@ namespace dratanix
         public unsafe PalettedImage(global::HBITMAP__* hBMP)
         {
             m_hBMP = hBMP;
+            // The image is its bitmap's size (0 x 0 when no bitmap was loaded).
+            global::tagBITMAP bm = new global::tagBITMAP();
+            global::Module1.GetObjectA(hBMP, sizeof(global::tagBITMAP), &bm);
+            m_iWidth = bm.bmWidth;
+            m_iHeight = bm.bmHeight;
         }
 
         public static PalettedImage createPalettedImage(int width, int height)
