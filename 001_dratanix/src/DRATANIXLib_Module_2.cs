@@ -71,13 +71,26 @@ namespace dratanix
     public partial class Timer
     {
         /// <summary>
-        /// The library runs one timer, IApplicationEx.s_tm; its listener gets each expiry.
+        /// Each expiry goes to the listener of the timer that fired: a timer's events carry its
+        /// index in s_timers (dwUser), given on its first start.
         /// </summary>
         public static global::LPTIMECALLBACK s_lpTimeProc = new global::LPTIMECALLBACK(timeProc);
+        private static System.Collections.Generic.List<Timer> s_timers = new System.Collections.Generic.List<Timer>();
+        private int m_iUser = -1;
+
+        private uint user()
+        {
+            if (m_iUser < 0)
+            {
+                m_iUser = s_timers.Count;
+                s_timers.Add(this);
+            }
+            return (uint)m_iUser;
+        }
 
         private static void timeProc(uint uTimerID, uint uMsg, uint dwUser, uint dw1, uint dw2)
         {
-            Timer t = IApplicationEx.s_tm;
+            Timer t = s_timers[(int)dwUser];
             t.m_listener.timerExpired(t);
         }
     }

@@ -134,7 +134,7 @@ namespace dratanix {
 			// 2 is the resolution argument of timeSetEvent (ms), and m_repeat the event type:
 			// 1 (TIME_PERIODIC) repeats, 0 fires once. timeBeginPeriod(1) asks for 1 ms timer
 			// resolution so short intervals are kept more closely.
-			Module1.timeSetEvent((uint)m_time, 2, s_lpTimeProc, 0U, (uint)m_repeat);
+			Module1.timeSetEvent((uint)m_time, 2, s_lpTimeProc, user(), (uint)m_repeat);
 		}
         public Timer() {
 	    }
