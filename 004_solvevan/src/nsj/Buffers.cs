@@ -209,13 +209,12 @@ namespace nsj
 	public DoubleBuffer(int capacity)
 	{
 	m_da=new double[capacity];
-	// DoubleBuffer and FloatBuffer set m_cap, so the base capacity() matches the array length.
-	m_cap=capacity;
+	m_lim=m_cap=capacity;
 	}
 	public DoubleBuffer(double[] da)
 	{
 	m_da=da;
-	m_cap=da.Length;
+	m_lim=m_cap=da.Length;
 	}
 	public static DoubleBuffer allocate(int capacity)
 	{
@@ -283,12 +282,12 @@ namespace nsj
 	public FloatBuffer(int capacity)
 	{
 	m_fa=new Single[capacity];
-	m_cap=capacity;
+	m_lim=m_cap=capacity;
 	}
 	public FloatBuffer(Single[] fa)
 	{
 	m_fa=fa;
-	m_cap=fa.Length;
+	m_lim=m_cap=fa.Length;
 	}
 	public static FloatBuffer allocate(int capacity)
 	{
@@ -430,10 +429,12 @@ namespace nsj
 	public LongBuffer(int capacity)
 	{
 	m_la=new long[capacity];
+	m_lim=m_cap=capacity;
 	}
 	public LongBuffer(long[] la)
 	{
 	m_la=la;
+	m_lim=m_cap=la.Length;
 	}
 	public static LongBuffer allocate(int capacity)
 	{
@@ -509,10 +510,12 @@ namespace nsj
 	public ShortBuffer(int capacity)
 	{
 	m_sa=new Int16[capacity];
+	m_lim=m_cap=capacity;
 	}
 	public ShortBuffer(short[] sa)
 	{
 	m_sa=sa;
+	m_lim=m_cap=sa.Length;
 	}
 	public static ShortBuffer allocate(int capacity)
 	{
@@ -586,6 +589,7 @@ namespace nsj
 	ByteBuffer bb=null;
 	bb=new ByteBuffer();
 	bb.m_sba=new sbyte[capacity];
+	bb.m_lim=bb.m_cap=capacity;
 	ByteBuffer b=bb;
 	return(b);
 	}
@@ -594,6 +598,7 @@ namespace nsj
 	ByteBuffer bb=null;
 	bb=new ByteBuffer();
 	bb.m_sba=new sbyte[capacity];
+	bb.m_lim=bb.m_cap=capacity;
 	ByteBuffer b=bb;
 	return(b);
 	}
@@ -730,6 +735,7 @@ namespace nsj
 	ByteBuffer bb=null;
 	bb=new ByteBuffer();
 	bb.m_sba=a;
+	bb.m_lim=bb.m_cap=a.Length;
 	ByteBuffer b=bb;
 	return(b);
 	}
