@@ -1539,7 +1539,8 @@ namespace solvevan
         //---------------------------------------------------------------------------------------
         public static DataInputStream s_openScratchpadDIS(int pos) {
             DataInputStream r = null;
-            r = Connector.openDataInputStream("scratchpad:///0;pos=" + pos);
+            // Slot pos is the file that openDataOutputStreamScratchPad(pos) writes.
+            r = openDataInputStreamScratchPad(pos);
           	return r;
         }
 
