@@ -116,11 +116,13 @@ namespace nsj
 	return(m_is);
 	}
 	/// <summary>
-	/// Throws IOException when the server cannot be reached.
+	/// Throws IOException when the URL is malformed or the server cannot be reached.
 	/// </summary>
 	public void connect()
 	{
-	global::System.Uri u=new global::System.Uri(m_sUrl);
+	global::System.Uri u;
+	if(!global::System.Uri.TryCreate(m_sUrl,global::System.UriKind.Absolute,out u))
+	throw new IOException();
 	sbyte* host=solvevan.TULib.toPointerChar(u.Host);
 	sbyte* path=solvevan.TULib.toPointerChar(u.PathAndQuery);
 	sbyte* verb=solvevan.TULib.toPointerChar(m_sMethod);
