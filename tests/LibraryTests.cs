@@ -52,6 +52,24 @@ public unsafe class LibraryTests
 	}
 
 	[Fact]
+	public void Image_LoadedBmpHasItsSizeAndDraws()
+	{
+		Image im;
+		Graphics g = newGraphics(out im);
+		using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(5, 3))
+		{
+			using (System.Drawing.Graphics bg = System.Drawing.Graphics.FromImage(b)) bg.Clear(System.Drawing.Color.Red);
+			b.Save("lib_image.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+		}
+		PalettedImage p = PalettedImage.createPalettedImage("lib_image.bmp");
+		Assert.Equal(5, p.getWidth());
+		Assert.Equal(3, p.getHeight());
+		g.drawImage(p, 10, 20);
+		Assert.Equal(0x0000ffu, pixel(im, 14, 22));    // COLORREF: red in the low byte
+		Assert.Equal(0u, pixel(im, 15, 22));
+	}
+
+	[Fact]
 	public void Dialog_ButtonsAndSoftKeys()
 	{
 		Image im;
@@ -108,6 +126,17 @@ public unsafe class LibraryTests
 		Assert.Throws<nsj.EOFException>(() => i.readByte());
 		fe.close();
 		Assert.Equal(15L, new System.IO.FileInfo("Storage/lib.bin").Length);
+	}
+
+	[Fact]
+	public void Scratchpad_SlotWrittenIsReadBack()
+	{
+		DataOutputStream o = TUJLib.openDataOutputStreamScratchPad(7);
+		o.writeInt(0x1234567);
+		o.close();
+		DataInputStream i = TUJLib.openScratchpadDataInputStream(7);
+		Assert.Equal(0x1234567, i.readInt());
+		i.close();
 	}
 
 	[Fact]
@@ -223,6 +252,15 @@ public unsafe class LibraryTests
 		Assert.Equal(0, s.startsWith(new nsj.String("日本人")));
 		Assert.Equal("-1,234,567", nsj.NumberFormat.getNumberInstance().format(-1234567));
 		Assert.Equal("-123", nsj.NumberFormat.getNumberInstance().format(-123));
+	}
+
+	[Fact]
+	public void FloatBuffer_PutCopiesTheElements()
+	{
+		nsj.FloatBuffer b = nsj.FloatBuffer.allocate(4);
+		b.put(nsj.FloatBuffer.wrap(new float[] { 1, 2, 3 }));
+		Assert.Equal(2f, b.get(1));
+		Assert.Equal(1, b.remaining());
 	}
 }
 }
