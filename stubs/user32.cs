@@ -108,20 +108,40 @@ internal unsafe class StandInWindow : System.Windows.Forms.Form
 		base.WndProc(ref m);
 	}
 
+	// The scan code of each virtual key's last press, for the key-ups of keyboardBack.
+	readonly int[] m_iaScan = new int[256];
+
+	void key(int vk, int sc, bool alt, bool down)
+	{
+		Module1.s_baKeyDown[vk] = down;
+		m_iaScan[vk] = sc;
+		bool sys = alt || vk == 0x79;  // Alt combinations and F10 are system keys
+		uint msg = (uint)(sys ? (down ? 0x104 : 0x105) : (down ? 0x100 : 0x101));
+		int lParam = 1 | ((sc & 0xff) << 16) | ((sc >> 8) << 24) | (alt ? 1 << 29 : 0) | (down ? 0 : (3 << 30));
+		Module1.postMessage(m_hWnd, msg, (uint)vk, lParam);
+	}
+
 	void key(KeyEventArgs e, bool down)
 	{
-		int vk = (int)e.KeyCode & 0xff;
-		Module1.s_baKeyDown[vk] = down;
-		int sc = Module1.scanCode(m_iKeycode);
-		bool sys = e.Alt || vk == 0x79;  // Alt combinations and F10 are system keys
-		uint msg = (uint)(sys ? (down ? 0x104 : 0x105) : (down ? 0x100 : 0x101));
-		int lParam = 1 | ((sc & 0xff) << 16) | ((sc >> 8) << 24) | (e.Alt ? 1 << 29 : 0) | (down ? 0 : (3 << 30));
-		Module1.postMessage(m_hWnd, msg, (uint)vk, lParam);
+		key((int)e.KeyCode & 0xff, Module1.scanCode(m_iKeycode), e.Alt, down);
 		e.Handled = true;
 	}
 
 	protected override void OnKeyDown(KeyEventArgs e) { key(e, true); }
 	protected override void OnKeyUp(KeyEventArgs e) { key(e, false); }
+
+	// A dialog that had the keyboard (IME, open-file) has closed: the keyboard comes back here, and
+	// each key still held is released, as its key-up went to the dialog.
+	public void keyboardBack()
+	{
+		if (IsDisposed) return;
+		Activate();
+		Focus();
+		for (int vk = 0; vk < 256; vk++)
+		{
+			if (Module1.s_baKeyDown[vk]) key(vk, m_iaScan[vk], false, false);
+		}
+	}
 
 	static int xy(MouseEventArgs e) { return (e.Y << 16) | (e.X & 0xffff); }
 
@@ -347,6 +367,11 @@ internal static unsafe partial class Module1
 		return (short)(s_baKeyDown[nVirtKey & 0xff] ? -128 : 0);
 	}
 
+	static void keyboardBack()
+	{
+		if (s_wnd != null) s_wnd.keyboardBack();
+	}
+
 	// The IME: a small text dialog over the window; OK gives the text (Shift-JIS, zero-ended) to
 	// proc, Cancel gives an empty string.
 	public static HWND__* DialogBoxIME(HWND__* hWndParent, sbyte* text, HFONT__* hf, IMECALLBACK proc)
@@ -371,6 +396,7 @@ internal static unsafe partial class Module1
 		};
 		f.FormClosed += (s, e) =>
 		{
+			keyboardBack();
 			byte[] b = sjis.GetBytes(f.DialogResult == DialogResult.OK ? tb.Text : "");
 			fixed (byte* p = new byte[b.Length + 1])
 			{
@@ -398,7 +424,9 @@ internal static unsafe partial class Module1
 			d.Filter = filter.ToString();
 			d.FilterIndex = (int)(ofn->nFilterIndex > 0 ? ofn->nFilterIndex : 1);
 			if (ofn->lpstrTitle != null) d.Title = sjis.GetString((byte*)ofn->lpstrTitle, lstrlenA(ofn->lpstrTitle));
-			if (d.ShowDialog(s_wnd) != DialogResult.OK) return 0;
+			DialogResult r = d.ShowDialog(s_wnd);
+			keyboardBack();
+			if (r != DialogResult.OK) return 0;
 			byte[] b = sjis.GetBytes(d.FileName);
 			if (b.Length + 1 > ofn->nMaxFile) return 0;
 			for (int i = 0; i < b.Length; i++) ofn->lpstrFile[i] = (sbyte)b[i];
