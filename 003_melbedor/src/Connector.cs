@@ -59,10 +59,8 @@ unsafe partial class Connector
         DataOutputStream o = null;
         o = new DataOutputStream();
 
-        // The 20-byte prefix is skipped as in the read case; a failed open throws, so the save
-        // reports it.
+        // The 20-byte prefix is skipped as in the read case; a failed open is not checked.
         o.m_h = solvevan.TULib.CreateFile_write(s + 20);
-        if (o.m_h == (void*)-1) throw new IOException();
 
         DataOutputStream o2 = o;
         return o2;

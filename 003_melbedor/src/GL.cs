@@ -1,11 +1,9 @@
 /// <summary>
 /// The game's OpenGL calls: GL 1.1 and GLU functions of the host (Module1) with the game's
-/// managed arrays pinned for the duration of each call. Pointer arrays given to glVertexPointer
-/// and the like are only read by the glDrawArrays of the same pinned block (TUOGL.drawArrays).
+/// managed arrays pinned for the duration of each call.
 /// </summary>
 unsafe static class GL
 {
-	public const uint GL_FRONT_AND_BACK = 1032;
 	public const uint GL_LIGHT0 = 16384;
 	public const uint GL_COLOR_MATERIAL = 2903;
 	public const uint GL_DEPTH_TEST = 2929;
@@ -15,14 +13,8 @@ unsafe static class GL
 	public const uint GL_AMBIENT = 4608;
 	public const uint GL_DIFFUSE = 4609;
 	public const uint GL_POSITION = 4611;
-	public const uint GL_AMBIENT_AND_DIFFUSE = 5634;
 	public const uint GL_MODELVIEW = 5888;
 	public const uint GL_PROJECTION = 5889;
-	public const uint GL_FLOAT = 5126;
-	public const uint GL_VERTEX_ARRAY = 32884;
-	public const uint GL_NORMAL_ARRAY = 32885;
-	public const uint GL_COLOR_ARRAY = 32886;
-	public const uint GL_TEXTURE_COORD_ARRAY = 32888;
 	public const uint GL_TEXTURE_MAG_FILTER = 10240;
 	public const uint GL_TEXTURE_MIN_FILTER = 10241;
 	public const int GL_NEAREST = 9728;
@@ -57,16 +49,7 @@ unsafe static class GL
 		Module1.gluLookAt(ex, ey, ez, cx, cy, cz, ux, uy, uz);
 	}
 
-	public static void glColor3f(float r, float g, float b) { Module1.glColor3f(r, g, b); }
 	public static void glColor4f(float r, float g, float b, float a) { Module1.glColor4f(r, g, b, a); }
-
-	public static void glMaterialfv(uint face, uint pname, float[] param)
-	{
-		fixed (float* p = param)
-		{
-			Module1.glMaterialfv(face, pname, p);
-		}
-	}
 
 	public static void glLightfv(uint light, uint pname, float[] param)
 	{
@@ -93,13 +76,6 @@ unsafe static class GL
 
 	public static void glTexParameteri(uint target, uint pname, int param) { Module1.glTexParameteri(target, pname, param); }
 	public static void glAlphaFunc(uint func, float rf) { Module1.glAlphaFunc(func, rf); }
-	public static void glEnableClientState(uint array) { Module1.glEnableClientState(array); }
-	public static void glDisableClientState(uint array) { Module1.glDisableClientState(array); }
-	public static void glVertexPointer(int size, float* p) { Module1.glVertexPointer(size, GL_FLOAT, 0, p); }
-	public static void glNormalPointer(float* p) { Module1.glNormalPointer(GL_FLOAT, 0, p); }
-	public static void glTexCoordPointer(int size, float* p) { Module1.glTexCoordPointer(size, GL_FLOAT, 0, p); }
-	public static void glColorPointer(int size, float* p) { Module1.glColorPointer(size, GL_FLOAT, 0, p); }
-	public static void glDrawArrays(uint mode, int first, int count) { Module1.glDrawArrays(mode, first, count); }
 	public static void glPushMatrix() { Module1.glPushMatrix(); }
 	public static void glPopMatrix() { Module1.glPopMatrix(); }
 	public static void glTranslatef(float x, float y, float z) { Module1.glTranslatef(x, y, z); }

@@ -12,7 +12,7 @@ class Graphics3D
 			return;
 		}
 		// The material cache is reset, so the first lit primitive always sets its material.
-		TUOGL.s_iMaterial = -1;
+		solvevan.TUOGL.s_iMaterial = -1;
 		if(obj.m_iType == Object3D.TYPE_PRIMITIVE)
 		{
 			renderPrimitive((Primitive)obj, tr);

@@ -219,17 +219,20 @@ public byte boot() {
 /// </summary>
 public void renewWndPos() {
 	int y = TUWnd2.m_iaH[m_iWndDate];
+	int[] a = new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets, m_iWndIncome, m_iWndSystem };
+	int[] b = new int[] { m_iWndStationState, m_iWndFormState, m_iWndYesNo, m_iWndRailTyp };
+	int i;
 
 	TUWnd.m_iaY[m_iWndTime] = y;
 	y += TUWnd2.m_iaH[m_iWndTime];
 	TUWnd.m_iaY[m_iWndMsg] = y;
 	y += TUWnd2.m_iaH[m_iWndMsg];
-	foreach (int w in new int[] { m_iWndTrainPrm, m_iWndTravelerPrm, m_iWndStationName, m_iWndStationNameS, m_iWndAccount, m_iWndAssets, m_iWndIncome, m_iWndSystem }) {
-		TUWnd.m_iaY[w] = y;
+	for (i = 0; i < a.Length; i++) {
+		TUWnd.m_iaY[a[i]] = y;
 	}
 	y += TUWnd2.m_iaH[m_iWndStationName];
-	foreach (int w in new int[] { m_iWndStationState, m_iWndFormState, m_iWndYesNo, m_iWndRailTyp }) {
-		TUWnd.m_iaY[w] = y;
+	for (i = 0; i < b.Length; i++) {
+		TUWnd.m_iaY[b[i]] = y;
 	}
 	TUWnd.m_iaX[m_iWndRailTyp] = getWidth() - TUWnd2.m_iaW[m_iWndRailTyp];
 }
@@ -359,7 +362,7 @@ public void checkTitleKey() {
 			m_iState = 15;
 		}
 	} else if (w == m_iWndTitleChoDiaUnit) {
-		setDiaUnit(new int[] { 10, 15, 20, 30, 60 }[p]);
+		setDiaUnit(s_iaDiaUnit[p]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMeshSize) {
 		setMeshSize(50 << p);
@@ -382,6 +385,11 @@ public void checkTitleKey() {
 		endCmdWnd();
 	}
 }
+
+/// <summary>
+/// The dia units of the title's dia unit window, in minutes.
+/// </summary>
+public static readonly int[] s_iaDiaUnit = { 10, 15, 20, 30, 60 };
 
 public void endAllCmdWnd() {
 	while (m_vWnd.size() > 0) {
@@ -436,13 +444,18 @@ public byte openChoiceWnd() {
 	createChoiceWnd(32, 16);
 	m_iaChoiceWnd = a;
 	for (i = 0; i < a.Length / 2; i++) {
-		TUWnd.setString(m_iWndChoice, i, new string[] { "列車", "ホーム", "駅", "分岐", "旅客" }[a[i * 2] - 1] + " " + a[i * 2 + 1]);
+		TUWnd.setString(m_iWndChoice, i, s_saChoice[a[i * 2] - 1] + " " + a[i * 2 + 1]);
 	}
 	m_bWndChoice = 1;
 	startCmdWnd(m_iWndChoice);
 
 	return 1;
 }
+
+/// <summary>
+/// The names of the choice window's kinds, kind 1 first.
+/// </summary>
+public static readonly string[] s_saChoice = { "列車", "ホーム", "駅", "分岐", "旅客" };
 
 /// <summary>
 /// Keys of what was chosen: a station's name or removal, a platform's or point's timetable
@@ -897,7 +910,7 @@ public void putStationState(int w, int st) {
 public void putFormState() {
 	int f = m_iIdx;
 
-	TUWnd.setString(m_iWndFormState, 0, (Form.m_no[f] + 1) + "番線");
+	TUWnd.setString(m_iWndFormState, 0, Form.m_no[f] + "番線");
 	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
 	TUWnd.setString(m_iWndFormState, 2, "発車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) + "本");
 }
@@ -1024,9 +1037,6 @@ public void setIMEText() {
 	m_bRepaint = 1;
 }
 
-/// <summary>
-/// Save slot n is the file savedata_n.bin beside the program.
-/// </summary>
 /// <summary>
 /// Save slot n as the scratchpad name Connector takes, zero-ended: its 20-byte prefix, then the
 /// path of savedata_n.bin beside the program.
@@ -1523,7 +1533,7 @@ public byte loadGame() {
 public unsafe void importFile(int n) {
 	sbyte* fn = stackalloc sbyte[260];
 	// The pairs are split by zero bytes, which a J_String would end at.
-	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(new string[] { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" }[n]);
+	sbyte[] f = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(s_saImportFilter[n]);
 
 	*fn = 0;
 	fixed (sbyte* p = f) {
@@ -1541,6 +1551,11 @@ public unsafe void importFile(int n) {
 	setFund();
 	m_bRepaint = 1;
 }
+
+/// <summary>
+/// The open-file filters of importFile, by its n.
+/// </summary>
+public static readonly string[] s_saImportFilter = { "CSV (*.csv)\0*.csv\0\0", "DXF (*.dxf)\0*.dxf\0\0", "XML (*.xml)\0*.xml\0\0" };
 
 /// <summary>
 /// The sketch under the map from a file chosen in the open-file dialog; cancelling it takes the

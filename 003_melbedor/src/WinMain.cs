@@ -92,6 +92,8 @@ unsafe partial class Module1
 	/// </summary>
 	public static MainCanvas startGame()
 	{
+		// The game's TUOGL draws through the library's, which calls GL through this object.
+		solvevan.TUOGL.m_gl = new RalteNex.j.awt.GL();
 		taldelia app = new taldelia();
 		taldelia.s_o = app;
 		IApplication.s_o = app;

@@ -222,8 +222,6 @@ partial class TextureData: JObject
 
 partial class TUOGL: JObject
 {
-	public static int s_iMaterial = 0;
-
 	public static TextureData s_td = null;
 
 	public static void bindTexture(TextureData td)
@@ -259,53 +257,23 @@ partial class TUOGL: JObject
 	// c is a COLORREF (0x00BBGGRR), as toGLColor gives it.
 	public static void _glColor3f(int c)
 	{
-		GL.glColor3f((float)(c & 255) / 255, (float)(c >> 8 & 255) / 255, (float)(c >> 16 & 255) / 255);
+		solvevan.TUOGL._glColor3f(c);
 	}
 
-	// c is 0xRRGGBB; s_iMaterial keeps the material last set, -1 for none.
+	// c is 0xRRGGBB; the library's TUOGL keeps the material last set in its s_iMaterial.
 	public static void m_glMaterialfv(int c)
 	{
-		if (s_iMaterial == c) {
-			return;
-		}
-		s_iMaterial = c;
-		float[] fa = new float[4];
-		fa[0] = (float)(c >> 16 & 255) / 255;
-		fa[1] = (float)(c >> 8 & 255) / 255;
-		fa[2] = (float)(c & 255) / 255;
-		fa[3] = 1.0f;
-		GL.glMaterialfv(GL.GL_FRONT_AND_BACK, GL.GL_AMBIENT_AND_DIFFUSE, fa);
+		solvevan.TUOGL.m_glMaterialfv(c);
 	}
 
 	// Draws va (x, y, z per vertex) as mode with the optional per-vertex normals (3), texture
-	// coordinates (2) and colours (3).
-	public static unsafe void drawArrays(int mode, float[] va, float[] na, float[] ta, float[] ca)
+	// coordinates (2) and colours (3); a primitive without vertices draws nothing.
+	public static void drawArrays(int mode, float[] va, float[] na, float[] ta, float[] ca)
 	{
 		if (va == null || va.Length < 3) {
 			return;
 		}
-		fixed (float* pv = va, pn = na, pt = ta, pc = ca)
-		{
-			GL.glVertexPointer(3, pv);
-			GL.glEnableClientState(GL.GL_VERTEX_ARRAY);
-			if (na != null) {
-				GL.glNormalPointer(pn);
-				GL.glEnableClientState(GL.GL_NORMAL_ARRAY);
-			}
-			if (ta != null) {
-				GL.glTexCoordPointer(2, pt);
-				GL.glEnableClientState(GL.GL_TEXTURE_COORD_ARRAY);
-			}
-			if (ca != null) {
-				GL.glColorPointer(3, pc);
-				GL.glEnableClientState(GL.GL_COLOR_ARRAY);
-			}
-			GL.glDrawArrays((uint)mode, 0, va.Length / 3);
-			GL.glDisableClientState(GL.GL_COLOR_ARRAY);
-			GL.glDisableClientState(GL.GL_TEXTURE_COORD_ARRAY);
-			GL.glDisableClientState(GL.GL_NORMAL_ARRAY);
-			GL.glDisableClientState(GL.GL_VERTEX_ARRAY);
-		}
+		solvevan.TUOGL.drawArrays(mode, va, na, ta, ca);
 	}
 
 	public static void ClearLoadIdentity()

@@ -703,12 +703,12 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			int xxxsp1;
             // The limit is the smallest of the train's top speed, the rail limit and the signal
             // limit, all in km/h * 10, scaled by m_timesc / 4 into movement units per count.
-				xxxsp1 = ( ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
-					? getMaxSP_km(n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
-					< ( int) getSignalSPkm( n)
-					? ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
-					? getMaxSP_km( n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
-					: ( int) getSignalSPkm( n)) * m_timesc / 4;
+			xxxsp1 = ( ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
+				? getMaxSP_km(n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
+				< ( int) getSignalSPkm( n)
+				? ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
+				? getMaxSP_km( n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
+				: ( int) getSignalSPkm( n)) * m_timesc / 4;
 			// Mode 3 (from a stop on to the brake point) goes no faster than 150. It was 150 even
 			// above the limit, so the train was cut back to the limit, set to mode 3 again and
 			// never braked to a stop.
