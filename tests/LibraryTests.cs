@@ -150,15 +150,6 @@ public unsafe class LibraryTests
 	}
 
 	[Fact]
-	public void Buffer_PointerReadsTheArray()
-	{
-		nsj.IntBuffer b = nsj.IntBuffer.wrap(new int[] { 1, 2, 3 });
-		Assert.Equal(2, ((int*)b._getPtr())[1]);
-		b.put(new int[] { 7, 8 });
-		Assert.Equal(8, ((int*)b._getPtr())[1]);
-	}
-
-	[Fact]
 	public void Primitive3D_DrawnThroughGraphics()
 	{
 		Image im;

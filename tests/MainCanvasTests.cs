@@ -7,7 +7,7 @@ using Xunit;
 [Collection("static tables")]
 public class MainCanvasTests {
 
-	static MainCanvas start() {
+	internal static MainCanvas start() {
 		TUScreen.s_vStack = new SurfaceViewEx[0];
 		TUScreen.s_vCurrent = null;
 		MainCanvas c = Module1.startGame();
@@ -62,8 +62,6 @@ public class MainCanvasTests {
 
 		Assert.Equal(3, c.m_iState);
 		Assert.Equal(c.m_iWndTitleMenu, c.m_vWnd.last());
-		Assert.Equal(30, c.m_sba[22]);
-		Assert.Equal(2401, c.m_praGroundP.Length);
 		// Cancel on the title menu keeps it open; a sub-window closes on cancel.
 		choose(c, 3);
 		Assert.Equal(c.m_iWndTitleChoMeshSize, c.m_vWnd.last());

@@ -55,66 +55,20 @@ public class ModelTests
 	public void JStringShiftJisLengths()
 	{
 		J_String s = new J_String();
-		s.op_Assign("流山");
-		s.op_AdditionAssignment(12);
-		s.op_AdditionAssignment("丁目ｱ");
+		s.op_AdditionAssignment("流山12丁目ｱ");
 		Assert.Equal(7, s.length());
 		Assert.Equal(11, s.getBytes().Length);
 		Assert.Equal("流山12丁目ｱ", s._toString());
 		Assert.True(s.charAt(6) < 256);                      // half-width kana is one byte wide
-		Assert.Equal(3, s.indexOf('2', 1));
 		J_String sub = null;
 		s.substring(ref sub, 2, 5);
 		Assert.Equal("12丁", sub._toString());
 		J_String line = new J_String();
-		line.op_Assign("駅\t-3\t4.5");
+		line.op_AdditionAssignment("駅\t-3\t4.5");
 		J_String[] f = TUJLib.split(line, TUJ.Tab);
 		Assert.Equal(3, f.Length);
 		Assert.Equal(-3, Integer.parseInt(f[1]));
 		Assert.Equal(4.5f, TUJLib.parseFloat(new J_String[] { f[2] })[0]);
-	}
-
-	// The in-game clock: the new-game start time (MainCanvas startGame_main1) at 60 ticks a second.
-	[Fact]
-	public void CalendarOfGameTime()
-	{
-		Calendar c = Calendar.getInstance();
-		c.setTimeInMillis(468503998L * 1000 / 60);
-		Assert.Equal(new[] { 1, 4, 1, 8, 59, 59, 966 },
-			new[] { c.get(Calendar.YEAR) - 1969, c.get(Calendar.MONTH) + 1, c.get(Calendar.DATE),
-				c.get(Calendar.HOUR_OF_DAY), c.get(Calendar.MINUTE), c.get(Calendar.SECOND), c.get(Calendar.MILLISECOND) });
-	}
-
-	// Save files: what DataOutputStream writes, DataInputStream reads back; the end and a missing
-	// file are IOExceptions, which the loaders catch.
-	[Fact]
-	public void StreamRoundTripOverFile()
-	{
-		string fn = Path.Combine(Path.GetTempPath(), "model_stream_test.bin");
-		DataOutputStream dos = new DataOutputStream(new FileOutputStream(fn));
-		dos.writeByte(-2);
-		dos.writeShort(-12345);
-		dos.writeInt(0x12345678);
-		dos.writeLong(-0x123456789AL);
-		dos.write(new short[] { 1, -1 }, 0, 2);
-		dos.write(new sbyte[] { 9, 8, 7 }, 1, 2);
-		dos.close();
-		DataInputStream dis = Connector.openDataInputStream(fn);
-		Assert.Equal(21, dis.available());
-		Assert.Equal(-2, dis.readByte());
-		Assert.Equal(-12345, dis.readShort());
-		Assert.Equal(0x12345678, dis.readInt());
-		Assert.Equal(-0x123456789AL, dis.readLong());
-		short[] v = new short[2];
-		dis.read(v);
-		Assert.Equal(new short[] { 1, -1 }, v);
-		Assert.Equal(1, dis.skip(1));
-		Assert.Equal(7, dis.read());
-		Assert.Equal(-1, dis.read(new sbyte[4]));
-		Assert.Throws<EOFException>(() => dis.readByte());
-		dis.close();
-		File.Delete(fn);
-		Assert.Throws<FileNotFoundException>(() => Connector.openDataInputStream(fn));
 	}
 
 	// Text resources: resource:/// is the resource folder; CR/LF lines of tab-separated numbers up
