@@ -808,6 +808,10 @@ public void execPaint_main() {
 		if (m_bTravelerCmd != 0) {
 			TUWnd2.put(m_iWndTravelerPrm);
 		}
+		// The station of the platform the chosen train is at, placed by setTrainStateC.
+		if (m_bPutTrainStC != 0 && m_iTrainIdx >= 0) {
+			TUWnd2.put(m_iWndTrainStateC);
+		}
 		if (m_bFormCmd != 0) {
 			putFormDia();
 		}
