@@ -63,14 +63,15 @@ public void setTrainStateC(int ti, int fo) {
 	i = 6;
 
 	// On screens narrower than 18 font cells, the label moves up by 13 sixths of a font height for
-	// each step of m_sba[4] & 3. A value of 2 gives i = 32.
+	// each step of m_sba[4] & 3, over the fund window (renewWndFundY). A value of 2 gives i = 32.
 	if (getWidth() / getFontSize() < 18) {
 		i += (m_sba[4] & 3) * 13;
 	}
 
-	// Right-aligned, with each byte of the name taken as half a font cell wide.
+	// The name's 18-byte slot, each byte half a font cell wide, ends at the right edge; the rows
+	// count from the bottom of the map, as the fund window's, so the function bar leaves it seen.
 	TUWnd.m_iaX[m_iWndTrainStateC] = getWidth() - 2 - getFontSize() * s.getBytes().Length / 2;
-	TUWnd.m_iaY[m_iWndTrainStateC] = getHeight() - getFontSize() * i / 6;
+	TUWnd.m_iaY[m_iWndTrainStateC] = getMapHeight() - getFontSize() * i / 6;
 }
 
 public void	renewCostForm(byte yard) {
