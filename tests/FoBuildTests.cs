@@ -62,6 +62,8 @@ public class FoBuildTests {
 		Assert.NotEqual(Rail.getHS(a), Rail.getHS(b));
 		Assert.Equal(3, Antenna.getType(Z, 0, 1000));
 
+		// The layout keeps a player's signal; the removal tool takes its mark off first.
+		Antenna.setType(Antenna.searchIndex(Z, 0, 1000), 1);
 		Heisoku.eraseSignalAntennaHeisoku(Z, 0, 1000);
 		Assert.Equal(-1, Antenna.searchIndex(Z, 0, 1000));
 		Assert.Equal(before, Rail.getHS(Rail.getIndex(Z, 0, 0, Z, 0, 3000)));

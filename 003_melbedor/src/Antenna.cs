@@ -107,11 +107,11 @@ class Antenna {
 
 	/// <summary>
 	/// Returns 0, and changes nothing, when n is no live antenna (a dead end gives -1 from
-	/// Heisoku.division).
+	/// Heisoku.division) or has type t already (setSignal charges only for a 1).
 	/// </summary>
 	public static byte setType(int n, int t) {
 
-		if (isValid(n) == 0) {
+		if (isValid(n) == 0 || m_t[n] == t) {
 			return 0;
 		}
 

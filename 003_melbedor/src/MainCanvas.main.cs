@@ -196,7 +196,11 @@ public byte boot() {
 	m_iWndCStation = createWnd(48, 48, 3, 8, 0x000066, new string[] { "ホーム", "車庫", "駅舎" });
 	m_iWndCSignal = createWnd(48, 48, 2, 8, 0x000066, new string[] { "設置", "撤去" });
 	m_iWndCProp = createWnd(48, 48, 3, 8, 0x000066, new string[] { "購入", "売却", "建物" });
-	m_iWndCPBuild = createWnd(64, 80, 2, 8, 0x000066, new string[] { "建設", "撤去" });
+	m_iWndCPBuild = createWnd(64, 80, 3, 8, 0x000066, new string[] { "住宅", "事務所", "撤去" });
+	m_iWndCPBType = createWnd(80, 112, 12, 6, 0x000066, new string[0]);
+	for (i = 0; i < 12; i++) {
+		TUWnd.setString(m_iWndCPBType, i, (i + 1) + "階");
+	}
 	m_iWndCRoad = createWnd(48, 48, 2, 8, 0x000066, new string[] { "建設", "撤去" });
 	m_iWndCFunc = createWnd(48, 48, 10, 10, 0x000066, new string[] { "ロード", "セーブ", "財務表示", "文字", "グリッド", "カーソル", "時刻表示", "読込", "表示", "タイトル" });
 	m_iWndCFCLoad = createWnd(64, 80, 4, 8, 0x000066, new string[] { "駅 CSV", "線路 DXF", "地形 XML", "下絵" });
@@ -424,13 +428,23 @@ public void checkMapKey(int ms) {
 /// </summary>
 public byte openChoiceWnd() {
 	int[] a = new int[0];
-	int i;
+	int[][] k = new int[5][];
+	int i, j;
 
-	foreach (int n in Train.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 1, n }); }
-	foreach (int n in searchFormIndex(m_sdwa[13], m_sdwa[14]) ?? new int[0]) { a = TUJLib.arrayadd(a, new int[] { 2, n }); }
-	foreach (int n in searchStationIndex(m_sdwa[13], m_sdwa[14])) { a = TUJLib.arrayadd(a, new int[] { 3, n }); }
-	foreach (int n in Bunki.searchIndex_myx(m_swa[4], m_swa[5])) { a = TUJLib.arrayadd(a, new int[] { 4, n }); }
-	foreach (int n in Traveler.searchIndex(m_sdwa[13], m_sdwa[14], Sub.m_iMS / 2)) { a = TUJLib.arrayadd(a, new int[] { 5, n }); }
+	k[0] = Train.searchIndex_myx(m_swa[4], m_swa[5]);
+	k[1] = searchFormIndex(m_sdwa[13], m_sdwa[14]);
+	k[2] = searchStationIndex(m_sdwa[13], m_sdwa[14]);
+	k[3] = Bunki.searchIndex_myx(m_swa[4], m_swa[5]);
+	k[4] = Traveler.searchIndex(m_sdwa[13], m_sdwa[14], Sub.m_iMS / 2);
+	for (i = 0; i < 5; i++) {
+		// searchFormIndex gives null for none; a removed point keeps its cell (Bunki.remove frees
+		// only m_y), so only live points are offered.
+		for (j = 0; k[i] != null && j < k[i].Length; j++) {
+			if (i != 3 || Bunki.isValid(k[i][j]) != 0) {
+				a = TUJLib.arrayadd(a, i + 1, k[i][j]);
+			}
+		}
+	}
 	if (a.Length == 0) { return 0; }
 
 	createChoiceWnd(32, 16);
@@ -481,10 +495,25 @@ public void checkChosenKey() {
 	}
 	int w = (m_bFormCmd != 0 ? (m_bFormDia == 0 ? m_iWndFormCmd : m_iWndFormDia) : (m_bBunkiDia == 0 ? m_iWndPointCmd : m_iWndBunkiDia));
 	c = checkDiaKey(w);
+	if (w == m_iWndBunkiDia) {
+		// The arrow on the point shows the way of the item at the window's cursor.
+		setArrowPoint();
+	}
 	if (c == 0) { return; }
 	if (w == m_iWndFormCmd || w == m_iWndPointCmd) {
 		if (c == 1) {
-			if (m_bFormCmd != 0) { setWndFormDia(); m_bFormDia = 1; } else { setWndBunkiDia(); m_bBunkiDia = 1; }
+			if (m_bFormCmd != 0) {
+				setWndFormDia();
+				m_bFormDia = 1;
+			} else {
+				// The rail cursor goes on the point, where drawArrow puts its arrow.
+				setWndBunkiDia();
+				m_bBunkiDia = 1;
+				m_sdwa[12] = Bunki.m_z[m_iIdx];
+				m_sdwa[13] = Bunki.m_y[m_iIdx];
+				m_sdwa[14] = Bunki.m_x[m_iIdx];
+				setArrowPoint();
+			}
 			TUWnd2.startCmd(m_bFormCmd != 0 ? m_iWndFormDia : m_iWndBunkiDia);
 			return;
 		}
@@ -759,6 +788,9 @@ public void execPaint_main() {
 			putCursorM(g);
 		} else {
 			putCursorR(g);
+		}
+		if (m_bBunkiDia != 0) {
+			drawArrow();
 		}
 		if (m_bPutDateTime == 0) {
 			TUWnd2.put(m_iWndDate);
@@ -1116,10 +1148,18 @@ public void checkCmdKey(int ms) {
 		}
 		startTool(31 + p, 1, 100 + p);
 	} else if (w == m_iWndCPBuild) {
-		m_iIdx = 28;
-		startTool(33 + p, 1, -1);
+		if (p < 2) {
+			startCmdWnd(m_iWndCPBType);
+			return;
+		}
+		startTool(34, 1, -1);
+	} else if (w == m_iWndCPBType) {
+		// The map types of getConstructionCost: houses 28-39 and offices 40-51, by storeys.
+		m_iIdx = 28 + TUWnd2.m_ia2Pos[m_iWndCPBuild] * 12 + p;
+		startTool(33, 1, -1);
 	} else if (w == m_iWndCRoad) {
-		startTool(41 + p, 1, (p == 0 ? -1 : 500));
+		// Roads go along the line from the first select to the second (selectLine).
+		startTool(41 + p, 1, 500 + p);
 	} else if (w == m_iWndCFunc) {
 		execFuncCmd(p);
 		return;
@@ -1204,6 +1244,11 @@ public void execFuncCmd(int p) {
 public static readonly int[] s_iaPutFlag = { 7, 8, 9, 12, 13, 14, 23 };
 
 /// <summary>
+/// The storeys of the building type chosen in m_iWndCPBuild.
+/// </summary>
+public int m_iWndCPBType;
+
+/// <summary>
 /// Starts tool n on the map with the cell cursor (cell != 0) or the rail cursor, ft the preview
 /// putCursorM/R draws once a start point is set (-1 none).
 /// </summary>
@@ -1238,6 +1283,11 @@ public void endTool() {
 public void renewToolCost() {
 	int n = m_iCmdNow;
 
+	if (n == 33) {
+		renewCostBuildProp();
+	} else if (n == 34) {
+		renewCostRemoveProp();
+	}
 	if (m_iFY == -1) { return; }
 	if (n == 3 || n == 4) {
 		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
@@ -1257,7 +1307,7 @@ public void execTool() {
 	int n = m_iCmdNow;
 
 	m_bRepaint = 1;
-	if (n == 13 || n == 33 || n == 34 || n == 41 || n == 42 || n == 5 || n == 6 || n == 7 || n == 21 || n == 22) {
+	if (n == 13 || n == 33 || n == 34 || n == 5 || n == 6 || n == 7 || n == 21 || n == 22) {
 		execToolOne(n);
 		return;
 	}
@@ -1291,6 +1341,12 @@ public void execTool() {
 		buyTochi();
 	} else if (n == 32) {
 		sellTochi();
+	} else if (n == 41) {
+		selectLine(m_iFY, m_iFX, m_swa[4], m_swa[5], 0);
+		createRoad(m_iaMeshList);
+	} else if (n == 42) {
+		selectLine(m_iFY, m_iFX, m_swa[4], m_swa[5], 1);
+		eraseRoad(m_iaMeshList);
 	}
 	m_iFY = -1;
 }
@@ -1305,14 +1361,29 @@ public void execToolOne(int n) {
 			removeRail();
 		}
 		Rail.renewPutList();
-	} else if (n == 7) {
-		// A point is set where the cursor is on a rail end, splitting the rails there.
-		addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
+	} else if (n == 7 && Bunki.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]) < 0) {
+		// A point goes where none stands and, once addPoint has split the rail through the
+		// cursor, a rail ends from which two ways go on (Bunki.add and setArrowPoint read them).
+		// Elsewhere the split is joined again.
+		Rail.division(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		if (Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]) >= 0) {
+			addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
+		} else {
+			Rail.merge(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		}
 	} else if (n == 13) {
 		constructStation();
 	} else if (n == 21) {
-		setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		// Only on a rail at the cursor (Heisoku.division reads the rails there).
+		if (Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]).Length > 0) {
+			setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		}
 	} else if (n == 22) {
+		// The layout keeps a player's signal (Rail.investigateAntenna gives 3 where it needs none
+		// itself): the tool takes it back to a plain boundary, which eraseSignal then removes.
+		if (Rail.investigateAntenna(m_sdwa[12], m_sdwa[13], m_sdwa[14]) == 3) {
+			Antenna.setType(Antenna.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]), 1);
+		}
 		eraseSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 	} else if (n == 33 || n == 34) {
 		m_iNY = -1;
@@ -1323,12 +1394,6 @@ public void execToolOne(int n) {
 			renewCostRemoveProp();
 			if (m_sqwCost >= 0) { removeProp(); }
 		}
-	} else if (n == 41) {
-		m_sqwCost = (isRoad(m_swa[4], m_swa[5]) != 0 ? -1 : 1000);
-		createRoad();
-	} else if (n == 42) {
-		m_sqwCost = 20;
-		eraseRoad(new int[] { m_swa[4], m_swa[5] });
 	}
 	setFund();
 }

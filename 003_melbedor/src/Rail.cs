@@ -978,8 +978,9 @@ class Rail
 
 	/// <summary>
 	/// The antenna the layout needs at z,y,x: 2 where three or more pieces meet (a junction), 1 at
-	/// the edge of a platform (the pieces there belong to different forms, or one to none), -1
-	/// elsewhere, so an antenna set by the player there may be erased.
+	/// the edge of a platform (the pieces there belong to different forms, or one to none), 3 where
+	/// the player's signal stands between two pieces (Heisoku.checkSignalAntennaHeisoku keeps it),
+	/// -1 elsewhere, so an antenna there may be erased.
 	/// </summary>
 	public static int investigateAntenna( int z , int y , int x )
 	{
@@ -991,6 +992,8 @@ class Rail
 			return 2;
 		if ( FoBuild.searchForm_rail( a[0] ) != FoBuild.searchForm_rail( a[1] ) )
 			return 1;
+		if ( Antenna.getType( z , y , x ) == 3 )
+			return 3;
 
 		return -1;
 	}

@@ -1,0 +1,163 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
+using Xunit;
+
+// The command menu's point, signal, building and road tools on the flat map, used with the keys
+// as a player does: the menu, then select at the cursor.
+[Collection("static tables")]
+public class ConstructionToolTests {
+	const int ESC = 1, ENTER = 28, DOWN = 336;
+
+	// Cancel drops a tool in use, then opens the command menu, where the items are chosen.
+	static void tool(MainCanvas c, params int[] items) {
+		if (c.m_iCmdNow != 0) {
+			MainCanvasTests.press(c, ESC);
+		}
+		MainCanvasTests.press(c, ESC);
+		for (int i = 0; i < items.Length; i++) {
+			MainCanvasTests.choose(c, items[i]);
+		}
+	}
+
+	// The paint's graphics, which the line tools draw their cells on when they act.
+	static unsafe void screen(MainCanvas c) {
+		Graphics g = new Graphics();
+		g.m_hDC = Module1.CreateCompatibleDC(null);
+		Module1.SelectObject(g.m_hDC, Module1.CreateCompatibleBitmap(g.m_hDC, 800, 600));
+		c.s_tug.m_g = g;
+	}
+
+	// Select with the rail cursor (y, x), or with the cell cursor (my, mx).
+	static void atRail(MainCanvas c, int y, int x) {
+		c.m_sdwa[13] = y;
+		c.m_sdwa[14] = x;
+		MainCanvasTests.press(c, ENTER);
+	}
+
+	static void atCell(MainCanvas c, int my, int mx) {
+		c.m_swa[4] = (short)my;
+		c.m_swa[5] = (short)mx;
+		MainCanvasTests.press(c, ENTER);
+	}
+
+	// A rail at ground height, of type 3 (it buys no land).
+	static void lay(MainCanvas c, int fy, int fx, int ty, int tx) {
+		c.addRail(3, 12, (int)Map.getZ_RYX(fy, fx), fy, fx, (int)Map.getZ_RYX(ty, tx), ty, tx);
+	}
+
+	[Fact]
+	public void PointAndSignalToolsOnGrassChangeNothing() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		long fund = c.m_la[1];
+		int a = Antenna.size(), b = Bunki.count();
+
+		tool(c, 0, 6);
+		atRail(c, 5000, 5000);
+		tool(c, 3, 0);
+		atRail(c, 5000, 5000);
+
+		Assert.Equal(18, c.m_iState);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(a, Antenna.size());
+		Assert.Equal(b, Bunki.count());
+	}
+
+	// A junction whose branch parts at 60 degrees gets no point when laid; the point tool sets
+	// one, its timetable's arrow shows the way of each item, and once removed it is no longer
+	// offered at its cell (select there opens the command menu).
+	[Fact]
+	public void PointToolSetsAPointItsArrowShowsTheWayAndRemovalUnlistsIt() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		lay(c, 5000, 3000, 5000, 4000);
+		lay(c, 5000, 4000, 5000, 5000);
+		lay(c, 5000, 4000, 5850, 4500);
+		Assert.Equal(-1, Bunki.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000));
+
+		tool(c, 0, 6);
+		atRail(c, 5000, 4000);
+		int p = Bunki.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000);
+		Assert.True(p >= 0);
+
+		MainCanvasTests.press(c, ESC);
+		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
+		Assert.Equal(c.m_iWndChoice, c.m_vWnd.last());
+		MainCanvasTests.press(c, ENTER);
+		MainCanvasTests.choose(c, 0);
+		Assert.Equal(new[] { 0, 1000 }, new[] { c.m_iArrowY, c.m_iArrowX });
+		MainCanvasTests.press(c, DOWN);
+		Assert.Equal(new[] { 850, 500 }, new[] { c.m_iArrowY, c.m_iArrowX });
+		MainCanvasTests.press(c, ESC);
+
+		MainCanvasTests.choose(c, 1);
+		Assert.Equal(0, Bunki.isValid(p));
+		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
+		Assert.Equal(c.m_iWndCmd, c.m_vWnd.last());
+	}
+
+	[Fact]
+	public void SignalPlacedTwiceIsChargedOnceAndRemovalKeepsItsNeighbour() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		lay(c, 5000, 3000, 5000, 7000);
+		long fund = c.m_la[1];
+
+		tool(c, 3, 0);
+		atRail(c, 5000, 4000);
+		atRail(c, 5000, 4000);
+		Assert.Equal(fund - 1000, c.m_la[1]);
+		atRail(c, 5000, 5000);
+
+		tool(c, 3, 1);
+		atRail(c, 5000, 4000);
+		int z = (int)Map.getZ_RYX(5000, 5000);
+		Assert.Equal(-1, Antenna.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000));
+		Assert.Equal(3, Antenna.getType(z, 5000, 5000));
+		Assert.True(Rail.getSignal(Rail.getAll_StartEnd(z, 5000, 5000)[0]) >= 0);
+	}
+
+	// The line is priced per cell with getPrice when built and 100 a road cell when removed; the
+	// removal passes over a house, which stays.
+	[Fact]
+	public void RoadLineIsBuiltAndErasedAtItsPrices() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		long price = 0;
+		for (int x = 100; x <= 104; x++) {
+			price += c.getPrice(100, x);
+		}
+		c.constructBuilding(100, 106, 28, -1);
+		screen(c);
+		long fund = c.m_la[1];
+
+		tool(c, 5, 0);
+		atCell(c, 100, 100);
+		atCell(c, 100, 104);
+		Assert.Equal(fund - price, c.m_la[1]);
+		for (int x = 100; x <= 104; x++) {
+			Assert.Equal(1, c.isRoad(100, x));
+		}
+
+		tool(c, 5, 1);
+		atCell(c, 100, 100);
+		atCell(c, 100, 106);
+		Assert.Equal(fund - price - 500, c.m_la[1]);
+		Assert.Equal(0, c.isRoad(100, 102));
+		Assert.Equal(28, c.getMapTyp(100, 106));
+		Assert.True(Building.searchIndex_myx(100, 106) >= 0);
+	}
+
+	// Land, building, offices (1), three storeys (2): map type 42, its cost shown before select.
+	[Fact]
+	public void BuildingOfTheChosenTypeAtTheCostShown() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		long cost = c.getConstructionCost(42) + c.getPrice(100, 100);
+		long fund = c.m_la[1];
+
+		tool(c, 4, 2, 1, 2);
+		c.m_swa[4] = 100;
+		c.m_swa[5] = 100;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(cost, c.m_sqwCost);
+		MainCanvasTests.press(c, ENTER);
+		Assert.Equal(42, c.getMapTyp(100, 100));
+		Assert.Equal(fund - cost, c.m_la[1]);
+	}
+}
