@@ -789,9 +789,6 @@ public void execPaint_main() {
 		} else {
 			putCursorR(g);
 		}
-		if (m_bBunkiDia != 0) {
-			drawArrow();
-		}
 		if (m_bPutDateTime == 0) {
 			TUWnd2.put(m_iWndDate);
 			TUWnd2.put(m_iWndTime);
@@ -832,6 +829,10 @@ public void execPaint_main() {
 		}
 		if (m_bBunkiCmd != 0) {
 			putPointDia();
+			// Over the timetable, the way of the item at the cursor of its window.
+			if (m_bBunkiDia != 0) {
+				drawArrow();
+			}
 		}
 		if (m_bStation != 0) {
 			putStation();
