@@ -397,7 +397,9 @@ internal partial class MainCanvas : CanvasEx
     }
 
     /// <summary>
-    /// am holds (y, x) pairs, so it must have an even length. Road tiles cost nothing.
+    /// am holds (y, x) pairs, so it must have an even length. Road tiles cost nothing. As buyTochi
+    /// charges: the first paddy (type 5) bought of a 2 x 2 group turns the rest of it to type 4
+    /// (checkTanbo), which costs the land value alone.
     /// </summary>
     public long getBuyCost(int[] am, byte hori)
     {
@@ -408,7 +410,15 @@ internal partial class MainCanvas : CanvasEx
             int y = am[i];
             if (Map.isRoad(y, x) == 0)
             {
-                cost += getPrice(y, x);
+                long price = getPrice(y, x);
+                for (int j = 0; j < i && getMapTyp(y, x) == 5; j += 2)
+                {
+                    if (am[j] / 2 == y / 2 && am[j + 1] / 2 == x / 2 && getMapTyp(am[j], am[j + 1]) == 5 && Map.isRoad(am[j], am[j + 1]) == 0)
+                    {
+                        price = getLandValue_myx(y, x);
+                    }
+                }
+                cost += price;
             }
         }
 

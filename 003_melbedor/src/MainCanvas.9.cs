@@ -399,7 +399,9 @@ partial class MainCanvas : CanvasEx
   {
   	// Modes 0 and 1 draw in 2D at once, with mode 0 using the thin style (hs=1). Other modes only
   	// store the endpoints and colour in the m_iPutRail fields and set m_bPutRail3D; nothing is
-  	// drawn here.
+  	// drawn here. Between paints (extendRail pricing the embankment for renewToolCost) nothing is
+  	// drawn or stored.
+  	if(m_bPaint==0) { return; }
   	if(m_sba[5]<2)
   	{
   	byte	hs;

@@ -192,6 +192,7 @@ public byte boot() {
 	// In-game commands (ESC or select on the map)
 	m_iWndCmd = createWnd(32, 16, 8, 8, 0x000066, new string[] { "線路", "列車", "駅", "信号", "土地", "道路", "機能", "情報" });
 	m_iWndCRail = createWnd(48, 48, 7, 8, 0x000066, new string[] { "敷設", "高架", "盛土", "トンネル", "速度", "撤去", "分岐" });
+	m_iWndCRKouka = createWnd(64, 80, 7, 8, 0x000066, new string[] { "水平", "上り 1%", "上り 2%", "上り 3%", "下り 1%", "下り 2%", "下り 3%" });
 	m_iWndCTrain = createWnd(48, 48, 2, 8, 0x000066, new string[] { "購入", "一覧" });
 	m_iWndCStation = createWnd(48, 48, 3, 8, 0x000066, new string[] { "ホーム", "車庫", "駅舎" });
 	m_iWndCSignal = createWnd(48, 48, 2, 8, 0x000066, new string[] { "設置", "撤去" });
@@ -1094,8 +1095,16 @@ public void checkCmdKey(int ms) {
 		return;
 	}
 	if (w == m_iWndCRail) {
-		// lay, elevated, embankment, tunnel, speed, remove, points
-		startTool(1 + p, 0, (p == 1 ? 1 : (p == 2 ? 60 : (p == 3 ? 50 : 0))));
+		// lay, elevated (its gradient first), embankment, tunnel, speed, remove, points; the
+		// elevated rail and the embankment's are laid as extendRail's 1211, whatever the ground
+		if (p == 1) {
+			startCmdWnd(m_iWndCRKouka);
+			return;
+		}
+		startTool((p == 2 ? 1211 : 1 + p), 0, (p == 2 ? 60 : (p == 3 ? 50 : 0)));
+	} else if (w == m_iWndCRKouka) {
+		startTool(1211, 0, 1);
+		m_iCmdPrm = s_iaGradient[p];
 	} else if (w == m_iWndCTrain) {
 		if (p == 0) {
 			m_bBuyTrain = 1;
@@ -1204,6 +1213,12 @@ public void execFuncCmd(int p) {
 public static readonly int[] s_iaPutFlag = { 7, 8, 9, 12, 13, 14, 23 };
 
 /// <summary>
+/// The elevated rail's gradients in the order of its window, the height gained per mesh (100)
+/// along: level, up 1-3, down 1-3 (extendRail's fixed gradient, m_iCmdPrm).
+/// </summary>
+public static readonly int[] s_iaGradient = { 0, 1, 2, 3, -1, -2, -3 };
+
+/// <summary>
 /// Starts tool n on the map with the cell cursor (cell != 0) or the rail cursor, ft the preview
 /// putCursorM/R draws once a start point is set (-1 none).
 /// </summary>
@@ -1215,7 +1230,7 @@ public void startTool(int n, byte cell, int ft) {
 	m_iFY = -1;
 	m_iNY = -1;
 	m_iCmdPrm = 32767;
-	m_bRailTyp = (n <= 5 ? 1 : 0);
+	m_bRailTyp = (n <= 5 || n == 1211 ? 1 : 0);
 	m_bCCost = 1;
 	m_sqwCost = 0;
 	setWndCost(0);
@@ -1239,12 +1254,18 @@ public void renewToolCost() {
 	int n = m_iCmdNow;
 
 	if (m_iFY == -1) { return; }
-	if (n == 3 || n == 4) {
+	if (m_iFT == 60) {
+		// The embankment's rail as extendRail prices it with its land (m_iN* where it can end;
+		// the cursor keeps its height), and the earth up to there.
+		int z = m_sdwa[12];
+		m_sqwCost = (extendRail(0, 0) == 0 ? -1 : m_sqwCost + getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX));
+		m_sdwa[12] = z;
+	} else if (n == 4) {
 		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 	} else if (n == 11 || n == 12) {
 		renewCostForm((byte)(n - 11));
 	}
-	if (n != 1 && n != 2) {
+	if (n != 1 && m_iFT != 1) {
 		setWndCost(m_sqwCost);
 	}
 }
@@ -1276,11 +1297,19 @@ public void execTool() {
 	m_iNZ = m_sdwa[12];
 	m_iNY = m_sdwa[13];
 	m_iNX = m_sdwa[14];
-	if (n == 1 || n == 2) {
+	if (n == 1 || m_iFT == 1) {
 		constructRail();
 		return;
 	}
-	if (n == 3) {
+	if (m_iFT == 60) {
+		// As priced (m_iN* where the rail can end): the earth, then the land before the earth
+		// turns its grass (type 5) to type 4, then the rail.
+		renewToolCost();
+		if (m_sqwCost < 0) { return; }
+		long e = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
+		m_la[9] = m_la[9] + e;
+		addFund(-e);
+		clearGroundID(buyTochi(getUseMeshRail_Buy(m_iFY, m_iFX, m_iNY, m_iNX, 19), 0));
 		constructMorido();
 	} else if (n == 4) {
 		m_iNZ = m_iFZ;
@@ -1298,6 +1327,10 @@ public void execTool() {
 public void execToolOne(int n) {
 	if (n == 5 || n == 6) {
 		m_iaRailList = getRailListR(0);
+		// The elevated rails where the cursor finds no ground rail.
+		if (m_iaRailList != null && m_iaRailList.Length == 0) {
+			m_iaRailList = getRailListR(1);
+		}
 		if (m_iaRailList == null) { return; }
 		if (n == 5) {
 			changeRail();

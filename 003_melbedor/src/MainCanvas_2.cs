@@ -774,7 +774,8 @@ internal partial class MainCanvas : CanvasEx
 	}
 	public void	constructRail()
 	{
-		int	cost = extendRail( 1, m_iFT );
+		// The embankment's rail (m_iFT 60) is a ground rail, type 0.
+		int	cost = extendRail( 1, ( m_iFT == 60 ? 0 : m_iFT ) );
 		m_la[ 9 ] = m_la[ 9 ] + cost;
 		addFund( - cost );
 	}

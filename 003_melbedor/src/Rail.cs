@@ -96,9 +96,9 @@ class Rail
 		// to end to to end) than in line, so a run of pieces keeps one direction and the two ends
 		// of a block get opposite direction bits (Heisoku.getSignalSP_rail).
 		if ( countJoint( fz , fy , fx , 1 ) + countJoint( tz , ty , tx , 0 ) > countJoint( fz , fy , fx , 0 ) + countJoint( tz , ty , tx , 1 ) )
-			return put( typ , spd , tz , ty , tx , fz , fy , fx , -1 , isAbove( tz , ty , tx , fz , fy , fx ) );
+			return put( typ , spd , tz , ty , tx , fz , fy , fx , -1 , isAbove( typ , tz , ty , tx , fz , fy , fx ) );
 
-		return put( typ , spd , fz , fy , fx , tz , ty , tx , -1 , isAbove( fz , fy , fx , tz , ty , tx ) );
+		return put( typ , spd , fz , fy , fx , tz , ty , tx , -1 , isAbove( typ , fz , fy , fx , tz , ty , tx ) );
 	}
 
 	/// <summary>
@@ -1170,11 +1170,12 @@ class Rail
 	}
 
 	/// <summary>
-	/// 1 when either end is above the ground, as Train_rs.isElevated tests a car.
+	/// 1 for an elevated piece (type 1), whose ends may stand on the ground, or when either end
+	/// is above the ground, as Train_rs.isElevated tests a car.
 	/// </summary>
-	static int isAbove( int fz , int fy , int fx , int tz , int ty , int tx )
+	static int isAbove( int typ , int fz , int fy , int fx , int tz , int ty , int tx )
 	{
-		return ( fz > Map.getZ_RYX( fy , fx ) || tz > Map.getZ_RYX( ty , tx ) ) ? 1 : 0;
+		return ( typ == 1 || fz > Map.getZ_RYX( fy , fx ) || tz > Map.getZ_RYX( ty , tx ) ) ? 1 : 0;
 	}
 
 	static void delSignal( int rb )
