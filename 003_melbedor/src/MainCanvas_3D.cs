@@ -1,4 +1,5 @@
 using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
 
 /// <summary>
 /// The 3D views (quarter view m_sba[5] 2 and 3, 3D 4): the ground, the buildings and roads of
@@ -47,6 +48,7 @@ partial class MainCanvas : CanvasEx
 		// The blocks not built yet are queued; wm_timer builds them while this count is above 0.
 		m_iPut3DCreate = Put3D.putAll((byte)0);
 		putTrain3D(g3);
+		putRail3D(g3);
 		// In the 3D views selectRegion lists the selected meshes instead of drawing them; each
 		// is outlined on the ground.
 		for (int i = 0; m_iaUseMesh != null && i + 1 < m_iaUseMesh.Length; i += 2) {
@@ -146,6 +148,197 @@ partial class MainCanvas : CanvasEx
 				TrainSpec.getTU3D(typ, k).render(g3, tr, nor);
 			}
 		}
+	}
+
+	//---------------------------------------------------------------------
+	// The rails of the put list: a track (m_prRailH) along every piece but a tunnel's (type 3),
+	// an elevated one on a deck (m_grRailH) over piers (m_prPier) down to the ground, a mouth
+	// (m_prRailT) where a tunnel (types 2 and 3) ends, the signals at the pieces' ends in the
+	// colour of their state, and the rail putRail previews while a tool lays one.
+	public void putRail3D(Graphics3D g3)
+	{
+		if (m_prRailH == null)
+		{
+			setPrimitiveRail();
+		}
+		if (Rail.m_iaPutList == null)
+		{
+			Rail.renewPutList();
+		}
+		int[] a = Rail.m_iaPutList;
+		for (int i = 0; i + 11 < a.Length; i += 12)
+		{
+			if (a[i] != 0)
+			{
+				putRailPiece3D(g3, m_grRailH, a[i + 3], a[i + 4], a[i + 5], a[i + 6], a[i + 7], a[i + 8]);
+				putPier3D(g3, a[i + 3], a[i + 4], a[i + 5], a[i + 6], a[i + 7], a[i + 8]);
+			}
+			else if (a[i + 9] != 3)
+			{
+				putRailPiece3D(g3, m_prRailH, a[i + 3], a[i + 4], a[i + 5], a[i + 6], a[i + 7], a[i + 8]);
+			}
+			// Both ends: the rail value, then it turned round (bit 30).
+			for (int d = 0; d < 2; d++)
+			{
+				if (a[i + 9] >= 2)
+				{
+					putTunnelMouth3D(g3, a[i + 10] | (d << 30));
+				}
+				putSignal3D(g3, a[i + 10] | (d << 30));
+			}
+		}
+		if (m_bPutRail3D != 0 && m_iCmdNow != 0 && m_iFY != -1)
+		{
+			Primitive pr = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 1);
+			setQuad(pr, 0, m_iPutRailCol, 0, -18, 6, 1, 18, 6);
+			putRailPiece3D(g3, pr, m_iPutRailFZ, m_iPutRailFY, m_iPutRailFX, m_iPutRailTZ, m_iPutRailTY, m_iPutRailTX);
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// Shape o, one unit long along x, stretched from the from end to the to end.
+	public void putRailPiece3D(Graphics3D g3, DrawableObject3D o, int fz, int fy, int fx, int tz, int ty, int tx)
+	{
+		double l = System.Math.Sqrt((double)(ty - fy) * (ty - fy) + (double)(tx - fx) * (tx - fx));
+		Transform tr = new Transform();
+		tr.translate((float)fx, (float)fy, (float)fz);
+		tr.rotate(0f, 0f, 1f, TUJLib.getAngleYX360f((float)(ty - fy), (float)(tx - fx)));
+		tr.rotate(0f, 1f, 0f, (float)(-System.Math.Atan2((double)(tz - fz), l) * 180.0 / System.Math.PI));
+		tr.scale((float)System.Math.Sqrt(l * l + (double)(tz - fz) * (tz - fz)), 1f, 1f);
+		g3.renderObject3D(o, tr);
+	}
+
+	//---------------------------------------------------------------------
+	// Piers about a mesh apart along an elevated piece, both ends included, from the ground up
+	// to the deck's underside where the deck stands above it.
+	public void putPier3D(Graphics3D g3, int fz, int fy, int fx, int tz, int ty, int tx)
+	{
+		int n = System.Math.Max(1, TUJLib.getLength(fy, fx, ty, tx) / m_swa[6]);
+		for (int k = 0; k <= n; k++)
+		{
+			int y = fy + (ty - fy) * k / n;
+			int x = fx + (tx - fx) * k / n;
+			float gz = Map.getZ_RYX(y, x);
+			float h = (float)(fz + (tz - fz) * k / n - 10) - gz;
+			if (h > 0f)
+			{
+				Transform tr = new Transform();
+				tr.translate((float)x, (float)y, gz);
+				tr.rotate(0f, 0f, 1f, TUJLib.getAngleYX360f((float)(ty - fy), (float)(tx - fx)));
+				tr.scale(1f, 1f, h);
+				g3.renderObject3D(m_prPier, tr);
+			}
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// The mouth at the start of tunnel rail value rb, facing out, unless another tunnel piece
+	// goes on from there.
+	public void putTunnelMouth3D(Graphics3D g3, int rb)
+	{
+		long v = Rail.getStartRYXq(rb);
+		int y = TUJLib.toInt(v, 0);
+		int x = TUJLib.toInt(v, 1);
+		int z = Rail.getZ(rb & 0x3fffffff, y, x);
+		int[] o = Rail.getAll_StartEnd(z, y, x);
+		for (int i = 0; o != null && i < o.Length; i++)
+		{
+			if ((o[i] & 0x3fffffff) != (rb & 0x3fffffff) && Rail.m_typ[o[i] & 0x3fffffff] >= 2)
+			{
+				return;
+			}
+		}
+		Transform tr = new Transform();
+		tr.translate((float)x, (float)y, (float)z);
+		tr.rotate(0f, 0f, 1f, Rail.getAngleYX360f(rb));
+		g3.renderObject3D(m_prRailT, tr);
+	}
+
+	//---------------------------------------------------------------------
+	// The signal at the start of rail value rb, on the left of the way it faces: red (state 0),
+	// green (5) or yellow.
+	public void putSignal3D(Graphics3D g3, int rb)
+	{
+		int sn = Rail.getSignal(rb);
+		if (sn == -1)
+		{
+			return;
+		}
+		long v = Rail.getStartRYXq(rb);
+		int y = TUJLib.toInt(v, 0);
+		int x = TUJLib.toInt(v, 1);
+		float a = Rail.getAngleYX360f(rb);
+		Transform tr = new Transform();
+		tr.translate((float)x - FastMath.sin(a) * 24f, (float)y + FastMath.cos(a) * 24f, (float)Rail.getZ(rb & 0x3fffffff, y, x));
+		g3.renderObject3D(m_praSignalW[0], tr);
+		int st = Signal.m_st[sn];
+		g3.renderObject3D((st == 0 ? m_praSignalR[0] : (st == 5 ? m_praSignalG[0] : m_praSignalY[0])), tr);
+	}
+
+	//---------------------------------------------------------------------
+	// The rail shapes in tenths of a metre, one unit long along x: the track 3 above the piece
+	// (the bed, then the two rails), the elevated deck under it with its sides, a pier one unit
+	// high, the tunnel mouth (its wall and, in front, the opening), and the signal's post and
+	// its lamp in each colour.
+	public void setPrimitiveRail()
+	{
+		m_prRailH = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 3);
+		setQuad(m_prRailH, 0, 0x8a7f70, 0, -15, 3, 1, 15, 3);
+		setQuad(m_prRailH, 1, 0x555555, 0, -6, 4, 1, -4, 4);
+		setQuad(m_prRailH, 2, 0x555555, 0, 4, 4, 1, 6, 4);
+		Primitive deck = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 3);
+		setQuad(deck, 0, 0xbbbbbb, 0, -22, 2, 1, 22, 2);
+		setQuad(deck, 1, 0x999999, 0, -22, -10, 1, -22, 2);
+		setQuad(deck, 2, 0x999999, 0, 22, -10, 1, 22, 2);
+		m_grRailH = new Group();
+		m_grRailH.addElement(deck);
+		m_grRailH.addElement(m_prRailH);
+		m_prPier = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 4);
+		setQuad(m_prPier, 0, 0xaaaaaa, -6, -14, 0, -6, 14, 1);
+		setQuad(m_prPier, 1, 0xaaaaaa, 6, -14, 0, 6, 14, 1);
+		setQuad(m_prPier, 2, 0x999999, -6, -14, 0, 6, -14, 1);
+		setQuad(m_prPier, 3, 0x999999, -6, 14, 0, 6, 14, 1);
+		m_prRailT = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 2);
+		setQuad(m_prRailT, 0, 0x888888, 0, -30, -5, 0, 30, 45);
+		setQuad(m_prRailT, 1, 0x111111, -1, -18, 0, -1, 18, 35);
+		m_praSignalW = new PrimitiveEx[1];
+		m_praSignalW[0] = new PrimitiveEx(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 2);
+		setQuad(m_praSignalW[0], 0, 0xdddddd, -2, 0, 0, 2, 0, 40);
+		setQuad(m_praSignalW[0], 1, 0xdddddd, 0, -2, 0, 0, 2, 40);
+		m_praSignalR = new Primitive[1];
+		m_praSignalY = new Primitive[1];
+		m_praSignalG = new Primitive[1];
+		m_praSignalR[0] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 2);
+		m_praSignalY[0] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 2);
+		m_praSignalG[0] = new Primitive(Primitive.PRIMITIVE_QUADS, Primitive.COLOR_PER_FACE, 2);
+		for (int i = 0; i < 2; i++)
+		{
+			setQuad(m_praSignalR[0], i, 0xff0000, -6 * (1 - i), -6 * i, 40, 6 * (1 - i), 6 * i, 54);
+			setQuad(m_praSignalY[0], i, 0xffff00, -6 * (1 - i), -6 * i, 40, 6 * (1 - i), 6 * i, 54);
+			setQuad(m_praSignalG[0], i, 0x00ff00, -6 * (1 - i), -6 * i, 40, 6 * (1 - i), 6 * i, 54);
+		}
+	}
+
+	//---------------------------------------------------------------------
+	// Quad n of pr in colour c, from corner x0,y0,z0 to the opposite corner x1,y1,z1 in a plane
+	// of constant x, y or z.
+	public void setQuad(Primitive pr, int n, int c, int x0, int y0, int z0, int x1, int y1, int z1)
+	{
+		int[] v = pr.getVertexArray();
+		int d = n * 12;
+		v[d] = x0;
+		v[d + 1] = y0;
+		v[d + 2] = z0;
+		v[d + 3] = x1;
+		v[d + 4] = (x0 == x1) ? y1 : y0;
+		v[d + 5] = z0;
+		v[d + 6] = x1;
+		v[d + 7] = y1;
+		v[d + 8] = z1;
+		v[d + 9] = x0;
+		v[d + 10] = (x0 == x1) ? y0 : y1;
+		v[d + 11] = z1;
+		pr.getColorArray()[n] = c;
 	}
 
 	//---------------------------------------------------------------------
