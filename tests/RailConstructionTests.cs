@@ -46,6 +46,16 @@ public class RailConstructionTests {
 		Assert.Equal(new int[] { z, z }, new int[] { Rail.m_iFZ[ra[0]], Rail.m_iTZ[ra[0]] });
 		Assert.Equal(new int[] { FX, TX }, new int[] { System.Math.Min(Rail.m_iFX[ra[0]], Rail.m_iTX[ra[0]]), System.Math.Max(Rail.m_iFX[ra[0]], Rail.m_iTX[ra[0]]) });
 		Assert.True(Map.getZ_RYX(Y, 17100) < z - 50);
+
+		// 撤去 (remove) finds it where no ground rail is.
+		MainCanvasTests.press(c, ESC);
+		MainCanvasTests.press(c, ESC);
+		MainCanvasTests.choose(c, 0);
+		MainCanvasTests.choose(c, 5);
+		c.m_sdwa[13] = Y;
+		c.m_sdwa[14] = 17100;
+		MainCanvasTests.press(c, ENTER);
+		Assert.Empty(Rail.getAll_RYX(Y, 17100));
 	}
 
 	[Fact]

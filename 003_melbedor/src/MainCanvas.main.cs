@@ -1303,7 +1303,7 @@ public void execTool() {
 	}
 	if (m_iFT == 60) {
 		// As priced (m_iN* where the rail can end): the earth, then the land before the earth
-		// turns its grass (type 5) to type 4, then the rail.
+		// turns its sloped paddies (type 5) to type 4, then the rail.
 		renewToolCost();
 		if (m_sqwCost < 0) { return; }
 		long e = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
