@@ -852,10 +852,10 @@ internal partial class MainCanvas : CanvasEx
         for (i = 0; i < 3; i++)
         {
             Map.setSLv(py, px, (short)(1500 - i * 200));
-            top = System.Math.Min(top, py - 1);
-            left = System.Math.Min(left, px - 1);
-            bottom = System.Math.Max(bottom, py + 1);
-            right = System.Math.Max(right, px + 1);
+            top = System.Math.Max(System.Math.Min(top, py - 1), 0);
+            left = System.Math.Max(System.Math.Min(left, px - 1), 0);
+            bottom = System.Math.Min(System.Math.Max(bottom, py + 1), Map.m_my);
+            right = System.Math.Min(System.Math.Max(right, px + 1), Map.m_mx);
             do
             {
                 py = my - 64 + RND_get(128);
