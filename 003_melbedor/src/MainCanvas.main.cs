@@ -143,7 +143,7 @@ public byte boot() {
 	m_iWndTitleMenu = createWnd(32, 32, 7, 10, 0x000066, new string[] { "はじめから", "つづきから", "ダイヤ単位", "メッシュ", "マップ", "時間", "その他" });
 	m_iWndTitleHajime = createWnd(48, 64, 4, 12, 0x000066, new string[] { "通常", "シナリオ１", "平地", "シナリオ２" });
 	m_iWndTitleChoDiaUnit = createWnd(48, 64, 5, 6, 0x000066, new string[] { "10分", "15分", "20分", "30分", "60分" });
-	m_iWndTitleChoMeshSize = createWnd(48, 64, 3, 6, 0x000066, new string[] { "50", "100", "200" });
+	m_iWndTitleChoMeshSize = createWnd(48, 64, 1, 6, 0x000066, new string[] { "100" });
 	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256×256", "384×384", "512×512", "640×640" });
 	m_iWndTitleChoTimeScale = createWnd(48, 64, 6, 6, 0x000066, new string[] { "1", "2", "3", "4", "5", "6" });
 	m_iWndTitleSonotaA = createWnd(48, 64, 2, 12, 0x000066, new string[] { "文字の大きさ", "ファンクション" });
@@ -362,7 +362,7 @@ public void checkTitleKey() {
 		setDiaUnit(new int[] { 10, 15, 20, 30, 60 }[p]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMeshSize) {
-		setMeshSize(50 << p);
+		setMeshSize(100);
 		setMapSize(m_swa[0], m_swa[1]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMapSize) {
