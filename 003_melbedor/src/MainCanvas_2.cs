@@ -41,6 +41,10 @@ internal partial class MainCanvas : CanvasEx
 			}
 			m_bRepaint = 1;
 		}
+		if( m_sbaKey[ 17 ] == 1 ){
+			zaimu();
+			m_bRepaint = 1;
+		}
 		while( m_iMouseWheel > 0 && Module1.GetKeyState( 16 ) >= 0 ){
 			m_iMouseWheel--;			//mouse wheel
 			// The wheel step grows with the current size, m_swa[2]/8+1. For example, a size of 40
