@@ -549,14 +549,10 @@ public void nextFrame(int cnt, int quiet) {
 		}
 	}
 	Traveler.renewTrainPassenger();
+	putDT();
 	if (quiet == 0) {
-		if (putDT() != 0) {
-			putAccountWnd();
-		}
 		setFund();
 		m_bRepaint = 1;
-	} else {
-		putDT();
 	}
 }
 
@@ -777,11 +773,11 @@ public void execPaint_main() {
 		if (m_iMsgWait > 0) {
 			TUWnd2.put(m_iWndMsg);
 		}
-		if (m_bAccount != 0) {
-			TUWnd2.put(m_iWndAccount);
-		}
 		if (m_bCStatus != 0) {
 			TUWnd2.put(m_iWndAssets);
+		}
+		if (m_bAccount != 0) {
+			TUWnd2.put(m_iWndAccount);
 		}
 		if (m_bCInfo != 0) {
 			TUWnd2.put(m_iWndIncome);
@@ -976,11 +972,6 @@ public void putSystem() {
 	TUWnd.setString(m_iWndSystem, 2, "マップ " + m_swa[0] + "×" + m_swa[1]);
 	TUWnd.setString(m_iWndSystem, 3, "メッシュ " + m_swa[6]);
 	TUWnd.setString(m_iWndSystem, 4, "ダイヤ " + m_sba[24] + "分");
-}
-
-public void putAccountWnd() {
-	m_bAccount = 1;
-	m_bRepaint = 1;
 }
 #endregion
 
