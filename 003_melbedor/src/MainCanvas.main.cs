@@ -144,7 +144,7 @@ public byte boot() {
 	m_iWndTitleHajime = createWnd(48, 64, 4, 12, 0x000066, new string[] { "通常", "シナリオ１", "平地", "シナリオ２" });
 	m_iWndTitleChoDiaUnit = createWnd(48, 64, 5, 6, 0x000066, new string[] { "10分", "15分", "20分", "30分", "60分" });
 	m_iWndTitleChoMeshSize = createWnd(48, 64, 1, 6, 0x000066, new string[] { "100" });
-	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256×256", "384×384", "512×512", "640×640" });
+	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256x256", "384x384", "512x512", "640x640" });
 	m_iWndTitleChoTimeScale = createWnd(48, 64, 6, 6, 0x000066, new string[] { "1", "2", "3", "4", "5", "6" });
 	m_iWndTitleSonotaA = createWnd(48, 64, 2, 12, 0x000066, new string[] { "文字の大きさ", "ファンクション" });
 	m_iWndTitleSonotaB = createWnd(64, 96, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
@@ -967,7 +967,7 @@ public void putIncome() {
 /// The game's settings: speed and its limit, time scale, map and mesh size, dia unit.
 /// </summary>
 public void putSystem() {
-	TUWnd.setString(m_iWndSystem, 0, "速度 " + m_sba[3] + " / " + getMaxSpeed());
+	TUWnd.setString(m_iWndSystem, 0, m_sba[3] < 0 ? "停止" : "速度 " + m_sba[3] + " / " + getMaxSpeed());
 	TUWnd.setString(m_iWndSystem, 1, "時間 " + m_sba[17]);
 	TUWnd.setString(m_iWndSystem, 2, "マップ " + m_swa[0] + "×" + m_swa[1]);
 	TUWnd.setString(m_iWndSystem, 3, "メッシュ " + m_swa[6]);
