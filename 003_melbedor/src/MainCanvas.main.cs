@@ -143,8 +143,8 @@ public byte boot() {
 	m_iWndTitleMenu = createWnd(32, 32, 7, 10, 0x000066, new string[] { "はじめから", "つづきから", "ダイヤ単位", "メッシュ", "マップ", "時間", "その他" });
 	m_iWndTitleHajime = createWnd(48, 64, 4, 12, 0x000066, new string[] { "通常", "シナリオ１", "平地", "シナリオ２" });
 	m_iWndTitleChoDiaUnit = createWnd(48, 64, 5, 6, 0x000066, new string[] { "10分", "15分", "20分", "30分", "60分" });
-	m_iWndTitleChoMeshSize = createWnd(48, 64, 3, 6, 0x000066, new string[] { "50", "100", "200" });
-	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256×256", "384×384", "512×512", "640×640" });
+	m_iWndTitleChoMeshSize = createWnd(48, 64, 1, 6, 0x000066, new string[] { "100" });
+	m_iWndTitleChoMapSize = createWnd(48, 64, 4, 10, 0x000066, new string[] { "256x256", "384x384", "512x512", "640x640" });
 	m_iWndTitleChoTimeScale = createWnd(48, 64, 6, 6, 0x000066, new string[] { "1", "2", "3", "4", "5", "6" });
 	m_iWndTitleSonotaA = createWnd(48, 64, 2, 12, 0x000066, new string[] { "文字の大きさ", "ファンクション" });
 	m_iWndTitleSonotaB = createWnd(64, 96, 3, 6, 0x000066, new string[] { "標準", "小", "極小" });
@@ -370,7 +370,7 @@ public void checkTitleKey() {
 		setDiaUnit(s_iaDiaUnit[p]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMeshSize) {
-		setMeshSize(50 << p);
+		setMeshSize(100);
 		setMapSize(m_swa[0], m_swa[1]);
 		endCmdWnd();
 	} else if (w == m_iWndTitleChoMapSize) {
@@ -592,14 +592,10 @@ public void nextFrame(int cnt, int quiet) {
 		}
 	}
 	Traveler.renewTrainPassenger();
+	putDT();
 	if (quiet == 0) {
-		if (putDT() != 0) {
-			putAccountWnd();
-		}
 		setFund();
 		m_bRepaint = 1;
-	} else {
-		putDT();
 	}
 }
 
@@ -820,11 +816,11 @@ public void execPaint_main() {
 		if (m_iMsgWait > 0) {
 			TUWnd2.put(m_iWndMsg);
 		}
-		if (m_bAccount != 0) {
-			TUWnd2.put(m_iWndAccount);
-		}
 		if (m_bCStatus != 0) {
 			TUWnd2.put(m_iWndAssets);
+		}
+		if (m_bAccount != 0) {
+			TUWnd2.put(m_iWndAccount);
 		}
 		if (m_bCInfo != 0) {
 			TUWnd2.put(m_iWndIncome);
@@ -1022,16 +1018,11 @@ public void putIncome() {
 /// The game's settings: speed and its limit, time scale, map and mesh size, dia unit.
 /// </summary>
 public void putSystem() {
-	TUWnd.setString(m_iWndSystem, 0, "速度 " + m_sba[3] + " / " + getMaxSpeed());
+	TUWnd.setString(m_iWndSystem, 0, m_sba[3] < 0 ? "停止" : "速度 " + m_sba[3] + " / " + getMaxSpeed());
 	TUWnd.setString(m_iWndSystem, 1, "時間 " + m_sba[17]);
 	TUWnd.setString(m_iWndSystem, 2, "マップ " + m_swa[0] + "×" + m_swa[1]);
 	TUWnd.setString(m_iWndSystem, 3, "メッシュ " + m_swa[6]);
 	TUWnd.setString(m_iWndSystem, 4, "ダイヤ " + m_sba[24] + "分");
-}
-
-public void putAccountWnd() {
-	m_bAccount = 1;
-	m_bRepaint = 1;
 }
 #endregion
 
