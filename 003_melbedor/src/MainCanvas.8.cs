@@ -98,7 +98,7 @@ partial class MainCanvas:CanvasEx{
         }
         Traveler.setTrainNonPlacement(trainIndex);
       }
-      if(m_bTrainLock!=0){
+      if(m_bTrainLock!=0||m_bCarLock!=0){
         setCursorTrain();
       }
       // When the followed traveler can no longer be located, traveler following and the traveler

@@ -178,7 +178,7 @@ public byte boot() {
 	m_iWndFormDia = createWnd(0, 0, 4, 8, 0x000066, new string[] { "通過", "発車 1本", "発車 3本", "発車 6本" });
 	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
 	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
-	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
+	m_iWndTrainCmd = createWnd(0, 0, 5, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却", "最後尾" });
 	// Buying: rows of cars and red, green, blue with - at column 4, the value at 5 and + at 7
 	// (items 12..19, 7..10), OK and Cancel, then the swatch (6) and the price (11).
 	m_iWndBuyTrainPrm = createWnd(48, 48, 7, 8, 0x000066, new string[] { "編成", "赤", "緑", "青", "決定", "取消", "■" });
@@ -410,6 +410,13 @@ public void checkMapKey(int ms) {
 	}
 	if (c != 0) {
 		m_bMouseClick = 1;
+		// Cancel first ends the following of a train or traveller, with its camera.
+		if (c < 0 && (m_bTrainLock | m_bCarLock | m_bTravelerLock) != 0) {
+			endTrainLock();
+			m_bTravelerLock = 0;
+			m_bTravelerView = 0;
+			return;
+		}
 		// Select on a train, platform, station or point offers them; anything else opens the menu.
 		if (c < 0 || openChoiceWnd() == 0) {
 			startCmdWnd(m_iWndCmd);
@@ -898,7 +905,7 @@ public void putFormState() {
 	int f = m_iIdx;
 
 	TUWnd.setString(m_iWndFormState, 0, (Form.m_no[f] + 1) + "番線");
-	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
+	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 10 + "m");
 	TUWnd.setString(m_iWndFormState, 2, "発車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) + "本");
 }
 
@@ -1238,6 +1245,10 @@ public void endTool() {
 public void renewToolCost() {
 	int n = m_iCmdNow;
 
+	if (n == 13) {
+		renewCostStation();
+		return;
+	}
 	if (m_iFY == -1) { return; }
 	if (n == 3 || n == 4) {
 		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
@@ -1309,7 +1320,9 @@ public void execToolOne(int n) {
 		// A point is set where the cursor is on a rail end, splitting the rails there.
 		addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
 	} else if (n == 13) {
-		constructStation();
+		m_iNY = -1;
+		renewCostStation();
+		if (m_sqwCost >= 0) { constructStation(); }
 	} else if (n == 21) {
 		setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 	} else if (n == 22) {
@@ -1350,7 +1363,8 @@ public void checkListView() {
 	} else if (m_bBuyTrain == 2 && l != null && l.m_state >= 2) {
 		m_bBuyTrain = 0;
 		if (l.m_state == 2) {
-			putMsg(buyTrain() != 0 ? "購入しました" : "購入できません");
+			// A number in use is not sold again.
+			putMsg(Train.isNonPurchaseFromNo(l.m_pos) != 0 && buyTrain() != 0 ? "購入しました" : "購入できません");
 		}
 	} else if (m_bTrain != 0 && l != null && l.m_state >= 2) {
 		m_bTrain = 0;
@@ -1365,7 +1379,7 @@ public void checkListView() {
 
 /// <summary>
 /// The train command window: place it at the rail cursor, rename it, ride in its driver's seat (the
-/// train view), or sell it.
+/// train view), sell it, or ride at its tail (the car view).
 /// </summary>
 public void execTrainCmd(int p) {
 	int t = m_iTrainIdx;
@@ -1385,6 +1399,11 @@ public void execTrainCmd(int p) {
 	} else if (p == 2 && Train.isArrange(t) != 0) {
 		setCursorTrain();
 		startTrainView(1);
+	} else if (p == 4 && Train.isArrange(t) != 0) {
+		// The car camera rides the tail of the train.
+		endTrainLock();
+		setCursorTrain();
+		startCarView();
 	} else if (p == 3) {
 		m_bYesNo = 1;
 		startWndYesNo();
@@ -1397,6 +1416,8 @@ public void execYesNo(int c) {
 	// Only selling a train asks.
 	if (c == 1 && m_iTrainIdx >= 0) {
 		sellTrain(m_iTrainIdx);
+		// The sold train was the one followed.
+		endTrainLock();
 		m_iTrainIdx = -1;
 		setFund();
 	}

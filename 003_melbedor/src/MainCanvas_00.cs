@@ -222,6 +222,25 @@ public void	renewCostRemoveProp() {
 	m_bRepaint = 1;
 }
 
+// A station building goes on a cell that holds no station, platform, yard or rail, for its cost and
+// the land when the cell is not owned (type 2), as constructStation charges them.
+public void	renewCostStation() {
+	if (m_swa[4] == m_iNY && m_swa[5] == m_iNX) { return; }
+
+	m_iNY = m_swa[4];
+	m_iNX = m_swa[5];
+
+	if (Map.isTrain(getMapTyp(m_swa[4], m_swa[5])) != 0) {
+		m_sqwCost = -1;
+	} else {
+		m_sqwCost = StBuild.getCost() + (getMapTyp(m_swa[4], m_swa[5]) != 2 ? getLandValue_myx(m_swa[4], m_swa[5]) : 0);
+	}
+
+	setWndCost(m_sqwCost);
+
+	m_bRepaint = 1;
+}
+
 public void	startWndYesNo() {
 	m_bYesNo = 1;
 
@@ -388,32 +407,15 @@ public void	startCarView() {
 
 #region --Mode--
 public void	change3D() {
-	if (m_iTrainView > 0) {
-		// A negative m_iTrainView means the train camera was left but stays locked, and change3D
-		// negates it again to re-enter.
-		m_iTrainView = -m_iTrainView;
+	if (m_iTrainView > 0 || m_bCarView != 0) {
+		// Leaving the train or car camera ends the following of the train.
+		endTrainLock();
 	} else if (m_bTravelerView != 0) {
 		m_bTravelerView = 0;
-	} else if (m_bCarView != 0) {
-		m_bCarView = 0;
-	} else {
-		if (m_bTrainLock != 0 && m_sba[5] == 4) {
-			startTrainView(-m_iTrainView);
-			m_bRepaint = 1;
-			return;
-		}
-
-		if (m_bTravelerLock != 0 && m_sba[5] == 4) {
-			startTravelerView();
-			m_bRepaint = 1;
-			return;
-		}
-
-		if (m_bCarLock != 0 && m_sba[5] == 4) {
-			startCarView();
-			m_bRepaint = 1;
-			return;
-		}
+	} else if (m_bTravelerLock != 0 && m_sba[5] == 4) {
+		startTravelerView();
+		m_bRepaint = 1;
+		return;
 	}
 
 	// Views cycle 0, 1, 2, then 4. View 3 goes to 4, and view 4 or any camera view with bit 8 set
@@ -431,6 +433,14 @@ public void	change3D() {
 	}
 
 	m_bRepaint = 1;
+}
+
+// The cameras of train m_iTrainIdx and their following of it end.
+public void	endTrainLock() {
+	m_bTrainLock = 0;
+	m_iTrainView = 0;
+	m_bCarLock = 0;
+	m_bCarView = 0;
 }
 #endregion
 

@@ -20,27 +20,45 @@ partial class MainCanvas : CanvasEx
 		float cx = (float)(m_la[16] / 1000L);
 		float cz = Map.getZ_RYX(cy, cx);
 		Vector3D eye;
+		Vector3D at = null;
+		float[] seat = null;
 
 		if (cz < 0f) {
 			cz = 0f;
 		}
 		gl.@lock();
 		setPutArea();
-		if ((m_sba[5] & 7) == 4) {
+		if ((m_sba[5] & 7) == 4)
+		{
+			seat = getSeat(cy, cx, cz);
+		}
+		if (seat != null)
+		{
+			// The riding cameras sit m_iVV above the seat and m_iVH to the right of it, and look
+			// level along its heading turned by m_iVR (180 looks back), as far as m_iVA.
+			float a = seat[3] + m_iVR;
+			eye = new Vector3D(seat[1] + FastMath.sin(a) * m_iVH, seat[0] - FastMath.cos(a) * m_iVH, seat[2] + m_iVV);
+			at = new Vector3D(eye.m_x + FastMath.cos(a) * 100f, eye.m_y + FastMath.sin(a) * 100f, eye.m_z);
+			g3.setView(w, h, 0f, (float)m_iVA, 0x99ccff);
+		}
+		else if ((m_sba[5] & 7) == 4)
+		{
 			// The 3D camera stands m_iVA away (scaled by the zoom), m_iVV degrees above the
-			// ground (30 when unset), turned by the view angle plus the train view's m_iVR.
+			// ground (30 when unset), turned by the view angle plus m_iVR.
 			float a = m_swa[3] + m_iVR;
 			float v = (m_iVV != 0) ? m_iVV : 30;
 			float d = (float)m_iVA * m_swa[2] / 24f;
 			eye = new Vector3D(cx + FastMath.cos(a) * FastMath.cos(v) * d, cy + FastMath.sin(a) * FastMath.cos(v) * d, cz + FastMath.sin(v) * d);
 			g3.setView(w, h, 0f, d * 4f, 0x99ccff);
-		} else {
+		}
+		else
+		{
 			// The quarter view looks down 30 degrees from the direction of m_swa[3], at the 2D
 			// map's scale of m_iBlockSize pixels per mesh.
 			eye = new Vector3D(cx + get3DPosX(), cy + get3DPosY(), cz + 8000f);
 			g3.setView(w, h, (float)m_swa[6] / m_iBlockSize, 40000f, 0x99ccff);
 		}
-		g3.lookAt(eye, new Vector3D(cx, cy, cz));
+		g3.lookAt(eye, (at != null) ? at : new Vector3D(cx, cy, cz));
 
 		putGround3D(g3);
 		Put3D.start(g3, m_texMain[0], null, m_bBuNorNow);
@@ -66,6 +84,43 @@ partial class MainCanvas : CanvasEx
 		gl.unlock(1);
 		// 13369376 is SRCCOPY: the GL frame goes under the windows drawn after it.
 		Module1.BitBlt(s_tug.m_g.m_hDC, 0, 0, w, h, gl.m_hDC, 0, 0, 13369376u);
+	}
+
+	//---------------------------------------------------------------------
+	// The seat of the riding cameras as (y, x, z, heading in degrees): the train view's driver at
+	// the front end of the first car of train m_iTrainIdx, the car view at the rear end of its last
+	// car facing back, the traveller view at the traveller (cy, cx, cz) facing along its route, or
+	// at the front of the train it rides. Null for the orbit camera.
+	public float[] getSeat(float cy, float cx, float cz)
+	{
+		int ti = -1;
+		int p = 0;
+		float back = 0f;
+
+		if (m_iTrainView > 0 || m_bCarView != 0)
+		{
+			ti = m_iTrainIdx;
+		}
+		else if (m_bTravelerView != 0 && Traveler.isValid(m_iIdx) != 0)
+		{
+			Traveler tr = Traveler.obj[m_iIdx];
+			// A rider's negative count names its train, as Traveler.getRYX reads it.
+			if (tr.m_sdwC >= 0 || tr.m_sdwC == int.MinValue || tr.isTrain() == 0)
+			{
+				return new float[]{cy, cx, cz, tr.getAngle()};
+			}
+			ti = -tr.m_sdwC - 1;
+		}
+		if (ti < 0 || Train.isArrange(ti) == 0)
+		{
+			return null;
+		}
+		if (m_iTrainView <= 0 && m_bCarView != 0)
+		{
+			p = Train.obj[ti].m_rc * 2 - 1;
+			back = 180f;
+		}
+		return new float[]{(float)Train.getRY(ti, p), (float)Train.getRX(ti, p), Train.getRCZf(ti, p / 2), Train.obj[ti].getAngleYX360f(p / 2) + back};
 	}
 
 	//---------------------------------------------------------------------

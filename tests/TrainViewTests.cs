@@ -1,0 +1,102 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
+using Xunit;
+
+// Trains, stations and the riding cameras on the scenario's line, through the game's own calls.
+[Collection("static tables")]
+public class TrainViewTests {
+
+	// The scenario in play (state 18). The game sizes the traveller pools only after the lead-up,
+	// so the pools of 10 that ModelTests leaves are put back to a 384 map's first.
+	static MainCanvas scenario() {
+		Route.m_max = Traveler.m_max = Transfer.m_max = Destination.m_max = 32768;
+		MainCanvas c = MainCanvasTests.newGame(1);
+		while (c.m_iState != 18) {
+			c.wm_timer_main(16, 0);
+		}
+		return c;
+	}
+
+	// One paint of the map as the window's, its GL frame on a bitmap.
+	static unsafe void paint(MainCanvas c) {
+		Graphics g = new Graphics();
+		g.m_hDC = Module1.CreateCompatibleDC(null);
+		Module1.SelectObject(g.m_hDC, Module1.CreateCompatibleBitmap(g.m_hDC, 800, 600));
+		c.s_tug.m_g = g;
+		Activity.s_gl.m_hDC = g.m_hDC;
+		if (Module1.g_hRC == null) {
+			Module1.g_hRC = Module1.wglCreateContext(g.m_hDC);
+		}
+		c.putMap(g);
+	}
+
+	[Fact]
+	public void SellingTheTrainOfTheDriversSeatLeavesTheMapPainting() {
+		MainCanvas c = scenario();
+		c.m_iTrainIdx = 0;
+		c.execTrainCmd(2);
+		paint(c);
+
+		c.execTrainCmd(3);
+		c.execYesNo(1);
+		Assert.Equal(0, Train.isValid(0));
+		paint(c);
+		Assert.Equal(0, c.m_bTrainLock);
+	}
+
+	[Fact]
+	public void ANumberInUseIsNotBoughtAgain() {
+		MainCanvas c = scenario();
+		long fund = c.m_la[1];
+		int n = Train.size();
+
+		// Cancel opens the command menu: trains (1), buy (0), the first type, OK, then number 000.
+		MainCanvasTests.press(c, 1);
+		MainCanvasTests.choose(c, 1);
+		MainCanvasTests.choose(c, 0);
+		c.m_app.m_lvBuyTrain.m_state = 2;
+		c.wm_timer_main(16, 0);
+		MainCanvasTests.press(c, 28);
+		c.m_app.m_lvTrainList.m_pos = 0;
+		c.m_app.m_lvTrainList.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(n, Train.size());
+	}
+
+	[Fact]
+	public void AStationOnAStationCellIsRefused() {
+		MainCanvas c = scenario();
+		long fund = c.m_la[1];
+
+		// Stations (2), station building (2), at the cell of the first station.
+		MainCanvasTests.press(c, 1);
+		MainCanvasTests.choose(c, 2);
+		MainCanvasTests.choose(c, 2);
+		c.m_swa[4] = Station.m_y[0];
+		c.m_swa[5] = Station.m_x[0];
+		c.wm_timer_main(16, 0);
+		Assert.Equal(-1, c.m_sqwCost);
+		MainCanvasTests.press(c, 28);
+		Assert.Equal(fund, c.m_la[1]);
+	}
+
+	// The train runs its line and back: the driver's seat turns with it.
+	[Fact]
+	public void TheDriversSeatTurnsWithTheTrain() {
+		MainCanvas c = scenario();
+		c.m_iTrainIdx = 0;
+		c.execTrainCmd(2);
+		float first = Train.obj[0].getAngleYX360f(0);
+		bool turned = false;
+
+		for (int i = 0; i < 200 && !turned; i++) {
+			c.nextFrame(60 * 60 * 5, 1);
+			paint(c);
+			float an = Train.obj[0].getAngleYX360f(0);
+			Assert.Equal(an, c.getSeat(0f, 0f, 0f)[3]);
+			turned = System.Math.Abs(an - first) > 90f;
+		}
+		Assert.True(turned);
+	}
+}
