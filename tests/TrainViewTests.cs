@@ -6,14 +6,11 @@ using Xunit;
 [Collection("static tables")]
 public class TrainViewTests {
 
-	// The scenario in play (state 18). The game sizes the traveller pools only after the lead-up,
-	// so the pools of 10 that ModelTests leaves are put back to a 384 map's first.
+	// The scenario in play (state 18), its line and train laid, without the months of its lead-up.
 	static MainCanvas scenario() {
-		Route.m_max = Traveler.m_max = Transfer.m_max = Destination.m_max = 32768;
 		MainCanvas c = MainCanvasTests.newGame(1);
-		while (c.m_iState != 18) {
-			c.wm_timer_main(16, 0);
-		}
+		c.m_iState = 17;
+		c.wm_timer_main(16, 0);
 		return c;
 	}
 
