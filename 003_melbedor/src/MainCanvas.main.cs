@@ -232,6 +232,8 @@ public void renewWndPos() {
 		TUWnd.m_iaY[w] = y;
 	}
 	TUWnd.m_iaX[m_iWndRailTyp] = getWidth() - TUWnd2.m_iaW[m_iWndRailTyp];
+	// The train's commands at the right, beside the names of the train window.
+	TUWnd.m_iaX[m_iWndTrainCmd] = getWidth() - TUWnd2.m_iaW[m_iWndTrainCmd];
 }
 #endregion
 
@@ -1322,7 +1324,10 @@ public void execToolOne(int n) {
 	} else if (n == 13) {
 		m_iNY = -1;
 		renewCostStation();
-		if (m_sqwCost >= 0) { constructStation(); }
+		if (m_sqwCost >= 0) {
+			constructStation();
+			m_iNY = -1;
+		}
 	} else if (n == 21) {
 		setSignal(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 	} else if (n == 22) {
