@@ -96,4 +96,23 @@ public class TrainViewTests {
 		}
 		Assert.True(turned);
 	}
+
+	// The tail seat faces back along the last car; cancel ends the following (no menu opens), of
+	// a traveller likewise.
+	[Fact]
+	public void TheTailSeatFacesBackAndCancelEndsTheFollowing() {
+		MainCanvas c = scenario();
+		c.m_iTrainIdx = 0;
+		c.execTrainCmd(4);
+		paint(c);
+		Assert.Equal(Train.obj[0].getAngleYX360f(-1) + 180f, c.getSeat(0f, 0f, 0f)[3]);
+
+		MainCanvasTests.press(c, 1);
+		Assert.Equal(0, c.m_bCarLock);
+		Assert.Null(c.getSeat(0f, 0f, 0f));
+		c.m_bTravelerLock = 1;
+		MainCanvasTests.press(c, 1);
+		Assert.Equal(0, c.m_bTravelerLock);
+		Assert.Empty(c.m_vWnd.m_i);
+	}
 }
