@@ -87,15 +87,14 @@ partial class MainCanvas : CanvasEx
 	}
 
 	//---------------------------------------------------------------------
-	// The seat of the riding cameras as (y, x, z, heading in degrees): the train view's driver at
-	// the front end of the first car of train m_iTrainIdx, the car view at the rear end of its last
-	// car facing back, the traveller view at the traveller (cy, cx, cz) facing along its route, or
-	// at the front of the train it rides. Null for the orbit camera.
+	// The seat of the riding cameras as (y, x, z, heading in degrees): Train.getSeat's front seat
+	// of train m_iTrainIdx for the train view, its rear seat facing back for the car view; the
+	// traveller view at the traveller (cy, cx, cz) facing along its route, or at the front seat of
+	// the train it rides. Null for the orbit camera.
 	public float[] getSeat(float cy, float cx, float cz)
 	{
 		int ti = -1;
-		int p = 0;
-		float back = 0f;
+		int ed = 0;
 
 		if (m_iTrainView > 0 || m_bCarView != 0)
 		{
@@ -117,10 +116,10 @@ partial class MainCanvas : CanvasEx
 		}
 		if (m_iTrainView <= 0 && m_bCarView != 0)
 		{
-			p = Train.obj[ti].m_rc * 2 - 1;
-			back = 180f;
+			ed = 1;
 		}
-		return new float[]{(float)Train.getRY(ti, p), (float)Train.getRX(ti, p), Train.getRCZf(ti, p / 2), Train.obj[ti].getAngleYX360f(p / 2) + back};
+		float[] s = Train.obj[ti].getSeat((byte)ed);
+		return new float[]{s[1], s[2], s[0], Train.obj[ti].getAngleYX360f(-ed) + ed * 180f};
 	}
 
 	//---------------------------------------------------------------------
