@@ -178,7 +178,7 @@ public byte boot() {
 	m_iWndFormDia = createWnd(0, 0, 4, 8, 0x000066, new string[] { "通過", "発車 1本", "発車 3本", "発車 6本" });
 	m_iWndPointCmd = createWnd(0, 0, 2, 8, 0x000066, new string[] { "切替設定", "撤去" });
 	m_iWndBunkiDia = createWnd(0, 0, 2, 8, 0x000066, new string[] { "直進", "分岐" });
-	m_iWndTrainCmd = createWnd(0, 0, 4, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却" });
+	m_iWndTrainCmd = createWnd(0, 0, 5, 8, 0x000066, new string[] { "配置", "名前", "運転席", "売却", "最後尾" });
 	// Buying: rows of cars and red, green, blue with - at column 4, the value at 5 and + at 7
 	// (items 12..19, 7..10), OK and Cancel, then the swatch (6) and the price (11).
 	m_iWndBuyTrainPrm = createWnd(48, 48, 7, 8, 0x000066, new string[] { "編成", "赤", "緑", "青", "決定", "取消", "■" });
@@ -240,6 +240,8 @@ public void renewWndPos() {
 		TUWnd.m_iaY[b[i]] = y;
 	}
 	TUWnd.m_iaX[m_iWndRailTyp] = getWidth() - TUWnd2.m_iaW[m_iWndRailTyp];
+	// The train's commands at the right, beside the names of the train window.
+	TUWnd.m_iaX[m_iWndTrainCmd] = getWidth() - TUWnd2.m_iaW[m_iWndTrainCmd];
 }
 #endregion
 
@@ -423,6 +425,13 @@ public void checkMapKey(int ms) {
 	}
 	if (c != 0) {
 		m_bMouseClick = 1;
+		// Cancel first ends the following of a train or traveller, with its camera.
+		if (c < 0 && (m_bTrainLock | m_bCarLock | m_bTravelerLock) != 0) {
+			endTrainLock();
+			m_bTravelerLock = 0;
+			m_bTravelerView = 0;
+			return;
+		}
 		// Select on a train, platform, station or point offers them; anything else opens the menu.
 		if (c < 0 || openChoiceWnd() == 0) {
 			startCmdWnd(m_iWndCmd);
@@ -945,7 +954,7 @@ public void putFormState() {
 	int f = m_iIdx;
 
 	TUWnd.setString(m_iWndFormState, 0, Form.m_no[f] + "番線");
-	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
+	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 10 + "m");
 	TUWnd.setString(m_iWndFormState, 2, "発車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) + "本");
 }
 
@@ -1304,7 +1313,10 @@ public void endTool() {
 public void renewToolCost() {
 	int n = m_iCmdNow;
 
-	if (n == 33) {
+	if (n == 13) {
+		renewCostStation();
+		return;
+	} else if (n == 33) {
 		renewCostBuildProp();
 	} else if (n == 34) {
 		renewCostRemoveProp();
@@ -1411,7 +1423,12 @@ public void execToolOne(int n) {
 			Rail.merge(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		}
 	} else if (n == 13) {
-		constructStation();
+		m_iNY = -1;
+		renewCostStation();
+		if (m_sqwCost >= 0) {
+			constructStation();
+			m_iNY = -1;
+		}
 	} else if (n == 21) {
 		// Only on a rail at the cursor (Heisoku.division reads the rails there).
 		if (Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]).Length > 0) {
@@ -1454,7 +1471,8 @@ public void checkListView() {
 	} else if (m_bBuyTrain == 2 && l != null && l.m_state >= 2) {
 		m_bBuyTrain = 0;
 		if (l.m_state == 2) {
-			putMsg(buyTrain() != 0 ? "購入しました" : "購入できません");
+			// A number in use is not sold again.
+			putMsg(Train.isNonPurchaseFromNo(l.m_pos) != 0 && buyTrain() != 0 ? "購入しました" : "購入できません");
 		}
 	} else if (m_bTrain != 0 && l != null && l.m_state >= 2) {
 		m_bTrain = 0;
@@ -1469,7 +1487,7 @@ public void checkListView() {
 
 /// <summary>
 /// The train command window: place it at the rail cursor, rename it, ride in its driver's seat (the
-/// train view), or sell it.
+/// train view), sell it, or ride at its tail (the car view).
 /// </summary>
 public void execTrainCmd(int p) {
 	int t = m_iTrainIdx;
@@ -1489,6 +1507,11 @@ public void execTrainCmd(int p) {
 	} else if (p == 2 && Train.isArrange(t) != 0) {
 		setCursorTrain();
 		startTrainView(1);
+	} else if (p == 4 && Train.isArrange(t) != 0) {
+		// The car camera rides the tail of the train.
+		endTrainLock();
+		setCursorTrain();
+		startCarView();
 	} else if (p == 3) {
 		m_bYesNo = 1;
 		startWndYesNo();
@@ -1501,6 +1524,8 @@ public void execYesNo(int c) {
 	// Only selling a train asks.
 	if (c == 1 && m_iTrainIdx >= 0) {
 		sellTrain(m_iTrainIdx);
+		// The sold train was the one followed.
+		endTrainLock();
 		m_iTrainIdx = -1;
 		setFund();
 	}
