@@ -24,7 +24,8 @@ partial class MainCanvas : CanvasEx
 		Vector3D at = null;
 		float[] seat = null;
 
-		if (cz < 0f) {
+		if (cz < 0f)
+		{
 			cz = 0f;
 		}
 		gl.@lock();
@@ -69,7 +70,8 @@ partial class MainCanvas : CanvasEx
 		putRail3D(g3);
 		// In the 3D views selectRegion lists the selected meshes instead of drawing them; each
 		// is outlined on the ground.
-		for (int i = 0; m_iaUseMesh != null && i + 1 < m_iaUseMesh.Length; i += 2) {
+		for (int i = 0; m_iaUseMesh != null && i + 1 < m_iaUseMesh.Length; i += 2)
+		{
 			Transform ts = new Transform();
 			ts.translate((float)(m_iaUseMesh[i + 1] * m_swa[6]), (float)(m_iaUseMesh[i] * m_swa[6]), (float)getGroundZ(m_iaUseMesh[i], m_iaUseMesh[i + 1]));
 			g3.renderObject3D(m_prSelectRegion, ts);
@@ -77,9 +79,12 @@ partial class MainCanvas : CanvasEx
 		// The cursor pillars are translucent, so they come last.
 		Transform tr = new Transform();
 		tr.translate((float)m_sdwa[14], (float)m_sdwa[13], (float)m_sdwa[12]);
-		if (m_bCursorR != 0) {
+		if (m_bCursorR != 0)
+		{
 			g3.renderObject3D(m_grCursorR, tr);
-		} else if (m_bCursorM != 0) {
+		}
+		else if (m_bCursorM != 0)
+		{
 			g3.renderObject3D(m_grCursorM, tr);
 		}
 
@@ -132,11 +137,14 @@ partial class MainCanvas : CanvasEx
 	{
 		// m_praGroundN carries normals for the lit views, m_praGroundP is plain.
 		Primitive[] pa = (m_bBuNorNow != 0) ? m_praGroundN : m_praGroundP;
-		for (int py = System.Math.Max(m_iPFY, 0); py <= m_iPTY && py < Map.m_puy; py++) {
-			for (int px = System.Math.Max(m_iPFX, 0); px <= m_iPTX && px < Map.m_pux; px++) {
+		for (int py = System.Math.Max(m_iPFY, 0); py <= m_iPTY && py < Map.m_puy; py++)
+		{
+			for (int px = System.Math.Max(m_iPFX, 0); px <= m_iPTX && px < Map.m_pux; px++)
+			{
 				int id = py * Map.m_pux + px;
 				int ig = id % 2401;
-				if (m_iaGroundID[ig] != id) {
+				if (m_iaGroundID[ig] != id)
+				{
 					setGround(pa[ig], py * 8, px * 8);
 					m_iaGroundID[ig] = id;
 				}
@@ -155,8 +163,10 @@ partial class MainCanvas : CanvasEx
 	{
 		int[] a = pr.getVertexArray();
 		int[] c = pr.getColorArray();
-		for (int h = 0; h < 8; h++) {
-			for (int g = 0; g < 8; g++) {
+		for (int h = 0; h < 8; h++)
+		{
+			for (int g = 0; g < 8; g++)
+			{
 				int my = fy + h;
 				int mx = fx + g;
 				int d = (h * 8 + g) * 12;
@@ -183,17 +193,21 @@ partial class MainCanvas : CanvasEx
 	public void putTrain3D(Graphics3D g3)
 	{
 		byte nor = m_bBuNorNow;
-		for (int ti = Train.size() - 1; ti >= 0; ti--) {
-			if (Train.isArrange(ti) == 0) {
+		for (int ti = Train.size() - 1; ti >= 0; ti--)
+		{
+			if (Train.isArrange(ti) == 0)
+			{
 				continue;
 			}
 			int typ = Train.m_Typ[ti];
 			int rc = Train.obj[ti].m_rc;
 			setPrimitiveTrainClr(typ, Train.m_Clr[ti]);
-			for (int n = 0; n < rc; n++) {
+			for (int n = 0; n < rc; n++)
+			{
 				int k = (n == 0 || n == rc - 1 || TrainSpec.getMiddle(typ) < 2) ? 0 : 1;
 				float an = Train.obj[ti].getAngleYX360f(n);
-				if (n == rc - 1 && n > 0) {
+				if (n == rc - 1 && n > 0)
+				{
 					an = an + 180f;
 				}
 				Transform tr = new Transform();
