@@ -1086,8 +1086,9 @@ internal partial class MainCanvas : CanvasEx
         putDT();
         putBalanceName();
         // When topography is loaded from m_sXML, buildings are scattered at random first, then the
-        // optional rail and station data are applied, and the view switches to 3D.
-        if (m_sXML.length() != 0)
+        // optional rail and station data are applied, and the view switches to 3D. A loaded game
+        // has its map already, so the start files go only into a new one.
+        if (m_bLoad == 0 && m_sXML.length() != 0)
         {
             for (int i = m_swa[0] * m_swa[1] / 200; i >= 0; i--)
             {

@@ -1453,6 +1453,8 @@ public byte saveGame() {
 	try {
 		Map.compress();
 		Block.compress();
+		Destination.compress();
+		Transfer.compress();
 		a = getSaveAry();
 		dos = openSavedataOutput(1);
 		for (int i = 0; i < a.Length; i++) {
@@ -1465,13 +1467,16 @@ public byte saveGame() {
 	} finally {
 		Map.freeCompressArea();
 		Block.freeCompressArea();
+		Destination.freeCompressArea();
+		Transfer.freeCompressArea();
 	}
 
 	return 1;
 }
 
 /// <summary>
-/// Loads slot 1 into the tables and rebuilds what hangs on their sizes. 0 when there is no save.
+/// Loads slot 1 into the tables and rebuilds what hangs on their sizes. 0 when there is no save
+/// or it doesn't read; the file is closed on every path, as it is opened for this handle alone.
 /// </summary>
 public byte loadGame() {
 	DataInputStream dis = null;
@@ -1486,11 +1491,15 @@ public byte loadGame() {
 		for (int i = 0; i < a.Length; i++) {
 			if (SPRead(dis, a[i]) == 0) { return 0; }
 		}
-		dis.close();
 	} catch (System.Exception) {
 		return 0;
+	} finally {
+		if (dis != null) { dis.close(); }
 	}
 	setSaveAry(a);
+	// The speed is held to the limit, as the speed keys hold it; a pause keeps its sign.
+	if (m_sba[3] > getMaxSpeed()) { m_sba[3] = (sbyte)getMaxSpeed(); }
+	if (m_sba[3] < -getMaxSpeed()) { m_sba[3] = (sbyte)-getMaxSpeed(); }
 	// Sub keeps its own references to these four arrays, and setSaveAry has just replaced them.
 	Sub.create(m_sba, m_swa, m_sdwa, m_la);
 	Sub.init(m_swa[0], m_swa[1], m_swa[6], m_sba[17]);
@@ -1498,9 +1507,18 @@ public byte loadGame() {
 	Map.decompress();
 	Block.init(Sub.m_iBY * Sub.m_iBX);
 	Block.decompress();
+	Destination.decompress();
+	Transfer.decompress();
 	RoadCross.init();
-	// Not saved, so rebuilt from what was: the ends of the platforms, the cells of the stations,
-	// the block boundaries and the trains' counts to their next event.
+	// Not saved, so rebuilt from what was: the blocks' values from their cells and their trips,
+	// the ends of the platforms, the cells of the stations, the block boundaries, the trains'
+	// counts to their next event and the travellers on the trains and waiting at the stations.
+	for (int y = 0; y < m_swa[0]; y++) {
+		for (int x = 0; x < m_swa[1]; x++) {
+			addBlockP(y / Map.m_bms, x / Map.m_bms, getMapTyp(y, x));
+		}
+	}
+	Destination.renewBlockDestiantion();
 	Form.init_ary();
 	for (int i = 0; i < Form.size(); i++) {
 		Rail.renewFormRIRP(i);
@@ -1508,6 +1526,8 @@ public byte loadGame() {
 	Station.renewMesh();
 	Heisoku.m_bCreateRI = 0;
 	Train.init_ary();
+	Traveler.renewTrainPassenger();
+	Traveler.renewStationWaitingRide();
 	renewDiaUnit();
 	Sub.s_sbDiaLines = m_sba[25];
 	setMeshSize(m_swa[6]);
