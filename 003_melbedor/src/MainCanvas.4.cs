@@ -6,13 +6,13 @@ internal partial class MainCanvas : CanvasEx
 {
     /// <summary>
     /// Builds a station at map cell (my, mx) and charges for it. Returns the station index, or -1
-    /// for negative coordinates or when Station.addStBuild refuses.
+    /// for a cell off the map or when Station.addStBuild refuses.
     /// </summary>
     public int constructStation(byte yard, int my, int mx, int si) // si : StIndex
     {
         int index;
 
-        if (my < 0 || mx < 0)
+        if (my < 0 || mx < 0 || my >= Map.m_my || mx >= Map.m_mx)
         {
             return -1;
         }

@@ -1588,37 +1588,49 @@ public unsafe void openSketch() {
 /// A bitmap spread over the whole map, or the lines of a GML file in the coordinates of the
 /// height files (getRY/getRX): rail centre lines (RailCL) to m_iaSketchR, all others (water lines)
 /// to m_iaSketchW, as (y, x, y, x) per segment. The map then draws its cells as frames over it.
+/// A file that doesn't read is refused, and the sketch stays as it was.
 /// </summary>
 public unsafe void loadSketch(sbyte* fn) {
 	string t;
 	int i, e, k;
-	double[] d;
-	System.Collections.Generic.List<int>[] la;
+	float[] d;
+	int[] r = new int[0], w = new int[0];
+	HBITMAP__* h;
 
 	if (new J_String(fn)._toString().ToLower().EndsWith(".bmp")) {
+		h = (HBITMAP__*)solvevan.TULib.loadBitmap(fn);
+		if (h == null) { return; }
 		if (m_hBMP != null) {
 			Module1.DeleteObject(m_hBMP);
 		}
-		m_hBMP = (HBITMAP__*)solvevan.TULib.loadBitmap(fn);
+		m_hBMP = h;
 		BMP b = new BMP(new J_String(fn));
 		m_iBMPWidth = b.getWidth();
 		m_iBMPHeight = b.getHeight();
 		m_bPutSBMP = 1;
 	} else {
 		t = readStartFile(fn);
-		la = new System.Collections.Generic.List<int>[] { new System.Collections.Generic.List<int>(), new System.Collections.Generic.List<int>() };
-		for (i = t.IndexOf("<gml:posList>"); i >= 0; i = t.IndexOf("<gml:posList>", e)) {
-			e = t.IndexOf("</gml:posList>", i) + 14;
-			d = getXMLNumbers(t.Substring(i, e - i), "gml:posList");
-			k = t.LastIndexOf("<RailCL", i);
-			k = (k >= 0 && t.IndexOf("</RailCL>", k) > i ? 0 : 1);
-			// "lat lon" pairs; each segment repeats its start point.
-			for (int j = 0; j + 3 < d.Length; j += 2) {
-				la[k].AddRange(new int[] { getRY(d[j]), getRX(d[j + 1]), getRY(d[j + 2]), getRX(d[j + 3]) });
+		if (t == null) { return; }
+		try {
+			for (i = t.IndexOf("<gml:posList>"); i >= 0; i = t.IndexOf("<gml:posList>", e)) {
+				e = t.IndexOf("</gml:posList>", i) + 14;
+				d = getXMLNumbers(t.Substring(i, e - i), "gml:posList");
+				k = t.LastIndexOf("<RailCL", i);
+				k = (k >= 0 && t.IndexOf("</RailCL>", k) > i ? 0 : 1);
+				// "lat lon" pairs; each segment repeats its start point.
+				for (int j = 0; j + 3 < d.Length; j += 2) {
+					if (k == 0) {
+						r = TUJLib.arrayadd(r, getRY(d[j]), getRX(d[j + 1]), getRY(d[j + 2]), getRX(d[j + 3]));
+					} else {
+						w = TUJLib.arrayadd(w, getRY(d[j]), getRX(d[j + 1]), getRY(d[j + 2]), getRX(d[j + 3]));
+					}
+				}
 			}
+		} catch (System.Exception) {
+			return;
 		}
-		m_iaSketchR = la[0].ToArray();
-		m_iaSketchW = la[1].ToArray();
+		m_iaSketchR = r;
+		m_iaSketchW = w;
 		m_bPutSXMLR = 1;
 		m_bPutSXMLW = 1;
 	}
@@ -1626,24 +1638,42 @@ public unsafe void loadSketch(sbyte* fn) {
 	m_bRepaint = 1;
 }
 
+/// <summary>
+/// The text of a start file (Shift-JIS), or null when it doesn't read.
+/// </summary>
 public unsafe string readStartFile(sbyte* fn) {
-	return System.IO.File.ReadAllText(new J_String(fn)._toString(), System.Text.Encoding.GetEncoding(932));
+	try {
+		return System.IO.File.ReadAllText(new J_String(fn)._toString(), System.Text.Encoding.GetEncoding(932));
+	} catch (System.Exception) {
+		return null;
+	}
 }
 
 /// <summary>
-/// The numbers between &lt;tag&gt; and &lt;/tag&gt;, read with the invariant culture.
+/// The line of t that starts at b, up to its LF (a CR before it stays, for the readers to trim).
 /// </summary>
-public double[] getXMLNumbers(string t, string tag) {
+public string getLine(string t, int b) {
+	int e = t.IndexOf('\n', b);
+
+	return t.Substring(b, (e < 0 ? t.Length : e) - b);
+}
+
+/// <summary>
+/// The numbers between &lt;tag&gt; and &lt;/tag&gt;, apart by spaces, tabs or line ends; a word
+/// among them throws.
+/// </summary>
+public float[] getXMLNumbers(string t, string tag) {
 	int f = t.IndexOf("<" + tag + ">");
 	int e = t.IndexOf("</" + tag + ">");
-	string[] sa;
-	double[] r;
+	J_String[] sa;
+	float[] r = new float[0];
 
-	if (f < 0 || e < f) { return new double[] { 0, 0 }; }
-	sa = t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Split(new char[] { ' ', '\t', '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
-	r = new double[sa.Length];
+	if (f < 0 || e < f) { return new float[] { 0, 0 }; }
+	sa = TUJLib.split(toJString(t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ')), ' ');
 	for (int i = 0; i < sa.Length; i++) {
-		r[i] = double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture);
+		if (sa[i].length() > 0) {
+			r = TUJLib.arrayadd(r, Float.parseFloat(sa[i]._toString()));
+		}
 	}
 
 	return r;
@@ -1654,33 +1684,47 @@ public double[] getXMLNumbers(string t, string tag) {
 /// "x y", a tupleList of "kind,metres" rows from the north-west corner, row by row, and its
 /// startPoint). Each point sets the nearest mesh corner in tenths of a metre; no-data (below
 /// -9000) is sea. The first file (n 0) sets the origin of getRY/getRX at its south-west corner.
+/// A file whose grid doesn't read is passed over; a row whose height doesn't read leaves its
+/// point as it was.
 /// </summary>
 public unsafe void loadTopogr(sbyte* fn, int n) {
 	string t = readStartFile(fn);
-	double[] lo = getXMLNumbers(t, "gml:lowerCorner");
-	double[] up = getXMLNumbers(t, "gml:upperCorner");
-	double[] hi = getXMLNumbers(t, "gml:high");
-	double[] st = getXMLNumbers(t, "gml:startPoint");
-	int f = t.IndexOf("<gml:tupleList>");
-	int e = t.IndexOf("</gml:tupleList>");
-	int w = (int)hi[0] + 1;
-	int h = (int)hi[1] + 1;
-	int k = (int)st[1] * w + (int)st[0];
-	int my, mx;
-	double v;
+	string l;
+	float[] lo, up, hi, st;
+	int f, e, w, h, k, b, my, mx;
+	float v;
 
+	if (t == null) { return; }
+	f = t.IndexOf("<gml:tupleList>");
+	e = t.IndexOf("</gml:tupleList>");
 	if (f < 0 || e < f) { return; }
-	if (n == 0) {
-		m_sdwa[20] = (int)(lo[0] * 10000000);
-		m_sdwa[21] = (int)(lo[1] * 10000000);
+	try {
+		lo = getXMLNumbers(t, "gml:lowerCorner");
+		up = getXMLNumbers(t, "gml:upperCorner");
+		hi = getXMLNumbers(t, "gml:high");
+		st = getXMLNumbers(t, "gml:startPoint");
+		w = (int)hi[0] + 1;
+		h = (int)hi[1] + 1;
+		k = (int)st[1] * w + (int)st[0];
+	} catch (System.Exception) {
+		return;
 	}
-	foreach (string l in t.Substring(f, e - f).Split('\n')) {
+	if (n == 0) {
+		m_sdwa[20] = (int)(lo[0] * 10000000.0);
+		m_sdwa[21] = (int)(lo[1] * 10000000.0);
+	}
+	t = t.Substring(f, e - f);
+	for (b = 0; b < t.Length; b += l.Length + 1) {
+		l = getLine(t, b);
 		if (l.IndexOf(',') < 0) { continue; }
-		v = double.Parse(l.Substring(l.IndexOf(',') + 1), System.Globalization.CultureInfo.InvariantCulture);
-		my = (getRY(up[0] - (k / w + 0.5) * (up[0] - lo[0]) / h) + m_swa[6] / 2) / m_swa[6];
-		mx = (getRX(lo[1] + (k % w + 0.5) * (up[1] - lo[1]) / w) + m_swa[6] / 2) / m_swa[6];
-		if (my >= 0 && mx >= 0) {
-			Map.setSLv(my, mx, (short)(v < -9000 ? -32768 : v * 10));
+		try {
+			v = Float.parseFloat(l.Substring(l.IndexOf(',') + 1));
+			my = (getRY(up[0] - (k / w + 0.5) * (up[0] - lo[0]) / h) + m_swa[6] / 2) / m_swa[6];
+			mx = (getRX(lo[1] + (k % w + 0.5) * (up[1] - lo[1]) / w) + m_swa[6] / 2) / m_swa[6];
+			if (my >= 0 && mx >= 0) {
+				Map.setSLv(my, mx, (short)(v < -9000 ? -32768 : v * 10));
+			}
+		} catch (System.Exception) {
 		}
 		k++;
 	}
@@ -1689,52 +1733,77 @@ public unsafe void loadTopogr(sbyte* fn, int n) {
 
 /// <summary>
 /// Rails from the LINE and LWPOLYLINE entities of a DXF drawing (x longitude, y latitude), each
-/// segment laid on the ground with its ends on the rail grid.
+/// segment laid on the ground with its ends on the rail grid. A pair of lines (group code, value)
+/// that doesn't read is passed over, and so is a file that doesn't.
 /// </summary>
 public unsafe void loadRail(sbyte* fn) {
-	string[] l = readStartFile(fn).Split('\n');
+	string t = readStartFile(fn);
 	string ent = "";
+	string l, v;
 	int[] p = new int[0];
-	int i, c;
-	double v;
+	int b, c;
+	float d;
 
-	for (i = 0; i + 1 < l.Length; i += 2) {
-		c = int.Parse(l[i].Trim());
+	if (t == null) { return; }
+	for (b = 0; b < t.Length && t.IndexOf('\n', b) >= 0; b += l.Length + v.Length + 2) {
+		l = getLine(t, b);
+		v = getLine(t, b + l.Length + 1);
+		try {
+			c = Integer.parseInt(l.Trim(), 10);
+			d = (c == 10 || c == 11 || c == 20 || c == 21 ? Float.parseFloat(v) : 0);
+		} catch (System.Exception) {
+			continue;
+		}
 		if (c == 0) {
 			loadRail_main(ent, p);
-			ent = l[i + 1].Trim();
+			ent = v.Trim();
 			p = new int[0];
 		} else if (c == 10 || c == 11 || c == 20 || c == 21) {
-			v = double.Parse(l[i + 1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			// x then y for each point: (rx, ry) on the rail grid.
-			c = (c < 20 ? getRX(v) : getRY(v));
+			c = (c < 20 ? getRX(d) : getRY(d));
 			p = TUJLib.arrayadd(p, (c + m_swa[7] / 2) / m_swa[7] * m_swa[7]);
 		}
 	}
 	loadRail_main(ent, p);
 }
 
+/// <summary>
+/// The segments of one entity; a segment with an end off the map is passed over.
+/// </summary>
 public void loadRail_main(string ent, int[] p) {
 	if (ent != "LINE" && ent != "LWPOLYLINE") { return; }
 	for (int i = 0; i + 3 < p.Length; i += 2) {
 		if (p[i] == p[i + 2] && p[i + 1] == p[i + 3]) { continue; }
 		if (p[i + 1] < 0 || p[i] < 0 || p[i + 3] < 0 || p[i + 2] < 0) { continue; }
+		if (p[i + 1] > Map.getRYMax() || p[i] > Map.getRXMax() || p[i + 3] > Map.getRYMax() || p[i + 2] > Map.getRXMax()) { continue; }
 		addRail(0, m_iRailSpd, p[i + 1], p[i], p[i + 3], p[i + 2]);
 	}
 }
 
 /// <summary>
-/// Stations from CSV rows "name,latitude,longitude", each built on its mesh and named.
+/// Stations from CSV rows "name,latitude,longitude", each built on its mesh and named. A row
+/// that doesn't read (a header, words) is passed over as an empty one is, and so is a file that
+/// doesn't.
 /// </summary>
 public unsafe void loadStation(sbyte* fn) {
-	string[] f;
-	int si;
+	string t = readStartFile(fn);
+	string l;
+	J_String[] f;
+	float y, x;
+	int b, si;
 
-	foreach (string l in readStartFile(fn).Split('\n')) {
-		f = l.Trim().Split(',');
+	if (t == null) { return; }
+	for (b = 0; b < t.Length; b += l.Length + 1) {
+		l = getLine(t, b);
+		f = TUJLib.split(toJString(l.Trim()), ',');
 		if (f.Length < 3) { continue; }
-		si = constructStation(0, getRY(double.Parse(f[1], System.Globalization.CultureInfo.InvariantCulture)) / m_swa[6],
-			getRX(double.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture)) / m_swa[6]);
+		try {
+			y = Float.parseFloat(f[1]._toString());
+			x = Float.parseFloat(f[2]._toString());
+		} catch (System.Exception) {
+			continue;
+		}
+		si = constructStation(0, getRY(y) / m_swa[6], getRX(x) / m_swa[6]);
 		if (si >= 0) {
 			Station.setName(si, f[0]);
 		}
