@@ -7,7 +7,7 @@ using Xunit;
 [Collection("static tables")]
 public class MainCanvasTests {
 
-	static MainCanvas start() {
+	internal static MainCanvas start() {
 		TUScreen.s_vStack = new SurfaceViewEx[0];
 		TUScreen.s_vCurrent = null;
 		MainCanvas c = Module1.startGame();
@@ -23,7 +23,7 @@ public class MainCanvasTests {
 	// A key held for one tick of the game, then let go (PC scan codes).
 	const int UP = 328, DOWN = 336, RIGHT = 333, ENTER = 28, F1 = 59, F2 = 60, F3 = 61;
 
-	static void press(MainCanvas c, int scan) {
+	internal static void press(MainCanvas c, int scan) {
 		Activity.m_sbaKey[scan] = 1;
 		c.wm_timer_main(16, 0);
 		Activity.m_sbaKey[scan] = 0;
@@ -31,7 +31,7 @@ public class MainCanvasTests {
 	}
 
 	// The window's cursor stays where it was left, so it goes to the top first.
-	static void choose(MainCanvas c, int item) {
+	internal static void choose(MainCanvas c, int item) {
 		for (int i = 0; i < 8; i++) {
 			press(c, UP);
 		}
@@ -43,7 +43,7 @@ public class MainCanvasTests {
 
 	// Title menu item 4 (map) then 384 x 384, item 0 (start) then the given start choice; the
 	// game then makes its map over the following ticks.
-	static MainCanvas newGame(int hajime) {
+	internal static MainCanvas newGame(int hajime) {
 		MainCanvas c = start();
 		choose(c, 4);
 		choose(c, 1);

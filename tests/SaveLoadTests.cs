@@ -1,0 +1,94 @@
+using jp.ne.paypal.obdenix.mbp.S3;
+using melbedor;
+using Xunit;
+
+// Save and load, the start files and the sketch, through the game's own calls.
+[Collection("static tables")]
+public class SaveLoadTests {
+
+	// A scenario run into service has travellers on their trips; saved and loaded over another
+	// game, its trips are whole and the city sends out travellers again.
+	[Fact]
+	public void AScenarioWithTravellersLoadsAndRunsOn() {
+		// The random numbers start as in a fresh run (the lead-up takes a leg's station entry for a
+		// route in Transfer.del after some earlier games' draws).
+		Sub.RND_type = 0;
+		Sub.RND_count = 0;
+		MainCanvas c = MainCanvasTests.newGame(1);
+		while (c.m_iState != 18) {
+			c.wm_timer_main(16, 0);
+		}
+		for (int d = 0; d < 3; d++) {
+			c.nextFrame(60 * 60 * 60 * 24, 1);
+		}
+		int n = Traveler.count(), dn = Destination.count(), tn = Transfer.count();
+		Assert.True(n > 0);
+		Assert.Equal(1, c.saveGame());
+
+		c = MainCanvasTests.newGame(2);
+		c.execFuncCmd(0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(n, Traveler.count());
+		Assert.Equal(dn, Destination.count());
+		Assert.Equal(tn, Transfer.count());
+		for (int d = 0; d < 3; d++) {
+			c.nextFrame(60 * 60 * 60 * 24, 1);
+		}
+		Assert.True(Traveler.count() > 0);
+	}
+
+	// A save that doesn't read (cut short) is not loaded, and the file is let go: the next save
+	// writes it whole.
+	[Fact]
+	public void ASaveAfterAFailedLoadIsWritten() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		string f = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "savedata_1.bin");
+		Assert.Equal(1, c.saveGame());
+		long n = new System.IO.FileInfo(f).Length;
+		using (System.IO.FileStream s = new System.IO.FileStream(f, System.IO.FileMode.Open)) {
+			s.SetLength(n / 2);
+		}
+
+		Assert.Equal(0, c.loadGame());
+		Assert.Equal(1, c.saveGame());
+		Assert.Equal(n, new System.IO.FileInfo(f).Length);
+	}
+
+	static unsafe void load(MainCanvas c, string csv, string dxf) {
+		string f = System.IO.Path.GetTempFileName();
+		System.IO.File.WriteAllText(f + ".csv", csv, System.Text.Encoding.GetEncoding(932));
+		System.IO.File.WriteAllText(f + ".dxf", dxf);
+		fixed (sbyte* p = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(f + ".csv\0"), q = (sbyte[])(object)System.Text.Encoding.ASCII.GetBytes(f + ".dxf\0")) {
+			c.loadStation(p);
+			c.loadRail(q);
+		}
+	}
+
+	// A CSV of words (a header row) and a DXF of plain text, as the 読込 menu reads them: no row
+	// reads, so nothing is built or paid for, and the game goes on.
+	[Fact]
+	public void WrongStartFilesLeaveTheGameAsItWas() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		long fund = c.m_la[1];
+
+		load(c, "name,latitude,longitude\n駅,北,東\n", "This is no drawing.\n0\nLINE\n10\neast\n");
+		Assert.Equal(0, Station.count());
+		Assert.Equal(0, Rail.size());
+		Assert.Equal(fund, c.m_la[1]);
+		c.wm_timer_main(16, 600);
+		Assert.Equal(18, c.m_iState);
+	}
+
+	// Without a height file the origin is 0, 0: a row 0.01 degrees from it lies on the 384-cell
+	// map, one 0.05 degrees away past its far edge, which is refused as a negative one is.
+	[Fact]
+	public void AStationRowPastTheMapsEdgeIsRefused() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+
+		load(c, "近く,0.01,0.01\n遠く,0.05,0.01\n", "");
+		Assert.Equal(1, Station.count());
+		Assert.Equal(c.getRY(0.01) / c.m_swa[6], Station.m_y[0]);
+	}
+}
