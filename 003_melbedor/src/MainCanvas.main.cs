@@ -1665,14 +1665,15 @@ public string getLine(string t, int b) {
 public float[] getXMLNumbers(string t, string tag) {
 	int f = t.IndexOf("<" + tag + ">");
 	int e = t.IndexOf("</" + tag + ">");
-	J_String[] sa;
 	float[] r = new float[0];
 
 	if (f < 0 || e < f) { return new float[] { 0, 0 }; }
-	sa = TUJLib.split(toJString(t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ')), ' ');
-	for (int i = 0; i < sa.Length; i++) {
-		if (sa[i].length() > 0) {
-			r = TUJLib.arrayadd(r, Float.parseFloat(sa[i]._toString()));
+	// The words one by one, each up to its space, in one pass over a long list.
+	t = t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ') + " ";
+	for (int i = 0; i < t.Length; i = e + 1) {
+		e = t.IndexOf(' ', i);
+		if (e > i) {
+			r = TUJLib.arrayadd(r, Float.parseFloat(t.Substring(i, e - i)));
 		}
 	}
 
