@@ -1562,10 +1562,15 @@ public MTP[] getSaveAry() {
 
 	for (int i = 0; i < o.Length; i++) {
 		a[i] = new MTP();
-		a[i].sb = o[i] as sbyte[];
-		a[i].sw = o[i] as short[];
-		a[i].sdw = o[i] as int[];
-		a[i].sqw = o[i] as long[];
+		if (o[i] is sbyte[]) {
+			a[i].sb = (sbyte[])o[i];
+		} else if (o[i] is short[]) {
+			a[i].sw = (short[])o[i];
+		} else if (o[i] is int[]) {
+			a[i].sdw = (int[])o[i];
+		} else if (o[i] is long[]) {
+			a[i].sqw = (long[])o[i];
+		}
 		a[i].m_sName = toJString("s" + i);
 	}
 

@@ -61,12 +61,12 @@ unsafe partial class Module1
 
 		// The command line's CSV, DXF and XML files, by their extension.
 		*sCSV = *sDXF = *sXML = 0;
-		foreach (string a in args)
+		for (int i = 0; i < args.Length; i++)
 		{
-			string ext = System.IO.Path.GetExtension(a).ToLowerInvariant();
-			if (ext == ".csv") toSJIS(a, sCSV, 260);
-			if (ext == ".dxf") toSJIS(a, sDXF, 260);
-			if (ext == ".xml") toSJIS(a, sXML, 260);
+			string ext = System.IO.Path.GetExtension(args[i]).ToLowerInvariant();
+			if (ext == ".csv") toSJIS(args[i], sCSV, 260);
+			if (ext == ".dxf") toSJIS(args[i], sDXF, 260);
+			if (ext == ".xml") toSJIS(args[i], sXML, 260);
 		}
 		canvas.setStartFile(sCSV, sDXF, sXML);
 
