@@ -221,6 +221,21 @@ public class ModelTests
 		Assert.Equal(new[] { 0, int.MinValue, 12 }, new int[] { Traveler.obj[0].isValid(), Traveler.obj[1].m_sdwC, Station.getWaitingNum(0) });
 	}
 
+	// A leg that ends frees the routes no other leg uses; a leg by train holds stations, not routes.
+	[Fact]
+	public void TransferDelFreesUnusedRoutes()
+	{
+		Transfer.m_max = 10;
+		Transfer.resize(0); Route.resize(0); Route.resize(2);
+		Route.m_sw[4] = Route.m_sw[9] = 0;
+		int a = Transfer.add(1, 0, 0, 1, 1, new[] { 0, 1 });
+		Transfer.add(1, 0, 0, 2, 2, new[] { 1 });
+		int ride = Transfer.add(6, 0, 0, 1, 1, new[] { 16384 + 0, 16384 + 1 });
+		Transfer.del(a);
+		Transfer.del(ride);
+		Assert.Equal(new[] { 0, 1 }, new int[] { Route.isValid(0), Route.isValid(1) });
+	}
+
 	// Travellers: a group waiting at its station boards the train that first reaches its next
 	// stop (counted from each train's arrival), as far as the seats go (255% of 100 per car), the
 	// rest waiting on as a clone; where the leg ends they get off and walk on to the next leg.

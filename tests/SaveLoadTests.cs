@@ -10,10 +10,6 @@ public class SaveLoadTests {
 	// game, its trips are whole and the city sends out travellers again.
 	[Fact]
 	public void AScenarioWithTravellersLoadsAndRunsOn() {
-		// The random numbers start as in a fresh run (the lead-up takes a leg's station entry for a
-		// route in Transfer.del after some earlier games' draws).
-		Sub.RND_type = 0;
-		Sub.RND_count = 0;
 		MainCanvas c = MainCanvasTests.newGame(1);
 		while (c.m_iState != 18) {
 			c.wm_timer_main(16, 0);

@@ -134,7 +134,8 @@ class Transfer
 
 	/// <summary>
 	/// The route indices are copied before remove marks the slot free, because remove leaves m_swaR
-	/// as it is and isUseRoute skips free slots.
+	/// as it is and isUseRoute skips free slots; removeRoute passes over the station entries (16384
+	/// up) of a leg by train.
 	/// </summary>
 	public static void del(int n)
 	{
@@ -148,7 +149,7 @@ class Transfer
 		
 		for(i=0;i<8 && sai[i]>=0;i++)
 		{
-			if(isUseRoute(sai[i])==0)Route.remove(sai[i]);
+			removeRoute(sai[i]);
 		}
 	}
 
