@@ -1415,11 +1415,11 @@ public void execToolOne(int n) {
 	} else if (n == 7 && Bunki.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]) < 0) {
 		// A point goes where none stands and, once addPoint has split the rail through the
 		// cursor, a rail ends from which two ways go on (Bunki.add and setArrowPoint read them).
-		// Elsewhere the split is joined again.
-		Rail.division(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		// Elsewhere a split made here is joined again.
+		int d = Rail.division(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		if (Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]) >= 0) {
 			addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
-		} else {
+		} else if (d >= 0) {
 			Rail.merge(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		}
 	} else if (n == 13) {
