@@ -20,7 +20,7 @@ public class ConstructionToolTests {
 	}
 
 	// The paint's graphics, which the line tools draw their cells on when they act.
-	static unsafe void screen(MainCanvas c) {
+	internal static unsafe void screen(MainCanvas c) {
 		Graphics g = new Graphics();
 		g.m_hDC = Module1.CreateCompatibleDC(null);
 		Module1.SelectObject(g.m_hDC, Module1.CreateCompatibleBitmap(g.m_hDC, 800, 600));

@@ -7,8 +7,8 @@ using Xunit;
 public class NewGameTests {
 
 	// Maps made at every mesh size the title menu offers, over seeds among which a peak lies on
-	// the map's first row (166, 169) and, at mesh 50, the woods leave no plain cells (101): none
-	// reads outside the map nor walks for ever.
+	// the map's first row (166, 169) and one whose woods left no plain cells at the mesh 50 the
+	// menu no longer offers (101): none reads outside the map nor walks for ever.
 	[Fact]
 	public void MapsOfEveryOfferedMeshSizeAreMadeOverManySeeds() {
 		MainCanvas c = MainCanvasTests.start();

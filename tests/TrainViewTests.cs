@@ -16,15 +16,27 @@ public class TrainViewTests {
 
 	// One paint of the map as the window's, its GL frame on a bitmap.
 	static unsafe void paint(MainCanvas c) {
-		Graphics g = new Graphics();
-		g.m_hDC = Module1.CreateCompatibleDC(null);
-		Module1.SelectObject(g.m_hDC, Module1.CreateCompatibleBitmap(g.m_hDC, 800, 600));
-		c.s_tug.m_g = g;
+		ConstructionToolTests.screen(c);
+		Graphics g = c.s_tug.m_g;
 		Activity.s_gl.m_hDC = g.m_hDC;
 		if (Module1.g_hRC == null) {
 			Module1.g_hRC = Module1.wglCreateContext(g.m_hDC);
 		}
 		c.putMap(g);
+	}
+
+	[System.Runtime.InteropServices.DllImport("libOSMesa.so.8")]
+	static extern unsafe void glGetFloatv(uint pname, float* p);
+
+	// The heading the last paint's camera looks along, off the GL view matrix (its third row is
+	// minus the view direction), against the expected one in degrees.
+	static unsafe void assertCameraHeading(float expected) {
+		float[] m = new float[16];
+		fixed (float* p = m) {
+			glGetFloatv(0x0BA6, p);
+		}
+		double a = System.Math.Atan2(-m[6], -m[2]) * 180.0 / System.Math.PI;
+		Assert.InRange(System.Math.IEEERemainder(a - expected, 360.0), -1.0, 1.0);
 	}
 
 	[Fact]
@@ -91,7 +103,7 @@ public class TrainViewTests {
 			c.nextFrame(60 * 60 * 5, 1);
 			paint(c);
 			float an = Train.obj[0].getAngleYX360f(0);
-			Assert.Equal(an, c.getSeat(0f, 0f, 0f)[3]);
+			assertCameraHeading(an);
 			turned = System.Math.Abs(an - first) > 90f;
 		}
 		Assert.True(turned);
@@ -105,7 +117,7 @@ public class TrainViewTests {
 		c.m_iTrainIdx = 0;
 		c.execTrainCmd(4);
 		paint(c);
-		Assert.Equal(Train.obj[0].getAngleYX360f(-1) + 180f, c.getSeat(0f, 0f, 0f)[3]);
+		assertCameraHeading(Train.obj[0].getAngleYX360f(-1) + 180f);
 
 		MainCanvasTests.press(c, 1);
 		Assert.Equal(0, c.m_bCarLock);
