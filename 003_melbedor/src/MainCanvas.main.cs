@@ -1413,9 +1413,9 @@ public void execToolOne(int n) {
 		}
 		Rail.renewPutList();
 	} else if (n == 7 && Bunki.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]) < 0) {
-		// A point goes where none stands and, once addPoint has split the rail through the
-		// cursor, a rail ends from which two ways go on (Bunki.add and setArrowPoint read them).
-		// Elsewhere a split made here is joined again.
+		// A point goes where none stands and, once the rail through the cursor is split (as
+		// addPoint splits it), a rail ends from which two ways go on (Bunki.add and setArrowPoint
+		// read them). Elsewhere a split made here is joined again.
 		int d = Rail.division(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		if (Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]) >= 0) {
 			addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
