@@ -146,17 +146,6 @@ public class MainCanvasTests {
 		}
 	}
 
-	// The train window's driver's seat: the 3D camera rides the scenario's train.
-	[Fact]
-	public void DriversSeatRidesTheTrain() {
-		MainCanvas c = newGame(1);
-		c.m_iTrainIdx = 0;
-		c.execTrainCmd(2);
-		Assert.Equal(1, c.m_iTrainView);
-		Assert.Equal(Train.getRCY(0, 0), c.m_sdwa[13]);
-		Assert.Equal(4, c.m_sba[5]);
-	}
-
 	[Fact]
 	public void PauseStopsTheClockAndSpeedStaysUnderTheLimit() {
 		MainCanvas c = newGame(2);

@@ -35,21 +35,48 @@ public class SaveLoadTests {
 		Assert.True(Traveler.count() > 0);
 	}
 
-	// A save that doesn't read (cut short) is not loaded, and the file is let go: the next save
-	// writes it whole.
+	// A save that doesn't read (a 256 x 256 scenario's, cut after its first tables) is not loaded:
+	// the game in play keeps its funds, date and map size, and the file is let go, so the next
+	// save writes it whole.
 	[Fact]
-	public void ASaveAfterAFailedLoadIsWritten() {
-		MainCanvas c = MainCanvasTests.newGame(2);
+	public void AFailedLoadLeavesTheGameAsItWas() {
+		MainCanvas c = MainCanvasTests.newGame(1);
 		string f = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "savedata_1.bin");
 		Assert.Equal(1, c.saveGame());
-		long n = new System.IO.FileInfo(f).Length;
 		using (System.IO.FileStream s = new System.IO.FileStream(f, System.IO.FileMode.Open)) {
-			s.SetLength(n / 2);
+			s.SetLength(1000);
 		}
+		c = MainCanvasTests.newGame(2);
+		long fund = c.m_la[1], time = c.m_la[0];
 
 		Assert.Equal(0, c.loadGame());
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(time, c.m_la[0]);
+		Assert.Equal(384, c.m_swa[0]);
 		Assert.Equal(1, c.saveGame());
-		Assert.Equal(n, new System.IO.FileInfo(f).Length);
+		Assert.True(new System.IO.FileInfo(f).Length > 1000);
+	}
+
+	// A game with a station (its upkeep is paid daily) loaded after playing on into another month:
+	// nothing of the days and months played is booked on the loaded game, and its speed, saved with the plug-in of a higher limit, is held
+	// to the limit without it.
+	[Fact]
+	public void ALoadAfterPlayingOnChargesNothingAndHoldsTheSpeed() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		c.constructStation(0, 100, 100);
+		c.Plugin[0] = 17;
+		c.m_sba[3] = 22;
+		Assert.Equal(1, c.saveGame());
+		long fund = c.m_la[1];
+		c.Plugin[0] = 0;
+		c.nextFrame(60 * 60 * 60 * 24 * 32, 1);
+
+		c.execFuncCmd(0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(16, c.m_sba[3]);
 	}
 
 	static unsafe void load(MainCanvas c, string csv, string dxf) {

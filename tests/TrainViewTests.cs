@@ -5,6 +5,7 @@ using Xunit;
 // Trains, stations and the riding cameras on the scenario's line, through the game's own calls.
 [Collection("static tables")]
 public class TrainViewTests {
+	const int F6 = 64;
 
 	// The scenario in play (state 18), its line and train laid, without the months of its lead-up.
 	static MainCanvas scenario() {
@@ -90,6 +91,72 @@ public class TrainViewTests {
 		Assert.Equal(fund, c.m_la[1]);
 	}
 
+	// The view key steps out of the driver's seat and keeps following the train (views 0, 1, 2
+	// and 4 in turn); pressed in the 3D view (4) it rides again.
+	[Fact]
+	public void TheViewKeyLeavesTheDriversSeatAndRidesAgainIn3D() {
+		MainCanvas c = scenario();
+		c.m_iTrainIdx = 0;
+		c.execTrainCmd(2);
+
+		MainCanvasTests.press(c, F6);
+		Assert.Equal(1, c.m_bTrainLock);
+		Assert.Equal(0, c.m_sba[5]);
+		for (int i = 0; i < 3; i++) {
+			MainCanvasTests.press(c, F6);
+		}
+		Assert.Equal(4, c.m_sba[5]);
+		Assert.True(c.m_iTrainView <= 0);
+		MainCanvasTests.press(c, F6);
+		Assert.Equal(1, c.m_iTrainView);
+	}
+
+	// The station label belongs to the chosen train: choosing another from the list (列車, 一覧)
+	// drops the one before's.
+	[Fact]
+	public void ChoosingAnotherTrainDropsTheStationLabel() {
+		MainCanvas c = scenario();
+		c.buyTrain_main(0, 1, 1);
+		c.m_iTrainIdx = 0;
+		c.setTrainStateC(0, 1);
+		Assert.Equal(1, c.m_bPutTrainStC);
+
+		MainCanvasTests.press(c, 1);
+		MainCanvasTests.choose(c, 1);
+		MainCanvasTests.choose(c, 1);
+		c.m_app.m_lvTrainList.m_pos = 1;
+		c.m_app.m_lvTrainList.m_state = 2;
+		c.wm_timer_main(16, 0);
+		Assert.Equal(1, c.m_iTrainIdx);
+		Assert.Equal(0, c.m_bPutTrainStC);
+	}
+
+	// A dead end with a yard of 200 joined to a platform of 400, a second platform farther on: an
+	// Express of 3 cars (600) stops at both, and brakes towards the dead end after the first
+	// (below one count's braking it stalled, and every train with it).
+	[Fact]
+	public void ATrainRunsOnAtADeadEndsPlatform() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		const int Y = 8350, X = 10000;
+		c.addRail(3, 16, Y, X, Y, X + 6000);
+		c.constructFoBuild(1, Y, X, Y, X + 200);
+		c.constructFoBuild(0, Y, X + 200, Y, X + 600);
+		c.constructFoBuild(0, Y, X + 5000, Y, X + 5600);
+		for (int i = 0; i < Form.m_DD.Length; i++) {
+			Form.m_DD[i] = 3;
+		}
+		c.constructStation(0, Y / 100 + 1, (X + 300) / 100);
+		c.constructStation(0, Y / 100 + 1, (X + 5300) / 100);
+		c.buyTrain_main(1, 3, 0);
+		int[] a = Rail.getAll_RYX(Y, X + 5300);
+		Train.setRail(0, Y, X + 5300, -Rail.getVectorY(a[0]), -Rail.getVectorX(a[0]));
+
+		c.nextFrame(60 * 60 * 60, 1);
+		int np = Train.m_NP[0], sp = Train.m_SP[0];
+		c.nextFrame(60 * 60 * 5, 1);
+		Assert.True(Train.m_NP[0] != np || Train.m_SP[0] != sp);
+	}
+
 	// The train runs its line and back: the driver's seat turns with it.
 	[Fact]
 	public void TheDriversSeatTurnsWithTheTrain() {
@@ -121,7 +188,6 @@ public class TrainViewTests {
 
 		MainCanvasTests.press(c, 1);
 		Assert.Equal(0, c.m_bCarLock);
-		Assert.Null(c.getSeat(0f, 0f, 0f));
 		c.m_bTravelerLock = 1;
 		MainCanvasTests.press(c, 1);
 		Assert.Equal(0, c.m_bTravelerLock);

@@ -1051,6 +1051,9 @@ internal partial class MainCanvas : CanvasEx
 
     public unsafe void startGame_main2()
     {
+        // The income and system windows of the game before are closed.
+        m_bCInfo = 0;
+        m_bCSystem = 0;
         clearGroundID();
         Building.clearDL();
         byte dat = ((m_sba[5] > 2) ? ((byte)1) : ((byte)0));

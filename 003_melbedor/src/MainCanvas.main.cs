@@ -646,8 +646,11 @@ public byte execTrainEvent() {
 			searchNextForm(a);
 			continue;
 		}
-		if (Train.m_ac[a] == 5 && Train.m_SP[a] == 0) {
+		// A braking train whose speed is below one count's braking gets a step of 0 counts from
+		// Train.researchNextCount: it stops there as at speed 0.
+		if (Train.m_ac[a] == 5 && Train.m_SP[a] < Train.getBreaking(a)) {
 			r = 1;
+			Train.m_SP[a] = 0;
 			if (fi >= 0) {
 				arriveTrain(a, fi);
 			} else {
@@ -831,10 +834,13 @@ public void execPaint_main() {
 		if (m_bAccount != 0) {
 			TUWnd2.put(m_iWndAccount);
 		}
+		// The income and system windows show the values of the paint, as the fund window does.
 		if (m_bCInfo != 0) {
+			putIncome();
 			TUWnd2.put(m_iWndIncome);
 		}
 		if (m_bCSystem != 0) {
+			putSystem();
 			TUWnd2.put(m_iWndSystem);
 		}
 		if (m_bTrainCmd != 0) {
@@ -954,7 +960,7 @@ public void putFormState() {
 	int f = m_iIdx;
 
 	TUWnd.setString(m_iWndFormState, 0, Form.m_no[f] + "番線");
-	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 10 + "m");
+	TUWnd.setString(m_iWndFormState, 1, "長さ " + FoBuild.getFormTotalLength(f) / 100 + "m");
 	TUWnd.setString(m_iWndFormState, 2, "発車 " + (Form.getDD(f, m_iDiaPos) & 0x1f) + "本");
 }
 
@@ -1477,6 +1483,11 @@ public void checkListView() {
 	} else if (m_bTrain != 0 && l != null && l.m_state >= 2) {
 		m_bTrain = 0;
 		if (l.m_state == 2 && Train.isNonPurchaseFromNo(l.m_pos) == 0) {
+			// The station label was the train chosen before.
+			if (m_iTrainIdx != Train.toIndex(l.m_pos)) {
+				m_bPutTrainStC = 0;
+				m_iPutTrainStC = -1;
+			}
 			m_iTrainIdx = Train.toIndex(l.m_pos);
 			m_bTrainCmd = 1;
 			putTrainPrm();
@@ -1527,6 +1538,8 @@ public void execYesNo(int c) {
 		// The sold train was the one followed.
 		endTrainLock();
 		m_iTrainIdx = -1;
+		m_bPutTrainStC = 0;
+		m_iPutTrainStC = -1;
 		setFund();
 	}
 	m_bYesNo = 0;
@@ -1610,7 +1623,9 @@ public byte saveGame() {
 
 /// <summary>
 /// Loads slot 1 into the tables and rebuilds what hangs on their sizes. 0 when there is no save
-/// or it doesn't read; the file is closed on every path, as it is opened for this handle alone.
+/// or it doesn't read, and the game is left as it was: each table is read into an array of its own
+/// (readDISAry writes one of the same length in place), and they are set only once all have read.
+/// The file is closed on every path, as it is opened for this handle alone.
 /// </summary>
 public byte loadGame() {
 	DataInputStream dis = null;
@@ -1623,6 +1638,10 @@ public byte loadGame() {
 		Block.compress();
 		a = getSaveAry();
 		for (int i = 0; i < a.Length; i++) {
+			if (a[i].sb != null) { a[i].sb = new sbyte[0]; }
+			if (a[i].sw != null) { a[i].sw = new short[0]; }
+			if (a[i].sdw != null) { a[i].sdw = new int[0]; }
+			if (a[i].sqw != null) { a[i].sqw = new long[0]; }
 			if (SPRead(dis, a[i]) == 0) { return 0; }
 		}
 	} catch (System.Exception) {
@@ -1631,6 +1650,9 @@ public byte loadGame() {
 		if (dis != null) { dis.close(); }
 	}
 	setSaveAry(a);
+	// putDT counts the day and month ends from the loaded date, as from a fresh start.
+	m_iBeforeDay = 0;
+	m_iBeforeMonth = 0;
 	// The speed is held to the limit, as the speed keys hold it; a pause keeps its sign.
 	if (m_sba[3] > getMaxSpeed()) { m_sba[3] = (sbyte)getMaxSpeed(); }
 	if (m_sba[3] < -getMaxSpeed()) { m_sba[3] = (sbyte)-getMaxSpeed(); }

@@ -408,15 +408,32 @@ public void	startCarView() {
 
 #region --Mode--
 public void	change3D() {
-	if (m_iTrainView > 0 || m_bCarView != 0) {
-		// Leaving the train or car camera ends the following of the train.
-		endTrainLock();
+	if (m_iTrainView > 0) {
+		// A negative m_iTrainView means the train camera was left but stays locked, and change3D
+		// negates it again to re-enter.
+		m_iTrainView = -m_iTrainView;
 	} else if (m_bTravelerView != 0) {
 		m_bTravelerView = 0;
-	} else if (m_bTravelerLock != 0 && m_sba[5] == 4) {
-		startTravelerView();
-		m_bRepaint = 1;
-		return;
+	} else if (m_bCarView != 0) {
+		m_bCarView = 0;
+	} else {
+		if (m_bTrainLock != 0 && m_sba[5] == 4) {
+			startTrainView(-m_iTrainView);
+			m_bRepaint = 1;
+			return;
+		}
+
+		if (m_bTravelerLock != 0 && m_sba[5] == 4) {
+			startTravelerView();
+			m_bRepaint = 1;
+			return;
+		}
+
+		if (m_bCarLock != 0 && m_sba[5] == 4) {
+			startCarView();
+			m_bRepaint = 1;
+			return;
+		}
 	}
 
 	// Views cycle 0, 1, 2, then 4. View 3 goes to 4, and view 4 or any camera view with bit 8 set
@@ -613,6 +630,11 @@ public void	execChoiceWnd(int n) {
 
 	switch (no) {
 	case 0:
+		// The station label was the train chosen before.
+		if (m_iTrainIdx != typ) {
+			m_bPutTrainStC = 0;
+			m_iPutTrainStC = -1;
+		}
 		m_iTrainIdx = typ;
 		m_iaTrainPassenger = null;
 		m_bTrainCmd = 1;
