@@ -94,6 +94,40 @@ public class ConstructionToolTests {
 		Assert.Equal(c.m_iWndCmd, c.m_vWnd.last());
 	}
 
+	// A branch ending on the middle of a rail along y, at 30 degrees to x: the point the tool sets
+	// there is listed half a mesh along the branch, in the junction's cell, as a branch laid
+	// with a point is.
+	[Fact]
+	public void PointToolListsThePointInItsJunctionsCell() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		lay(c, 3050, 4050, 5050, 4050);
+		lay(c, 4050, 4050, 4550, 4900);
+
+		tool(c, 0, 6);
+		atRail(c, 4050, 4050);
+		int p = Bunki.searchIndex((int)Map.getZ_RYX(4050, 4050), 4050, 4050);
+		Assert.Equal(new[] { 40, 40 }, new[] { (int)Bunki.m_my[p], (int)Bunki.m_mx[p] });
+	}
+
+	// On the middle of the scenario's platform rail 0 (x 12300-12700), where no branch is, the
+	// point tool leaves the rail and its platform as laid.
+	[Fact]
+	public void PointToolOnAPlatformsRailChangesNothing() {
+		MainCanvas c = MainCanvasTests.newGame(1);
+		int n = Rail.size(), b = Bunki.count();
+
+		c.startTool(7, 0, 0);
+		c.m_sdwa[12] = Rail.m_iFZ[0];
+		c.m_sdwa[13] = Rail.m_iFY[0];
+		c.m_sdwa[14] = 12500;
+		c.execTool();
+
+		Assert.Equal(n, Rail.size());
+		Assert.Equal(new[] { 12300, 12700 }, new[] { Rail.m_iFX[0], Rail.m_iTX[0] });
+		Assert.Equal(new[] { 12300, 12700 }, new[] { FoBuild.m_fx[FoBuild.searchIndex_rail(0)], FoBuild.m_tx[FoBuild.searchIndex_rail(0)] });
+		Assert.Equal(b, Bunki.count());
+	}
+
 	[Fact]
 	public void SignalPlacedTwiceIsChargedOnceAndRemovalKeepsItsNeighbour() {
 		MainCanvas c = MainCanvasTests.newGame(2);

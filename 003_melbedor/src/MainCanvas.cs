@@ -55,6 +55,8 @@ internal partial class MainCanvas : CanvasEx {
     public int m_iWndCSignal;
     public int m_iWndCProp;
     public int m_iWndCPBuild;
+    /// The storeys of the building type chosen in m_iWndCPBuild.
+    public int m_iWndCPBType;
     public int m_iWndCRoad;
     public int m_iWndCFunc;
     public int m_iWndCInfo;

@@ -1268,11 +1268,6 @@ public void execFuncCmd(int p) {
 public static readonly int[] s_iaPutFlag = { 7, 8, 9, 12, 13, 14, 23 };
 
 /// <summary>
-/// The storeys of the building type chosen in m_iWndCPBuild.
-/// </summary>
-public int m_iWndCPBType;
-
-/// <summary>
 /// The elevated rail's gradients in the order of its window, the height gained per mesh (100)
 /// along: level, up 1-3, down 1-3 (extendRail's fixed gradient, m_iCmdPrm).
 /// </summary>
@@ -1329,7 +1324,18 @@ public void renewToolCost() {
 		m_sqwCost = (extendRail(0, 0) == 0 ? -1 : m_sqwCost + getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX));
 		m_sdwa[12] = z;
 	} else if (n == 4) {
+		// constructTunnel charges the rail; the window adds the land addRail buys for each piece
+		// laid as half tunnel (type 2: the ground less than 50 above the rail at either end).
 		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		int[] ab = (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14] ? new int[0] : Sub.divisionMesh(m_iFZ, m_iFY, m_iFX, m_iFZ, m_sdwa[13], m_sdwa[14]));
+		int[] am = new int[0];
+		for (int i = 0; i < ab.Length - 3; i += 3) {
+			if ((float)Map.getZ_RYX(ab[i + 1], ab[i + 2]) < (float)(ab[i] + 50) || (float)Map.getZ_RYX(ab[i + 4], ab[i + 5]) < (float)(ab[i + 3] + 50)) {
+				am = TUJLib.arrayadd(am, Sub.getUseMeshRail(ab[i + 1], ab[i + 2], ab[i + 4], ab[i + 5], -1));
+			}
+		}
+		setWndCost(m_sqwCost + getBuyCost(am, 1));
+		return;
 	} else if (n == 11 || n == 12) {
 		renewCostForm((byte)(n - 11));
 	}
@@ -1413,14 +1419,24 @@ public void execToolOne(int n) {
 		}
 		Rail.renewPutList();
 	} else if (n == 7 && Bunki.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]) < 0) {
-		// A point goes where none stands and, once the rail through the cursor is split (as
-		// addPoint splits it), a rail ends from which two ways go on (Bunki.add and setArrowPoint
-		// read them). Elsewhere a split made here is joined again.
-		int d = Rail.division(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
-		if (Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]) >= 0) {
-			addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], 0f, 1);
-		} else if (d >= 0) {
-			Rail.merge(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		// A point goes where none stands and a rail ends from which two ways go on (Bunki.add and
+		// setArrowPoint read them): among the rails that end at the cursor, or, where a rail passes
+		// through it (addPoint splits that one there), from its halves and a rail ending there not
+		// at right angles to it. Elsewhere nothing is changed. d, the branch's direction from the
+		// point (the second way on), lists the point as a branch laid there does (addRail).
+		int[] a = Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		int[] e = Rail.getAll_StartEnd(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		int r = Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		float d = (r >= 0 ? Rail.getAngleYX360f(Rail.getConnect(r, 1)) : -1f);
+		for (int i = 0; e != null && i < a.Length; i++) {
+			for (int j = 0; j < e.Length; j++) {
+				if (Rail.isStartEnd(a[i], m_sdwa[12], m_sdwa[13], m_sdwa[14]) == 0 && TUJLib.diffAngle90f(Rail.getAngleYX360f(a[i]), Rail.getAngleYX360f(e[j])) < 90) {
+					d = Rail.getAngleYX360f(e[j]);
+				}
+			}
+		}
+		if (d >= 0) {
+			addPoint(m_sdwa[12], m_sdwa[13], m_sdwa[14], d, 1);
 		}
 	} else if (n == 13) {
 		m_iNY = -1;
@@ -1804,15 +1820,23 @@ public string getLine(string t, int b) {
 public float[] getXMLNumbers(string t, string tag) {
 	int f = t.IndexOf("<" + tag + ">");
 	int e = t.IndexOf("</" + tag + ">");
-	float[] r = new float[0];
+	int n = 0;
+	float[] r;
 
 	if (f < 0 || e < f) { return new float[] { 0, 0 }; }
-	// The words one by one, each up to its space, in one pass over a long list.
+	// The words counted (each ends at a space after a non-space), then read one by one, each up
+	// to its space, into one array of that size.
 	t = t.Substring(f + tag.Length + 2, e - f - tag.Length - 2).Replace('\t', ' ').Replace('\r', ' ').Replace('\n', ' ') + " ";
+	for (int i = 1; i < t.Length; i++) {
+		if (t[i] == ' ' && t[i - 1] != ' ') { n++; }
+	}
+	r = new float[n];
+	n = 0;
 	for (int i = 0; i < t.Length; i = e + 1) {
 		e = t.IndexOf(' ', i);
 		if (e > i) {
-			r = TUJLib.arrayadd(r, Float.parseFloat(t.Substring(i, e - i)));
+			r[n] = Float.parseFloat(t.Substring(i, e - i));
+			n++;
 		}
 	}
 
