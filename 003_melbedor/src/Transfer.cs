@@ -133,12 +133,24 @@ class Transfer
 	}
 
 	/// <summary>
-	/// remove frees the slot first and then each of its routes that no other leg uses, passing over
-	/// the station entries (16384 up) of a leg by train.
+	/// The route indices are copied before remove marks the slot free, because remove leaves m_swaR
+	/// as it is and isUseRoute skips free slots; removeRoute passes over the station entries (16384
+	/// up) of a leg by train.
 	/// </summary>
 	public static void del(int n)
 	{
+		int i;
+		int[] sai=null;
+
+		sai=new int[8];
+		for(i=0;i<8;i++)sai[i]=getRI(n,i);
+
 		remove(n);
+		
+		for(i=0;i<8 && sai[i]>=0;i++)
+		{
+			removeRoute(sai[i]);
+		}
 	}
 
 	public static byte isUseRoute(int rn)
