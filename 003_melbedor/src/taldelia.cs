@@ -222,6 +222,8 @@ partial class TextureData: JObject
 
 partial class TUOGL: JObject
 {
+	public static int s_iMaterial = 0;
+
 	public static TextureData s_td = null;
 
 	public static void bindTexture(TextureData td)
