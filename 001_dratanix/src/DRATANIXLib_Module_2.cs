@@ -71,8 +71,8 @@ namespace dratanix
     public partial class Timer
     {
         /// <summary>
-        /// Each expiry goes to the listener of the timer that fired: a timer's events carry its
-        /// index in s_timers (dwUser), given on its first start.
+        /// Each expiry goes to the listener of the timer that fired, if it has one: a timer's
+        /// events carry its index in s_timers (dwUser), given on its first start.
         /// </summary>
         public static global::LPTIMECALLBACK s_lpTimeProc = new global::LPTIMECALLBACK(timeProc);
         private static System.Collections.Generic.List<Timer> s_timers = new System.Collections.Generic.List<Timer>();
@@ -91,7 +91,8 @@ namespace dratanix
         private static void timeProc(uint uTimerID, uint uMsg, uint dwUser, uint dw1, uint dw2)
         {
             Timer t = s_timers[(int)dwUser];
-            t.m_listener.timerExpired(t);
+            if (t.m_listener != null)
+                t.m_listener.timerExpired(t);
         }
     }
 }
