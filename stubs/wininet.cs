@@ -47,7 +47,7 @@ internal static unsafe partial class Module1
 	}
 
 	// Sends the request with its body and keeps the whole answer for InternetReadFile; 0 when the
-	// server cannot be reached or answers with an error.
+	// host is empty or not a valid name, the server cannot be reached or answers with an error.
 	public static int HttpSendRequestA(void* hRequest, sbyte* lpszHeaders, uint dwHeadersLength, void* lpOptional, uint dwOptionalLength)
 	{
 		InetRequest r = handleObject<InetRequest>(hRequest);
@@ -79,7 +79,7 @@ internal static unsafe partial class Module1
 			r.m_answer.Position = 0;
 			return 1;
 		}
-		catch (WebException)
+		catch (System.Exception e) when (e is WebException || e is System.UriFormatException)
 		{
 			return 0;
 		}
