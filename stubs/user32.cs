@@ -373,12 +373,13 @@ internal static unsafe partial class Module1
 	}
 
 	// The IME: a small text dialog over the window; OK gives the text (Shift-JIS, zero-ended) to
-	// proc, Cancel gives an empty string.
+	// proc, Cancel the text it opened with.
 	public static HWND__* DialogBoxIME(HWND__* hWndParent, sbyte* text, HFONT__* hf, IMECALLBACK proc)
 	{
 		System.Windows.Forms.Form f = new System.Windows.Forms.Form { FormBorderStyle = FormBorderStyle.FixedDialog, Text = "IME", ClientSize = new Size(320, 64), MinimizeBox = false, MaximizeBox = false };
 		Encoding sjis = Encoding.GetEncoding(932);
 		TextBox tb = new TextBox { Left = 8, Top = 8, Width = 304, Text = text != null ? sjis.GetString((byte*)text, lstrlenA(text)) : "" };
+		string start = tb.Text;
 		Font font = handleObject<Font>(hf);
 		if (font != null) tb.Font = new Font(font.FontFamily, 12);
 		Button ok = new Button { Text = "OK", Left = 152, Top = 36, Width = 76, DialogResult = DialogResult.OK };
@@ -397,7 +398,7 @@ internal static unsafe partial class Module1
 		f.FormClosed += (s, e) =>
 		{
 			keyboardBack();
-			byte[] b = sjis.GetBytes(f.DialogResult == DialogResult.OK ? tb.Text : "");
+			byte[] b = sjis.GetBytes(f.DialogResult == DialogResult.OK ? tb.Text : start);
 			fixed (byte* p = new byte[b.Length + 1])
 			{
 				System.Runtime.InteropServices.Marshal.Copy(b, 0, (System.IntPtr)p, b.Length);
