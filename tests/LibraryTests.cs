@@ -176,6 +176,24 @@ public unsafe class LibraryTests
 		l.Stop();
 	}
 
+	// A URL with no host (here a misspelt scheme) is not sent: the post gives null.
+	[Fact]
+	public void Http_PostToAMalformedUrlGivesNull()
+	{
+		Assert.Null(DJLibNet.httpPost("htp:/x", new nsj.String("a=1")));
+	}
+
+	// A timer started with no listener fires and nothing happens.
+	[Fact]
+	public void Timer_WithoutAListenerRunsOut()
+	{
+		Timer t = new Timer();
+		t.setTime(1);
+		t.start();
+		System.Threading.Thread.Sleep(10);
+		Module1.runTimers();
+	}
+
 	[Fact]
 	public void Primitive3D_DrawnThroughGraphics()
 	{

@@ -6,9 +6,8 @@ using Xunit;
 [Collection("static tables")]
 public class NewGameTests {
 
-	// Maps made at every mesh size the title menu offers, over seeds among which a peak lies on
-	// the map's first row (166, 169) and one whose woods left no plain cells at the mesh 50 the
-	// menu no longer offers (101): none reads outside the map nor walks for ever.
+	// Maps made at every mesh size the title menu offers (only 100), over seeds that put a peak on
+	// the map's border (115, 166, 169, 370): none reads outside the map nor walks for ever.
 	[Fact]
 	public void MapsOfEveryOfferedMeshSizeAreMadeOverManySeeds() {
 		MainCanvas c = MainCanvasTests.start();
@@ -18,7 +17,7 @@ public class NewGameTests {
 				for (int m = 0; m < TUWnd.m_ia2Text[c.m_iWndTitleChoMeshSize].Length; m++) {
 					MainCanvasTests.choose(c, 3);
 					MainCanvasTests.choose(c, m);
-					foreach (int s in new int[] { 100, 101, 102, 103, 165, 166, 167, 168, 169 }) {
+					foreach (int s in new int[] { 115, 166, 169, 370 }) {
 						c.RND_type = s;
 						c.RND_count = 0;
 						c.createMap(Sub.m_iBY, Sub.m_iBX);

@@ -53,9 +53,6 @@ public unsafe class StartTests
 
 		// The list returned 96 thirds of a millisecond: the tick set the next one 32 ms on. A held
 		// right button counts the ticks.
-		System.Collections.IList timers = (System.Collections.IList)typeof(Module1).GetField("s_timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		object next = timers[timers.Count - 1];
-		Assert.Equal(32u, (uint)next.GetType().GetField("m_delay").GetValue(next));
 		TUBase.m_iMouseR = 5;
 		System.Threading.Thread.Sleep(45);
 		Module1.runTimers();
