@@ -1214,13 +1214,12 @@ public void checkCmdKey(int ms) {
 			putStatus();
 			m_bCStatus = 1 - m_bCStatus;
 		} else if (p == 1) {
-			putIncome();
+			// The income and system windows are written at each paint (execPaint_main).
 			m_bCInfo = 1 - m_bCInfo;
 		} else if (p == 2) {
 			putAccount();
 			m_bAccount = 1 - m_bAccount;
 		} else {
-			putSystem();
 			m_bCSystem = 1 - m_bCSystem;
 		}
 	}
