@@ -62,46 +62,54 @@ public class ConstructionToolTests {
 		Assert.Equal(b, Bunki.count());
 	}
 
-	// A junction whose branch parts at 60 degrees gets no point when laid; the point tool sets
-	// one, its timetable's arrow shows the way of each item, and once removed it is no longer
-	// offered at its cell (select there opens the command menu).
+	// A junction whose branch parts at 60 degrees gets no point, laid or from the point tool
+	// (Bunki.isSet allows up to 47). One at 30 degrees gets it when laid; removed from its window
+	// it is no longer offered at its cell (select there opens the command menu), the point tool
+	// sets it again, and its timetable's arrow shows the way of each item.
 	[Fact]
-	public void PointToolSetsAPointItsArrowShowsTheWayAndRemovalUnlistsIt() {
+	public void PointToolSetsAPointWithinFortySevenDegreesAndItsArrowShowsTheWay() {
 		MainCanvas c = MainCanvasTests.newGame(2);
 		lay(c, 5000, 3000, 5000, 4000);
 		lay(c, 5000, 4000, 5000, 5000);
 		lay(c, 5000, 4000, 5850, 4500);
-		Assert.Equal(-1, Bunki.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000));
-
 		tool(c, 0, 6);
 		atRail(c, 5000, 4000);
-		int p = Bunki.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000);
-		Assert.True(p >= 0);
+		Assert.Equal(-1, Bunki.searchIndex((int)Map.getZ_RYX(5000, 4000), 5000, 4000));
 
+		lay(c, 7000, 3000, 7000, 4000);
+		lay(c, 7000, 4000, 7000, 5000);
+		lay(c, 7000, 4000, 7500, 4850);
+		int p = Bunki.searchIndex((int)Map.getZ_RYX(7000, 4000), 7000, 4000);
 		MainCanvasTests.press(c, ESC);
 		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
 		Assert.Equal(c.m_iWndChoice, c.m_vWnd.last());
 		MainCanvasTests.press(c, ENTER);
-		MainCanvasTests.choose(c, 0);
-		Assert.Equal(new[] { 0, 1000 }, new[] { c.m_iArrowY, c.m_iArrowX });
-		MainCanvasTests.press(c, DOWN);
-		Assert.Equal(new[] { 850, 500 }, new[] { c.m_iArrowY, c.m_iArrowX });
-		MainCanvasTests.press(c, ESC);
-
 		MainCanvasTests.choose(c, 1);
 		Assert.Equal(0, Bunki.isValid(p));
 		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
 		Assert.Equal(c.m_iWndCmd, c.m_vWnd.last());
+
+		MainCanvasTests.choose(c, 0);
+		MainCanvasTests.choose(c, 6);
+		atRail(c, 7000, 4000);
+		p = Bunki.searchIndex((int)Map.getZ_RYX(7000, 4000), 7000, 4000);
+		MainCanvasTests.press(c, ESC);
+		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
+		MainCanvasTests.press(c, ENTER);
+		MainCanvasTests.choose(c, 0);
+		Assert.Equal(new[] { 0, 1000 }, new[] { c.m_iArrowY, c.m_iArrowX });
+		MainCanvasTests.press(c, DOWN);
+		Assert.Equal(new[] { 500, 850 }, new[] { c.m_iArrowY, c.m_iArrowX });
 	}
 
-	// A branch ending on the middle of a rail along y, at 30 degrees to x: the point the tool sets
-	// there is listed half a mesh along the branch, in the junction's cell, as a branch laid
-	// with a point is.
+	// A branch at 30 degrees to a rail along y, laid before the rail was laid through its end: the
+	// point the tool sets there is listed half a mesh along the branch, in the junction's cell, as
+	// a branch laid with a point is.
 	[Fact]
 	public void PointToolListsThePointInItsJunctionsCell() {
 		MainCanvas c = MainCanvasTests.newGame(2);
+		lay(c, 4050, 4050, 4900, 4550);
 		lay(c, 3050, 4050, 5050, 4050);
-		lay(c, 4050, 4050, 4550, 4900);
 
 		tool(c, 0, 6);
 		atRail(c, 4050, 4050);
@@ -109,23 +117,31 @@ public class ConstructionToolTests {
 		Assert.Equal(new[] { 40, 40 }, new[] { (int)Bunki.m_my[p], (int)Bunki.m_mx[p] });
 	}
 
-	// On the middle of the scenario's platform rail 0 (x 12300-12700), where no branch is, the
-	// point tool leaves the rail and its platform as laid.
+	// On the middle of the scenario's platform rail 0 (x 12300-12700), where no branch is, and
+	// then where a branch at 30 degrees ends, the point tool leaves the rail and its platform as
+	// laid (no point goes on a platform's rail).
 	[Fact]
 	public void PointToolOnAPlatformsRailChangesNothing() {
 		MainCanvas c = MainCanvasTests.newGame(1);
-		int n = Rail.size(), b = Bunki.count();
+		int b = Bunki.count();
+		int z = Rail.m_iFZ[0], y = Rail.m_iFY[0];
 
-		c.startTool(7, 0, 0);
-		c.m_sdwa[12] = Rail.m_iFZ[0];
-		c.m_sdwa[13] = Rail.m_iFY[0];
-		c.m_sdwa[14] = 12500;
-		c.execTool();
+		for (int k = 0; k < 2; k++) {
+			if (k == 1) {
+				c.addRail(3, 12, z, y, 12500, z, y + 250, 12925);
+			}
+			int n = Rail.size();
+			c.startTool(7, 0, 0);
+			c.m_sdwa[12] = z;
+			c.m_sdwa[13] = y;
+			c.m_sdwa[14] = 12500;
+			c.execTool();
 
-		Assert.Equal(n, Rail.size());
-		Assert.Equal(new[] { 12300, 12700 }, new[] { Rail.m_iFX[0], Rail.m_iTX[0] });
-		Assert.Equal(new[] { 12300, 12700 }, new[] { FoBuild.m_fx[FoBuild.searchIndex_rail(0)], FoBuild.m_tx[FoBuild.searchIndex_rail(0)] });
-		Assert.Equal(b, Bunki.count());
+			Assert.Equal(n, Rail.size());
+			Assert.Equal(new[] { 12300, 12700 }, new[] { Rail.m_iFX[0], Rail.m_iTX[0] });
+			Assert.Equal(new[] { 12300, 12700 }, new[] { FoBuild.m_fx[FoBuild.searchIndex_rail(0)], FoBuild.m_tx[FoBuild.searchIndex_rail(0)] });
+			Assert.Equal(b, Bunki.count());
+		}
 	}
 
 	[Fact]

@@ -105,6 +105,32 @@ public class NewGameTests {
 		Assert.Equal(fund - 240000, c.m_la[1]);
 	}
 
+	// A game started from the title (機能, タイトル) after one played into March, past a month end
+	// and with a cost booked, begins as at the program's start: its funds, no year end booked on
+	// its first tick (the status isn't shown), and nothing in 収支.
+	[Fact]
+	public void AGameStartedFromTheTitleAfterAnotherBeginsAsAtTheStart() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		long fund = c.m_la[1];
+		c.m_la[0] = 453L * 86400 * 60;
+		c.wm_timer_main(16, 60);
+		c.addFund(-5000);
+
+		MainCanvasTests.press(c, 1);
+		MainCanvasTests.choose(c, 6);
+		MainCanvasTests.choose(c, 9);
+		c.wm_timer_main(16, 0);
+		MainCanvasTests.choose(c, 0);
+		MainCanvasTests.choose(c, 2);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(18, c.m_iState);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(0, c.m_bCStatus);
+		Assert.Equal(new int[12], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(c.m_sdwa, 12)));
+	}
+
 	// Every third pixel of the accounts window (its part on the screen) as the game's paint draws
 	// it on an 800 x 600 bitmap.
 	static unsafe int[] paint(MainCanvas c) {

@@ -70,4 +70,19 @@ public class RailConstructionTests {
 		Assert.True(shown > 0);
 		Assert.Equal(shown, fund - c.m_la[1]);
 	}
+
+	// A tunnel ended on its own start point: 建設できません, and nothing is built, bought or paid.
+	[Fact]
+	public void ATunnelEndedOnItsStartPointBuildsNothing() {
+		MainCanvas c = startRail(0, 3, -1);
+		long fund = c.m_la[1];
+		int n = Rail.size();
+		c.m_sdwa[14] = FX;
+		c.wm_timer_main(16, 0);
+		MainCanvasTests.press(c, ENTER);
+
+		Assert.Equal(-1, c.m_sqwCost);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(n, Rail.size());
+	}
 }

@@ -35,24 +35,27 @@ public class SaveLoadTests {
 		Assert.True(Traveler.count() > 0);
 	}
 
-	// A save that doesn't read (a 256 x 256 scenario's, cut after its first tables) is not loaded:
-	// the game in play keeps its funds, date and map size, and the file is let go, so the next
-	// save writes it whole.
+	// A save that doesn't read (a 256 x 256 scenario's, cut after its first tables, or 10 bytes
+	// short, inside its last table) is not loaded: the game in play keeps its funds, date and map
+	// size, and the file is let go, so the next save writes it whole.
 	[Fact]
 	public void AFailedLoadLeavesTheGameAsItWas() {
 		MainCanvas c = MainCanvasTests.newGame(1);
 		string f = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "savedata_1.bin");
 		Assert.Equal(1, c.saveGame());
-		using (System.IO.FileStream s = new System.IO.FileStream(f, System.IO.FileMode.Open)) {
-			s.SetLength(1000);
-		}
+		byte[] b = System.IO.File.ReadAllBytes(f);
 		c = MainCanvasTests.newGame(2);
 		long fund = c.m_la[1], time = c.m_la[0];
 
-		Assert.Equal(0, c.loadGame());
-		Assert.Equal(fund, c.m_la[1]);
-		Assert.Equal(time, c.m_la[0]);
-		Assert.Equal(384, c.m_swa[0]);
+		foreach (int n in new int[] { 1000, b.Length - 10 }) {
+			using (System.IO.FileStream s = new System.IO.FileStream(f, System.IO.FileMode.Create)) {
+				s.Write(b, 0, n);
+			}
+			Assert.Equal(0, c.loadGame());
+			Assert.Equal(fund, c.m_la[1]);
+			Assert.Equal(time, c.m_la[0]);
+			Assert.Equal(384, c.m_swa[0]);
+		}
 		Assert.Equal(1, c.saveGame());
 		Assert.True(new System.IO.FileInfo(f).Length > 1000);
 	}

@@ -131,6 +131,23 @@ public class TrainViewTests {
 		Assert.Equal(0, c.m_bPutTrainStC);
 	}
 
+	// Select on the cell where the 2D map drew the train (the cell cursor) offers it, and
+	// choosing it opens its window.
+	[Fact]
+	public void ATrainIsChosenAtItsCellOnTheMap() {
+		MainCanvas c = scenario();
+		c.m_iTrainIdx = -1;
+		paint(c);
+		c.m_swa[4] = (short)(Train.getRCY(0, 0) / c.m_swa[6]);
+		c.m_swa[5] = (short)(Train.getRCX(0, 0) / c.m_swa[6]);
+		MainCanvasTests.press(c, 28);
+
+		Assert.Equal(new[] { 1, 0 }, new[] { c.m_iaChoiceWnd[0], c.m_iaChoiceWnd[1] });
+		MainCanvasTests.press(c, 28);
+		Assert.Equal(0, c.m_iTrainIdx);
+		Assert.Equal(c.m_iWndTrainCmd, c.m_vWnd.last());
+	}
+
 	// A dead end with a yard of 200 joined to a platform of 400, a second platform farther on: an
 	// Express of 3 cars (600) stops at both, and brakes towards the dead end after the first
 	// (below one count's braking it stalled, and every train with it).

@@ -1009,6 +1009,11 @@ internal partial class MainCanvas : CanvasEx
         m_la[13] = 0L;
         m_la[11] = 0L;
         m_la[12] = 0L;
+        // The day's, month's and period's income and costs, and the ones before them (putIncome).
+        for (int i = 0; i < 12; i++)
+        {
+            m_sdwa[i] = 0;
+        }
         // m_la[0] is the game clock. A positive m_sba[6] starts it earlier, and the lead-up is
         // played through by createScenario.
         m_la[0] = 468503998L;
@@ -1054,6 +1059,10 @@ internal partial class MainCanvas : CanvasEx
         // The income and system windows of the game before are closed.
         m_bCInfo = 0;
         m_bCSystem = 0;
+        // putDT counts the day, month and year ends from the game's date, as at the program's start.
+        m_iBeforeDay = 0;
+        m_iBeforeMonth = 0;
+        m_iBeforeYear = 0;
         clearGroundID();
         Building.clearDL();
         byte dat = ((m_sba[5] > 2) ? ((byte)1) : ((byte)0));

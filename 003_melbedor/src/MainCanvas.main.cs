@@ -449,7 +449,8 @@ public byte openChoiceWnd() {
 	int[][] k = new int[5][];
 	int i, j;
 
-	k[0] = Train.searchIndex_myx(m_swa[4], m_swa[5]);
+	// The cars' outlines are kept as drawn on the screen, so the cursor's point there is asked.
+	k[0] = Train.searchIndex_syx(getPYfromRY(m_sdwa[13]), getSXfromRX(m_sdwa[14]));
 	k[1] = searchFormIndex(m_sdwa[13], m_sdwa[14]);
 	k[2] = searchStationIndex(m_sdwa[13], m_sdwa[14]);
 	k[3] = Bunki.searchIndex_myx(m_swa[4], m_swa[5]);
@@ -1331,7 +1332,8 @@ public void renewToolCost() {
 	} else if (n == 4) {
 		// constructTunnel charges the rail; the window adds the land addRail buys for each piece
 		// laid as half tunnel (type 2: the ground less than 50 above the rail at either end).
-		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		// A front on the cursor builds nothing (cost -1), as extendRail gives it no cost.
+		m_sqwCost = (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14] ? -1 : getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]));
 		int[] ab = (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14] ? new int[0] : Sub.divisionMesh(m_iFZ, m_iFY, m_iFX, m_iFZ, m_sdwa[13], m_sdwa[14]));
 		int[] am = new int[0];
 		for (int i = 0; i < ab.Length - 3; i += 3) {
@@ -1339,7 +1341,7 @@ public void renewToolCost() {
 				am = TUJLib.arrayadd(am, Sub.getUseMeshRail(ab[i + 1], ab[i + 2], ab[i + 4], ab[i + 5], -1));
 			}
 		}
-		setWndCost(m_sqwCost + getBuyCost(am, 1));
+		setWndCost(m_sqwCost < 0 ? m_sqwCost : m_sqwCost + getBuyCost(am, 1));
 		return;
 	} else if (n == 11 || n == 12) {
 		renewCostForm((byte)(n - 11));
@@ -1425,19 +1427,23 @@ public void execToolOne(int n) {
 		Rail.renewPutList();
 	} else if (n == 7 && Bunki.searchIndex(m_sdwa[12], m_sdwa[13], m_sdwa[14]) < 0) {
 		// A point goes where none stands and a rail ends from which two ways go on (Bunki.add and
-		// setArrowPoint read them): among the rails that end at the cursor, or, where a rail passes
-		// through it (addPoint splits that one there), from its halves and a rail ending there not
-		// at right angles to it. Elsewhere nothing is changed. d, the branch's direction from the
-		// point (the second way on), lists the point as a branch laid there does (addRail).
+		// setArrowPoint read them): the branch is the second way on among the rails that end at the
+		// cursor, or, where a rail passes through it (addPoint splits that one there), a rail ending
+		// there. Bunki.isSet then rules as it does for a branch being laid (addRail): a way there
+		// within 47 degrees of it, and no platform's rail; it is asked from the point back along the
+		// branch, as the branch itself covers the way on. Elsewhere nothing is changed. d, the
+		// branch's direction from the point, lists the point as a branch laid there does.
 		int[] a = Rail.getAll_RZYX(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		int[] e = Rail.getAll_StartEnd(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
 		int r = Rail.searchIndexBunkiJoin(m_sdwa[12], m_sdwa[13], m_sdwa[14]);
-		float d = (r >= 0 ? Rail.getAngleYX360f(Rail.getConnect(r, 1)) : -1f);
-		for (int i = 0; e != null && i < a.Length; i++) {
-			for (int j = 0; j < e.Length; j++) {
-				if (Rail.isStartEnd(a[i], m_sdwa[12], m_sdwa[13], m_sdwa[14]) == 0 && TUJLib.diffAngle90f(Rail.getAngleYX360f(a[i]), Rail.getAngleYX360f(e[j])) < 90) {
-					d = Rail.getAngleYX360f(e[j]);
-				}
+		int[] c = (r >= 0 ? new int[] { Rail.getConnect(r, 1) } : null);
+		float d = -1f;
+		for (int i = 0; i < a.Length; i++) {
+			if (Rail.isStartEnd(a[i], m_sdwa[12], m_sdwa[13], m_sdwa[14]) == 0) { c = e; }
+		}
+		for (int j = 0; c != null && j < c.Length; j++) {
+			if (Bunki.isSet(m_sdwa[12], m_sdwa[13], m_sdwa[14], Rail.getAngleYX360f(c[j]), m_sdwa[13] - Rail.getVectorY(c[j]), m_sdwa[14] - Rail.getVectorX(c[j])) != 0) {
+				d = Rail.getAngleYX360f(c[j]);
 			}
 		}
 		if (d >= 0) {
@@ -1659,15 +1665,14 @@ public byte loadGame() {
 			if (a[i].sqw != null) { a[i].sqw = new long[0]; }
 			if (SPRead(dis, a[i]) == 0) { return 0; }
 		}
+		// The empty name saveGame writes last; a save cut short has none (readByte throws).
+		if (dis.readByte() != 0) { return 0; }
 	} catch (System.Exception) {
 		return 0;
 	} finally {
 		if (dis != null) { dis.close(); }
 	}
 	setSaveAry(a);
-	// putDT counts the day and month ends from the loaded date, as from a fresh start.
-	m_iBeforeDay = 0;
-	m_iBeforeMonth = 0;
 	// The speed is held to the limit, as the speed keys hold it; a pause keeps its sign.
 	if (m_sba[3] > getMaxSpeed()) { m_sba[3] = (sbyte)getMaxSpeed(); }
 	if (m_sba[3] < -getMaxSpeed()) { m_sba[3] = (sbyte)-getMaxSpeed(); }
