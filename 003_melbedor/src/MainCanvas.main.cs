@@ -1333,15 +1333,20 @@ public void renewToolCost() {
 		// constructTunnel charges the rail; the window adds the land addRail buys for each piece
 		// laid as half tunnel (type 2: the ground less than 50 above the rail at either end).
 		// A front on the cursor builds nothing (cost -1), as extendRail gives it no cost.
-		m_sqwCost = (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14] ? -1 : getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]));
-		int[] ab = (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14] ? new int[0] : Sub.divisionMesh(m_iFZ, m_iFY, m_iFX, m_iFZ, m_sdwa[13], m_sdwa[14]));
+		if (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14]) {
+			m_sqwCost = -1;
+			setWndCost(m_sqwCost);
+			return;
+		}
+		m_sqwCost = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_sdwa[12], m_sdwa[13], m_sdwa[14]);
+		int[] ab = Sub.divisionMesh(m_iFZ, m_iFY, m_iFX, m_iFZ, m_sdwa[13], m_sdwa[14]);
 		int[] am = new int[0];
 		for (int i = 0; i < ab.Length - 3; i += 3) {
 			if ((float)Map.getZ_RYX(ab[i + 1], ab[i + 2]) < (float)(ab[i] + 50) || (float)Map.getZ_RYX(ab[i + 4], ab[i + 5]) < (float)(ab[i + 3] + 50)) {
 				am = TUJLib.arrayadd(am, Sub.getUseMeshRail(ab[i + 1], ab[i + 2], ab[i + 4], ab[i + 5], -1));
 			}
 		}
-		setWndCost(m_sqwCost < 0 ? m_sqwCost : m_sqwCost + getBuyCost(am, 1));
+		setWndCost(m_sqwCost + getBuyCost(am, 1));
 		return;
 	} else if (n == 11 || n == 12) {
 		renewCostForm((byte)(n - 11));
