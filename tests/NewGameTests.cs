@@ -106,29 +106,29 @@ public class NewGameTests {
 	}
 
 	// A game started from the title (機能, タイトル) after one played into March, past a month end
-	// and with a cost booked, begins as at the program's start: its funds, no year end booked on
-	// its first tick (the status isn't shown), and nothing in 収支.
+	// and with income booked, begins as at the program's start: シナリオ２, before its lead-up, has
+	// no year end booked (the status isn't shown), no income in 収支, and its train's value in the
+	// month the scenario bought it.
 	[Fact]
 	public void AGameStartedFromTheTitleAfterAnotherBeginsAsAtTheStart() {
 		MainCanvas c = MainCanvasTests.newGame(2);
-		long fund = c.m_la[1];
 		c.m_la[0] = 453L * 86400 * 60;
 		c.wm_timer_main(16, 60);
-		c.addFund(-5000);
+		c.addFund(5000);
 
 		MainCanvasTests.press(c, 1);
 		MainCanvasTests.choose(c, 6);
 		MainCanvasTests.choose(c, 9);
 		c.wm_timer_main(16, 0);
 		MainCanvasTests.choose(c, 0);
-		MainCanvasTests.choose(c, 2);
-		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+		MainCanvasTests.choose(c, 3);
+		for (int i = 0; i < 3 && c.m_iState == 15; i++) {
 			c.wm_timer_main(16, 0);
 		}
-		Assert.Equal(18, c.m_iState);
-		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(16, c.m_iState);
 		Assert.Equal(0, c.m_bCStatus);
-		Assert.Equal(new int[12], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(c.m_sdwa, 12)));
+		Assert.Equal(new int[6], System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(c.m_sdwa, 6)));
+		Assert.Equal(Train.getValue(0, c.getYM()), c.m_lAssetsT);
 	}
 
 	// Every third pixel of the accounts window (its part on the screen) as the game's paint draws

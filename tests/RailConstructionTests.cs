@@ -71,9 +71,10 @@ public class RailConstructionTests {
 		Assert.Equal(shown, fund - c.m_la[1]);
 	}
 
-	// A tunnel ended on its own start point: 建設できません, and nothing is built, bought or paid.
+	// A tunnel ended on its own start point: 建設できません, and nothing is built, bought or paid,
+	// nor on a double click.
 	[Fact]
-	public void ATunnelEndedOnItsStartPointBuildsNothing() {
+	public unsafe void ATunnelEndedOnItsStartPointBuildsNothing() {
 		MainCanvas c = startRail(0, 3, -1);
 		long fund = c.m_la[1];
 		int n = Rail.size();
@@ -82,6 +83,20 @@ public class RailConstructionTests {
 		MainCanvasTests.press(c, ENTER);
 
 		Assert.Equal(-1, c.m_sqwCost);
+		Assert.Equal(fund, c.m_la[1]);
+		Assert.Equal(n, Rail.size());
+
+		// A double click on a point of the tool just chosen: the second select comes in the next
+		// tick, with no tick between to price it.
+		MainCanvasTests.press(c, ESC);
+		MainCanvasTests.press(c, ESC);
+		MainCanvasTests.choose(c, 0);
+		MainCanvasTests.choose(c, 3);
+		for (int i = 0; i < 2; i++) {
+			Module1.WndProc(null, 0x201, 1, (300 << 16) | 400);
+			Module1.WndProc(null, 0x202, 0, (300 << 16) | 400);
+			c.wm_timer_main(16, 0);
+		}
 		Assert.Equal(fund, c.m_la[1]);
 		Assert.Equal(n, Rail.size());
 	}

@@ -7,7 +7,8 @@ using Xunit;
 public class SaveLoadTests {
 
 	// A scenario run into service has travellers on their trips; saved and loaded over another
-	// game, its trips are whole and the city sends out travellers again.
+	// game, its trips are whole and the city sends out travellers again. Loaded again after that
+	// game is played into another year, it sums the same assets.
 	[Fact]
 	public void AScenarioWithTravellersLoadsAndRunsOn() {
 		MainCanvas c = MainCanvasTests.newGame(1);
@@ -29,10 +30,19 @@ public class SaveLoadTests {
 		Assert.Equal(n, Traveler.count());
 		Assert.Equal(dn, Destination.count());
 		Assert.Equal(tn, Transfer.count());
+		long assets = c.m_lAssetsT;
 		for (int d = 0; d < 3; d++) {
 			c.nextFrame(60 * 60 * 60 * 24, 1);
 		}
 		Assert.True(Traveler.count() > 0);
+
+		c.m_la[0] += 400L * 86400 * 60;
+		c.wm_timer_main(16, 60);
+		c.execFuncCmd(0);
+		for (int i = 0; i < 3 && c.m_iState != 18; i++) {
+			c.wm_timer_main(16, 0);
+		}
+		Assert.Equal(assets, c.m_lAssetsT);
 	}
 
 	// A save that doesn't read (a 256 x 256 scenario's, cut after its first tables, or 10 bytes

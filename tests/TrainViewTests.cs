@@ -131,13 +131,13 @@ public class TrainViewTests {
 		Assert.Equal(0, c.m_bPutTrainStC);
 	}
 
-	// Select on the cell where the 2D map drew the train (the cell cursor) offers it, and
-	// choosing it opens its window.
+	// Select on a train's cell (the cell cursor) in the view a new game opens in, the quarter view,
+	// offers it, and choosing it opens its window; three cells across its line, nothing is offered.
 	[Fact]
 	public void ATrainIsChosenAtItsCellOnTheMap() {
 		MainCanvas c = scenario();
 		c.m_iTrainIdx = -1;
-		paint(c);
+		c.m_sba[5] = 2;
 		c.m_swa[4] = (short)(Train.getRCY(0, 0) / c.m_swa[6]);
 		c.m_swa[5] = (short)(Train.getRCX(0, 0) / c.m_swa[6]);
 		MainCanvasTests.press(c, 28);
@@ -146,6 +146,12 @@ public class TrainViewTests {
 		MainCanvasTests.press(c, 28);
 		Assert.Equal(0, c.m_iTrainIdx);
 		Assert.Equal(c.m_iWndTrainCmd, c.m_vWnd.last());
+
+		c.endAllCmdWnd();
+		c.m_swa[4] -= 3;
+		c.m_sdwa[13] -= 3 * c.m_swa[6];
+		MainCanvasTests.press(c, 28);
+		Assert.Equal(c.m_iWndCmd, c.m_vWnd.last());
 	}
 
 	// A dead end with a yard of 200 joined to a platform of 400, a second platform farther on: an

@@ -961,6 +961,11 @@ internal partial class MainCanvas : CanvasEx
 
     public void startGame_main1()
     {
+        // putDT counts the day, month and year ends from the new game's date (createMap's scenario
+        // calls it first), as at the program's start.
+        m_iBeforeDay = 0;
+        m_iBeforeMonth = 0;
+        m_iBeforeYear = 0;
         Heisoku.resize(0);
         Rail.resize(0);
         Train.resize(0);
@@ -1059,10 +1064,6 @@ internal partial class MainCanvas : CanvasEx
         // The income and system windows of the game before are closed.
         m_bCInfo = 0;
         m_bCSystem = 0;
-        // putDT counts the day, month and year ends from the game's date, as at the program's start.
-        m_iBeforeDay = 0;
-        m_iBeforeMonth = 0;
-        m_iBeforeYear = 0;
         clearGroundID();
         Building.clearDL();
         byte dat = ((m_sba[5] > 2) ? ((byte)1) : ((byte)0));

@@ -449,8 +449,9 @@ public byte openChoiceWnd() {
 	int[][] k = new int[5][];
 	int i, j;
 
-	// The cars' outlines are kept as drawn on the screen, so the cursor's point there is asked.
-	k[0] = Train.searchIndex_syx(getPYfromRY(m_sdwa[13]), getSXfromRX(m_sdwa[14]));
+	// The placed trains' outlines in map units, as in every view; a train on the cursor's cell.
+	Train.setAS4R();
+	k[0] = Train.searchIndex_myx(m_swa[4], m_swa[5]);
 	k[1] = searchFormIndex(m_sdwa[13], m_sdwa[14]);
 	k[2] = searchStationIndex(m_sdwa[13], m_sdwa[14]);
 	k[3] = Bunki.searchIndex_myx(m_swa[4], m_swa[5]);
@@ -1398,6 +1399,8 @@ public void execTool() {
 		clearGroundID(buyTochi(getUseMeshRail_Buy(m_iFY, m_iFX, m_iNY, m_iNX, 19), 0));
 		constructMorido();
 	} else if (n == 4) {
+		renewToolCost();
+		if (m_sqwCost < 0) { return; }
 		m_iNZ = m_iFZ;
 		constructTunnel();
 	} else if (n == 11 || n == 12) {
@@ -1678,6 +1681,10 @@ public byte loadGame() {
 		if (dis != null) { dis.close(); }
 	}
 	setSaveAry(a);
+	// putDT counts the day, month and year ends from the loaded date, as from a fresh start.
+	m_iBeforeDay = 0;
+	m_iBeforeMonth = 0;
+	m_iBeforeYear = 0;
 	// The speed is held to the limit, as the speed keys hold it; a pause keeps its sign.
 	if (m_sba[3] > getMaxSpeed()) { m_sba[3] = (sbyte)getMaxSpeed(); }
 	if (m_sba[3] < -getMaxSpeed()) { m_sba[3] = (sbyte)-getMaxSpeed(); }
