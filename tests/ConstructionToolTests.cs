@@ -164,6 +164,37 @@ public class ConstructionToolTests {
 		Assert.True(Rail.getSignal(Rail.getAll_StartEnd(z, 5000, 5000)[0]) >= 0);
 	}
 
+	// 駅 → ホーム, then 車庫, each on a rail of its own: two selects on one point with no tick
+	// between (a double click) build and charge nothing, and the start point stays, so a select
+	// at another point of the rail builds from it at the cost shown.
+	[Fact]
+	public void APlatformOrYardEndedOnItsStartPointBuildsNothing() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		for (int k = 0; k < 2; k++) {
+			int y = 5000 + k * 2000;
+			lay(c, y, 3000, y, 6000);
+			long fund = c.m_la[1];
+			int n = FoBuild.size();
+
+			tool(c, 2, k);
+			c.m_sdwa[12] = (int)Map.getZ_RYX(y, 4000);
+			c.m_sdwa[13] = y;
+			c.m_sdwa[14] = 4000;
+			c.execTool();
+			c.execTool();
+			Assert.Equal(fund, c.m_la[1]);
+			Assert.Equal(n, FoBuild.size());
+
+			c.m_sdwa[14] = 5000;
+			c.wm_timer_main(16, 0);
+			long shown = c.m_sqwCost;
+			MainCanvasTests.press(c, ENTER);
+			Assert.True(shown > 0);
+			Assert.Equal(fund - shown, c.m_la[1]);
+			Assert.Equal(n + 1, FoBuild.size());
+		}
+	}
+
 	// The line is priced per cell with getPrice when built and 100 a road cell when removed; the
 	// removal passes over a house, which stays.
 	[Fact]

@@ -133,7 +133,7 @@ public class NewGameTests {
 
 	// Every third pixel of the accounts window (its part on the screen) as the game's paint draws
 	// it on an 800 x 600 bitmap.
-	static unsafe int[] paint(MainCanvas c) {
+	internal static unsafe int[] paint(MainCanvas c) {
 		Graphics g = new Graphics();
 		g.m_hDCO = Module1.CreateCompatibleDC(null);
 		HBITMAP__* h = Module1.CreateCompatibleBitmap(g.m_hDCO, 800, 600);

@@ -86,12 +86,14 @@ public class RailConstructionTests {
 		Assert.Equal(fund, c.m_la[1]);
 		Assert.Equal(n, Rail.size());
 
-		// A double click on a point of the tool just chosen: the second select comes in the next
-		// tick, with no tick between to price it.
+		// A double click on a point of the tool just chosen, after a paint as the game paints
+		// before any click: the second select comes in the next tick, with no tick between to
+		// price it.
 		MainCanvasTests.press(c, ESC);
 		MainCanvasTests.press(c, ESC);
 		MainCanvasTests.choose(c, 0);
 		MainCanvasTests.choose(c, 3);
+		NewGameTests.paint(c);
 		for (int i = 0; i < 2; i++) {
 			Module1.WndProc(null, 0x201, 1, (300 << 16) | 400);
 			Module1.WndProc(null, 0x202, 0, (300 << 16) | 400);

@@ -7,8 +7,9 @@ using Xunit;
 public class SaveLoadTests {
 
 	// A scenario run into service has travellers on their trips; saved and loaded over another
-	// game, its trips are whole and the city sends out travellers again. Loaded again after that
-	// game is played into another year, it sums the same assets.
+	// game, its trips are whole, its train is summed at the loaded month and the city sends out
+	// travellers again. Loaded again after that game is played into another year, it sums the
+	// same assets.
 	[Fact]
 	public void AScenarioWithTravellersLoadsAndRunsOn() {
 		MainCanvas c = MainCanvasTests.newGame(1);
@@ -31,6 +32,7 @@ public class SaveLoadTests {
 		Assert.Equal(dn, Destination.count());
 		Assert.Equal(tn, Transfer.count());
 		long assets = c.m_lAssetsT;
+		Assert.Equal(Train.getValue(0, c.getYM()), assets);
 		for (int d = 0; d < 3; d++) {
 			c.nextFrame(60 * 60 * 60 * 24, 1);
 		}

@@ -976,7 +976,7 @@ internal partial class MainCanvas : CanvasEx
         Form.resize(0);
         Station.resize(0);
         StBuild.resize(0);
-        // The cells of the stations go with them (a second game found the first one's stations).
+        // The cells of the stations go with them, so a second game starts with none.
         Station.renewMesh();
         RoadExtend.resize(0);
         Traveler.resize(0);

@@ -1351,6 +1351,9 @@ public void renewToolCost() {
 		return;
 	} else if (n == 11 || n == 12) {
 		renewCostForm((byte)(n - 11));
+		if (m_iFY == m_sdwa[13] && m_iFX == m_sdwa[14]) {
+			m_sqwCost = -1;
+		}
 	}
 	if (n != 1 && m_iFT != 1) {
 		setWndCost(m_sqwCost);
@@ -1404,6 +1407,8 @@ public void execTool() {
 		m_iNZ = m_iFZ;
 		constructTunnel();
 	} else if (n == 11 || n == 12) {
+		renewToolCost();
+		if (m_sqwCost < 0) { return; }
 		constructFoBuild((byte)(n - 11));
 	} else if (n == 31) {
 		buyTochi();
@@ -1681,10 +1686,12 @@ public byte loadGame() {
 		if (dis != null) { dis.close(); }
 	}
 	setSaveAry(a);
-	// putDT counts the day, month and year ends from the loaded date, as from a fresh start.
+	// With the counters at 0, putDT books no day or month end and sets them to the loaded date,
+	// so the trains' value is summed at the loaded month.
 	m_iBeforeDay = 0;
 	m_iBeforeMonth = 0;
 	m_iBeforeYear = 0;
+	putDT();
 	// The speed is held to the limit, as the speed keys hold it; a pause keeps its sign.
 	if (m_sba[3] > getMaxSpeed()) { m_sba[3] = (sbyte)getMaxSpeed(); }
 	if (m_sba[3] < -getMaxSpeed()) { m_sba[3] = (sbyte)-getMaxSpeed(); }

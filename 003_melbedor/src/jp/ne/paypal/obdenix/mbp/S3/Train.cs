@@ -709,9 +709,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 				? ( ( getMaxSP_km( n) < Train_rs.getRailMaxSP_km( obj[n].m_rs))
 				? getMaxSP_km( n) : Train_rs.getRailMaxSP_km( obj[n].m_rs))
 				: ( int) getSignalSPkm( n)) * m_timesc / 4;
-			// Mode 3 (from a stop on to the brake point) goes no faster than 150. It was 150 even
-			// above the limit, so the train was cut back to the limit, set to mode 3 again and
-			// never braked to a stop.
+			// Mode 3 (from a stop on to the brake point) goes no faster than 150, nor than the
+			// limit above.
 			if (m_ac[n] == 3 && xxxsp1 > m_timesc * 150 / 4)
 				xxxsp1 = m_timesc * 150 / 4;
 			return xxxsp1;
@@ -1472,7 +1471,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 			// and mode 5 brakes now.
 			if( bl < m_NP[ti])
 			{
-				// Only below the limit too: at it, mode 3 never reached its next state.
+				// Only below the limit too: at it, the train goes on to mode 4.
 				if( ac != 0 && m_SP[ti] < m_timesc * 150 / 4 && m_SP[ti] < getMaxSP_um( ti))
 					m_ac[ti] = 3;
 				else
