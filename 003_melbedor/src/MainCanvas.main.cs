@@ -1391,24 +1391,21 @@ public void execTool() {
 		constructRail();
 		return;
 	}
+	// Priced again here, as a double click's second select comes before a tick prices it.
+	renewToolCost();
+	if (m_sqwCost < 0) { return; }
 	if (m_iFT == 60) {
 		// As priced (m_iN* where the rail can end): the earth, then the land before the earth
 		// turns its sloped paddies (type 5) to type 4, then the rail.
-		renewToolCost();
-		if (m_sqwCost < 0) { return; }
 		long e = getCostConstructRail(m_iFZ, m_iFY, m_iFX, m_iNZ, m_iNY, m_iNX);
 		m_la[9] = m_la[9] + e;
 		addFund(-e);
 		clearGroundID(buyTochi(getUseMeshRail_Buy(m_iFY, m_iFX, m_iNY, m_iNX, 19), 0));
 		constructMorido();
 	} else if (n == 4) {
-		renewToolCost();
-		if (m_sqwCost < 0) { return; }
 		m_iNZ = m_iFZ;
 		constructTunnel();
 	} else if (n == 11 || n == 12) {
-		renewToolCost();
-		if (m_sqwCost < 0) { return; }
 		constructFoBuild((byte)(n - 11));
 	} else if (n == 31) {
 		buyTochi();
