@@ -49,12 +49,12 @@ namespace dratanix
 					break;
 				
 				case 2: 
-					// Read-write mode also truncates, so existing contents are lost on open.
+					// Read-write mode opens the file or creates it, keeping existing contents.
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
-					dwCreationDisposition = 2u; // CREATE_ALWAYS
+					dwCreationDisposition = 4u; // OPEN_ALWAYS
 					break;
 				
-				// Any unknown mode is treated like MODE_READ_WRITE and truncates the file.
+				// Any unknown mode opens for reading and writing and truncates the file.
 				default: 
 					dwDesiredAccess = 0xC0000000u; // GENERIC_READ | GENERIC_WRITE
 					dwCreationDisposition = 2u; // CREATE_ALWAYS
