@@ -138,6 +138,7 @@ namespace dratanix
 		public static unsafe void _delete(Font f)
 		{
 			Module1.DeleteObject(f.m_hf);
+			f.m_hf = null;
 		}
 		
 		//! フォントを取得する(_getSize()用)
@@ -198,9 +199,9 @@ namespace dratanix
 		public unsafe Font(Font obj)
 		{
 			m_iSize = obj.m_iSize;
-			// Shares the GDI handle without copying it, so disposing either font deletes the
-			// handle for both.
-			m_hf = obj.m_hf;
+			// Creates its own GDI handle of the same size, so each font owns and deletes its own
+			// handle.
+			m_hf = obj.m_hf != null ? (HFONT__*)libGDI.createHFont(m_iSize, 0) : null;
 		}
 		
 		//! コンストラクタ(Font(int, int, int))
@@ -265,8 +266,11 @@ namespace dratanix
 			try
 			{
 				m_iSize = f.m_iSize;
-				// The handle is taken over and then f is disposed, which deletes that same handle.
+				// The old handle is freed, then f's handle is taken over and cleared in f before f
+				// is disposed.
+				dj();
 				m_hf = f.m_hf;
+				f.m_hf = null;
 			}
 			catch (System.Exception tmp)
 			{
