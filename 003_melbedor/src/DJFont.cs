@@ -28,10 +28,16 @@ unsafe class DJFont : System.IDisposable
         FACE_SYSTEM = 0;
     }
 
+    /// <summary>
+    /// Makes its own font handle of the same size, so each font deletes only its own.
+    /// </summary>
     public DJFont(DJFont obj)
     {
         m_iSize = obj.m_iSize;
-        m_hf = obj.m_hf;
+        if (obj.m_hf != null)
+        {
+            DJFont_main2(m_iSize);
+        }
     }
     /// <summary>
     /// The base size is the smaller of the width and the height scaled by wi/he; he must not be 0.
@@ -150,14 +156,16 @@ unsafe class DJFont : System.IDisposable
     }
 
     /// <summary>
-    /// Takes over f's font handle and then disposes f, and disposing f deletes that same GDI font.
+    /// Frees its own font handle, takes over f's, clears it in f, and then disposes f.
     /// </summary>
     public void op_Assign(DJFont f)
     {
         try
         {
             m_iSize = f.m_iSize;
+            destroy();
             m_hf = f.m_hf;
+            f.m_hf = null;
         }
         finally { if (f != null) { f.Dispose(); } }
     }
