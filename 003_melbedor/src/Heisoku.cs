@@ -517,7 +517,7 @@ class Heisoku
 		if ( ha.Length == 3 )
 			return 0;
 
-		if ( Rail.m_iHS[ha[0]] != Rail.m_iHS[ha[1]] )
+		if ( Rail.getHS( ha[0] ) != Rail.getHS( ha[1] ) )
 			return 1;
 
 		return -1;
