@@ -114,7 +114,7 @@ unsafe partial class J_String : JObject
 
         a = new sbyte[m_ca.Length + 1];
 
-        for (i = 0; i < m_ca.Length; i++) a[i] = m_ca[i];
+        for (i = 0; i < m_ca.Length && m_ca[i] != 0; i++) a[i] = m_ca[i];
         a[i] = c;
 
         m_ca = a;
