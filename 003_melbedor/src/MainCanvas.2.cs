@@ -531,11 +531,14 @@ internal partial class MainCanvas : CanvasEx
             return 0;
 		}
         {
+            // Train.add is called first, and the money is spent only when it succeeds; a negative
+            // result returns 0 with nothing charged.
+            if(Train.add(num, typ, com, getYM()) < 0){
+                return 0;
+            }
             m_lAssetsT += cost;
             addFund(-cost);
-            // The money is spent before Train.add is called, so a negative result from it still
-            // leaves the cost charged while 0 is returned.
-            return Train.add(num, typ, com, getYM()) < 0 ? (byte)0 : (byte)1;
+            return 1;
 		}
 	}
 
