@@ -240,7 +240,7 @@ internal partial class MainCanvas : CanvasEx
                 int nz = (z + stepZ) / zScale;
                 if (m_iCmdNow == 1311)
                 {
-                    if (nz < -19 || (double)nz > Map.getZ_RYX(ry + diffY, rx + diffX))
+                    if (nz < -19 || (double)nz > Map.getZ_RYX(ry + stepRY, rx + stepRX))
                     {
                         break;
                     }
@@ -254,7 +254,7 @@ internal partial class MainCanvas : CanvasEx
                             break;
                         }
                     }
-                    else if ((double)(nz + 1) < Map.getZ_RYX(ry + diffY, rx + diffX))
+                    else if ((double)(nz + 1) < Map.getZ_RYX(ry + stepRY, rx + stepRX))
                     {
                         break;
                     }
