@@ -658,21 +658,18 @@ internal partial class MainCanvas : CanvasEx {
     
     /// Convert int to JString with padding
     public int IntToJString(char[] wca, int off, int n, int p, char c) {
-        // Pads are written first. For a negative n the '-' then overwrites the last pad, or
-        // position 0 when nothing was written.
+        // Pads are written first, one fewer for a negative n, and the '-' follows them.
+        if (n < 0) {
+            p = p - 1;
+        }
         for (int b = getKeta(n); b < p; b++) {
             wca[off] = c;
             off = off + 1;
         }
-        int d;
         if (n < 0) {
             n = -n;
-            if (0 > off - 1) {
-                d = 0;
-            } else {
-                d = off - 1;
-            }
-            wca[d] = '-';
+            wca[off] = '-';
+            off = off + 1;
         }
         for (int a = getKeta(n) - 1; a >= 0; a--) {
             wca[off] = (char)(n / pow_10(a) % 10 + 48);
