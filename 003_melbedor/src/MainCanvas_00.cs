@@ -476,7 +476,7 @@ public int[] getAllRail_FR() {
 	f = Rail.getAll_StartEnd(m_sdwa[13], m_sdwa[14]);
 	r = new int[0];
 
-	if (f != null) {
+	if (f != null && n != null) {
 		int t;
 
 		for (i = 0; i < n.Length; i++) {
@@ -1018,7 +1018,7 @@ public int	getFrameTMS(long tms) {
 }
 
 public int	getFrameTMS() {
-	int f = getFrameTMS((long)(Module1.timeGetTime() * 3));
+	int f = getFrameTMS(Module1.timeGetTime() * 3L);
 
 	return f;
 }
