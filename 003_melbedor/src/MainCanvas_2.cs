@@ -376,6 +376,7 @@ internal partial class MainCanvas : CanvasEx
 			}else if( m_iBuyTrainP < 4 && col < 0xff ){
 				TrainSpec.s_o[ typ ].m_color += 1 << shift;
 			}
+			putBuyTrainPrm();
 			m_bRepaint = 1;
 		}
 		int	ret;
@@ -675,8 +676,8 @@ internal partial class MainCanvas : CanvasEx
 		direction_x = -vy;
 		int	xy_max = System.Math.Abs( vy ) > System.Math.Abs( vx ) ? System.Math.Abs( vy ) : System.Math.Abs( vx );
 		int	sq = xy_max;
-		direction_x /= ( sq / 24 );
-		direction_y /= ( sq / 24 );
+		direction_x /= System.Math.Max( sq / 24, 1 );
+		direction_y /= System.Math.Max( sq / 24, 1 );
 		// Two passes, one on each side, because the offset is negated after the first.
 		for( int i = 0; i < 2; i++ ){
 			int	old_f = -1, old_m = -1;
@@ -716,11 +717,11 @@ internal partial class MainCanvas : CanvasEx
 			}
 			addRail( typ, m_iRailSpd, fz, fy, fx, tz, ty, tx );
 		}
-		int	ddy = m_iNY - m_iFY, ddx = m_iNX - m_iFX;
+		int	ddy = m_iNY - m_iFY, ddx = m_iNX - m_iFX, ddz = m_iNZ - m_iFZ;
 		m_iFZ = m_iNZ;
 		m_iFY = m_iNY;
 		m_iFX = m_iNX;
-		m_sdwa[ 12 ] = m_iNZ + m_iNZ - m_iFZ;
+		m_sdwa[ 12 ] = m_iNZ + ddz;
 		m_sdwa[ 13 ] = m_iNY + ddy;
 		m_sdwa[ 14 ] = m_iNX + ddx;
 		m_sdwa[ 15 ] = m_sdwa[ 15 ] + ddy;
