@@ -102,4 +102,22 @@ public class RailConstructionTests {
 		Assert.Equal(fund, c.m_la[1]);
 		Assert.Equal(n, Rail.size());
 	}
+
+	// A tunnel from a cell's middle up the map ends at the cursor, not at the next cell edge past it.
+	[Fact]
+	public void ATunnelFromACellsMiddleEndsAtTheCursor() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		MainCanvasTests.press(c, ESC);
+		MainCanvasTests.choose(c, 0);
+		MainCanvasTests.choose(c, 3);
+		c.m_sdwa[13] = Y + 50;
+		c.m_sdwa[14] = FX;
+		MainCanvasTests.press(c, ENTER);
+		c.m_sdwa[13] = Y - 50;
+		c.wm_timer_main(16, 0);
+		MainCanvasTests.press(c, ENTER);
+
+		Assert.Single(Rail.getAll_RYX(Y - 50, FX));
+		Assert.Empty(Rail.getAll_RYX(Y - 100, FX));
+	}
 }

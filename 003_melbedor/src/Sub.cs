@@ -58,10 +58,10 @@ class Sub {
         mx = fx;
         for (; ; )
         {
-            // Next boundary ahead in y; the divide-multiply snaps to a multiple of m_iMS,
-            // truncating toward zero.
-            ny = my + m_iMS * sy;
-            ny = ny / m_iMS * m_iMS;
+            // Next boundary ahead in y; the divide-multiply snaps to a multiple of m_iMS, rounding
+            // up first when heading toward smaller values.
+            ny = (sy < 0) ? my + m_iMS - 1 : my + m_iMS * sy;
+            ny = ny / m_iMS * m_iMS - ((sy < 0) ? m_iMS : 0);
             dy = ny - fy;
             dv = (int)(float)FastMath.abs(dy);
             dx2 = fx;
@@ -69,8 +69,8 @@ class Sub {
             {
                 dx2 += vx * dy / vy;
             }
-            nx = mx + m_iMS * sx;
-            nx = nx / m_iMS * m_iMS;
+            nx = (sx < 0) ? mx + m_iMS - 1 : mx + m_iMS * sx;
+            nx = nx / m_iMS * m_iMS - ((sx < 0) ? m_iMS : 0);
             dx = nx - fx;
             da = (int)(float)FastMath.abs(dx);
             dy2 = fy;
@@ -78,9 +78,9 @@ class Sub {
             {
                 dy2 += vy * dx / vx;
             }
-            // Both next boundaries lie beyond the end point, so the end point closes the list and
-            // the loop stops.
-            if (av<dv && ax<da)
+            // On each axis that moves, the next boundary lies beyond the end point, so the end point
+            // closes the list and the loop stops.
+            if ((av<dv || vy == 0) && (ax<da || vx == 0))
             {
                 ret = TUJLib.arrayadd(ia, tz, ty, tx);
                 break;
