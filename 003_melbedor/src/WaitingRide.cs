@@ -24,10 +24,14 @@ class WaitingRide
         m_swT = null;
     }
     /// <summary>
-    /// Clears the last matching slot only; m_swT must be non-null since size reads its length.
+    /// Clears the last matching slot only; does nothing while m_swT is null.
     /// </summary>
     public void delTraveler(int tr)
     {
+        if (m_swT == null)
+        {
+            return;
+        }
         int i;
         for (i = size() - 1; i >= 0; i--)
         {
