@@ -435,10 +435,10 @@ internal partial class MainCanvas : CanvasEx {
 					this.m_la[18] = this.m_la[18] * snap;
 				}
 				long limitY; long limitX; long floorY; long floorX;
-				// The upper limit here is Map size * m_swa[6] * m_swa[6] * 10.
-				limitY = (long)(this.m_la[17] < Map.m_my * this.m_swa[6] * this.m_swa[6] * 10 ? this.m_la[17] : Map.m_my * this.m_swa[6] * this.m_swa[6] * 10);
+				// The upper limit here is Map size * m_swa[6] * 1000.
+				limitY = (long)(this.m_la[17] < Map.m_my * this.m_swa[6] * 1000L ? this.m_la[17] : Map.m_my * this.m_swa[6] * 1000L);
 				this.m_la[17] = limitY;
-				limitX = (long)(this.m_la[18] < Map.m_mx * this.m_swa[6] * this.m_swa[6] * 10 ? this.m_la[18] : Map.m_mx * this.m_swa[6] * this.m_swa[6] * 10);
+				limitX = (long)(this.m_la[18] < Map.m_mx * this.m_swa[6] * 1000L ? this.m_la[18] : Map.m_mx * this.m_swa[6] * 1000L);
 				this.m_la[18] = limitX;
 				floorY = (long)(this.m_la[17] > 0L ? this.m_la[17] : 0L);
 				this.m_la[17] = floorY;
