@@ -20,6 +20,7 @@ namespace RalteNex.j.awt {
         public const int GL_BLEND = 0x0BE2;
         public const int GL_TEXTURE_2D = 0x0DE1;
         public const int GL_AMBIENT_AND_DIFFUSE = 0x1602;
+        public const int GL_UNSIGNED_BYTE = 0x1401;
         public const int GL_FLOAT = 0x1406;
         public const int GL_COMPILE_AND_EXECUTE = 0x1301;
         public const int GL_LINEAR = 0x2601;
@@ -33,7 +34,7 @@ namespace RalteNex.j.awt {
         // Pinned arrays of the vertex, normal, colour and texture-coordinate pointers.
         private GCHandle[] m_gha = new GCHandle[4];
 
-        private void* pin(int n, float[] a) {
+        private void* pin(int n, global::System.Array a) {
             if (m_gha[n].IsAllocated) m_gha[n].Free();
             if (a == null) return null;
             m_gha[n] = GCHandle.Alloc(a, GCHandleType.Pinned);
@@ -57,6 +58,7 @@ namespace RalteNex.j.awt {
         public void glVertexPointer(int size, int type, int stride, global::nsj.FloatBuffer p) { Module1.glVertexPointer(size, (uint)type, stride, p._getPtr()); }
         public void glNormalPointer(int type, int stride, float[] p) { Module1.glNormalPointer((uint)type, stride, pin(1, p)); }
         public void glColorPointer(int size, int type, int stride, float[] p) { Module1.glColorPointer(size, (uint)type, stride, pin(2, p)); }
+        public void glColorPointer(int size, int type, int stride, sbyte[] p) { Module1.glColorPointer(size, (uint)type, stride, pin(2, p)); }
         public void glTexCoordPointer(int size, int type, int stride, float[] p) { Module1.glTexCoordPointer(size, (uint)type, stride, pin(3, p)); }
         public void glTexCoordPointer(int size, int type, int stride, global::nsj.FloatBuffer p) { Module1.glTexCoordPointer(size, (uint)type, stride, p._getPtr()); }
 

@@ -170,7 +170,10 @@ namespace solvevan {
                 int cs, sbyte[] cp) {
             m_gl.glVertexPointer(vs, GL.GL_FLOAT, 0, vp);
             m_gl.glEnableClientState(GL.GL_VERTEX_ARRAY);
+            m_gl.glColorPointer(cs, GL.GL_UNSIGNED_BYTE, 0, cp);
+            m_gl.glEnableClientState(GL.GL_COLOR_ARRAY);
             m_gl.glDrawArrays(mode, first, count);
+            m_gl.glDisableClientState(GL.GL_COLOR_ARRAY);
         }
 
         /// <summary>
@@ -324,13 +327,13 @@ namespace solvevan {
         }
 
         /// <summary>
-        /// Channels are passed as raw 0..255 values, not divided by 255 as in setColorRGB.
+        /// Each 0..255 channel is divided by 255, as in setColorRGB.
         /// </summary>
         public static void _glColor4f(int argb) {
-            Module1.glColor4f((argb >> 16) & 0xff,
-                    (argb >> 8) & 0xff,
-                    (argb >> 0) & 0xff,
-                    (argb >> 24) & 0xff);
+            Module1.glColor4f(((argb >> 16) & 0xff) / (float)0xff,
+                    ((argb >> 8) & 0xff) / (float)0xff,
+                    ((argb >> 0) & 0xff) / (float)0xff,
+                    ((argb >> 24) & 0xff) / (float)0xff);
         }
 
         public static void drawLine(int x1, int y1, int z,
