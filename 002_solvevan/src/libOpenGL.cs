@@ -10,9 +10,9 @@ namespace solvevan
 			const uint GL_COLOR_BUFFER_BIT = 0x4000;
 			const uint GL_DEPTH_BUFFER_BIT = 0x100;
 			// Takes a COLORREF (red in the low byte), as setColor3f and Graphics.s_iBColor do.
-			Module1.glClearColor((float)(float)(rgb & 0xff) / 255
-				, (float)(float)((rgb >> 8) & 0xff) / 255
-				, (float)(float)((rgb >> 16) & 0xff) / 255
+			Module1.glClearColor((float)(rgb & 0xff) / 255
+				, (float)((rgb >> 8) & 0xff) / 255
+				, (float)((rgb >> 16) & 0xff) / 255
 				, 1.0f
 			);
 			Module1.glClear(GL_COLOR_BUFFER_BIT | GL_DEPTH_BUFFER_BIT);
@@ -124,13 +124,13 @@ namespace solvevan
 		public static void setColor3f(int r, int g, int b) {
 			// Red and blue are swapped when passed to glColor3f, so the colour is read as
 			// 0xBBGGRR, unlike clearRect.
-			Module1.glColor3f((float)(float)b / 255, (float)(float)g / 255, (float)(float)r / 255);
+			Module1.glColor3f((float)b / 255, (float)g / 255, (float)r / 255);
 		}
 		public static void setColor3f(int rgb) {
 			setColor3f((rgb & 0xff0000) >> 16, (rgb & 0xff00) >> 8, rgb & 0xff);
 		}
 		public static void setColor4f(int r, int g, int b, int a) {
-			Module1.glColor4f((float)(float)b / 255, (float)(float)g / 255, (float)(float)r / 255, (float)(float)a / 255);
+			Module1.glColor4f((float)b / 255, (float)g / 255, (float)r / 255, (float)a / 255);
 		}
 		public static void setColor4f(int rgb, int alpha) {
 			setColor4f((rgb & 0xff0000) >> 16, (rgb & 0xff00) >> 8, rgb & 0xff, alpha);
