@@ -51,8 +51,6 @@ class Bunki
 			d = angle1;
 		else if ( d2 == d1 )
 			d = angle0;
-		else
-			d = d;
 
 		// Marker cell is half a map cell from the switch along d, then divided by Map.m_ms; with
 		// m_ms 100, y 250 and sin(d) 1 this gives (250+50)/100 = 3.

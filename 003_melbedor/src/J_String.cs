@@ -15,8 +15,7 @@ unsafe partial class J_String : JObject
     public J_String(sbyte[] bytes, int offset, int length)
     {
         int i;
-        if (length < bytes.Length - offset) length = length;
-        else length = bytes.Length - offset;
+        if (length > bytes.Length - offset) length = bytes.Length - offset;
 
         m_ca = new sbyte[(0 > length ? 0 : length)];
 
