@@ -42,7 +42,7 @@ class FoBuild {
 
 		m_typ[i] = (sbyte) yard;
 		m_fo[i] = (short) fo;
-		m_ri[i] = ri & 0x3fffffff;
+		m_ri[i] = ri & Rail.MASK;
 		m_fz[i] = (short) fz;
 		m_fy[i] = fy;
 		m_fx[i] = fx;
@@ -416,7 +416,7 @@ class FoBuild {
 	/// </summary>
 	public static int searchIndex_rail(int ri) {
 
-		ri &= 0x3fffffff;
+		ri &= Rail.MASK;
 
 		for (int i = size() - 1; i >= 0; i--) {
 

@@ -191,7 +191,7 @@ class Heisoku
 
 		int j;
 		// Bit 30 of a rail index picks its reverse direction, which maps to signal side 1.
-		j = (ri & 0x40000000) == 0 ? 0 : 1;
+		j = (ri & Rail.DIR) == 0 ? 0 : 1;
 		return getSignalSP( Rail.getHS( ri ) , j );
 
 	}
@@ -315,7 +315,7 @@ class Heisoku
 		{
 
 			// Flipping bit 30 addresses the signal at the rail's other end.
-			Rail.addSignal( ri ^ 0x40000000 );
+			Rail.addSignal( ri ^ Rail.DIR );
 			m_bCreateRI = 0;
 
 		}
@@ -433,9 +433,9 @@ class Heisoku
 		m_bCreateRI = 0;
 
 		// Strips the direction bit so the values can index Rail.m_iHS.
-		ha[0] &= 0x3fffffff;
-		ha[1] &= 0x3fffffff;
-		ha[2] &= 0x3fffffff;
+		ha[0] &= Rail.MASK;
+		ha[1] &= Rail.MASK;
+		ha[2] &= Rail.MASK;
 
 		// At a three-way junction each branch still sharing the third rail's block is split off
 		// into a new block.
@@ -637,7 +637,7 @@ class Heisoku
 	{
 
 		// Looks up the connection from the rail's far end, reached by flipping the direction bit.
-		return Bunki.getRailConnect( getRI( n , i ) ^ 0x40000000 );
+		return Bunki.getRailConnect( getRI( n , i ) ^ Rail.DIR );
 
 	}
 

@@ -401,7 +401,7 @@ partial class MainCanvas:CanvasEx{
               continue;
             }
             (this).putSignal2D(rail);
-            (this).putSignal2D(rail^0x40000000);
+            (this).putSignal2D(rail^Rail.DIR);
           }
           s_tug.setColor(0xffffcc);
           int antennaSize;
@@ -447,7 +447,7 @@ partial class MainCanvas:CanvasEx{
               continue;
             }
             (this).putSignal2D(rail);
-            (this).putSignal2D(rail^0x40000000);
+            (this).putSignal2D(rail^Rail.DIR);
           }
           s_tug.setColor(0xffffcc);
           for(int antenna=0; antenna<Antenna.size(); antenna=antenna+1){

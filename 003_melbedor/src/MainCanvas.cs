@@ -1016,7 +1016,7 @@ internal partial class MainCanvas : CanvasEx {
     public void moveRail(int ti, int rb) {
         // Bit 30 is toggled on the rail value before it is passed to Train.moveRail. Only the
         // selected train, and only when m_NF is not -2, updates its state display.
-        Train.moveRail(ti, rb ^ 1073741824);
+        Train.moveRail(ti, rb ^ Rail.DIR);
         if (ti != m_iTrainIdx) {
             return;
         }

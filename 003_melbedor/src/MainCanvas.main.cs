@@ -665,7 +665,7 @@ public byte execTrainEvent() {
 			r = 1;
 			// A train keeps its rail value facing back (moveRail turns it), so the way on is from
 			// the end of the value turned round.
-			rb = Bunki.getRailConnect(Train.getRI(a, 0) ^ 0x40000000);
+			rb = Bunki.getRailConnect(Train.getRI(a, 0) ^ Rail.DIR);
 			if (rb < 0) {
 				Train.reverse(a, 1);
 			} else {

@@ -307,11 +307,11 @@ partial class MainCanvas : CanvasEx
 		long v = Rail.getStartRYXq(rb);
 		int y = TUJLib.toInt(v, 0);
 		int x = TUJLib.toInt(v, 1);
-		int z = Rail.getZ(rb & 0x3fffffff, y, x);
+		int z = Rail.getZ(rb & Rail.MASK, y, x);
 		int[] o = Rail.getAll_StartEnd(z, y, x);
 		for (int i = 0; o != null && i < o.Length; i++)
 		{
-			if ((o[i] & 0x3fffffff) != (rb & 0x3fffffff) && Rail.m_typ[o[i] & 0x3fffffff] >= 2)
+			if ((o[i] & Rail.MASK) != (rb & Rail.MASK) && Rail.m_typ[o[i] & Rail.MASK] >= 2)
 			{
 				return;
 			}
@@ -337,7 +337,7 @@ partial class MainCanvas : CanvasEx
 		int x = TUJLib.toInt(v, 1);
 		float a = Rail.getAngleYX360f(rb);
 		Transform tr = new Transform();
-		tr.translate((float)x - FastMath.sin(a) * 24f, (float)y + FastMath.cos(a) * 24f, (float)Rail.getZ(rb & 0x3fffffff, y, x));
+		tr.translate((float)x - FastMath.sin(a) * 24f, (float)y + FastMath.cos(a) * 24f, (float)Rail.getZ(rb & Rail.MASK, y, x));
 		g3.renderObject3D(m_praSignalW[0], tr);
 		int st = Signal.m_st[sn];
 		g3.renderObject3D((st == 0 ? m_praSignalR[0] : (st == 5 ? m_praSignalG[0] : m_praSignalY[0])), tr);

@@ -31,8 +31,8 @@ class Rail
 	/// </summary>
 	public static int[] m_iaPutList;
 
-	const int DIR = 0x40000000;
-	const int MASK = 0x3fffffff;
+	public const int DIR = 0x40000000;
+	public const int MASK = 0x3fffffff;
 
 	public static int size()
 	{

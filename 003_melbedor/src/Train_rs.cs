@@ -6,8 +6,8 @@ internal class Train_rs
 {
 	public static short[] m_ac;
 	/// <summary>
-	/// Rail index per car end (front at rs*2, rear at rs*2+1). The 1073741824 bit is toggled for
-	/// direction and masked off with 1073741823 to get the rail index.
+	/// Rail index per car end (front at rs*2, rear at rs*2+1). The Rail.DIR bit is toggled for
+	/// direction and masked off with Rail.MASK to get the rail index.
 	/// </summary>
 	public static int[] m_ari;
 	/// <summary>
@@ -128,14 +128,14 @@ internal class Train_rs
 				if (m_arp[num2 + 1] <= 0)
 				{
 					result = 1;
-					int ri = m_ari[num2 + 1] ^ 1073741824;
+					int ri = m_ari[num2 + 1] ^ Rail.DIR;
 					// With no second connection, the rear follows connection 0 and keeps the
 					// leftover distance. Otherwise the rear is put back on the front's rail,
 					// (len-2) cm behind it. For example, len 20 gives 18*103680 = 1866240.
 					if (Rail.getConnect(ri, 1) < 0)
 					{
-						m_ari[num2 + 1] = Rail.getConnect(ri, 0) ^ 1073741824;
-						m_arp[num2 + 1] += Rail.length_um(m_ari[num2 + 1] & 1073741823);
+						m_ari[num2 + 1] = Rail.getConnect(ri, 0) ^ Rail.DIR;
+						m_arp[num2 + 1] += Rail.length_um(m_ari[num2 + 1] & Rail.MASK);
 					}
 					else
 					{
@@ -223,7 +223,7 @@ internal class Train_rs
 		// comes from the end-to-end vector.
 		if (m_ari[index] == m_ari[index + 1])
 		{
-			result = Rail.getAngleYX360(m_ari[index] ^ 1073741824);
+			result = Rail.getAngleYX360(m_ari[index] ^ Rail.DIR);
 		}
 		else
 		{
@@ -239,7 +239,7 @@ internal class Train_rs
 		float result;
 		if (m_ari[index] == m_ari[index + 1])
 		{
-			result = Rail.getAngleYX360f(m_ari[index] ^ 1073741824);
+			result = Rail.getAngleYX360f(m_ari[index] ^ Rail.DIR);
 		}
 		else
 		{
@@ -255,7 +255,7 @@ internal class Train_rs
 		float result;
 		if (m_ari[rSIndex * 2] == m_ari[rSIndex * 2 + 1])
 		{
-			result = Rail.getAngleZ(m_ari[rSIndex * 2] ^ 1073741824);
+			result = Rail.getAngleZ(m_ari[rSIndex * 2] ^ Rail.DIR);
 		}
 		else
 		{
@@ -649,7 +649,7 @@ internal class Train_rs
 		int num = m_ari[st * 2];
 		int num2 = m_arp[st * 2];
 		m_ari[st * 2] = rb;
-		m_arp[st * 2] += Rail.length_um(rb & 1073741823);
+		m_arp[st * 2] += Rail.length_um(rb & Rail.MASK);
 		byte result;
 		if (setHeisoku(ti, st, 0) == 0)
 		{
@@ -725,8 +725,8 @@ internal class Train_rs
 	/// </summary>
 	public static byte setHeisoku_rs(int ti, int rs, byte bs)
 	{
-		int num = Rail.m_iHS[m_ari[rs * 2] & 1073741823];
-		int num2 = Rail.m_iHS[m_ari[rs * 2 + 1] & 1073741823];
+		int num = Rail.m_iHS[m_ari[rs * 2] & Rail.MASK];
+		int num2 = Rail.m_iHS[m_ari[rs * 2 + 1] & Rail.MASK];
 		byte result;
 		if (Heisoku.m_ti[num] != -1 && Heisoku.m_ti[num] != ti)
 		{
@@ -819,10 +819,10 @@ internal class Train_rs
 
 	public static void reverse_main(int a)
 	{
-		m_ari[a] ^= 1073741824;
+		m_ari[a] ^= Rail.DIR;
 		// The mirrored position is measured from the other end of the rail: rail length minus the
 		// old position.
-		m_arp[a] = Rail.length_um(m_ari[a] & 1073741823) - m_arp[a];
+		m_arp[a] = Rail.length_um(m_ari[a] & Rail.MASK) - m_arp[a];
 	}
 
 	public static void reverseRIRP(int rs)

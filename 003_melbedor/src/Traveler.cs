@@ -886,7 +886,7 @@ class Traveler : JObject {
 				continue;
 			}
 			for (j = Train.obj[i].m_rs; j != -1; j = Train_rs.m_ac[j * 2 + 1]) {
-				if ((Train_rs.m_ari[j * 2] & 0x3fffffff) == rn || (Train_rs.m_ari[j * 2 + 1] & 0x3fffffff) == rn) {
+				if ((Train_rs.m_ari[j * 2] & Rail.MASK) == rn || (Train_rs.m_ari[j * 2 + 1] & Rail.MASK) == rn) {
 					setTrainNonPlacement(i);
 				}
 			}

@@ -1559,7 +1559,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 		{
 			int i;
 			// The top flag bits of the rail index are masked off before lookup.
-			i = Form.searchIndex_ri( getRI( n, 0) & ( 0x40000000 - 1));
+			i = Form.searchIndex_ri( getRI( n, 0) & Rail.MASK);
 			return i;
 		}
 
@@ -1603,8 +1603,8 @@ namespace jp.ne.paypal.obdenix.mbp.S3
 				while( j != -1)
 				{
 					// Rail numbers are compared without their top two flag bits.
-					if( ( ( Train_rs.m_ari[j * 2] & 0x3fffffff) == rn)
-						|| ( ( Train_rs.m_ari[j * 2 + 1] & 0x3fffffff) == rn))
+					if( ( ( Train_rs.m_ari[j * 2] & Rail.MASK) == rn)
+						|| ( ( Train_rs.m_ari[j * 2 + 1] & Rail.MASK) == rn))
 						setNonPlacement( i);
 					j = Train_rs.m_ac[j * 2 + 1];
 				}
@@ -1649,7 +1649,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
                 return 0;
 			// Blocks are keyed on the rail number without flag bits, while Train_rs receives the
 			// full rb.
-			var i = rb & (0x40000000 - 1);
+			var i = rb & Rail.MASK;
 			Heisoku.setTI_Rail( i, n);
 			Train_rs.setTrain( obj[n].m_rs,
 				getSpecLength( n), rb, y, x);
