@@ -241,7 +241,7 @@ namespace dratanix
 		}
 		
 		//! TUFont(TUFont)のデストラクタ
-		private unsafe void dj()
+		private unsafe void destroy()
 		{
 			if (m_hf != null)
 			{
@@ -251,7 +251,7 @@ namespace dratanix
 		}
 		
 		//! TUFont()のデストラクタ
-		private unsafe void dk()
+		private unsafe void finalizeNative()
 		{
 			if (m_hf != null)
 			{
@@ -268,7 +268,7 @@ namespace dratanix
 				m_iSize = f.m_iSize;
 				// The old handle is freed, then f's handle is taken over and cleared in f before f
 				// is disposed.
-				dj();
+				destroy();
 				m_hf = f.m_hf;
 				f.m_hf = null;
 			}
@@ -330,11 +330,11 @@ namespace dratanix
 			{
 				// Both branches free the handle only if it is set and then clear it, so calling
 				// this twice is harmless.
-				dj();
+				destroy();
 			}
 			else
 			{
-				dk();
+				finalizeNative();
 			}
 		}
 		
