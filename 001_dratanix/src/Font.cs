@@ -201,7 +201,10 @@ namespace dratanix
 			m_iSize = obj.m_iSize;
 			// Creates its own GDI handle of the same size, so each font owns and deletes its own
 			// handle.
-			m_hf = obj.m_hf != null ? (HFONT__*)libGDI.createHFont(m_iSize, 0) : null;
+			if (obj.m_hf != null)
+			{
+				Font_main2(m_iSize);
+			}
 		}
 		
 		//! コンストラクタ(Font(int, int, int))
