@@ -30,7 +30,7 @@ internal static unsafe partial class Module1
 		if (f == null) return 0;
 		byte[] b = new byte[nNumberOfBytesToRead];
 		int n = f.Read(b, 0, b.Length);
-		System.Runtime.InteropServices.Marshal.Copy(b, 0, (System.IntPtr)lpBuffer, n);
+		if (n > 0) System.Runtime.InteropServices.Marshal.Copy(b, 0, (System.IntPtr)lpBuffer, n);
 		if (lpNumberOfBytesRead != null) *lpNumberOfBytesRead = (uint)n;
 		return 1;
 	}

@@ -86,6 +86,7 @@ public class ConstructionToolTests {
 		MainCanvasTests.press(c, ENTER);
 		MainCanvasTests.choose(c, 1);
 		Assert.Equal(0, Bunki.isValid(p));
+		Assert.Equal(new[] { 0, -1 }, new[] { Bunki.searchIndex_myx(Bunki.m_my[p], Bunki.m_mx[p]).Length, Bunki.searchIndexM(Bunki.m_my[p], Bunki.m_mx[p]) });
 		atCell(c, Bunki.m_my[p], Bunki.m_mx[p]);
 		Assert.Equal(c.m_iWndCmd, c.m_vWnd.last());
 
@@ -223,6 +224,21 @@ public class ConstructionToolTests {
 		Assert.Equal(0, c.isRoad(100, 102));
 		Assert.Equal(28, c.getMapTyp(100, 106));
 		Assert.True(Building.searchIndex_myx(100, 106) >= 0);
+	}
+
+	// Station, station building: each on a cell of its own makes a new station, up to the 50
+	// stations a game holds; past them select builds and charges nothing.
+	[Fact]
+	public void AStationBuildingPastTheLastStationBuildsNothing() {
+		MainCanvas c = MainCanvasTests.newGame(2);
+		tool(c, 2, 2);
+		for (int i = 0; i < 50; i++) {
+			atCell(c, 20 + i / 10 * 4, 20 + i % 10 * 4);
+		}
+		long fund = c.m_la[1];
+		Assert.Equal(50, Station.count());
+		atCell(c, 60, 60);
+		Assert.Equal(new long[] { 50, 50, fund }, new long[] { Station.count(), StBuild.count(), c.m_la[1] });
 	}
 
 	// Land, building, offices (1), three storeys (2): map type 42, its cost shown before select.

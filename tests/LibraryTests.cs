@@ -210,10 +210,15 @@ public unsafe class LibraryTests
 		System.Array.Copy(t, v, 9);
 		pr.getColorArray()[0] = 0xff0000;
 		g.renderObject3D(pr, null);
+		Primitive w = new Primitive(Primitive.PRIMITIVE_TRIANGLES, 0, 1);   // no colour: white, blended or not
+		System.Array.Copy(new[] { -118, -110, -1000, -105, -110, -1000, -118, 110, -1000 }, w.getVertexArray(), 9);
+		w.setBlendMode(32);
+		g.renderObject3D(w, null);
 		g.flushBuffer();
 		Module1.SwapBuffers((HDC__*)im._getHDC());
 		Module1.wglMakeCurrent(null, null);
 		Assert.Equal(0x0000ffu, pixel(im, 120, 120));    // COLORREF: red in the low byte
+		Assert.Equal(0xffffffu, pixel(im, 4, 120));
 		Assert.Equal(0u, pixel(im, 10, 10));
 	}
 
@@ -259,6 +264,8 @@ public unsafe class LibraryTests
 		Assert.Equal("本語", s.substring(1, 3)._toString());
 		Assert.Equal(2, s.indexOf("語の"));
 		Assert.Equal(0, s.startsWith(new nsj.String("日本人")));
+		nsj.String b = new nsj.String(new char[] { (char)0x89, (char)0x77, 'a', 'b' });   // 駅ab in Shift-JIS
+		Assert.Equal((ushort)'b', b.charAt(b.lastIndexOf('b')));
 		Assert.Equal("-1,234,567", nsj.NumberFormat.getNumberInstance().format(-1234567));
 		Assert.Equal("-123", nsj.NumberFormat.getNumberInstance().format(-123));
 	}

@@ -72,7 +72,7 @@ public class ModelTests
 	}
 
 	// Text resources: resource:/// is the resource folder; CR/LF lines of tab-separated numbers up
-	// to the first empty line.
+	// to the first empty line. A file read whole: empty, or of a whole number of 64 KB blocks.
 	[Fact]
 	public void TextResourceLines()
 	{
@@ -83,8 +83,22 @@ public class ModelTests
 			J_String fn = new J_String();
 			fn.op_Assign("resource:///model_test.txt");
 			Assert.Equal(new[] { 1, 2, -3, 4 }, TUJLib.readFileArray(fn));
+			File.WriteAllText("resource/model_test.txt", "");
+			Assert.Empty(TUJLib.readFileBytes("resource:///model_test.txt"));
+			File.WriteAllBytes("resource/model_test.txt", new byte[65536]);
+			Assert.Equal(65536, TUJLib.readFileBytes("resource:///model_test.txt").Length);
 		}
 		finally { File.Delete("resource/model_test.txt"); }
+	}
+
+	// Vectors: parallel ones either way are parallel; an axis vector of any length reduces to a
+	// unit one, and a zero vector stays zero.
+	[Fact]
+	public void VectorDirections()
+	{
+		Assert.Equal(new byte[] { 1, 1, 0 }, new[] { TUJLib.isParallel(new[] { 2, 4 }, new[] { -1, -2 }), TUJLib.isParallel(new[] { 3, 0 }, new[] { 5, 0 }), TUJLib.isParallel(new[] { 1, 2 }, new[] { 2, 1 }) });
+		Assert.Equal(2, TUJLib.compareVector(new[] { 5, 0, 0 }, new[] { 3, 0, 0 }));
+		Assert.Equal(new[] { 0, 0, 0 }, TUJLib.reduction(new[] { 0, 0, 0 }));
 	}
 
 	// Road crossings: links follow the road, round bends too, both ways with twice the distance
@@ -236,6 +250,21 @@ public class ModelTests
 		Assert.Equal(new[] { 0, 1 }, new int[] { Route.isValid(0), Route.isValid(1) });
 	}
 
+	// A station removed takes the travellers bound for it, riders too, off the trains' tallies.
+	[Fact]
+	public void StationRemovalTakesItsRidersOffTheTrain()
+	{
+		Station.resize(0); Station.resize(2);
+		Transfer.m_max = Destination.m_max = Traveler.m_max = 10;
+		Transfer.resize(0); Destination.resize(0); Traveler.resize(0); Route.resize(0);
+		int t = Transfer.add(6, 0, 0, 9, 9, new[] { 16384 + 0, 16384 + 1 });
+		Traveler.add(Destination.add(0, 0, 9, 9, new[] { t }), -1, 300);   // aboard train 0
+		Train_rs.resize(0); Train.resize(0); Train.resize(1);
+		Train.obj[0] = new Train(1, 0);
+		Traveler.remove_Station(1);
+		Assert.Equal(new[] { 0, 0 }, new[] { Traveler.count(), Train.m_iPassenger[0] });
+	}
+
 	// Travellers: a group waiting at its station boards the train that first reaches its next
 	// stop (counted from each train's arrival), as far as the seats go (255% of 100 per car), the
 	// rest waiting on as a clone; where the leg ends they get off and walk on to the next leg.
@@ -265,6 +294,7 @@ public class ModelTests
 			Train.m_aDiaLe[n * 2048] = 0; Train.m_aDiaLe[n * 2048 + 1] = dia[n][0] + 60; Train.m_aDiaLe[n * 2048 + 2] = dia[n][1] + 60;
 			Train.arrive(n, dia[n][0], 0);
 		}
+		Assert.Equal(new[] { 1, 0 }, new[] { Train.getStartForm(0), Train.getStartMS(0) });   // the entry left last
 		Assert.Equal(255, Traveler.takeTrain(0)[0]);
 		Assert.Equal(new[] { 255, 45, -1 }, new[] { Train.m_iPassenger[0], Station.getWaitingNum(0), Traveler.obj[tr].m_sdwC });
 		Train.m_NF[0] = 1;

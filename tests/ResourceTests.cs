@@ -44,6 +44,15 @@ public class ResourceTests
 		Assert.Equal(0.0f, td.m_faMapR[1]);
 		Assert.Equal(0.0f, td.m_faMapA[0]);
 		Assert.Equal(1.0f, td.m_faMapA[1]);
+
+		// A 24-bit bitmap, 3x2, rows padded to 12 bytes: the alpha colour (magenta) is clear, the
+		// rest opaque, and the second row starts after the padding.
+		sbyte[] f = new sbyte[54 + 24];
+		f[0] = (sbyte)'B'; f[1] = (sbyte)'M'; f[10] = 54; f[14] = 40; f[18] = 3; f[22] = 2; f[26] = 1; f[28] = 24;
+		int[] px = { 255, 0, 255, 1, 2, 3, 4, 5, 6, 0, 0, 0, 7, 8, 9, 255, 0, 255, 10, 11, 12, 0, 0, 0 };
+		for (int i = 0; i < px.Length; i++) f[54 + i] = (sbyte)px[i];
+		sbyte[] t = new TUTexture(new BMP(f), new[] { 255, 0, 255 }, null).m_djt.m_jotex.m_data.m_buffer.m_a;
+		Assert.Equal(new sbyte[] { 0, -1, 7, 8, 9, -1, 0 }, new[] { t[3], t[7], t[12], t[13], t[14], t[15], t[19] });
 	}
 
 	[Fact]

@@ -110,6 +110,21 @@ public unsafe class TUWndTests
 		Assert.Equal(0, TUWnd2.s_vCmd.size());
 	}
 
+	// A J_String drawn with a line width of 48 and a height of 12 left: it wraps, and no second
+	// line fits.
+	[Fact]
+	public void TextWrapsAtItsWidthWithinItsHeight()
+	{
+		J_String s = new J_String();
+		s.op_Assign("MMMMMMMMMMMM");
+		TUW_Text.m_tug.drawStringEx(s, 0, 100, 48, 12, 0xffffff, -1);
+		Bitmap b = Module1.handleObject<Bitmap>(m_hBmp);
+		int[] lit = new int[2];
+		for (int y = 88; y < 152; y++) for (int x = 0; x < 80; x++) if (b.GetPixel(x, y).G > 0x80) lit[y < 126 ? 0 : 1]++;
+		Assert.True(lit[0] > 0);
+		Assert.Equal(0, lit[1]);
+	}
+
 	[Fact]
 	public void PutDrawsBackgroundFrameAndText()
 	{

@@ -905,10 +905,10 @@ namespace dratanix
             }
             else
             {
-                // The bitmap is deleted before its DC. m_hBMP is not cleared, so it must not be
-                // used again until lock creates a new one.
-                global::Module1.DeleteObject(m_hBMP);
+                // The DC is deleted before its bitmap, which cannot be deleted while a DC holds it.
+                // m_hBMP is not cleared, so it must not be used again until lock creates a new one.
                 global::Module1.DeleteDC(m_hDCC);
+                global::Module1.DeleteObject(m_hBMP);
                 m_hDCC = null;
             }
         }
@@ -978,9 +978,9 @@ namespace dratanix
             byte num;
             // A nonzero blend mode draws the whole primitive in one color, the first entry of
             // m_color, faded by m_fTransparency, with no per-vertex colors. m_color is set only
-            // when COLOR_PER_PRIMITIVE or COLOR_PER_FACE is in the param, so it must be present
-            // here.
-            if (pr.m_iBlendMode != 0)
+            // when COLOR_PER_PRIMITIVE or COLOR_PER_FACE is in the param; without it the primitive
+            // is drawn unblended.
+            if (pr.m_iBlendMode != 0 && pr.m_color != null)
             {
                 TUOGL.setBlend(1);
                 _m_glColor4f(pr.m_color[0], pr.m_fTransparency);
@@ -989,7 +989,7 @@ namespace dratanix
             else
                 Lib3D.drawArrays(pr);
             // Blending is switched off again so that later primitives start with it disabled.
-            if (pr.m_iBlendMode != 0)
+            if (pr.m_iBlendMode != 0 && pr.m_color != null)
                 TUOGL.setBlend(0);
             num = 1;
             return num;

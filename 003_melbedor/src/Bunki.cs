@@ -431,7 +431,7 @@ class Bunki
 		int i;
 
 		for ( i = 0 ; i < size() ; i ++ )
-			if ( m_my[i] == my && m_mx[i] == mx )
+			if ( isValid( i ) == 1 && m_my[i] == my && m_mx[i] == mx )
 				return i;
 
 		return -1;
@@ -447,7 +447,7 @@ class Bunki
 
 		ba = new int[0];
 		for ( i = size() - 1 ; i >= 0 ; i -- )
-			if ( m_my[i] == my && m_mx[i] == mx )
+			if ( isValid( i ) == 1 && m_my[i] == my && m_mx[i] == mx )
 				ba = TUJLib.arrayadd( ba , i );
 
 		return ba;

@@ -280,7 +280,7 @@ class Crossing {
             my += vy;
             mx += vx;
             if (Map.isRoad(my, mx) == 0) {
-                setNI(n, d4, -1);
+                setNI(n, sd4, -1);
                 return -1;
             }
             if (Map.isRoadCross(my, mx) != 0) {

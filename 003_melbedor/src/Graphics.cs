@@ -231,8 +231,8 @@ internal class Graphics
 	{
 		if (m_hDCC != null)
 		{
-			Module1.DeleteObject(m_hBMP);
 			Module1.DeleteDC(m_hDCC);
+			Module1.DeleteObject(m_hBMP);
 			m_hDCC = null;
 		}
 	}

@@ -982,7 +982,7 @@ partial class MainCanvas : CanvasEx
 	}
 
 
-	public int readDIS( /*!<in*/ dratanix.FileDataInput fdi, J_String s )
+	public int readDIS( /*!<in*/ dratanix.FileDataInput fdi, ref J_String s )
 	{
 		int num;
 		int string_length;
@@ -1011,7 +1011,7 @@ partial class MainCanvas : CanvasEx
 		return(num);
 	}
 
-	public int readDIS( /*!<in*/ DataInputStream dis, J_String s )
+	public int readDIS( /*!<in*/ DataInputStream dis, ref J_String s )
 	{
 		int num;
 		int string_length;

@@ -198,7 +198,7 @@ partial class MainCanvas : CanvasEx
 
 		length = 0;
 		name = null;
-		length = readDIS(fdi, name) + 1;
+		length = readDIS(fdi, ref name) + 1;
 
 		if (length == 1)
 			return 0;
@@ -229,7 +229,7 @@ partial class MainCanvas : CanvasEx
 
 		length = 0;
 		name = null;
-		length = readDIS(dis, name) + 1;
+		length = readDIS(dis, ref name) + 1;
 
 		if (length == 1)
 			return 0;

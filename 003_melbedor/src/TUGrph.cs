@@ -110,7 +110,7 @@ internal class TUGrph
     }
     public void drawStringEx(J_String str, int x, int y, int v, int w, int iFC, int iBC)
     {
-        this.afn(str, x, y, w, v, iFC, iBC);
+        this.afn(str, x, y, v, w, iFC, iBC);
     }
 
     public void drawStringEx(char[] str, int off, int len, int x, int y, int v, int w, int iFC, int iBC)
@@ -142,10 +142,6 @@ internal class TUGrph
     {
         this.drawStringEx(str, 0, str.Length, x, y, v, w, iFC, iBC);
     }
-    /// <summary>
-    /// The w and v names are swapped relative to the caller: drawStringEx passes w into v and v
-    /// into w.
-    /// </summary>
     public void afn(J_String str, int x, int y, int v, int w, int iFC, int iBC)
     {
         int a;

@@ -1687,11 +1687,11 @@ internal partial class TUJLib {
 		
 		// When one of the last two parts is zero, the other becomes +1 or -1, so axis vectors
 		// compare equal whatever their length.
-		if (a[n - 1] == 0) {
+		if (a[n - 1] == 0 && a[n - 2] != 0) {
 			a[n - 2] /= abs(a[n - 2]);
 		}
 		
-		if (a[n - 2] == 0) {
+		if (a[n - 2] == 0 && a[n - 1] != 0) {
 			a[n - 1] /= abs(a[n - 1]);
 		}
 		
@@ -2434,8 +2434,8 @@ internal partial class TUJLib {
 	
 	
 	/// <summary>
-	/// Both vectors are made into lines through the origin. Since those lines always meet at the
-	/// origin, getPointOfIntersection's null case cannot come from this input.
+	/// Both vectors are made into lines through the origin, which always meet there, so they are
+	/// parallel when the intersection's divisor is 0.
 	/// </summary>
 	static public byte isParallel (int[] v0, int[] v1) {
 		byte s;
@@ -2446,7 +2446,7 @@ internal partial class TUJLib {
 		w1 = null;
 		w0 = getLineEquation_point_yx(0, 0, v0[0], v0[1]);
 		w1 = getLineEquation_point_yx(0, 0, v1[0], v1[1]);
-		if (getPointOfIntersection(w0, w1) == null) {
+		if (getPointOfIntersection(w0, w1)[0] == 0) {
 			s = 1;
 		} else {
 			s = 0;
@@ -3158,6 +3158,7 @@ internal partial class TUJLib {
 			fin = Connector.openDataInputStream(fn);
 			do {
 				rsize = fin.read(byte_array0);
+				if (rsize < 0) rsize = 0;
 				byte_array0 = arrayresize(byte_array0, rsize);
 				byte_array1 = arrayadd(byte_array1, byte_array0);
 			} while (rsize == 1024 * 64);

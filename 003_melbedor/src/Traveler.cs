@@ -433,7 +433,7 @@ class Traveler : JObject {
 			// This holds only for riders, whose m_sdwC is -1 - ti. Waiting (int.MinValue) and
 			// walking (>= 0) travelers give a negative ti or one out of range.
 			ti = -obj[i].m_sdwC - 1;
-			if (ti >= 0 && ti < Train.size()) {
+			if (obj[i].isValid() != 0 && ti >= 0 && ti < Train.size()) {
 				Train.addPassenger(ti, obj[i].m_swNP);
 			}
 		}

@@ -680,21 +680,23 @@ class Object3D:JObject
 				j = bmp.getWidth() - 1;
 				while (j >= 0)
 				{
-                    int idx;
+                    int idx, src;
 					
                     idx = i * bmp.getWidth() + j;
-					tmp[idx * 4] = tex[idx * 3];
-					tmp[idx * 4 + 1] = tex[idx * 3 + 1];
-					tmp[idx * 4 + 2] = tex[idx * 3 + 2];
-					if ((tc[2] != tex[idx * 3]) ||
-						(tc[1] != tex[idx * 3 + 1]) ||
-						(tc[0] != tex[idx * 3 + 2]))
+                    // A source row is padded to a multiple of four bytes.
+                    src = i * ((bmp.getWidth() * 3 + 3) & ~3) + j * 3;
+					tmp[idx * 4] = tex[src];
+					tmp[idx * 4 + 1] = tex[src + 1];
+					tmp[idx * 4 + 2] = tex[src + 2];
+					if ((tc[2] != (tex[src] & 255)) ||
+						(tc[1] != (tex[src + 1] & 255)) ||
+						(tc[0] != (tex[src + 2] & 255)))
 						tmp[idx * 4 + 3] = (sbyte)-1;
                     // texture area color convert
 					if (cc != null &&
-					    cc[2] == tex[idx * 3] &&
-					    cc[1] == tex[idx * 3 + 1] &&
-					    cc[0] == tex[idx * 3 + 2])
+					    cc[2] == (tex[src] & 255) &&
+					    cc[1] == (tex[src + 1] & 255) &&
+					    cc[0] == (tex[src + 2] & 255))
 					{
 						tmp[idx * 4] = (sbyte)cc[5];
 						tmp[idx * 4 + 1] = (sbyte)cc[4];

@@ -173,6 +173,10 @@ namespace melbedor
 			}
 			int result;
 			int sbi = StBuild.add(my, mx, st, gym);
+			if(sbi < 0)
+			{
+				return -1;
+			}
 			// If the station's recorded cell no longer holds a station building, the station moves
 			// onto this new building.
 			if(StBuild.searchIndex((int)Station.m_y[st], (int)Station.m_x[st]) < 0)

@@ -284,10 +284,10 @@ namespace nsj
 	public int lastIndexOf(int ch)
 	{
 	int i;
-	i = m_ca.Length-1;
+	i = length()-1;
 	        while(i >= 0)
 	        {
-	        if(m_ca[i] == ch)
+	        if(charAt(i) == ch)
 	        {
 	        break;
 	        }

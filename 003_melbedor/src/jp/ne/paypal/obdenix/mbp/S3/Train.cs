@@ -294,7 +294,7 @@ namespace jp.ne.paypal.obdenix.mbp.S3
         //
         public static  int getStartMS(int n)
         {
-            return getDiaLe(n, getStartForm(n));
+            return m_aDiaLe[getStartDiaIdx(n)];
         }
 
         // 試運転
