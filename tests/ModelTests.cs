@@ -63,6 +63,7 @@ public class ModelTests
 		J_String sub = null;
 		s.substring(ref sub, 2, 5);
 		Assert.Equal("12丁", sub._toString());
+		Assert.Equal(3, s.lastIndexOf('2'));
 		J_String line = new J_String();
 		line.op_AdditionAssignment("駅\t-3\t4.5");
 		J_String[] f = TUJLib.split(line, TUJ.Tab);

@@ -236,17 +236,17 @@ unsafe partial class J_String : JObject
     }
 
     /// <summary>
-    /// Compares raw bytes and returns a byte index, not a character index, or -1 if there is no
-    /// match.
+    /// Returns the character index of the last ch, as charAt and substring take it, or -1 if there
+    /// is no match.
     /// </summary>
     public int lastIndexOf(int ch)
     {
         int ret;
-        int i = m_ca.Length - 1;
+        int i = length() - 1;
 
         for (; i >= 0; i--)
         {
-            if (m_ca[i] == ch) break;
+            if (charAt(i) == ch) break;
         }
         ret = i;
 
