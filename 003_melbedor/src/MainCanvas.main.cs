@@ -457,12 +457,9 @@ public byte openChoiceWnd() {
 	k[3] = Bunki.searchIndex_myx(m_swa[4], m_swa[5]);
 	k[4] = Traveler.searchIndex(m_sdwa[13], m_sdwa[14], Sub.m_iMS / 2);
 	for (i = 0; i < 5; i++) {
-		// searchFormIndex gives null for none; a removed point keeps its cell (Bunki.remove frees
-		// only m_y), so only live points are offered.
+		// searchFormIndex gives null for none; Bunki.searchIndex_myx leaves removed points out.
 		for (j = 0; k[i] != null && j < k[i].Length; j++) {
-			if (i != 3 || Bunki.isValid(k[i][j]) != 0) {
-				a = TUJLib.arrayadd(a, i + 1, k[i][j]);
-			}
+			a = TUJLib.arrayadd(a, i + 1, k[i][j]);
 		}
 	}
 	if (a.Length == 0) { return 0; }
